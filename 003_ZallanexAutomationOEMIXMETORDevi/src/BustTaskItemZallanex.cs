@@ -1,0 +1,28 @@
+using System;
+
+namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
+{
+    class BustTaskItemZallanex : IComparable
+    {
+        private Guid _ObjectGuid;
+        private string _stName;
+
+        internal BustTaskItemZallanex(Guid ObjectGuid, string stName)
+        {
+            _stName = stName;
+            _ObjectGuid = ObjectGuid;
+        }
+
+        public int CompareTo(object obj)
+        {
+            return _stName.CompareTo(((BustTaskItemZallanex)obj)._stName);
+        }
+
+        public override string ToString()
+        {
+            return _stName;
+        }		
+
+        internal Guid ObjectGuid { get { return _ObjectGuid; } }
+    }
+}

@@ -1,0 +1,15 @@
+/*
+ * Code-behind that builds a user control holding one empty, named TabControl.
+ */
+using System.Windows.Controls;
+
+namespace GardeNor.Frame.Plugin.Controls.MachineWorkflows
+{
+	public partial class CommissioningMachineTabControl : UserControl
+	{
+		public CommissioningMachineTabControl()
+		{
+			this.InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,235 @@
+using _3S.CoDeSys.Core.Components;
+using _3S.CoDeSys.Controls.Controls;
+using _3S.CoDeSys.DeviceEditor;
+using _3S.CoDeSys.DeviceObject;
+
+using Zallanex.Automation.OEM.IXMETORDeviceEditorInterfaces;
+
+using System;
+
+namespace Zallanex.Automation.OEM.TM5.rules
+{
+  /// <summary>
+  /// TM5SAInPH rules.
+  /// </summary>
+  [TypeGuid("{CC952076-66FE-46eb-AC74-FC48F6380000}")]
+  internal class TM5SAInPHRules : IExpansionParameterRules, IBaseDeviceParameterRules
+  {
+    #region IParameterRules implementation
+
+    public event ParameterModified parameterModified;
+
+    public void Initialize(IConnectorEditorFrame connectorEditorFrame, int connectorId)
+    {
+      _connectorEditorFrame = connectorEditorFrame;
+      _connectorId = connectorId;
+    }
+
+    public bool CheckRules(long id, string fieldName, object value)
+    {
+      bool result;
+      if (TM5Helper.CheckRules(_connectorEditorFrame, _connectorId, id, value, out result))
+        return result;
+      return true;
+    }
+
+    public bool IsEnabled(long parameterId, string fieldName)
+    {
+      bool result;
+      if (TM5Helper.IsEnabled(_connectorEditorFrame, _connectorId, parameterId, out result))
+        return result;
+      return true;
+    }
+
+    public void SaveValue(long parameterId, string fieldName, object value)
+    {
+      if (TM5Helper.SaveValue(_connectorEditorFrame, _connectorId, parameterId, value, parameterModified))
+        return;
+      IParameter parameter = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(parameterId);
+      switch (parameter.Id)
+      {
+          case 0x8000001A: // Filtering
+              {
+                  IFixedChoiceData choiseData = value as IFixedChoiceData;
+                  if (choiseData != null)
+                  {
+                      parameter.Value = choiseData.Value;
+
+                      // A non-zero filtering value exposes entry 0x0300001C, and "0" removes it.
+                      // The IoMapper applies the same rule on load.
+                      if (parameter.Value != "0")
+                      {
+                          Zallanex.Automation.OEM.M258Common.Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, 0x0300001C);
+                      }
+                      else
+                      {
+                          Zallanex.Automation.OEM.M258Common.Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, 0x0300001C);
+                      }
+                  }
+              }
+              break;
+          case 0x8000001B: // Input filter
+          case 0x80000033: // Sensor Type Channel0
+          case 0x8000004C: // Sensor Type Channel1
+          case 0x80000065: // Sensor Type Channel2
+          case 0x8000007E: // Sensor Type Channel3
+              {
+                  IFixedChoiceData choiseData = value as IFixedChoiceData;
+                  if (choiseData != null)
+                  {
+                      parameter.Value = choiseData.Value;
+                      long configId;
+                      ushort byteStart, byteEnd, valueToWrite;
+
+                      // Each choice is written as a bit range of a shared configuration parameter;
+                      // for example, Channel1 uses bits 4..7 of 0x03050012.
+                      GetInfosToWrite(parameter.Id, choiseData.Value, out configId, out byteStart, out byteEnd, out valueToWrite);
+                      IParameter configParameter = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(configId);
+                      Zallanex.Automation.OEM.M258Common.Tools.WriteConfigurationOutputValue(configParameter, byteStart, byteEnd, valueToWrite);
+
+                      // The configuration parameter changed indirectly, so the editor is notified
+                      // to show the new value.
+                      parameterModified(configParameter, string.Empty);
+                  }
+              }
+              break;
+      }
+    }
+    #endregion
+
+    #region Private Methods
+
+    /// <summary>
+    /// This maps the sensor-type choice index to the code written to the configuration. For
+    /// example, "2" gives 5. Any other choice throws.
+    /// </summary>
+    private ushort GetSensorTypeValue(string sensorTypeEnum)
+    {
+        switch (sensorTypeEnum)
+        {
+            case "0":
+                return 2;
+            case "1":
+                return 3;
+            case "2":
+                return 5;
+            case "3":
+                return 6;
+            case "4":
+                return 7;
+            default:
+                throw new Exception(string.Format("Wrong value {0} found in Sensor Type Parameter.", sensorTypeEnum));
+        }
+    }
+
+    /// <summary>
+    /// This maps the filter choice "0".."7" to the same number and throws on anything else.
+    /// </summary>
+    private ushort GetInputFilterValue(string inputFilterEnum)
+    {
+        switch (inputFilterEnum)
+        {
+            case "0":
+                return 0;
+            case "1":
+                return 1;
+            case "2":
+                return 2;
+            case "3":
+                return 3;
+            case "4":
+                return 4;
+            case "5":
+                return 5;
+            case "6":
+                return 6;
+            case "7":
+                return 7;
+            default:
+                throw new Exception(string.Format("Wrong value {0} found in Input Filter Parameter.", inputFilterEnum));
+        }
+    }
+
+    /// <summary>
+    /// This chooses the configuration parameter, bit range and value for a changed choice. For
+    /// sensor types it also adjusts the channel's I/O mapping entry. It throws for an id it does
+    /// not know.
+    /// </summary>
+    private void GetInfosToWrite(long parameterID, string value, out long configID, out ushort byteBegin, out ushort byteEnd, out ushort valueWrite)
+    {
+        long typeParamID = 0;
+        switch (parameterID)
+        {
+            case 0x8000001B: // Input filter
+                configID = 0x03050010;
+                byteBegin = 0;
+                byteEnd = 3;
+                valueWrite = GetInputFilterValue(value);
+                break;
+
+            case 0x80000033: // Sensor Type Channel0
+                configID = 0x03050012;
+                byteBegin = 0;
+                byteEnd = 3;
+                valueWrite = GetSensorTypeValue(value);
+                typeParamID = 0x03000000;
+                break;
+
+            case 0x8000004C: // Sensor Type Channel1
+                configID = 0x03050012;
+                byteBegin = 4;
+                byteEnd = 7;
+                valueWrite = GetSensorTypeValue(value);
+                typeParamID = 0x03000002;
+                break;
+
+            case 0x80000065: // Sensor Type Channel2
+                configID = 0x03050012;
+                byteBegin = 8;
+                byteEnd = 11;
+                valueWrite = GetSensorTypeValue(value);
+                typeParamID = 0x03000004;
+                break;
+
+            case 0x8000007E: // Sensor Type Channel3
+                configID = 0x03050012;
+                byteBegin = 12;
+                byteEnd = 15;
+                valueWrite = GetSensorTypeValue(value);
+                typeParamID = 0x03000006;
+                break;
+
+            default:
+                throw new Exception(string.Format("ParameterId {0} not found.", parameterID));
+        }
+        if (typeParamID != 0)
+        {
+            // Choice "4" removes the channel's mapping entry. Codes 2 and 3 map it as INT, and
+            // codes 5 and 6 as UINT.
+            if (value == "4")
+            {
+                Zallanex.Automation.OEM.M258Common.Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, typeParamID);
+            }
+            else
+            {
+                // For analogic inputs the type is added depending of the sensortype
+                if (valueWrite == 2 || valueWrite == 3)
+                {
+                    Zallanex.Automation.OEM.M258Common.Tools.ReplaceIOMappingParameter(_connectorEditorFrame, _connectorId, typeParamID, "std:INT");
+                }
+                if (valueWrite == 5 || valueWrite == 6)
+                {
+                    Zallanex.Automation.OEM.M258Common.Tools.ReplaceIOMappingParameter(_connectorEditorFrame, _connectorId, typeParamID, "std:UINT");
+                }
+            }
+        }
+    }
+    #endregion
+    #region Private Variables
+
+    int _connectorId = -1;
+    private IConnectorEditorFrame _connectorEditorFrame;
+
+    #endregion
+  }
+}

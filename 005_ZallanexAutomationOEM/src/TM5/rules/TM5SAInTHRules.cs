@@ -1,0 +1,328 @@
+using System;
+
+using _3S.CoDeSys.DeviceObject;
+using _3S.CoDeSys.DeviceEditor;
+using _3S.CoDeSys.Controls;
+using _3S.CoDeSys.Core.Components;
+using _3S.CoDeSys.Core.Commands;
+using _3S.CoDeSys.Controls.Controls;
+using _3S.CoDeSys;
+using _3S.CoDeSys.Core.Application;
+using Zallanex.Automation.OEM.IXMETORDeviceEditorInterfaces;
+using Zallanex.Automation.OEM.M258Common;
+
+namespace Zallanex.Automation.OEM.TM5.rules
+{
+   /// <summary>
+   /// TM5SAInTH Rules.
+   /// This class implements rules for TM5SAInTH.
+   /// </summary>
+   [TypeGuid("{5BC858FD-46CA-4f31-9F71-27D2015EDB3A}")]
+   class TM5SAInTHRules : IExpansionParameterRules
+   {
+      #region Variables
+      /// <summary>
+      /// Editor frame and connector come from Initialize and must be set before any other member is
+      /// called.
+      /// </summary>
+      IConnectorEditorFrame _connectorEditorFrame;
+
+      private int _connectorId = -1;
+      #endregion
+
+      #region Methods
+
+      public event ParameterModified parameterModified;
+
+      public void Initialize(IConnectorEditorFrame connectorEditorFrame, int connectorId)
+      {
+         _connectorEditorFrame = connectorEditorFrame;
+         _connectorId = connectorId;
+      }
+
+      /// <summary>
+      /// Only the shared TM5Helper rules apply to this module; anything they do not handle is
+      /// accepted.
+      /// </summary>
+      public bool CheckRules(long id, string fieldName, object value)
+      {
+         bool result;
+         if (TM5Helper.CheckRules(_connectorEditorFrame, _connectorId, id, value, out result))
+         {
+            return result;
+         }
+         return true;
+      }
+
+
+      public bool IsEnabled(long parameterId, string fieldName)
+      {
+         bool result;
+         if (TM5Helper.IsEnabled(_connectorEditorFrame, _connectorId, parameterId, out result))
+         {
+            return result;
+         }
+         return true;
+      }
+
+      public void SaveValue(long parameterId, string fieldName, object value)
+      {
+         // The parameter is looked up before the helper runs so that its stored value can be read
+         // right after the helper saves it.
+         IConnector connector = _connectorEditorFrame.GetConnector(_connectorId, true);
+         IParameterSet ps = connector.HostParameterSet;
+         IParameter currentParameter = ps.GetParameter(parameterId);
+
+         if (TM5Helper.SaveValue(_connectorEditorFrame, _connectorId, parameterId, value, parameterModified))
+         {
+            // 0x0200005A is saved by the helper, and its new value then decides whether mapping
+            // entry 0x0301000C exists: "0" removes it, anything else adds it.
+            if (currentParameter.Id == 0x0200005A)
+            {
+               if (currentParameter.Value != "0")  // Disable
+               {
+                  Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, 0x0301000C);
+               }
+               else
+               {
+                  Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, 0x0301000C);
+               }
+            }
+            return;
+         }
+
+         switch (currentParameter.Id)
+         {
+            case 0x8000001A:
+               IFixedChoiceData valueUChannelConfiguration = value as IFixedChoiceData;
+               if (valueUChannelConfiguration != null)
+               {
+                  currentParameter.Value = valueUChannelConfiguration.Value;
+                  // Choice "0" removes mapping entry 0x0300001C and any other choice adds it.
+                  if (currentParameter.Value != "0")  // Disable
+                  {
+                     Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, 0x0300001C);
+                  }
+                  else
+                  {
+                     Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, 0x0300001C);
+                  }
+               }
+               break;
+            // Each of these ids is stored on its own parameter and also packed into bytes of a
+            // configuration parameter through GetInfosToWrite.
+            case 0x8000001B:
+            case 0x8000001C:
+            case 0x8000001D:
+            case 0x8000001E:
+            case 0x8000001F:
+            case 0x80000020:
+            case 0x80000021:
+            case 0x80000022:
+            case 0x80000023:
+               IFixedChoiceData valueDInputFilterEn = value as IFixedChoiceData;
+               if (valueDInputFilterEn != null)
+               {
+                  // The value is stored before GetInfosToWrite runs, so if that call throws on an
+                  // unknown value, the parameter keeps the new value but no configuration bytes
+                  // are written.
+                  currentParameter.Value = valueDInputFilterEn.Value;
+                  long configId;
+                  ushort byteBegin, byteEnd, val;
+                  GetInfosToWrite(currentParameter.Id, valueDInputFilterEn.Value, out configId, out byteBegin, out byteEnd, out val);
+                  var tmpParam = _connectorEditorFrame.GetConnector(_connectorId, true)
+                     .HostParameterSet.GetParameter(configId);
+                  Tools.WriteConfigurationOutputValue(tmpParam, byteBegin, byteEnd, val);
+
+                  // Listeners are told about the configuration parameter, since it changed without
+                  // going through the editor.
+                  parameterModified(tmpParam, string.Empty);
+               }
+               break;
+         }
+      }
+
+      /// <summary>
+      /// Maps "0".."7" to the same number; any other string throws.
+      /// </summary>
+      ushort GetInputFilterValue(string inputFilterEnum)
+      {
+         switch (inputFilterEnum)
+         {
+            case "0":
+               return 0;
+            case "1":
+               return 1;
+            case "2":
+               return 2;
+            case "3":
+               return 3;
+            case "4":
+               return 4;
+            case "5":
+               return 5;
+            case "6":
+               return 6;
+            case "7":
+               return 7;
+         }
+         throw new Exception(string.Format("Wrong value {0} found in Input Filter Parameter.", inputFilterEnum));
+      }
+
+      /// <summary>
+      /// The codes are not contiguous: "0".."3" give 1..4, "4" gives 6 and "5" gives 7, so 5 is
+      /// never produced. Any other string throws.
+      /// </summary>
+      ushort GetChannelConfigValue(string channelConfigEnum)
+      {
+         switch (channelConfigEnum)
+         {
+            case "0":
+               return 1;
+            case "1":
+               return 2;
+            case "2":
+               return 3;
+            case "3":
+               return 4;
+            case "4":
+               return 6;
+            case "5":
+               return 7;
+         }
+         throw new Exception(string.Format("Wrong value {0} found in Channel Configuration Parameter.", channelConfigEnum));
+      }
+
+      /// <summary>
+      /// Only "0" and "1" are valid; anything else throws.
+      /// </summary>
+      ushort GetOffOnValue(string offOnEnum)
+      {
+         switch (offOnEnum)
+         {
+            case "0":   // Off
+               return 0;
+            case "1":   // On
+               return 1;
+         }
+         throw new Exception(string.Format("Wrong value {0} found in Off / On Parameter.", offOnEnum));
+      }
+
+      /// <summary>
+      /// Returns the configuration parameter, the inclusive byte range to write and the value. For
+      /// the on/off ids it also adds or removes their paired mapping entry.
+      /// </summary>
+      void GetInfosToWrite(long parameterID, string value, out long configID, out ushort byteBegin, out ushort byteEnd, out ushort valueWrite)
+      {
+         long paramMapID = 0;
+
+         switch (parameterID)
+         {
+            case 0x8000001B:   // Input Filter
+               {
+                  // 0x03050018 is shared: the input filter takes bytes 0..3 and 0x80000023 takes
+                  // bytes 4..7.
+                  configID = 0x03050018;
+                  byteBegin = 0;
+                  byteEnd = 3;
+                  valueWrite = GetInputFilterValue(value);
+                  break;
+               }
+            case 0x80000023:
+               {
+                  configID = 0x03050018;
+                  byteBegin = 4;
+                  byteEnd = 7;
+                  // ushort.Parse throws on text that is not numeric or lies outside 0..65535.
+                  valueWrite = ushort.Parse(value);
+                  break;
+               }
+            case 0x8000001C:   // Channel Configuration
+               {
+                  configID = 0x0305001A;
+                  byteBegin = 0;
+                  byteEnd = 3;
+                  valueWrite = GetChannelConfigValue(value);
+                  break;
+               }
+            case 0x8000001D:
+               {
+                  // 0x0305001B holds one byte per switch. Ids 0x8000001D..0x80000022 go to bytes
+                  // 0..5, each paired with mapping entry 0x03000000 + 2 × byte, so byte 3 pairs
+                  // with 0x03000006.
+                  configID = 0x0305001B;
+                  byteBegin = 0;
+                  byteEnd = 0;
+                  valueWrite = GetOffOnValue(value);
+                  paramMapID = 0x03000000;
+                  break;
+               }
+            case 0x8000001E:
+               {
+                  configID = 0x0305001B;
+                  byteBegin = 1;
+                  byteEnd = 1;
+                  valueWrite = GetOffOnValue(value);
+                  paramMapID = 0x03000002;
+                  break;
+               }
+            case 0x8000001F:
+               {
+                  configID = 0x0305001B;
+                  byteBegin = 2;
+                  byteEnd = 2;
+                  valueWrite = GetOffOnValue(value);
+                  paramMapID = 0x03000004;
+                  break;
+               }
+            case 0x80000020:
+               {
+                  configID = 0x0305001B;
+                  byteBegin = 3;
+                  byteEnd = 3;
+                  valueWrite = GetOffOnValue(value);
+                  paramMapID = 0x03000006;
+                  break;
+               }
+            case 0x80000021:
+               {
+                  configID = 0x0305001B;
+                  byteBegin = 4;
+                  byteEnd = 4;
+                  valueWrite = GetOffOnValue(value);
+                  paramMapID = 0x03000008;
+                  break;
+               }
+            case 0x80000022:
+               {
+                  configID = 0x0305001B;
+                  byteBegin = 5;
+                  byteEnd = 5;
+                  valueWrite = GetOffOnValue(value);
+                  paramMapID = 0x0300000A;
+                  break;
+               }
+            default:
+               // Only the ids routed here from SaveValue are expected; any other id ends up here
+               // and throws.
+               throw new Exception(string.Format("ParameterId {0} not found.", parameterID));
+         }
+
+         // A paramMapID of 0 means this setting has no mapping entry tied to it.
+         if(paramMapID != 0)
+         {
+            // Value "0" removes the paired entry and "1" adds it.
+            if (value != "0")  // Disable
+            {
+               Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, paramMapID);
+            }
+            else
+            {
+               Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, paramMapID);
+            }
+         }
+      }
+
+      #endregion
+   }
+}

@@ -1,0 +1,30 @@
+using System;
+
+namespace Zallanex.Automation.OEM.TM5.rules
+{
+    /// <summary>
+    /// The four channel type IDs are 0x19 apart. All four channels are written through one config
+    /// output.
+    /// </summary>
+    public static class TM5SAOnHConstants
+    {
+
+        // Row:1.1 
+        public const long Channel00TypeId = 0x8000001A;
+        // Row:2.1 
+        public const long Channel01TypeId = 0x80000033;
+        // Row:3.1 
+        public const long Channel02TypeId = 0x8000004C;
+        // Row:3.2 
+        public const long Channel03TypeId = 0x80000065;
+        // Config Parameter
+        public const long ConfigOutput00Id = 0x03050000;
+
+        // Enumeration Values
+        public const string EnumChannelType10V = "0";
+        public const string EnumChannelType20mA = "1";
+        // Setting Values
+        public const UInt16 ConfChannelType10V = 0;
+        public const UInt16 ConfChannelType20mA = 1;
+    }
+}

@@ -1,0 +1,51 @@
+using _3S.CoDeSys.Core.Components;
+using _3S.CoDeSys.DeviceObject;
+
+using Zallanex.Automation.OEM.IXMETORDeviceEditorInterfaces;
+using Zallanex.Automation.OEM.M258Common;
+
+namespace Zallanex.Automation.OEM.TM5.rules
+{
+    /// <summary>
+    /// On load, this drops the I/O mapping entries that depend on parameter 0x0200005A when that
+    /// parameter is "0".
+    /// </summary>
+    [TypeGuid("{D01849C9-38CF-4d5a-B8E6-8DC420A9BC43}")]
+    class TM5SDI2DFIoMapper : IDeviceIOMapping
+    {
+        public TM5SDI2DFIoMapper() { }
+
+        #region "IDeviceIOMapping Members"
+
+        /// Initialize the expansion parameter to display
+        public void SetInitialState(IDeviceObject module, int connectorId)
+        {
+            IConnector currentConn = null;
+            if (module != null && connectorId != -1)
+            {
+                foreach (IConnector conn in module.Connectors)
+                {
+                    if (conn.ConnectorId == connectorId)
+                    {
+                        currentConn = conn;
+                        break;
+                    }
+                }
+            }
+            if (currentConn != null)
+            {
+                IParameter filterParam = currentConn.HostParameterSet.GetParameter(0x0200005A);
+                // A missing parameter leaves the mapping as it is; only an explicit "0" removes
+                // the four dependent entries.
+                if (filterParam != null && filterParam.Value == "0")
+                {
+                    Tools.RemoveIOMappingParameter(module, connectorId, 0x0300001A);
+                    Tools.RemoveIOMappingParameter(module, connectorId, 0x0301001C);
+                    Tools.RemoveIOMappingParameter(module, connectorId, 0x03010014);
+                    Tools.RemoveIOMappingParameter(module, connectorId, 0x03010016);
+                }
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,50 @@
+using _3S.CoDeSys.Core.Components;
+using _3S.CoDeSys.DeviceObject;
+
+using _3S.CoDeSys.Core.Ast;
+using Zallanex.Automation.OEM.IXMETORDeviceEditorInterfaces;
+using Zallanex.Automation.OEM.M258Common;
+
+
+namespace Zallanex.Automation.OEM.TM5.rules
+{
+    /// <summary>
+    /// Sets the starting I/O mapping of a counter module so that it matches the reference enable
+    /// switch saved on its connector.
+    /// </summary>
+    [TypeGuidAttribute("{35802AC6-AC85-4e53-8F07-C4AC7FC7E115}")]
+    class TM5SPSIoMapper : IDeviceIOMapping
+    {
+        #region IDeviceIOMapping Members
+
+        public void SetInitialState(IDeviceObject module, int connectorId)
+        {
+            IConnector connector = null;
+            // A null module or a connector id of -1 leaves the mapping untouched.
+            if (module != null && connectorId != -1)
+            {
+                foreach (IConnector curConnector in module.Connectors)
+                {
+                    if (curConnector.ConnectorId == connectorId)
+                    {
+                        connector = curConnector;
+                        break;
+                    }
+                }
+            }
+
+            if (connector != null)
+            {
+                IParameter paramId2147483675 = connector.HostParameterSet.GetParameter(TM5SEnIC0nConstants.ReferenceEnableSwitch0Id);
+                // Same rule as SaveValue: "Off" removes I/O-mapping entry 50462723. Nothing is
+                // added here, so other values keep the default mapping.
+                if (paramId2147483675 != null && paramId2147483675.Value == TM5SEnIC0nConstants.ReferenceEnableSwitch.Off)
+                {
+                    Tools.RemoveIOMappingParameter(module, connectorId, 50462723);
+                }
+            }
+        }
+
+        #endregion
+    }
+}
