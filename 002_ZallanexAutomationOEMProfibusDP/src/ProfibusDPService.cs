@@ -1,7 +1,7 @@
 using System;
 using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.Core.Objects;
-using _3S.CoDeSys.Core.SystemInstances;
+using static _3S.CoDeSys.Core.SystemInstances;
 using _3S.CoDeSys.DeviceObject;
 using Zallanex.Automation.OEM.ServicesInterface;
 

@@ -1,5 +1,4 @@
 using System;
-using Zallanex.Automation.OEM.TM5.common;
 
 namespace Zallanex.Automation.OEM.TM5.rules
 {

@@ -4,10 +4,8 @@ using _3S.CoDeSys.DeviceObject;
 using _3S.CoDeSys.DeviceEditor;
 using _3S.CoDeSys.Controls;
 using _3S.CoDeSys.Core.Components;
-using _3S.CoDeSys.Core.Commands;
 using _3S.CoDeSys.Controls.Controls;
 using _3S.CoDeSys;
-using _3S.CoDeSys.Core.Application;
 using Zallanex.Automation.OEM.IXMETORDeviceEditorInterfaces;
 using Zallanex.Automation.OEM.M258Common;
 

@@ -1,7 +1,6 @@
 using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.DeviceObject;
 
-using _3S.CoDeSys.Core.Ast;
 using Zallanex.Automation.OEM.IXMETORDeviceEditorInterfaces;
 using Zallanex.Automation.OEM.M258Common;
 

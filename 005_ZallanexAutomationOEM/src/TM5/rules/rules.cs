@@ -3,7 +3,6 @@ using System.Runtime.CompilerServices;
 using _3S.CoDeSys.DeviceObject;
 using Zallanex.Automation.OEM.IXMETORDeviceEditorInterfaces;
 using _3S.CoDeSys.Core.Components;
-using Zallanex.Machine.Modules.ModicoM258.ModelsManagment;
 using Zallanex.Automation.OEM.M258Common;
 using _3S.CoDeSys.Core;
 using _3S.CoDeSys.DeviceEditor;
@@ -118,7 +117,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
             if (TM5Helper.SaveValue(_connectorEditorFrame, _connectorId, parameterId, value, parameterModified))
                 return;
 
-            Connector connector = _connectorEditorFrame.GetConnector(_connectorId,true);
+            IConnector connector = _connectorEditorFrame.GetConnector(_connectorId,true);
             IParameter param = connector.HostParameterSet.GetParameter(parameterId);
 
             // param is used without a null check, so parameterId must exist on the host parameter
@@ -207,7 +206,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
                 return;
 
             IFixedChoiceData io_FixedChoiceData = null;
-            Connector connector = _connectorEditorFrame.GetConnector(_connectorId, true);
+            IConnector connector = _connectorEditorFrame.GetConnector(_connectorId, true);
             IParameter param = connector.HostParameterSet.GetParameter(parameterId);
 
             // param is used without a null check, so parameterId must exist on the connector.
@@ -361,7 +360,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
             if (TM5Helper.SaveValue(_connectorEditorFrame, _connectorId, parameterId, value, parameterModified))
                 return;
 
-            Connector connector = _connectorEditorFrame.GetConnector(_connectorId, true);
+            IConnector connector = _connectorEditorFrame.GetConnector(_connectorId, true);
             IParameter param = connector.HostParameterSet.GetParameter(parameterId);
 
             switch (param.Id)

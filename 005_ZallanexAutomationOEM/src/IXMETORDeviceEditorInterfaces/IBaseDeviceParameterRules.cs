@@ -1,0 +1,16 @@
+// Part of the maker's library Zallanex.Automation.OEM.IXMETORDeviceEditorInterfaces (absent from the first commit), written from its callers.
+namespace Zallanex.Automation.OEM.IXMETORDeviceEditorInterfaces
+{
+    /// <summary>Rules a parameter editor asks before and while a value is edited.</summary>
+    public interface IBaseDeviceParameterRules
+    {
+        /// <summary>True when the value may be stored.</summary>
+        bool CheckRules(long parameterId, string fieldName, object value);
+
+        bool IsEnabled(long parameterId, string fieldName);
+
+        void SaveValue(long parameterId, string fieldName, object value);
+
+        event ParameterModified parameterModified;
+    }
+}

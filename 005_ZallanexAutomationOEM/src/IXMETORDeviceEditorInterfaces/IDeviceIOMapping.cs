@@ -1,0 +1,11 @@
+// Part of the maker's library Zallanex.Automation.OEM.IXMETORDeviceEditorInterfaces (absent from the first commit), written from its callers.
+using _3S.CoDeSys.DeviceObject;
+
+namespace Zallanex.Automation.OEM.IXMETORDeviceEditorInterfaces
+{
+    /// <summary>Sets the I/O mapping of a module from its stored settings when the module is added or loaded.</summary>
+    public interface IDeviceIOMapping
+    {
+        void SetInitialState(IDeviceObject module, int connectorId);
+    }
+}

@@ -1,0 +1,11 @@
+// Part of the maker's library Zallanex.Automation.OEM.IXMETORDeviceEditorInterfaces (absent from the first commit), written from its callers.
+using _3S.CoDeSys.DeviceEditor;
+
+namespace Zallanex.Automation.OEM.IXMETORDeviceEditorInterfaces
+{
+    /// <summary>Rules of a connector (expansion module); the editor calls Initialize first.</summary>
+    public interface IExpansionParameterRules : IBaseDeviceParameterRules
+    {
+        void Initialize(IConnectorEditorFrame connectorEditorFrame, int connectorId);
+    }
+}

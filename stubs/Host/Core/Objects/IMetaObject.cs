@@ -1,0 +1,38 @@
+// Stand-in for the host's API: an object of a project with its place in the project tree.
+using System;
+
+namespace _3S.CoDeSys.Core.Objects
+{
+    public interface IMetaObjectStub
+    {
+        string Name { get; }
+
+        Guid ObjectGuid { get; }
+
+        Guid ParentObjectGuid { get; }
+
+        Guid[] SubObjectGuids { get; }
+
+        int ProjectHandle { get; }
+
+        Type ObjectType { get; }
+    }
+
+    public interface IMetaObject
+    {
+        IObject Object { get; }
+
+        string Name { get; }
+
+        Guid ObjectGuid { get; }
+
+        Guid ParentObjectGuid { get; }
+
+        Guid[] SubObjectGuids { get; }
+
+        int ProjectHandle { get; }
+
+        /// <summary>Position among the parent's children.</summary>
+        int Index { get; }
+    }
+}

@@ -1,0 +1,37 @@
+// Stand-in for the host's API: the object manager holds each project's objects as a tree of meta objects.
+using System;
+
+namespace _3S.CoDeSys.Core.Objects
+{
+    public interface IObjectManager
+    {
+        IMetaObject GetObjectToRead(int projectHandle, Guid objectGuid);
+
+        IMetaObject GetObjectToModify(int projectHandle, Guid objectGuid);
+
+        void SetObject(IMetaObject metaObject, bool bRefresh, object hint);
+
+        IMetaObjectStub GetMetaObjectStub(int projectHandle, Guid objectGuid);
+
+        bool ExistsObject(int projectHandle, Guid objectGuid);
+
+        Guid[] GetAllObjects(int projectHandle);
+
+        Guid[] GetAllObjects(int projectHandle, string name);
+
+        /// <summary>Adds an object under parentGuid (Guid.Empty: top level) at index (-1: last).</summary>
+        Guid AddObject(int projectHandle, Guid parentGuid, Guid objectGuid, IObject obj, string name, int index);
+
+        void RemoveObject(int projectHandle, Guid objectGuid);
+
+        void RenameObject(int projectHandle, Guid objectGuid, string name);
+
+        IStructuredView GetStructuredView(int projectHandle, Guid viewGuid);
+
+        event ObjectEventHandler ObjectAdded;
+
+        event ObjectModifiedEventHandler ObjectModified;
+
+        event ObjectRemovedEventHandler ObjectRemoved;
+    }
+}

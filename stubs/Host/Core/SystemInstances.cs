@@ -1,0 +1,18 @@
+// Stand-in for the host's API: static access to the host's services.
+using _3S.CoDeSys.Core.Objects;
+
+namespace _3S.CoDeSys.Core
+{
+    public static class SystemInstances
+    {
+        public static IObjectManager ObjectMgr
+        {
+            get { return StandIn.Services.ObjectManager; }
+        }
+
+        public static IEngine Engine
+        {
+            get { return StandIn.Services.Engine; }
+        }
+    }
+}

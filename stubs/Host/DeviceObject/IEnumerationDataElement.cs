@@ -1,0 +1,18 @@
+// Stand-in for the host's API: a data element whose value is one of a list of named values.
+namespace _3S.CoDeSys.DeviceObject
+{
+    public interface IEnumerationValue
+    {
+        string Identifier { get; }
+
+        string VisibleName { get; }
+    }
+
+    public interface IEnumerationDataElement : IDataElement
+    {
+        IEnumerationValue[] EnumerationValues { get; }
+
+        /// <summary>The value text stored when this enumeration value is chosen.</summary>
+        string GetValueForEnumeration(IEnumerationValue enumerationValue);
+    }
+}

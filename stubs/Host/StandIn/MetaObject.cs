@@ -1,0 +1,47 @@
+// Stand-in for the host's API: the object manager's record of one project object.
+using System;
+using System.Collections.Generic;
+using _3S.CoDeSys.Core.Objects;
+
+namespace _3S.CoDeSys.StandIn
+{
+    public class MetaObject : IMetaObject, IMetaObjectStub
+    {
+        internal readonly List<Guid> Children = new List<Guid>();
+
+        internal MetaObject(int projectHandle, Guid objectGuid, Guid parentGuid, IObject obj, string name)
+        {
+            ProjectHandle = projectHandle;
+            ObjectGuid = objectGuid;
+            ParentObjectGuid = parentGuid;
+            Object = obj;
+            Name = name;
+            obj.MetaObject = this;
+        }
+
+        public IObject Object { get; private set; }
+
+        public string Name { get; internal set; }
+
+        public Guid ObjectGuid { get; private set; }
+
+        public Guid ParentObjectGuid { get; private set; }
+
+        public Guid[] SubObjectGuids
+        {
+            get { return Children.ToArray(); }
+        }
+
+        public int ProjectHandle { get; private set; }
+
+        public int Index
+        {
+            get { return Services.ObjectManager.IndexOf(this); }
+        }
+
+        public Type ObjectType
+        {
+            get { return Object.GetType(); }
+        }
+    }
+}

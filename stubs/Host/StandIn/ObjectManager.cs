@@ -1,0 +1,147 @@
+// Stand-in for the host's API: a working in-memory object manager holding projects of meta objects
+// with parent and child guids.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using _3S.CoDeSys.Core.Objects;
+
+namespace _3S.CoDeSys.StandIn
+{
+    public class ObjectManager : IObjectManager
+    {
+        private readonly Dictionary<int, Dictionary<Guid, MetaObject>> _projects = new Dictionary<int, Dictionary<Guid, MetaObject>>();
+        private readonly Dictionary<int, List<Guid>> _topLevel = new Dictionary<int, List<Guid>>();
+        private int _nextHandle = 1;
+
+        public event ObjectEventHandler ObjectAdded;
+        public event ObjectModifiedEventHandler ObjectModified;
+        public event ObjectRemovedEventHandler ObjectRemoved;
+
+        /// <summary>Stand-in's own: a new empty project; returns its handle.</summary>
+        public int CreateProject()
+        {
+            int handle = _nextHandle++;
+            _projects[handle] = new Dictionary<Guid, MetaObject>();
+            _topLevel[handle] = new List<Guid>();
+            return handle;
+        }
+
+        /// <summary>Stand-in's own: forgets a closed project.</summary>
+        public void CloseProject(int projectHandle)
+        {
+            _projects.Remove(projectHandle);
+            _topLevel.Remove(projectHandle);
+        }
+
+        /// <summary>Stand-in's own: the top-level objects of a project, in order.</summary>
+        public Guid[] GetTopLevelObjects(int projectHandle)
+        {
+            return Project(projectHandle) == null ? new Guid[0] : _topLevel[projectHandle].ToArray();
+        }
+
+        public IMetaObject GetObjectToRead(int projectHandle, Guid objectGuid)
+        {
+            return Find(projectHandle, objectGuid);
+        }
+
+        public IMetaObject GetObjectToModify(int projectHandle, Guid objectGuid)
+        {
+            return Find(projectHandle, objectGuid);
+        }
+
+        public void SetObject(IMetaObject metaObject, bool bRefresh, object hint)
+        {
+            if (metaObject != null && ObjectModified != null)
+                ObjectModified(this, new ObjectModifiedEventArgs(metaObject.ProjectHandle, metaObject.ObjectGuid, hint));
+        }
+
+        public IMetaObjectStub GetMetaObjectStub(int projectHandle, Guid objectGuid)
+        {
+            return Find(projectHandle, objectGuid);
+        }
+
+        public bool ExistsObject(int projectHandle, Guid objectGuid)
+        {
+            return Find(projectHandle, objectGuid) != null;
+        }
+
+        public Guid[] GetAllObjects(int projectHandle)
+        {
+            var project = Project(projectHandle);
+            return project == null ? new Guid[0] : project.Keys.ToArray();
+        }
+
+        public Guid[] GetAllObjects(int projectHandle, string name)
+        {
+            var project = Project(projectHandle);
+            return project == null ? new Guid[0] : project.Values.Where(m => m.Name == name).Select(m => m.ObjectGuid).ToArray();
+        }
+
+        public Guid AddObject(int projectHandle, Guid parentGuid, Guid objectGuid, IObject obj, string name, int index)
+        {
+            var project = Project(projectHandle);
+            if (project == null)
+                throw new ArgumentException("No project with the handle " + projectHandle);
+            if (objectGuid == Guid.Empty)
+                objectGuid = Guid.NewGuid();
+            List<Guid> siblings = parentGuid == Guid.Empty ? _topLevel[projectHandle] : project[parentGuid].Children;
+            project.Add(objectGuid, new MetaObject(projectHandle, objectGuid, parentGuid, obj, name));
+            siblings.Insert(index < 0 || index > siblings.Count ? siblings.Count : index, objectGuid);
+            if (ObjectAdded != null)
+                ObjectAdded(this, new ObjectEventArgs(projectHandle, objectGuid));
+            return objectGuid;
+        }
+
+        public void RemoveObject(int projectHandle, Guid objectGuid)
+        {
+            MetaObject meta = Find(projectHandle, objectGuid);
+            if (meta == null)
+                return;
+            foreach (Guid child in meta.SubObjectGuids)
+                RemoveObject(projectHandle, child);
+            SiblingsOf(meta).Remove(objectGuid);
+            _projects[projectHandle].Remove(objectGuid);
+            if (ObjectRemoved != null)
+                ObjectRemoved(this, new ObjectRemovedEventArgs(meta));
+        }
+
+        public void RenameObject(int projectHandle, Guid objectGuid, string name)
+        {
+            MetaObject meta = Find(projectHandle, objectGuid);
+            if (meta == null)
+                return;
+            meta.Name = name;
+            SetObject(meta, true, null);
+        }
+
+        public IStructuredView GetStructuredView(int projectHandle, Guid viewGuid)
+        {
+            return new StructuredView(this, projectHandle);
+        }
+
+        internal int IndexOf(MetaObject meta)
+        {
+            return Project(meta.ProjectHandle) == null ? -1 : SiblingsOf(meta).IndexOf(meta.ObjectGuid);
+        }
+
+        private List<Guid> SiblingsOf(MetaObject meta)
+        {
+            return meta.ParentObjectGuid == Guid.Empty
+                ? _topLevel[meta.ProjectHandle]
+                : _projects[meta.ProjectHandle][meta.ParentObjectGuid].Children;
+        }
+
+        private MetaObject Find(int projectHandle, Guid objectGuid)
+        {
+            var project = Project(projectHandle);
+            MetaObject meta;
+            return project != null && project.TryGetValue(objectGuid, out meta) ? meta : null;
+        }
+
+        private Dictionary<Guid, MetaObject> Project(int projectHandle)
+        {
+            Dictionary<Guid, MetaObject> project;
+            return _projects.TryGetValue(projectHandle, out project) ? project : null;
+        }
+    }
+}

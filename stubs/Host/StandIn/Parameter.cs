@@ -1,0 +1,36 @@
+// Stand-in for the host's API: a parameter with its numeric id, section and channel type.
+using System.Globalization;
+using _3S.CoDeSys.DeviceObject;
+
+namespace _3S.CoDeSys.StandIn
+{
+    public class Parameter : DataElement, IParameter9
+    {
+        public Parameter(long id, string visibleName, string baseType)
+            : base(id.ToString(CultureInfo.InvariantCulture), visibleName, baseType)
+        {
+            Id = id;
+        }
+
+        public long Id { get; private set; }
+
+        public IParameterSection Section { get; set; }
+
+        public ChannelType ChannelType { get; set; }
+    }
+
+    public class ParameterSection : IParameterSection
+    {
+        public ParameterSection(string name, IParameterSection parent)
+        {
+            Name = name;
+            Section = parent;
+        }
+
+        public string Name { get; private set; }
+
+        public string Description { get; set; }
+
+        public IParameterSection Section { get; private set; }
+    }
+}

@@ -1,0 +1,154 @@
+// Stand-in for the host's API: reads the stand-in's own project file format (the host's real
+// project format is not to be had). The open-project call uses it; ProjectFileWriter writes it back.
+//
+// Format (plain XML):
+//   <Project>
+//     <Catalogue>                     installed device descriptions (for plugging and updating);
+//       <Device .../>                 same form as a device below, without child objects
+//     </Catalogue>
+//     <Device name="PLC" guid="{...}" type="4096" id="101A 0001" version="1.0.0.0" [moduleId="..."]
+//             deviceName="M258" [vendor="..."] [orderNumber="..."] [description="..."] [disable="true"]>
+//       <String table="localStrings" id="...">text</String>       string table of the description
+//       <CustomItem name="se:...">data</CustomItem>
+//       <Parameter .../>                                          the device's own parameter set
+//       <Connector id="1" interface="Zallanex.Mxxx.PCI" role="Parent|Child" [moduleType="0"]
+//                  [explicit="true"] [visibleName="..."]>
+//         <CustomItem .../>
+//         <Parameter id="1879048193" name="Slot" type="INT" [value="0"] [default="0"] [min="0"] [max="1"]
+//                    [access="readwrite|read|write|none"] [onlineAccess="..."] [channel="None|Input|Output"]
+//                    [section="Outer/Inner"] [unit="..."] [description="..."]>
+//           <Enum id="Off" name="Off" value="0"/>                  enumeration values
+//           <Element id="Bit0" name="..." type="BOOL" value="..." .../>  sub-elements, same attributes, nested
+//         </Parameter>
+//       </Connector>
+//       <Device .../>                  child devices (any element kind of Kinds nests the same way)
+//     </Device>
+//   </Project>
+// Ids may be decimal or hex with "0x". A missing value takes the default. Other object kinds
+// (applications, tasks, POUs, ...) are added by putting a reader into Kinds and a writer into
+// ProjectFileWriter.Kinds.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Xml.Linq;
+using _3S.CoDeSys.Core.Objects;
+using _3S.CoDeSys.DeviceObject;
+
+namespace _3S.CoDeSys.StandIn
+{
+    public static class ProjectFileReader
+    {
+        /// <summary>Element name → reader of the object it stands for; its child elements of these kinds become child objects.</summary>
+        public static readonly Dictionary<string, Func<XElement, IObject>> Kinds = new Dictionary<string, Func<XElement, IObject>>
+        {
+            { "Device", e => ReadDevice(e) },
+        };
+
+        public static void Read(string path, int projectHandle)
+        {
+            XElement root = XDocument.Load(path).Root;
+            foreach (XElement description in root.Elements("Catalogue").Elements("Device"))
+                Services.DeviceRepository.Install(description);
+            ReadChildren(root, projectHandle, Guid.Empty);
+        }
+
+        public static void ReadChildren(XElement element, int projectHandle, Guid parentGuid)
+        {
+            foreach (XElement child in element.Elements())
+            {
+                Func<XElement, IObject> read;
+                if (!Kinds.TryGetValue(child.Name.LocalName, out read))
+                    continue;
+                string guid = (string)child.Attribute("guid");
+                Guid objectGuid = Services.ObjectManager.AddObject(projectHandle, parentGuid,
+                    guid != null ? new Guid(guid) : Guid.NewGuid(), read(child), (string)child.Attribute("name") ?? child.Name.LocalName, -1);
+                ReadChildren(child, projectHandle, objectGuid);
+            }
+        }
+
+        public static Device ReadDevice(XElement e)
+        {
+            int type = (int)Number(e, "type", 0);
+            string moduleId = (string)e.Attribute("moduleId");
+            var identification = moduleId != null
+                ? new ModuleIdentification(type, (string)e.Attribute("id"), (string)e.Attribute("version"), moduleId)
+                : new DeviceIdentification(type, (string)e.Attribute("id"), (string)e.Attribute("version"));
+            var info = new DeviceInfo
+            {
+                Name = (string)e.Attribute("deviceName"),
+                Vendor = (string)e.Attribute("vendor"),
+                OrderNumber = (string)e.Attribute("orderNumber"),
+                Description = (string)e.Attribute("description"),
+            };
+            var device = new Device(identification, info) { Disable = (bool?)e.Attribute("disable") ?? false };
+            foreach (XElement s in e.Elements("String"))
+                device.StringTable.Add((string)s.Attribute("table"), (string)s.Attribute("id"), s.Value);
+            foreach (XElement c in e.Elements("CustomItem"))
+                device.CustomItems.Add(new CustomItem((string)c.Attribute("name"), c.Value));
+            foreach (XElement p in e.Elements("Parameter"))
+                device.DeviceParameterSet.Add(ReadParameter(p));
+            foreach (XElement c in e.Elements("Connector"))
+            {
+                Connector connector = device.AddConnector((int)Number(c, "id", 0), (string)c.Attribute("interface"),
+                    (string)c.Attribute("role") == "Parent" ? ConnectorRole.Parent : ConnectorRole.Child);
+                connector.ModuleType = (int)Number(c, "moduleType", 0);
+                connector.IsExplicit = (bool?)c.Attribute("explicit") ?? false;
+                connector.VisibleInterfaceName = (string)c.Attribute("visibleName") ?? connector.Interface;
+                foreach (XElement ci in c.Elements("CustomItem"))
+                    connector.CustomItems.Add(new CustomItem((string)ci.Attribute("name"), ci.Value));
+                foreach (XElement p in c.Elements("Parameter"))
+                    connector.HostParameterSet.Add(ReadParameter(p));
+            }
+            return device;
+        }
+
+        private static Parameter ReadParameter(XElement e)
+        {
+            var parameter = new Parameter(Number(e, "id", 0), (string)e.Attribute("name"), (string)e.Attribute("type"));
+            ReadElement(e, parameter);
+            string channel = (string)e.Attribute("channel");
+            parameter.ChannelType = channel == null ? ChannelType.None : (ChannelType)Enum.Parse(typeof(ChannelType), channel, true);
+            string section = (string)e.Attribute("section");
+            if (section != null)
+                foreach (string name in section.Split('/'))
+                    parameter.Section = new ParameterSection(name, parameter.Section);
+            return parameter;
+        }
+
+        private static void ReadElement(XElement e, DataElement element)
+        {
+            element.DefaultValue = (string)e.Attribute("default");
+            element.Value = (string)e.Attribute("value") ?? element.DefaultValue;
+            element.MinValue = (string)e.Attribute("min");
+            element.MaxValue = (string)e.Attribute("max");
+            element.Unit = (string)e.Attribute("unit");
+            element.Description = (string)e.Attribute("description");
+            element.OfflineAccess = Access((string)e.Attribute("access"));
+            element.OnlineAccess = Access((string)e.Attribute("onlineAccess") ?? (string)e.Attribute("access"));
+            foreach (XElement v in e.Elements("Enum"))
+                element.Enumeration.Add(new EnumerationValue((string)v.Attribute("id"), (string)v.Attribute("name"), (string)v.Attribute("value")));
+            foreach (XElement s in e.Elements("Element"))
+            {
+                var sub = new DataElement((string)s.Attribute("id"), (string)s.Attribute("name"), (string)s.Attribute("type"));
+                ReadElement(s, sub);
+                element.SubElements.Add(sub);
+            }
+        }
+
+        private static AccessRight Access(string text)
+        {
+            return text == null ? AccessRight.ReadWrite : (AccessRight)Enum.Parse(typeof(AccessRight), text, true);
+        }
+
+        internal static long Number(XElement e, string attribute, long fallback)
+        {
+            string text = (string)e.Attribute(attribute);
+            if (text == null)
+                return fallback;
+            return text.StartsWith("0x", StringComparison.OrdinalIgnoreCase)
+                ? long.Parse(text.Substring(2), NumberStyles.HexNumber, CultureInfo.InvariantCulture)
+                : long.Parse(text, CultureInfo.InvariantCulture);
+        }
+    }
+}

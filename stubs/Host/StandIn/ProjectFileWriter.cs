@@ -1,0 +1,103 @@
+// Stand-in for the host's API: writes a project back in the stand-in's own XML format (described
+// at the top of ProjectFileReader.cs).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+using _3S.CoDeSys.Core.Objects;
+using _3S.CoDeSys.DeviceObject;
+
+namespace _3S.CoDeSys.StandIn
+{
+    public static class ProjectFileWriter
+    {
+        /// <summary>Object type → writer of its element (without child objects, which are added after).</summary>
+        public static readonly List<KeyValuePair<Type, Func<IObject, XElement>>> Kinds = new List<KeyValuePair<Type, Func<IObject, XElement>>>
+        {
+            new KeyValuePair<Type, Func<IObject, XElement>>(typeof(Device), o => WriteDevice((Device)o)),
+        };
+
+        public static void Write(int projectHandle, string path)
+        {
+            var root = new XElement("Project");
+            if (Services.DeviceRepository.Descriptions.Any())
+                root.Add(new XElement("Catalogue", Services.DeviceRepository.Descriptions));
+            foreach (Guid guid in Services.ObjectManager.GetTopLevelObjects(projectHandle))
+                WriteObject(root, projectHandle, guid);
+            new XDocument(root).Save(path);
+        }
+
+        private static void WriteObject(XElement parent, int projectHandle, Guid guid)
+        {
+            IMetaObject meta = Services.ObjectManager.GetObjectToRead(projectHandle, guid);
+            var writer = Kinds.FirstOrDefault(k => k.Key.IsInstanceOfType(meta.Object)).Value;
+            if (writer == null)
+                return;
+            XElement element = writer(meta.Object);
+            element.AddFirst(new XAttribute("guid", guid.ToString("B")));
+            element.AddFirst(new XAttribute("name", meta.Name));
+            foreach (Guid child in meta.SubObjectGuids)
+                WriteObject(element, projectHandle, child);
+            parent.Add(element);
+        }
+
+        public static XElement WriteDevice(Device device)
+        {
+            var id = device.DeviceIdentification;
+            var e = new XElement("Device",
+                new XAttribute("type", id.Type), new XAttribute("id", id.Id ?? ""), Optional("version", id.Version),
+                Optional("moduleId", id is ModuleIdentification ? ((ModuleIdentification)id).ModuleId : null),
+                Optional("deviceName", device.DeviceInfo.Name), Optional("vendor", device.DeviceInfo.Vendor),
+                Optional("orderNumber", device.DeviceInfo.OrderNumber), Optional("description", device.DeviceInfo.Description),
+                device.Disable ? new XAttribute("disable", "true") : null);
+            foreach (var entry in device.StringTable.Entries)
+            {
+                string[] key = entry.Key.Split('\n');
+                e.Add(new XElement("String", new XAttribute("table", key[0]), new XAttribute("id", key[1]), entry.Value));
+            }
+            e.Add(device.CustomItems.Select(c => new XElement("CustomItem", new XAttribute("name", c.Name), c.Data)));
+            e.Add(device.DeviceParameterSet.Cast<Parameter>().Select(WriteParameter));
+            foreach (Connector c in device.Connectors)
+                e.Add(new XElement("Connector",
+                    new XAttribute("id", c.ConnectorId), new XAttribute("interface", c.Interface), new XAttribute("role", c.ConnectorRole),
+                    c.ModuleType != 0 ? new XAttribute("moduleType", c.ModuleType) : null,
+                    c.IsExplicit ? new XAttribute("explicit", "true") : null,
+                    c.VisibleInterfaceName != c.Interface ? new XAttribute("visibleName", c.VisibleInterfaceName) : null,
+                    c.CustomItems.Select(ci => new XElement("CustomItem", new XAttribute("name", ci.Name), ci.Data)),
+                    c.HostParameterSet.Cast<Parameter>().Select(WriteParameter)));
+            return e;
+        }
+
+        private static XElement WriteParameter(Parameter p)
+        {
+            XElement e = WriteElement("Parameter", p);
+            e.AddFirst(new XAttribute("id", p.Id));
+            if (p.ChannelType != ChannelType.None)
+                e.Add(new XAttribute("channel", p.ChannelType));
+            var sections = new List<string>();
+            for (IParameterSection s = p.Section; s != null; s = s.Section)
+                sections.Insert(0, s.Name);
+            if (sections.Count > 0)
+                e.Add(new XAttribute("section", string.Join("/", sections)));
+            return e;
+        }
+
+        private static XElement WriteElement(string name, DataElement d)
+        {
+            return new XElement(name,
+                name == "Element" ? new XAttribute("id", d.Identifier) : null,
+                Optional("name", d.VisibleName), Optional("type", d.BaseType), Optional("value", d.Value),
+                Optional("default", d.DefaultValue), Optional("min", d.MinValue), Optional("max", d.MaxValue),
+                Optional("unit", d.Unit), Optional("description", d.Description),
+                d.OfflineAccess != AccessRight.ReadWrite ? new XAttribute("access", d.OfflineAccess) : null,
+                d.OnlineAccess != d.OfflineAccess ? new XAttribute("onlineAccess", d.OnlineAccess) : null,
+                d.Enumeration.Select(v => new XElement("Enum", new XAttribute("id", v.Identifier ?? ""), Optional("name", v.VisibleName), Optional("value", v.Value))),
+                d.SubElements.Select(s => WriteElement("Element", s)));
+        }
+
+        private static XAttribute Optional(string name, string value)
+        {
+            return value == null ? null : new XAttribute(name, value);
+        }
+    }
+}

@@ -1,0 +1,27 @@
+// Stand-in for the host's API: the stand-in's own registry of the host's service instances.
+using _3S.CoDeSys.Core;
+using _3S.CoDeSys.Core.Components;
+using _3S.CoDeSys.Core.Objects;
+using _3S.CoDeSys.DeviceObject;
+
+namespace _3S.CoDeSys.StandIn
+{
+    public static class Services
+    {
+        public static readonly ObjectManager ObjectManager = new ObjectManager();
+
+        public static readonly DeviceManager DeviceManager = new DeviceManager();
+
+        public static readonly DeviceRepository DeviceRepository = new DeviceRepository();
+
+        public static readonly Engine Engine = new Engine();
+
+        internal static void Register(InstanceFactory factory)
+        {
+            factory.RegisterSystemInstance(typeof(IObjectManager), () => ObjectManager);
+            factory.RegisterSystemInstance(typeof(IDeviceManager), () => DeviceManager);
+            factory.RegisterSystemInstance(typeof(IDeviceRepository), () => DeviceRepository);
+            factory.RegisterSystemInstance(typeof(IEngine), () => Engine);
+        }
+    }
+}
