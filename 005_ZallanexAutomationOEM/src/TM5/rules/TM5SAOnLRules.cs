@@ -71,10 +71,10 @@ namespace Zallanex.Automation.OEM.TM5.rules
             IParameter parameter = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(parameterId);
             switch (parameter.Id)
             {
-                case TM5SAOnLConstants.ChannelType0_Id:
-                case TM5SAOnLConstants.ChannelType1_Id:
-                case TM5SAOnLConstants.ChannelType2_Id:
-                case TM5SAOnLConstants.ChannelType3_Id:
+                case TM5SAOnLConstants.Channel00TypeId:
+                case TM5SAOnLConstants.Channel01TypeId:
+                case TM5SAOnLConstants.Channel02TypeId:
+                case TM5SAOnLConstants.Channel03TypeId:
                     if (!(value is IFixedChoiceData fixedChoiceData_))
                         return;
 
@@ -100,10 +100,10 @@ namespace Zallanex.Automation.OEM.TM5.rules
         {
             switch (channelTypeEnum)
             {
-                case TM5SAOnLConstants.ChannelType.Off:
+                case TM5SAOnLConstants.EnumChannelType10V:
                     return 0x0000;
 
-                case TM5SAOnLConstants.ChannelType._0_a_20mA:
+                case TM5SAOnLConstants.EnumChannelType20mA:
                     return 0x0001;
 
                 default:
@@ -116,29 +116,29 @@ namespace Zallanex.Automation.OEM.TM5.rules
         {
             switch (parameterID)
             {
-                case TM5SAOnLConstants.ChannelType0_Id:
-                    configID = TM5SAOnLConstants.ExpConfigArea_Id;
+                case TM5SAOnLConstants.Channel00TypeId:
+                    configID = TM5SAOnLConstants.ConfigOutput00Id;
                     byteBegin = 0;
                     byteEnd = 0;
                     valueWrite = GetChannelTypeValue(value);
                     break;
 
-                case TM5SAOnLConstants.ChannelType1_Id:
-                    configID = TM5SAOnLConstants.ExpConfigArea_Id;
+                case TM5SAOnLConstants.Channel01TypeId:
+                    configID = TM5SAOnLConstants.ConfigOutput00Id;
                     byteBegin = 1;
                     byteEnd = 1;
                     valueWrite = GetChannelTypeValue(value);
                     break;
 
-                case TM5SAOnLConstants.ChannelType2_Id:
-                    configID = TM5SAOnLConstants.ExpConfigArea_Id;
+                case TM5SAOnLConstants.Channel02TypeId:
+                    configID = TM5SAOnLConstants.ConfigOutput00Id;
                     byteBegin = 2;
                     byteEnd = 2;
                     valueWrite = GetChannelTypeValue(value);
                     break;
 
-                case TM5SAOnLConstants.ChannelType3_Id:
-                    configID = TM5SAOnLConstants.ExpConfigArea_Id;
+                case TM5SAOnLConstants.Channel03TypeId:
+                    configID = TM5SAOnLConstants.ConfigOutput00Id;
                     byteBegin = 3;
                     byteEnd = 3;
                     valueWrite = GetChannelTypeValue(value);

@@ -36,7 +36,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
 
             switch (parameter.Id)
             {
-                case TM5SE1SC10005Constants.SSIBitLength.Id:
+                case TM5SE1SC10005Constants.TotalSsiBitLengthId:
                     {
                         // A value that does not parse leaves current at 0, so the result rests on
                         // whether 0 passes the range check.
@@ -44,21 +44,21 @@ namespace Zallanex.Automation.OEM.TM5.rules
                         if (!TM5SE1SC10005Constants.SsiBitLength.IsValid(current))
                             return false;
 
-                        IParameter dataLength = _connectorEditorFrame.GetConnector(_connectorId, false).HostParameterSet.GetParameter(TM5SE1SC10005Constants.SSIDataLength.Id);
+                        IParameter dataLength = _connectorEditorFrame.GetConnector(_connectorId, false).HostParameterSet.GetParameter(TM5SE1SC10005Constants.ValidSsiBitLengthId);
                         Int64.TryParse(dataLength.Value, out long dataLengthValue);
                         // The data length may never exceed the bit length, so a new bit length
                         // below the stored data length is refused.
                         return dataLengthValue <= current;
                     }
 
-                case TM5SE1SC10005Constants.SSIDataLength.Id:
+                case TM5SE1SC10005Constants.ValidSsiBitLengthId:
                     {
                         Int64.TryParse(value.ToString(), out long current);
                         // The data length is checked against the same limits as the bit length.
                         if (!TM5SE1SC10005Constants.SsiBitLength.IsValid(current))
                             return false;
 
-                        IParameter bitLength = _connectorEditorFrame.GetConnector(_connectorId, false).HostParameterSet.GetParameter(TM5SE1SC10005Constants.SSIBitLength.Id);
+                        IParameter bitLength = _connectorEditorFrame.GetConnector(_connectorId, false).HostParameterSet.GetParameter(TM5SE1SC10005Constants.TotalSsiBitLengthId);
                         Int64.TryParse(bitLength.Value, out long bitLengthValue);
                         // Mirror of the bit length rule: the stored bit length caps the new data
                         // length.
@@ -92,25 +92,25 @@ namespace Zallanex.Automation.OEM.TM5.rules
             {
                 // These three choices each feed one term of the advanced configuration word, so
                 // after storing the new value the whole word is recomputed.
-                case TM5SE1SC10005Constants.SSIBaudrate.Id:
-                case TM5SE1SC10005Constants.SSIDataFormat.Id:
-                case TM5SE1SC10005Constants.SSIMonoflop.Id:
+                case TM5SE1SC10005Constants.ClockRateId:
+                case TM5SE1SC10005Constants.DataFormatId:
+                case TM5SE1SC10005Constants.MonoflopCheckId:
                     if (!(value is IFixedChoiceData fixedChoiceData_))
                         return;
 
                     parameter.Value = fixedChoiceData_.Value;
-                    WriteConfig(TM5SE1SC10005Constants.SSIConfigAdvanced.Id, this.CalculateConfigAdvanced().ToString());
+                    WriteConfig(TM5SE1SC10005Constants.ConfigOutput00Id, this.CalculateConfigAdvanced().ToString());
                     break;
 
                 // Length changes also reach the advanced word, because both lengths are packed
                 // into it.
-                case TM5SE1SC10005Constants.SSIBitLength.Id:
-                case TM5SE1SC10005Constants.SSIDataLength.Id:
+                case TM5SE1SC10005Constants.TotalSsiBitLengthId:
+                case TM5SE1SC10005Constants.ValidSsiBitLengthId:
                     if (!(value is Range32CellTreeTableViewCellData rangeData))
                         return;
 
                     parameter.Value = rangeData.Value;
-                    WriteConfig(TM5SE1SC10005Constants.SSIConfigAdvanced.Id, this.CalculateConfigAdvanced().ToString());
+                    WriteConfig(TM5SE1SC10005Constants.ConfigOutput00Id, this.CalculateConfigAdvanced().ToString());
                     break;
             }
         }
@@ -136,21 +136,21 @@ namespace Zallanex.Automation.OEM.TM5.rules
         {
             long ret = 0;
 
-            IParameter param = this._connectorEditorFrame.GetConnector(this._connectorId, true).HostParameterSet.GetParameter(TM5SE1SC10005Constants.SSIBaudrate.Id);
+            IParameter param = this._connectorEditorFrame.GetConnector(this._connectorId, true).HostParameterSet.GetParameter(TM5SE1SC10005Constants.ClockRateId);
             ret += TM5SE1SC10005Constants.Data.Baudrate[param.Value];
 
-            param = this._connectorEditorFrame.GetConnector(this._connectorId, true).HostParameterSet.GetParameter(TM5SE1SC10005Constants.SSIDataFormat.Id);
+            param = this._connectorEditorFrame.GetConnector(this._connectorId, true).HostParameterSet.GetParameter(TM5SE1SC10005Constants.DataFormatId);
             ret += TM5SE1SC10005Constants.Data.DataFormat[param.Value];
 
-            param = this._connectorEditorFrame.GetConnector(this._connectorId, true).HostParameterSet.GetParameter(TM5SE1SC10005Constants.SSIMonoflop.Id);
+            param = this._connectorEditorFrame.GetConnector(this._connectorId, true).HostParameterSet.GetParameter(TM5SE1SC10005Constants.MonoflopCheckId);
             ret += TM5SE1SC10005Constants.Data.MonoflopSSI[param.Value];
 
-            param = this._connectorEditorFrame.GetConnector(this._connectorId, true).HostParameterSet.GetParameter(TM5SE1SC10005Constants.SSIBitLength.Id);
+            param = this._connectorEditorFrame.GetConnector(this._connectorId, true).HostParameterSet.GetParameter(TM5SE1SC10005Constants.TotalSsiBitLengthId);
             // Int64.Parse throws when the stored text is not a number, unlike the TryParse calls
             // in CheckRules.
             ret += Int64.Parse(param.Value) << 8;
 
-            param = this._connectorEditorFrame.GetConnector(this._connectorId, true).HostParameterSet.GetParameter(TM5SE1SC10005Constants.SSIDataLength.Id);
+            param = this._connectorEditorFrame.GetConnector(this._connectorId, true).HostParameterSet.GetParameter(TM5SE1SC10005Constants.ValidSsiBitLengthId);
             ret += Int64.Parse(param.Value);
 
             return ret;

@@ -28,7 +28,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
             {
                 if (this.functionModelInfos == null)
                 {
-                    IParameter functionModelParam = this._connectorEditorFrame.GetConnector(this._connectorId, false).HostParameterSet.GetParameter(TM5SEnIC0nConstants.FunctionModel_Id);
+                    IParameter functionModelParam = this._connectorEditorFrame.GetConnector(this._connectorId, false).HostParameterSet.GetParameter(Constants.FunctionModelId);
                     // The indexer throws or fails when the stored model value has no table entry.
                     this.functionModelInfos = TM5SEnIC0nConstants.FunctionModel[functionModelParam.Value];
                 }
@@ -57,8 +57,8 @@ namespace Zallanex.Automation.OEM.TM5.rules
 
             switch (parameter.Id)
             {
-                case TM5SEnIC0nConstants.CfO_RefOvf_Id:
-                case TM5SEnIC0nConstants.CfO_EdgeDetect_Id:
+                case TM5SEnIC0nConstants.PresetValue0Id:
+                case TM5SEnIC0nConstants.PresetValue1Id:
                     Int64.TryParse(value.ToString(), out long current);
                     // Both outputs must stay inside the Min..Max range of the current function
                     // model, inclusive at both ends.
@@ -89,28 +89,28 @@ namespace Zallanex.Automation.OEM.TM5.rules
                 // A new function model changes the output type, so the two mapped outputs are
                 // retyped first and then reset to defaults, because their old values may lie
                 // outside the new range.
-                if (parameter.Id == TM5SEnIC0nConstants.FunctionModel_Id)
+                if (parameter.Id == Constants.FunctionModelId)
                 {
                     this.FunctionModelInfos = TM5SEnIC0nConstants.FunctionModel[parameter.Value];
 
-                    this.AdaptOutput($"std:{this.FunctionModelInfos.Type}", TM5SEnIC0nConstants.RefOvf_ConfigOutput.Id, TM5SEnIC0nConstants.EdgeDetect_ConfigOutput.Id);
-                    this.ResetToDefaultValues(TM5SEnIC0nConstants.CfO_RefOvf_Id, TM5SEnIC0nConstants.CfO_EdgeDetect_Id);
+                    this.AdaptOutput($"std:{this.FunctionModelInfos.Type}", TM5SEnIC0nConstants.Encoder00Id, TM5SEnIC0nConstants.Encoder01Id);
+                    this.ResetToDefaultValues(TM5SEnIC0nConstants.PresetValue0Id, TM5SEnIC0nConstants.PresetValue1Id);
                 }
                 return;
             }
 
             switch (parameter.Id)
             {
-                case TM5SEnIC0nConstants.CfO_RefOvf_Id:
-                case TM5SEnIC0nConstants.CfO_EdgeDetect_Id:
+                case TM5SEnIC0nConstants.PresetValue0Id:
+                case TM5SEnIC0nConstants.PresetValue1Id:
                     // No type check here: a value of another type makes rangeData null and the
                     // next line throws.
                     Range32CellTreeTableViewCellData rangeData = value as Range32CellTreeTableViewCellData;
                     parameter.Value = rangeData.Value;
                     return;
 
-                case TM5SEnIC0nConstants.RefEnableSwitch1_Id:
-                case TM5SEnIC0nConstants.RefEnableSwitch2_Id:
+                case TM5SEnIC0nConstants.ReferenceEnableSwitch0Id:
+                case TM5SEnIC0nConstants.ReferenceEnableSwitch1Id:
                     if (!(value is IFixedChoiceData fixedChoiceData))
                         return;
 
@@ -118,12 +118,12 @@ namespace Zallanex.Automation.OEM.TM5.rules
 
                     IDeviceObject deviceObject = this._connectorEditorFrame.GetConnector(this._connectorId, false).GetDeviceObject();
                     var config = new TM5SEnIC0nConstants.ReferenceEnableSwitch.Config(parameter.Id, deviceObject.DeviceInfo.Name);
-                    // Off clears both configuration words; OnOn writes the value only to the first
-                    // and clears the second; EnFbC writes it to both. Any other value leaves both
+                    // Off clears both configuration words; Low writes the value only to the first
+                    // and clears the second; High writes it to both. Any other value leaves both
                     // words unchanged.
                     switch (parameter.Value)
                     {
-                        case TM5SEnIC0nConstants.RefEnableSwitch.Off:
+                        case TM5SEnIC0nConstants.ReferenceEnableSwitch.Off:
                             {
                                 var config1 = config.Config1;
                                 ushort val = 0;
@@ -134,14 +134,14 @@ namespace Zallanex.Automation.OEM.TM5.rules
                             }
                             break;
 
-                        case TM5SEnIC0nConstants.RefEnableSwitch.OnOn:
+                        case TM5SEnIC0nConstants.ReferenceEnableSwitch.Low:
                             this.WriteConfig(config.Config1, config.Val.ToString());
                             long config2_1 = config.Config2;
                             ushort config2Val_1 = 0;
                             this.WriteConfig(config2_1, config2Val_1.ToString());
                             break;
 
-                        case TM5SEnIC0nConstants.RefEnableSwitch.EnFbC:
+                        case TM5SEnIC0nConstants.ReferenceEnableSwitch.High:
                             this.WriteConfig(config.Config1, config.Val.ToString());
                             this.WriteConfig(config.Config2, config.Val.ToString());
                             break;
@@ -149,8 +149,8 @@ namespace Zallanex.Automation.OEM.TM5.rules
 
                     return;
 
-                case TM5SEnIC0nConstants.RefPulsEdge1_Id:
-                case TM5SEnIC0nConstants.RefPulsEdge2_Id:
+                case TM5SEnIC0nConstants.ReferencePulse0Id:
+                case TM5SEnIC0nConstants.ReferencePulse1Id:
                     if (!(value is IFixedChoiceData fixedChoiceData1))
                         return;
 
@@ -160,7 +160,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
                     // words hold sums over both channels; a change on one channel rewrites both
                     // words.
                     this.CalculateCfO_EdgeDetect(out string cfoRising, out string cfoFalling, 
-                        TM5SEnIC0nConstants.RefPulsEdge1_Id, TM5SEnIC0nConstants.RefPulsEdge2_Id);
+                        TM5SEnIC0nConstants.ReferencePulse0Id, TM5SEnIC0nConstants.ReferencePulse1Id);
                     this.WriteConfig(50663432, cfoFalling);
                     this.WriteConfig(50663434, cfoRising);
 
@@ -272,8 +272,8 @@ namespace Zallanex.Automation.OEM.TM5.rules
 
             switch (parameterId)
             {
-                case TM5SEnIC0nConstants.CfO_RefOvf_Id:
-                case TM5SEnIC0nConstants.CfO_EdgeDetect_Id:
+                case TM5SEnIC0nConstants.PresetValue0Id:
+                case TM5SEnIC0nConstants.PresetValue1Id:
                     completeWindowsBit = $"{this.FunctionModelInfos.Type}({this.FunctionModelInfos.Min.ToString()}...{this.FunctionModelInfos.Max.ToString()})";
                     return completeWindowsBit;
             }
