@@ -15,7 +15,11 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
 
         public int CompareTo(object obj)
         {
-            return _stName.CompareTo(((BustTaskItemZallanex)obj)._stName);
+            // The placeholder entry compares equal to everything so sorting doesn't move it.
+            if (_stName == "<unspecified>" || obj.ToString() == "<unspecified>")
+                return 0;
+            else
+                return _stName.CompareTo(obj.ToString());
         }
 
         public override string ToString()

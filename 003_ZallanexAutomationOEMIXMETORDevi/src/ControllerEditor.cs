@@ -8,7 +8,7 @@
 using System;
 using System.Windows.Forms;
 using _3S.CoDeSys.Core.Components;
-using _3S.CoDeSys.Core.Object;
+using _3S.CoDeSys.Core.Objects;
 using _3S.CoDeSys.DeviceEditor;
 using _3S.CoDeSys.DeviceObject;
 

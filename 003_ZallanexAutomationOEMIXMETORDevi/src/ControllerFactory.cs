@@ -2,11 +2,7 @@ using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.Core.Device;
 using _3S.CoDeSys.DeviceEditor;
 using _3S.CoDeSys.DeviceObject;
-using Zallanex.Automation.OEM.MxxxCommonObject.DeviceObject;
 using Zallanex.Automation.OEM.MxxxCore;
-// for files in MxxxCore project
-using Zallanex.Automation.OEM.MxxxCore.DeviceEditorImplementations;
-using Zallanex.Automation.OEM.MxxxCore.ZallanexInstances;
 
 namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
 {

@@ -610,12 +610,12 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
             if (bHasProgrammableTag)
             {
                 // Programmable channel
-                current.NodeType = ParamTreeTableNode.IconNodeType.InputOutputChannel;
+                current.NodeType = ParamTreeTableNode.IconNodeType.ChildProgrammable;
 
             }
             else
             {
-                current.NodeType = ParamTreeTableNode.IconNodeType.InputChannel;
+                current.NodeType = ParamTreeTableNode.IconNodeType.Child;
             }
 
             current.Type = ide.GetTypeString();
