@@ -20,7 +20,6 @@ using _3S.CoDeSys.Core.Printing;
 using _3S.CoDeSys.Controls;
 using _3S.CoDeSys.Controls.Controls;
 using _3S.CoDeSys.Controls.Collections;
-using _3S.CoDeSys.Online;
 using _3S.CoDeSys.OnlineUI;
 using _3S.CoDeSys.DeviceObject;
 using _3S.CoDeSys.DeviceEditor;

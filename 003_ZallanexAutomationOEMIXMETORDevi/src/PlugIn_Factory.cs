@@ -3,10 +3,8 @@ using System;
 using _3S.CoDeSys.Controls.Controls;
 using _3S.CoDeSys.Core;
 using _3S.CoDeSys.Core.Components;
-using _3S.CoDeSys.Core.Plugin;
 using _3S.CoDeSys.DeviceEditor;
 using _3S.CoDeSys.DeviceObject;
-using _3S.CoDeSys.LogicObject;
 using Zallanex.Automation.OEM.IXMETORDeviceEditorInterfaces;
 
 namespace Zallanex.Automation.OEM.IXMETORDeviceEditor

@@ -1,3 +1,4 @@
+// Part of the maker's library MxxxCommon (absent from the first commit), written from its callers.
 using System.Drawing;
 using System.Windows.Forms;
 

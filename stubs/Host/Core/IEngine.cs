@@ -4,5 +4,7 @@ namespace _3S.CoDeSys.Core
     public interface IEngine
     {
         IProjectManager Projects { get; }
+
+        IMessageService MessageService { get; }
     }
 }

@@ -14,5 +14,20 @@ namespace _3S.CoDeSys.Core
         {
             get { return StandIn.Services.Engine; }
         }
+
+        public static TargetSettings.ITargetSettingsManager TargetSettingsMgr
+        {
+            get { return StandIn.Services.TargetSettingsManager; }
+        }
+
+        public static Online.IOnlineManager OnlineMgr
+        {
+            get { return StandIn.Services.OnlineManager; }
+        }
+
+        public static LanguageModel.ILanguageModelManager LanguageModelMgr
+        {
+            get { return StandIn.Services.LanguageModelManager; }
+        }
     }
 }

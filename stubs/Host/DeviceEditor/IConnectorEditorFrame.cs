@@ -7,5 +7,8 @@ namespace _3S.CoDeSys.DeviceEditor
 
         /// <summary>forWrite: the connector is changed by the caller.</summary>
         _3S.CoDeSys.DeviceObject.IConnector GetConnector(int connectorId, bool forWrite);
+
+        /// <summary>A parameter of the device changed outside the editor's pages.</summary>
+        event System.EventHandler<ParameterChangedEventArgs> ParameterChanged;
     }
 }

@@ -46,6 +46,9 @@ namespace _3S.CoDeSys.DeviceObject
 
         AccessRight GetAccessRight(bool online);
 
+        /// <summary>The free-form items of the description ("se:Programmable", ...).</summary>
+        ICustomItemList CustomItems { get; }
+
         /// <summary>The type as text, "TYPE(min..max)" when it has bounds.</summary>
         string GetTypeString();
     }

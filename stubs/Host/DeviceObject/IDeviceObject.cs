@@ -21,6 +21,7 @@ namespace _3S.CoDeSys.DeviceObject
 
     public interface IDeviceObject2 : IDeviceObject
     {
+        IDriverInfo DriverInfo { get; }
     }
 
     public interface IDeviceObject3 : IDeviceObject2

@@ -14,5 +14,8 @@ namespace _3S.CoDeSys.DeviceObject
 
         /// <summary>The value text stored when this enumeration value is chosen.</summary>
         string GetValueForEnumeration(IEnumerationValue enumerationValue);
+
+        /// <summary>The index of the current value in EnumerationValues; -1 when it is none of them.</summary>
+        int GetValueEnumerationIndex();
     }
 }

@@ -8,6 +8,12 @@ namespace _3S.CoDeSys.DeviceObject
         Output
     }
 
+    public enum DiagType
+    {
+        None,
+        Diagnostic
+    }
+
     public interface IParameterSection
     {
         string Name { get; }
@@ -24,10 +30,15 @@ namespace _3S.CoDeSys.DeviceObject
         IParameterSection Section { get; }
 
         ChannelType ChannelType { get; }
+
+        /// <summary>The sub-element with this identifier, or null.</summary>
+        IDataElement this[string identifier] { get; }
     }
 
     public interface IParameter2 : IParameter
     {
+        /// <summary>Whether the parameter reports a diagnosis rather than a setting.</summary>
+        DiagType DiagType { get; }
     }
 
     public interface IParameter9 : IParameter2

@@ -68,6 +68,18 @@ namespace _3S.CoDeSys.StandIn
             get { return Enumeration.FirstOrDefault(e => e.Value == Value); }
         }
 
+        public int GetValueEnumerationIndex()
+        {
+            return Enumeration.FindIndex(e => e.Value == Value);
+        }
+
+        public CustomItemList CustomItems { get; private set; } = new CustomItemList();
+
+        ICustomItemList IDataElement.CustomItems
+        {
+            get { return CustomItems; }
+        }
+
         public string GetValueForEnumeration(IEnumerationValue enumerationValue)
         {
             return ((EnumerationValue)enumerationValue).Value;
@@ -98,6 +110,8 @@ namespace _3S.CoDeSys.StandIn
         {
             var copy = (DataElement)MemberwiseClone();
             copy.Enumeration = new List<EnumerationValue>(Enumeration);
+            copy.CustomItems = new CustomItemList();
+            copy.CustomItems.AddRange(CustomItems);
             copy.SubElements = new DataElementCollection();
             copy.SubElements.AddRange(SubElements.Select(s => s.Clone()));
             return copy;

@@ -17,6 +17,13 @@ namespace _3S.CoDeSys.StandIn
 
         public IMetaObject MetaObject { get; set; }
 
+        public DriverInfo DriverInfo { get; } = new DriverInfo();
+
+        IDriverInfo IDeviceObject2.DriverInfo
+        {
+            get { return DriverInfo; }
+        }
+
         public IDeviceIdentification DeviceIdentification { get; set; }
 
         public IDeviceInfo DeviceInfo { get; private set; }

@@ -11,5 +11,7 @@ namespace _3S.CoDeSys.StandIn
         {
             get { return _projects; }
         }
+
+        public IMessageService MessageService { get; } = new MessageService();
     }
 }

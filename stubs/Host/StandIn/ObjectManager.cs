@@ -11,6 +11,7 @@ namespace _3S.CoDeSys.StandIn
     {
         private readonly Dictionary<int, Dictionary<Guid, MetaObject>> _projects = new Dictionary<int, Dictionary<Guid, MetaObject>>();
         private readonly Dictionary<int, List<Guid>> _topLevel = new Dictionary<int, List<Guid>>();
+        private readonly Dictionary<int, UndoManager> _undoManagers = new Dictionary<int, UndoManager>();
         private int _nextHandle = 1;
 
         public event ObjectEventHandler ObjectAdded;
@@ -112,6 +113,14 @@ namespace _3S.CoDeSys.StandIn
                 return;
             meta.Name = name;
             SetObject(meta, true, null);
+        }
+
+        public IUndoManager GetUndoManager(int projectHandle)
+        {
+            UndoManager undoManager;
+            if (!_undoManagers.TryGetValue(projectHandle, out undoManager))
+                _undoManagers[projectHandle] = undoManager = new UndoManager();
+            return undoManager;
         }
 
         public IStructuredView GetStructuredView(int projectHandle, Guid viewGuid)

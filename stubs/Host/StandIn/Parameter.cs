@@ -17,6 +17,13 @@ namespace _3S.CoDeSys.StandIn
         public IParameterSection Section { get; set; }
 
         public ChannelType ChannelType { get; set; }
+
+        public DiagType DiagType { get; set; }
+
+        public IDataElement this[string identifier]
+        {
+            get { return SubElements[identifier]; }
+        }
     }
 
     public class ParameterSection : IParameterSection

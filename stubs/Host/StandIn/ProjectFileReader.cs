@@ -109,6 +109,7 @@ namespace _3S.CoDeSys.StandIn
             ReadElement(e, parameter);
             string channel = (string)e.Attribute("channel");
             parameter.ChannelType = channel == null ? ChannelType.None : (ChannelType)Enum.Parse(typeof(ChannelType), channel, true);
+            parameter.DiagType = (bool?)e.Attribute("diag") == true ? DiagType.Diagnostic : DiagType.None;
             string section = (string)e.Attribute("section");
             if (section != null)
                 foreach (string name in section.Split('/'))
@@ -126,6 +127,8 @@ namespace _3S.CoDeSys.StandIn
             element.Description = (string)e.Attribute("description");
             element.OfflineAccess = Access((string)e.Attribute("access"));
             element.OnlineAccess = Access((string)e.Attribute("onlineAccess") ?? (string)e.Attribute("access"));
+            foreach (XElement c in e.Elements("CustomItem"))
+                element.CustomItems.Add(new CustomItem((string)c.Attribute("name"), c.Value));
             foreach (XElement v in e.Elements("Enum"))
                 element.Enumeration.Add(new EnumerationValue((string)v.Attribute("id"), (string)v.Attribute("name"), (string)v.Attribute("value")));
             foreach (XElement s in e.Elements("Element"))

@@ -74,6 +74,8 @@ namespace _3S.CoDeSys.StandIn
             e.AddFirst(new XAttribute("id", p.Id));
             if (p.ChannelType != ChannelType.None)
                 e.Add(new XAttribute("channel", p.ChannelType));
+            if (p.DiagType != DiagType.None)
+                e.Add(new XAttribute("diag", "true"));
             var sections = new List<string>();
             for (IParameterSection s = p.Section; s != null; s = s.Section)
                 sections.Insert(0, s.Name);
@@ -91,6 +93,7 @@ namespace _3S.CoDeSys.StandIn
                 Optional("unit", d.Unit), Optional("description", d.Description),
                 d.OfflineAccess != AccessRight.ReadWrite ? new XAttribute("access", d.OfflineAccess) : null,
                 d.OnlineAccess != d.OfflineAccess ? new XAttribute("onlineAccess", d.OnlineAccess) : null,
+                d.CustomItems.Select(c => new XElement("CustomItem", new XAttribute("name", c.Name), c.Data)),
                 d.Enumeration.Select(v => new XElement("Enum", new XAttribute("id", v.Identifier ?? ""), Optional("name", v.VisibleName), Optional("value", v.Value))),
                 d.SubElements.Select(s => WriteElement("Element", s)));
         }

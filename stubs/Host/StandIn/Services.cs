@@ -16,6 +16,12 @@ namespace _3S.CoDeSys.StandIn
 
         public static readonly Engine Engine = new Engine();
 
+        public static readonly TargetSettingsManager TargetSettingsManager = new TargetSettingsManager();
+
+        public static readonly OnlineManager OnlineManager = new OnlineManager();
+
+        public static readonly LanguageModelManager LanguageModelManager = new LanguageModelManager();
+
         internal static void Register(InstanceFactory factory)
         {
             factory.RegisterSystemInstance(typeof(IObjectManager), () => ObjectManager);

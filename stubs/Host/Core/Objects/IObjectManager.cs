@@ -28,6 +28,8 @@ namespace _3S.CoDeSys.Core.Objects
 
         IStructuredView GetStructuredView(int projectHandle, Guid viewGuid);
 
+        IUndoManager GetUndoManager(int projectHandle);
+
         event ObjectEventHandler ObjectAdded;
 
         event ObjectModifiedEventHandler ObjectModified;
