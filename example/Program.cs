@@ -10,12 +10,22 @@ namespace Example
         static int Main(string[] args)
         {
             string command = args.Length > 0 ? args[0] : "";
+            string[] rest = args.Length > 0 ? Rest(args) : args;
             switch (command)
             {
+                case "plug": return PlugCommand.Run(rest, Console.Out);
+                case "update": return UpdateCommand.Run(rest, Console.Out);
                 default:
                     Console.Error.WriteLine("usage: Example COMMAND ARGS...");
                     return 2;
             }
+        }
+
+        static string[] Rest(string[] args)
+        {
+            string[] rest = new string[args.Length - 1];
+            Array.Copy(args, 1, rest, 0, rest.Length);
+            return rest;
         }
     }
 }

@@ -47,6 +47,7 @@ namespace _3S.CoDeSys.StandIn
             var factories = ComponentManager.Singleton.FindTypeGuids(typeof(IUpdateDeviceParametersFactory))
                 .Select(g => (IUpdateDeviceParametersFactory)ComponentManager.Singleton.CreateInstance(g)).ToList();
             device.DeviceIdentification = newDescription.DeviceIdentification;
+            device.StringTable.AddFrom(newDescription.StringTable);
             foreach (Connector connector in device.Connectors)
             {
                 var newConnector = newDescription.GetConnector(connector.ConnectorId);

@@ -13,6 +13,12 @@ namespace _3S.CoDeSys.StandIn
             _entries[ns + "\n" + identifier] = text;
         }
 
+        public void AddFrom(StringTable other)
+        {
+            foreach (var entry in other._entries)
+                _entries[entry.Key] = entry.Value;
+        }
+
         public IEnumerable<KeyValuePair<string, string>> Entries
         {
             get { return _entries; }
