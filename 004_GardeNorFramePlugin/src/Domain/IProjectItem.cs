@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using ProjectArchive;
 using GardeNor.Frame.Plugin.ViewModel.MachineConfiguration;
 
 

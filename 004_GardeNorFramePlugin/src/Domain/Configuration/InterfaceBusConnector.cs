@@ -6,7 +6,6 @@ using GardeNor.Frame.Plugin.ViewModel;
 using GardeNor.Frame.Plugin.ViewModel.MachineConfiguration;
 using GardeNor.Frame.Plugin.Localisation;
 using GardeNor.Frame.Plugin.Controls;
-using GardeNor.Frame.Plugin.Domain.Services;
 
 namespace GardeNor.Frame.Plugin.Domain.Configuration
 {

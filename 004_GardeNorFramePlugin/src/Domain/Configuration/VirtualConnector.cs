@@ -8,8 +8,6 @@
  using System.Collections.Generic;
 using _3S.CoDeSys.DeviceObject;
 using GardeNor.Frame.Plugin.CoDeSys;
-using GardeNor.Frame.Plugin.CoDeSys.Interface;
-using GardeNor.Frame.Plugin.Domain.Configuration.ConfigObject;
 using System.Windows.Controls;
 using _3S.CoDeSys;
 using _3S.CoDeSys.Core.Object;

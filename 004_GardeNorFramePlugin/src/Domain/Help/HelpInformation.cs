@@ -243,7 +243,7 @@ namespace GardeNor.Frame.Plugin.Domain.Help
 				if (path != null && (fileName == null || File.Exists(path)))
 				{
 					String typeOfContent = Path.GetFileName(path);
-					helpFile = new HelpFile(title, description, typeOfContent, path);
+					helpFile = new HelpFile(title, description, typeOfContent, path, null);
 				}
 				else
 				{
@@ -284,7 +284,7 @@ namespace GardeNor.Frame.Plugin.Domain.Help
 				}
 				else
 				{
-					IHelpFile helpFile = new HelpFile(helpFiles[0].Title, helpFiles[0].Description);
+					IHelpFile helpFile = new HelpFile(helpFiles[0].Title, helpFiles[0].Description, null);
 					foreach (var file in helpFiles)
 					{
 						helpFile.AddHelpFile(file);

@@ -3,7 +3,6 @@ namespace GardeNor.Frame.Plugin.Domain.Help
     using System;
     using System.Collections.Generic;
 
-    using GardeNor.Frame.Plugin.UserConstants;
 
     using MarkupExtension = System.Windows.Markup.MarkupExtension;
     using MarkupExtensionReturnType = System.Windows.Markup.MarkupExtensionReturnTypeAttribute;

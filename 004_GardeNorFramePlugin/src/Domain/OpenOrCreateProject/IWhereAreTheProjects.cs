@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using GardeNor.Frame.Plugin.FrameControl.Resources;
 using GardeNor.Frame.Plugin.CoDeSys;
 using GardeNor.Frame.Plugin.ViewModel.OpenOrCreateProject;
 using GardeNor.Frame.Plugin.Domain.OpenOrCreateProject;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using GardeNor.Frame.Plugin.CoDeSys.Properties;
 using GardeNor.Frame.Plugin.CoDeSys.Report;
-using GardeNor.Frame.Plugin.Util.Report;
 using System.Drawing.Printing;
 using System;
 using GardeNor.Frame.Plugin.ViewModel.Report;

@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using ProjectArchive;
 
 namespace GardeNor.Frame.Plugin.Domain.Report
 {

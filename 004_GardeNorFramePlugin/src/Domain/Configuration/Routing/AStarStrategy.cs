@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Windows;
-using GardeNor.Frame.Plugin.Domain.Entities;
 
 namespace GardeNor.Frame.Plugin.Domain.Configuration.Routing
 {

@@ -123,7 +123,7 @@ namespace GardeNor.Frame.Plugin.Domain.Configuration.Routing
             }
             else
             {
-                var routingHitTestsPerCellStep = Properties.Settings.Default.RoutingHitTestsPerCellStep;
+                var routingHitTestsPerCellStep = Plugin.Properties.Settings.Default.RoutingHitTestsPerCellStep;
                 Func<int, IRoutingStrategy> strategyConstructor =
                     (stepSize) => new AStarStrategy(grid, stepSize, routingHitTestsPerCellStep, TimeSpan.FromMilliseconds(2000));
 
