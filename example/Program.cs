@@ -7,6 +7,7 @@ namespace Example
     /// </summary>
     static class Program
     {
+        [STAThread]
         static int Main(string[] args)
         {
             string command = args.Length > 0 ? args[0] : "";
@@ -15,6 +16,7 @@ namespace Example
             {
                 case "plug": return PlugCommand.Run(rest, Console.Out);
                 case "update": return UpdateCommand.Run(rest, Console.Out);
+                case "edit": return EditCommand.Run(rest, Console.Out);
                 default:
                     Console.Error.WriteLine("usage: Example COMMAND ARGS...");
                     return 2;

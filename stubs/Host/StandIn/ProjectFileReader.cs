@@ -43,6 +43,10 @@ namespace _3S.CoDeSys.StandIn
         public static readonly Dictionary<string, Func<XElement, IObject>> Kinds = new Dictionary<string, Func<XElement, IObject>>
         {
             { "Device", e => ReadDevice(e) },
+            { "PlcLogic", e => new PlcLogic() },
+            { "Application", e => new PlcApplication() },
+            { "TaskConfiguration", e => new TaskConfiguration() },
+            { "Task", e => new PlcTask() },
         };
 
         public static void Read(string path, int projectHandle)
@@ -84,6 +88,10 @@ namespace _3S.CoDeSys.StandIn
             var device = new Device(identification, info) { Disable = (bool?)e.Attribute("disable") ?? false };
             foreach (XElement s in e.Elements("String"))
                 device.StringTable.Add((string)s.Attribute("table"), (string)s.Attribute("id"), s.Value);
+            foreach (XElement d in e.Elements("DriverInfo"))
+                ReadDriverInfo(d, device.DriverInfo);
+            foreach (XElement t in e.Elements("TargetSetting"))
+                Services.TargetSettingsManager.Set(identification, (string)t.Attribute("path"), (string)t.Attribute("value"));
             foreach (XElement c in e.Elements("CustomItem"))
                 device.CustomItems.Add(new CustomItem((string)c.Attribute("name"), c.Value));
             foreach (XElement p in e.Elements("Parameter"))
@@ -101,6 +109,24 @@ namespace _3S.CoDeSys.StandIn
                     connector.HostParameterSet.Add(ReadParameter(p));
             }
             return device;
+        }
+
+        //   <DriverInfo canSetIoApplication="true" ioApplication="{guid}" updateIOsInStop="false"
+        //               stopResetBehaviour="Normal|KeepBusRunning|UserProgram" userProgram="..."
+        //               busCycleTask="MAST" busCycleTaskGuid="{guid}" plcAlwaysMapping="false" createForceVariables="false"/>
+        //   <TargetSetting path="deviceconfiguration\enableAdditionalSettings" value="true"/>
+        private static void ReadDriverInfo(XElement e, DriverInfo info)
+        {
+            info.CanSetIoApplication = (bool?)e.Attribute("canSetIoApplication") ?? false;
+            info.IoApplication = (Guid?)e.Attribute("ioApplication") ?? Guid.Empty;
+            info.UpdateIOsInStop = (bool?)e.Attribute("updateIOsInStop") ?? false;
+            string behaviour = (string)e.Attribute("stopResetBehaviour");
+            info.StopResetBehaviourSetting = behaviour == null ? StopResetBehaviour.Normal : (StopResetBehaviour)Enum.Parse(typeof(StopResetBehaviour), behaviour, true);
+            info.StopResetBehaviourUserProgram = (string)e.Attribute("userProgram") ?? "";
+            info.BusCycleTask = (string)e.Attribute("busCycleTask") ?? "";
+            info.BusCycleTaskGuid = (Guid?)e.Attribute("busCycleTaskGuid") ?? Guid.Empty;
+            info.PlcAlwaysMapping = (bool?)e.Attribute("plcAlwaysMapping") ?? false;
+            info.CreateForceVariables = (bool?)e.Attribute("createForceVariables") ?? false;
         }
 
         private static Parameter ReadParameter(XElement e)

@@ -15,6 +15,10 @@ namespace _3S.CoDeSys.StandIn
         public static readonly List<KeyValuePair<Type, Func<IObject, XElement>>> Kinds = new List<KeyValuePair<Type, Func<IObject, XElement>>>
         {
             new KeyValuePair<Type, Func<IObject, XElement>>(typeof(Device), o => WriteDevice((Device)o)),
+            new KeyValuePair<Type, Func<IObject, XElement>>(typeof(PlcLogic), o => new XElement("PlcLogic")),
+            new KeyValuePair<Type, Func<IObject, XElement>>(typeof(PlcApplication), o => new XElement("Application")),
+            new KeyValuePair<Type, Func<IObject, XElement>>(typeof(TaskConfiguration), o => new XElement("TaskConfiguration")),
+            new KeyValuePair<Type, Func<IObject, XElement>>(typeof(PlcTask), o => new XElement("Task")),
         };
 
         public static void Write(int projectHandle, string path)
@@ -55,6 +59,13 @@ namespace _3S.CoDeSys.StandIn
                 string[] key = entry.Key.Split('\n');
                 e.Add(new XElement("String", new XAttribute("table", key[0]), new XAttribute("id", key[1]), entry.Value));
             }
+            DriverInfo d = device.DriverInfo;
+            e.Add(new XElement("DriverInfo", new XAttribute("canSetIoApplication", d.CanSetIoApplication),
+                new XAttribute("ioApplication", d.IoApplication.ToString("B")), new XAttribute("updateIOsInStop", d.UpdateIOsInStop),
+                new XAttribute("stopResetBehaviour", d.StopResetBehaviourSetting), Optional("userProgram", d.StopResetBehaviourUserProgram),
+                Optional("busCycleTask", d.BusCycleTask), new XAttribute("busCycleTaskGuid", d.BusCycleTaskGuid.ToString("B")),
+                new XAttribute("plcAlwaysMapping", d.PlcAlwaysMapping), new XAttribute("createForceVariables", d.CreateForceVariables)));
+            e.Add(Services.TargetSettingsManager.Get(id).Select(t => new XElement("TargetSetting", new XAttribute("path", t.Key), new XAttribute("value", t.Value))));
             e.Add(device.CustomItems.Select(c => new XElement("CustomItem", new XAttribute("name", c.Name), c.Data)));
             e.Add(device.DeviceParameterSet.Cast<Parameter>().Select(WriteParameter));
             foreach (Connector c in device.Connectors)

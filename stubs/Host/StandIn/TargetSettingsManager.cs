@@ -29,6 +29,13 @@ namespace _3S.CoDeSys.StandIn
             _settings[key].Values[path] = value;
         }
 
+        /// <summary>The settings of the target with this identification, path to value.</summary>
+        public IDictionary<string, string> Get(IDeviceIdentification deviceIdentification)
+        {
+            TargetSettings settings;
+            return _settings.TryGetValue(Key(deviceIdentification), out settings) ? settings.Values : new Dictionary<string, string>();
+        }
+
         private static string Key(IDeviceIdentification identification)
         {
             return identification.Type + "/" + identification.Id;

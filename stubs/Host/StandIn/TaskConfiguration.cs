@@ -1,0 +1,11 @@
+// Stand-in for the host's API: the task configuration of an application (read from and written to the project file).
+using _3S.CoDeSys.Core.Objects;
+using _3S.CoDeSys.TaskConfig;
+
+namespace _3S.CoDeSys.StandIn
+{
+    public class TaskConfiguration : ITaskConfigObject
+    {
+        public IMetaObject MetaObject { get; set; }
+    }
+}
