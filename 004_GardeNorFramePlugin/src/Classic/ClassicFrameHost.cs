@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using System.Windows.Interop;
 using _3S.CoDeSys.Core.Views;
 using GardeNor.Frame.Plugin.CoDeSys;
-using GardeNor.Frame.Plugin.DoNotUseOnlyNeededForClassicView;
+using static GardeNor.Frame.Plugin.Classic.DoNotUseOnlyNeededForClassicView;
 using GardeNor.Frame.Plugin.Logging;
 using GardeNor.Frame.Plugin.ViewModel;
 using GardeNor.Frame.Plugin.Workflow;

@@ -1,5 +1,4 @@
 using GardeNor.Frame.Plugin.CoDeSys;
-using GardeNor.Frame.Plugin.Controls.Native;
 using GardeNor.Frame.Plugin.Workflow.OpenOrCreateProject;
 
 namespace GardeNor.Frame.Plugin.Workflow

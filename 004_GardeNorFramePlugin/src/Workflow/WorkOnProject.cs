@@ -11,7 +11,7 @@ namespace GardeNor.Frame.Plugin.Workflow
 	/// <summary>
 	/// Hosts the project sub-workflows and restores the bottom panel state on cleanup.
 	/// </summary>
-	public class WorkOnProject : IWorkOnProject
+	public class WorkOnProject : IWorkOnProject, IWorkflowItem, IWorflowItemCleanup, IWorkflowChainCleanup
 	{
 		private readonly IClassicFrameHost classicFrameHost;
         private readonly IOnlineService onlineService;

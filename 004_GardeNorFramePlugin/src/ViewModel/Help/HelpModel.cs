@@ -8,7 +8,7 @@ using System.ComponentModel;
 using GardeNor.Frame.Plugin.Domain.MachineWorkflows;
 using GardeNor.Frame.Plugin.CoDeSys;
 using GardeNor.Frame.Plugin.Domain.Help;
-using GardeNor.Frame.Plugin.Workflow.Help.Help;
+using static GardeNor.Frame.Plugin.Workflow.Help.Help;
 using GardeNor.Frame.Plugin.Properties;
 using GardeNor.Frame.Plugin.Logging;
 using GardeNor.Frame.Plugin.ViewModel.OpenOrCreateProject;

@@ -1,16 +1,11 @@
 using System.Windows.Controls;
 using GardeNor.Frame.Plugin.Classic;
-using GardeNor.Frame.Plugin.Controls.Chrome;
 using GardeNor.Frame.Plugin.Controls.Commissioning;
 using GardeNor.Frame.Plugin.Controls.MachineWorkflows;
 using GardeNor.Frame.Plugin.CoDeSys;
 using GardeNor.Frame.Plugin.CoDeSys.Commissioning;
-using GardeNor.Frame.Plugin.CoDeSys.Device;
-using GardeNor.Frame.Plugin.Domain.Chrome;
 using GardeNor.Frame.Plugin.Domain.Configuration;
-using GardeNor.Frame.Plugin.Domain.InterfaceExtensions.Device;
 using GardeNor.Frame.Plugin.Domain.MachineWorkflows;
-using GardeNor.Frame.Plugin.GUI;
 using GardeNor.Frame.Plugin.ViewModel.Commissioning;
 using GardeNor.Frame.Plugin.ViewModel.MachineConfiguration;
 using GardeNor.Frame.Plugin.ViewModel.MachineWorkflows;

@@ -5,19 +5,14 @@ using ValidationResult = System.Windows.Controls.ValidationResult;
 using GardeNor.Frame.Plugin.CoDeSys;
 using GardeNor.Frame.Plugin.Localisation;
 using GardeNor.Frame.Plugin.ViewModel.MachineConfiguration;
-using GardeNor.Frame.Plugin.View.MachineConfiguration;
 using GardeNor.Frame.Plugin.Controls;
 using System.Windows;
 using _3S.CoDeSys;
 using log4net;
 using _3S.CoDeSys.DeviceObject;
-using GardeNor.Frame.Plugin.View;
-using GardeNor.Frame.Plugin.View.DeviceViews;
 using GardeNor.Frame.Plugin.Domain;
 using GardeNor.Frame.Plugin.Domain.MachineWorkflows;
 using GardeNor.Frame.Plugin.CoDeSys.Commissioning;
-using GardeNor.Frame.Plugin.Domain.ManageDevices;
-using GardeNor.Frame.Plugin.Domain.ManageDevices.TreeCommands;
 
 namespace GardeNor.Frame.Plugin.Workflow.Configuration
 {

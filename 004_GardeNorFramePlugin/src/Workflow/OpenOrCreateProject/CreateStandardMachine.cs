@@ -1,10 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using _3S.CoDeSys.Core.Commands;
-using GardeNor.Frame.Plugin.Commands;
 using GardeNor.Frame.Plugin.Controls.OpenOrCreateProject;
 using _3S.CoDeSys.Core.Components;
-using GardeNor.Frame.Plugin.ViewModel.ApplicationCatalog;
 using GardeNor.Frame.Plugin.ViewModel.OpenOrCreateProject;
 using GardeNor.Frame.Plugin.CoDeSys;
 using _3S.CoDeSys;

@@ -1,5 +1,4 @@
 using GardeNor.Frame.Plugin.Controls.OpenOrCreateProject;
-using GardeNor.Frame.Plugin.Domain.ProjectManagement;
 using GardeNor.Frame.Plugin.Domain.OpenOrCreateProject;
 using GardeNor.Frame.Plugin.Util;
 using GardeNor.Frame.Plugin.ViewModel.OpenOrCreateProject;

@@ -1,16 +1,11 @@
 using System;
 using log4net;
-using GardeNor.Frame.Plugin.Controls.Chrome;
 using GardeNor.Frame.Plugin.Controls.Properties;
 using GardeNor.Frame.Plugin.CoDeSys;
-using GardeNor.Frame.Plugin.CoDeSys.CommandWrapper;
 using GardeNor.Frame.Plugin.CoDeSys.Properties;
 using GardeNor.Frame.Plugin.Domain;
-using GardeNor.Frame.Plugin.Domain.Chrome;
-using GardeNor.Frame.Plugin.GUI;
 using GardeNor.Frame.Plugin.ViewModel.Properties;
 using GardeNor.Frame.Plugin.Workflow.OpenOrCreateProject;
-using GardeNor.Frame.Plugin.Workflow.Services;
 
 namespace GardeNor.Frame.Plugin.Workflow.Properties
 {

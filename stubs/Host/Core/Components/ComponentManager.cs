@@ -10,12 +10,13 @@ namespace _3S.CoDeSys.Core.Components
 {
     public class ComponentManager
     {
-        private static readonly ComponentManager _singleton = new ComponentManager();
+        private static readonly ComponentManager2 _singleton = new ComponentManager2();
         private readonly Dictionary<Guid, Type> _types = new Dictionary<Guid, Type>();
         private readonly HashSet<Assembly> _scanned = new HashSet<Assembly>();
         private bool _besideLoaded;
 
-        public static ComponentManager Singleton
+        /// <summary>The host's one component manager, in its later version.</summary>
+        public static ComponentManager2 Singleton
         {
             get { return _singleton; }
         }

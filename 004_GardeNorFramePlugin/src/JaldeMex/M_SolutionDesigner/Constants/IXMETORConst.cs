@@ -1,9 +1,5 @@
 #region using
 using System;
-using JaldeMex.M_SolutionDesigner.CommonInterfaces;
-using JaldeMex.M_SolutionDesigner.Application.Objects;
-using JaldeMex.M_SolutionDesigner.NewGUI.Interfaces;
-using JaldeMex.M_SolutionDesigner.FeatureHiding.Interfaces;
 #endregion
 
 namespace JaldeMex.M_SolutionDesigner.Constants
