@@ -10,18 +10,23 @@ namespace _3S.CoDeSys.Core.Components
 {
     public class ComponentManager
     {
-        private static readonly ComponentManager2 _singleton = new ComponentManager2();
+        private static readonly ComponentManager _singleton = new ComponentManager2();
         private readonly Dictionary<Guid, Type> _types = new Dictionary<Guid, Type>();
         private readonly HashSet<Assembly> _scanned = new HashSet<Assembly>();
         private bool _besideLoaded;
 
-        /// <summary>The host's one component manager, in its later version.</summary>
-        public static ComponentManager2 Singleton
+        public static ComponentManager Singleton
         {
             get { return _singleton; }
         }
 
         public InstanceFactory InstanceFactory { get; } = new InstanceFactory();
+
+        /// <summary>Whether the user interface starts in the operating system's language.</summary>
+        public bool SameStartupCultureAsOS { get; set; } = true;
+
+        /// <summary>The language the user interface starts in when it is not the operating system's.</summary>
+        public System.Globalization.CultureInfo SpecificStartupCulture { get; set; } = System.Globalization.CultureInfo.InstalledUICulture;
 
         /// <summary>Creates a new instance of the plug-in class marked with this type GUID.</summary>
         public object CreateInstance(Guid typeGuid)
