@@ -49,7 +49,7 @@ namespace _3S.CoDeSys.StandIn
             return parameter;
         }
 
-        /// <summary>Stand-in's own: adds a parameter, keeping the set ordered by id as a description lists them.</summary>
+        /// <summary>Stand-in's own: adds a parameter; the set is kept ordered by id, so an entry put back lands where it stood.</summary>
         public void Add(Parameter parameter)
         {
             RemoveParameter(parameter.Id);
