@@ -10,6 +10,11 @@ namespace _3S.CoDeSys.Core
             get { return StandIn.Services.ObjectManager; }
         }
 
+        public static Messages.IMessageStorage MessageStorage
+        {
+            get { return StandIn.Services.MessageStorage; }
+        }
+
         public static IEngine Engine
         {
             get { return StandIn.Services.Engine; }

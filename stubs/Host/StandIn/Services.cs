@@ -10,6 +10,8 @@ namespace _3S.CoDeSys.StandIn
     {
         public static readonly ObjectManager ObjectManager = new ObjectManager();
 
+        public static readonly MessageStorage MessageStorage = new MessageStorage();
+
         public static readonly DeviceManager DeviceManager = new DeviceManager();
 
         public static readonly DeviceRepository DeviceRepository = new DeviceRepository();
