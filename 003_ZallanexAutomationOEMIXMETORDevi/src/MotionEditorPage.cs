@@ -447,8 +447,10 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
                 }
 
                 // Runs after the model is set, because a failing read calls the Editable setter,
-                // which walks the model's nodes.
+                // which walks the model's nodes. The name shown counts as accepted, as after a
+                // mode change, so an invalid entry reverts to it.
                 UpdateTextBoxVariable();
+                this._oldVariableName = this.textBoxVariable.Text;
 
             }
             treeTableView.ExpandAll();

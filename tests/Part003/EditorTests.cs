@@ -1,0 +1,174 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using _3S.CoDeSys.Controls.Controls;
+using _3S.CoDeSys.Core;
+using _3S.CoDeSys.DeviceObject;
+using _3S.CoDeSys.StandIn;
+using Xunit;
+using Zallanex.Automation.OEM.IXMETORDeviceEditor;
+
+namespace Tests.Part003
+{
+    /// <summary>E1-E4, E7, E8: the editors the example's edit command opens on the sample project.</summary>
+    [Collection("WinForms")]
+    public class EditorTests
+    {
+        private static string Cell(TreeTableView view, string row, int column)
+        {
+            return EditorHost.Row(view, row).CellValues[column].ToString();
+        }
+
+        private static Color TextColor(TreeTableView view, string row)
+        {
+            return ((SolidBrush)view.GetCellBrush(EditorHost.Row(view, row), 2)).Color;
+        }
+
+        [Fact]
+        public void HostOpensTheBestMatchingEditorOfEachDevice()
+        {
+            IProject project = EditorHost.OpenSample();
+            foreach (var expected in new[] { Tuple.Create("Controller", (int?)null, "RunStopEditor"),
+                Tuple.Create("Logic controller", (int?)null, "ControllerEditor"), Tuple.Create("TM5 inputs", (int?)1, "ModuleEditor") })
+            {
+                using (Form window = EditorHost.Show(project, expected.Item1, expected.Item2))
+                    Assert.EndsWith(expected.Item3, window.Text);
+            }
+            Assert.Equal(-1, new ControllerFactory().GetMatch(EditorHost.Device(project, "Controller")));
+            Assert.Equal(-1, new RunStopFactory().GetMatch(EditorHost.Device(project, "Logic controller")));
+        }
+
+        [Fact]
+        public void RunStopPageClaimsControllersWhoseIdStartsWith101AInAnyCase()
+        {
+            RunStopFactory factory = new RunStopFactory();
+            Assert.Equal(200, factory.GetMatch(new Device(new DeviceIdentification(4102, "101a 0002", "1.0"), new DeviceInfo())));
+            Assert.Equal(-1, factory.GetMatch(new Device(new DeviceIdentification(4101, "101A 0002", "1.0"), new DeviceInfo())));
+            Assert.Equal(-1, factory.GetMatch(new Device(new ModuleIdentification(4096, "101A 0002", "1.0", "M"), new DeviceInfo())));
+        }
+
+        [Fact]
+        public void ControllerEditorShowsTheDeviceParametersBySection()
+        {
+            IProject project = EditorHost.OpenSample();
+            using (Form window = EditorHost.Show(project, "Logic controller", null))
+            {
+                TreeTableView view = EditorHost.Find<TreeTableView>(window);
+                // The write-only "Position" is left out; "Timing" nests in "Axes"; the structure's elements follow it.
+                Assert.Equal(new[] { "Axes", "Axis", "Timing", "Cycle time", "Simulation", "Encoder", "Resolution", "Inverted" },
+                    view.Nodes.Select(n => n.CellValues[0].ToString()).ToArray());
+                Assert.Equal("Servo", Cell(view, "Axis", 2));
+                Assert.Equal("UDINT(1..20)", Cell(view, "Cycle time", 1));
+                Assert.Equal("4", Cell(view, "Cycle time", 2));
+            }
+        }
+
+        [Fact]
+        public void RangesAndChoicesComeFromTheTypeAndTheEnumeration()
+        {
+            IProject project = EditorHost.OpenSample();
+            using (Form window = EditorHost.Show(project, "Logic controller", null))
+            {
+                TreeTableView view = EditorHost.Find<TreeTableView>(window);
+                Range32CellTreeTableViewCellData range = (Range32CellTreeTableViewCellData)EditorHost.Row(view, "Cycle time").CellValues[2];
+                Assert.Equal(new object[] { 1L, 20L, false }, new object[] { range.Min, range.Max, range.Signed });
+                FixedChoiceCellTreeTableViewCellData axis = (FixedChoiceCellTreeTableViewCellData)EditorHost.Row(view, "Axis").CellValues[2];
+                Assert.Equal(new[] { "Off", "Servo", "Stepper" }, axis.Items.Cast<object>().Select(i => i.ToString()).ToArray());
+                Assert.Equal(1, axis.Selection);
+                FixedChoiceCellTreeTableViewCellData simulation = (FixedChoiceCellTreeTableViewCellData)EditorHost.Row(view, "Simulation").CellValues[2];
+                Assert.Equal(new[] { "FALSE", "TRUE" }, simulation.Items.Cast<object>().Select(i => i.ToString()).ToArray());
+                Assert.Equal(0, simulation.Selection);
+                Assert.False(view.EditCell(EditorHost.Row(view, "Cycle time"), 2, "21"));
+                Assert.True(view.EditCell(EditorHost.Row(view, "Cycle time"), 2, "20"));
+                Assert.Equal("20", Cell(view, "Cycle time", 2));
+            }
+        }
+
+        [Fact]
+        public void ModuleEditorSavesAnEditThroughTheTm5Rule()
+        {
+            IProject project = EditorHost.OpenSample();
+            using (Form window = EditorHost.Show(project, "TM5 inputs", 1))
+            {
+                TreeTableView view = EditorHost.Find<TreeTableView>(window);
+                // "Delay", the input channel and the diagnostic parameter are not shown.
+                Assert.Equal(new[] { "Configuration", "Input filter", "Power", "Sensor consumption slot 1" },
+                    view.Nodes.Select(n => n.CellValues[0].ToString()).ToArray());
+                Assert.True(view.EditCell(EditorHost.Row(view, "Input filter"), 2, "100"));
+                Assert.Equal("100", EditorHost.Parameter(project, "TM5 inputs", 1, 0x03050012).Value);
+            }
+        }
+
+        [Fact]
+        public void RuleRefusesAValueOutsideTheParameterLimits()
+        {
+            IProject project = EditorHost.OpenSample();
+            using (Form window = EditorHost.Show(project, "TM5 inputs", 1))
+            {
+                TreeTableView view = EditorHost.Find<TreeTableView>(window);
+                ITreeTableNode node = view.GetModelNode(EditorHost.Row(view, "Input filter"));
+                node.SetValue(2, new Range32CellTreeTableViewCellData("300", 0, 1000, false, null));
+                Assert.Equal("10", EditorHost.Parameter(project, "TM5 inputs", 1, 0x03050012).Value);
+                Assert.Equal("10", node.GetValue(2).ToString());
+            }
+        }
+
+        [Fact]
+        public void WatchdogTimeIsGreyAndLockedUntilTheWatchdogIsOn()
+        {
+            IProject project = EditorHost.OpenSample();
+            using (Form window = EditorHost.Show(project, "Fieldbus master", 1))
+            {
+                TreeTableView view = EditorHost.Find<TreeTableView>(window);
+                Assert.Equal(Color.LightGray, TextColor(view, "Watchdog time"));
+                Assert.False(view.EditCell(EditorHost.Row(view, "Watchdog time"), 2, "250"));
+
+                Assert.True(view.EditCell(EditorHost.Row(view, "Watchdog"), 2, "TRUE"));
+                Assert.True(view.EditCell(EditorHost.Row(view, "Baud rate"), 2, "12 Mbit/s"));
+                Assert.Equal(Color.Black, TextColor(view, "Watchdog time"));
+                Assert.True(view.EditCell(EditorHost.Row(view, "Watchdog time"), 2, "250"));
+
+                Assert.Equal("TRUE", EditorHost.Parameter(project, "Fieldbus master", 1, 3410910201).Value);
+                Assert.Equal("12000", EditorHost.Parameter(project, "Fieldbus master", 1, 101).Value);
+                Assert.Equal("250", EditorHost.Parameter(project, "Fieldbus master", 1, 3410910202).Value);
+            }
+        }
+
+        [Fact]
+        public void AParameterChangedOutsideThePageIsRefreshedInItsRow()
+        {
+            IProject project = EditorHost.OpenSample();
+            Device device = EditorHost.Device(project, "TM5 inputs");
+            DeviceEditorFrame frame = new DeviceEditorFrame(device);
+            using (ModuleEditor editor = (ModuleEditor)new ModuleFactory().Create(device, device.GetConnector(1), null))
+            {
+                editor.ConnectorEditorFrame = frame;
+                editor.ConnectorId = 1;
+                editor.Reload();
+                TreeTableView view = EditorHost.Find<TreeTableView>(editor.Pages[0].Control);
+                IParameter filter = device.GetConnector(1).HostParameterSet.GetParameter(0x03050012);
+                filter.Value = "42";
+                frame.RaiseParameterChanged(filter, string.Empty);
+                Assert.Equal("42", Cell(view, "Input filter", 2));
+            }
+        }
+
+        [Fact]
+        public void RuleCustomButtonIsShownAndClicked()
+        {
+            IProject project = EditorHost.OpenSample();
+            Connector connector = EditorHost.Device(project, "Controller").AddConnector(2, "Test", ConnectorRole.Child);
+            connector.CustomItems.Add(new CustomItem("ZallanexEditor", "<ZallanexEditor>" + ButtonRules.Guid + "</ZallanexEditor>"));
+            using (Form window = EditorHost.Show(project, "Controller", 2))
+            {
+                Button button = EditorHost.Find<Button>(window, "_customButton");
+                Assert.True(button.Visible);
+                Assert.Equal("Scan", button.Text);
+                int clicks = ButtonRules.Clicks;
+                button.PerformClick();
+                Assert.Equal(clicks + 1, ButtonRules.Clicks);
+            }
+        }
+    }
+}

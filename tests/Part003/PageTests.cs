@@ -1,0 +1,167 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using _3S.CoDeSys.Controls.Controls;
+using _3S.CoDeSys.Core;
+using _3S.CoDeSys.DeviceObject;
+using _3S.CoDeSys.StandIn;
+using MxxxCommon;
+using Xunit;
+using Zallanex.Automation.OEM.IXMETORDeviceEditor;
+
+namespace Tests.Part003
+{
+    /// <summary>E5-E7: the motion variable page, its printing, and the PLC options page.</summary>
+    [Collection("WinForms")]
+    public class PageTests
+    {
+        private static Form Host(MotionEditorPage page)
+        {
+            Form window = new Form();
+            page.Dock = DockStyle.Fill;
+            window.Controls.Add(page);
+            window.Show();
+            page.Reload();
+            return window;
+        }
+
+        private static MotionFrame Frame()
+        {
+            return new MotionFrame(EditorHost.Device(EditorHost.OpenSample(), "Logic controller").MetaObject);
+        }
+
+        [Fact]
+        public void MotionPageChecksTheVariableNameBeforeSavingIt()
+        {
+            MotionFrame frame = Frame();
+            MotionEditorPage page = new MotionEditorPage(frame, 0);
+            using (Form window = Host(page))
+            {
+                TextBox name = EditorHost.Find<TextBox>(page, "textBoxVariable");
+                Assert.Equal("Axis1", name.Text);
+                Assert.Equal("Counter 0", page.PageName);
+                foreach (string refused in new[] { "1Axis", "Axis-1", "A__B" })
+                {
+                    name.Text = refused;
+                    window.ValidateChildren();
+                    Assert.Equal("Axis1", name.Text);
+                }
+                Assert.Empty(frame.Calls);
+                name.Text = "Axis_2";
+                window.ValidateChildren();
+                Assert.Equal(new[] { "name 0 Axis_2", "save 0" }, frame.Calls.ToArray());
+            }
+        }
+
+        [Fact]
+        public void MotionPageLocksWhenTheNameCannotBeRead()
+        {
+            MotionFrame frame = Frame();
+            frame.NameParameter = null;
+            MessageService messages = (MessageService)SystemInstances.Engine.MessageService;
+            int errors = messages.Errors.Count;
+            MotionEditorPage page = new MotionEditorPage(frame, 0);
+            using (Form window = Host(page))
+            {
+                Assert.Equal(errors + 1, messages.Errors.Count);
+                Assert.False(EditorHost.Find<TextBox>(page, "textBoxVariable").Enabled);
+                TreeTableView view = EditorHost.Find<TreeTableView>(page);
+                Assert.All(view.Nodes, n => Assert.False(view.GetModelNode(n).IsEditable(2)));
+            }
+        }
+
+        [Fact]
+        public void PrintingListsEachGroupBeforeItsElements()
+        {
+            MotionEditorPage page = new MotionEditorPage(Frame(), 0);
+            var printer = (Zallanex.Automation.OEM.IXMETORDeviceEditor.MXXXPrint.Printer)page.CreatePrintPainter(0, 0);
+            Assert.Equal(new[] { "Limits", "    Min = 0", "    Max = 100 mm", "Mode", "    Mode = 1" }, printer.Lines.ToArray());
+        }
+
+        private static Form OpenPlcOptions(IProject project)
+        {
+            return EditorHost.Show(project, "Controller", null);
+        }
+
+        [Fact]
+        public void PlcOptionsPageSavesEachChange()
+        {
+            IProject project = EditorHost.OpenSample();
+            Device device = EditorHost.Device(project, "Controller");
+            using (Form window = OpenPlcOptions(project))
+            {
+                ComboBox busCycle = EditorHost.Find<ComboBox>(window, "_cbBusCycle");
+                Assert.Equal(new[] { "<unspecified>", "FAST", "MAST" }, busCycle.Items.Cast<object>().Select(i => i.ToString()).ToArray());
+                Assert.Equal("MAST", busCycle.Text);
+                Assert.Equal("Application", EditorHost.Find<ComboBox>(window, "_comboIoApp").Text);
+
+                EditorHost.Find<CheckBox>(window, "_ckbUpdateIO").Checked = true;
+                busCycle.SelectedIndex = 1;
+                EditorHost.Find<ComboBox>(window, "_comboStopBehaviour").SelectedIndex = 1;
+                EditorHost.Find<ComboBox>(window, "comboBoxRunStop").SelectedValue = "1";
+
+                Assert.True(device.DriverInfo.UpdateIOsInStop);
+                Assert.Equal("FAST", device.DriverInfo.BusCycleTask);
+                Assert.Equal(new Guid("{5A000000-0000-0000-0000-000000000006}"), device.DriverInfo.BusCycleTaskGuid);
+                Assert.Equal(StopResetBehaviour.KeepBusRunning, device.DriverInfo.StopResetBehaviourSetting);
+                Assert.Equal("1", device.DeviceParameterSet.GetParameter(1000).Value);
+                Assert.True(Services.LanguageModelManager.HasLanguageModel(new Guid("{5A000000-0000-0000-0000-000000000004}")));
+            }
+        }
+
+        [Fact]
+        public void RunStopValueTwoIsKeptOnlyWhenConfirmed()
+        {
+            IProject project = EditorHost.OpenSample();
+            Device device = EditorHost.Device(project, "Controller");
+            using (Form window = OpenPlcOptions(project))
+            {
+                ComboBox runStop = EditorHost.Find<ComboBox>(window, "comboBoxRunStop");
+                foreach (DialogResult answer in new[] { DialogResult.Cancel, DialogResult.OK })
+                {
+                    Timer timer = new Timer { Interval = 100 };
+                    timer.Tick += delegate
+                    {
+                        SafetyForm dialog = Application.OpenForms.OfType<SafetyForm>().FirstOrDefault();
+                        if (dialog != null)
+                        {
+                            timer.Stop();
+                            dialog.DialogResult = answer;
+                        }
+                    };
+                    timer.Start();
+                    runStop.SelectedValue = "2";
+                    timer.Dispose();
+                    Assert.Equal(answer == DialogResult.OK ? "2" : "0", device.DeviceParameterSet.GetParameter(1000).Value);
+                }
+            }
+        }
+
+        [Fact]
+        public void PlcOptionsFollowTheOnlineStateAndTheTargetSettings()
+        {
+            IProject project = EditorHost.OpenSample();
+            Device device = EditorHost.Device(project, "Controller");
+            Guid application = new Guid("{5A000000-0000-0000-0000-000000000003}");
+            Services.TargetSettingsManager.Set(device.DeviceIdentification, "deviceconfiguration\\enablePlcOptionsStopProgram", "false");
+            Services.TargetSettingsManager.Set(device.DeviceIdentification, "deviceconfiguration\\enableAdditionalSettings", "false");
+            Services.OnlineManager.Login(application);
+            try
+            {
+                using (Form window = OpenPlcOptions(project))
+                {
+                    Assert.False(EditorHost.Find<ComboBox>(window, "_cbBusCycle").Enabled);
+                    Assert.False(EditorHost.Find<ComboBox>(window, "comboBoxRunStop").Enabled);
+                    Assert.Equal(2, EditorHost.Find<ComboBox>(window, "_comboStopBehaviour").Items.Count);
+                    Assert.False(EditorHost.Find<GroupBox>(window, "_grpAdditional").Visible);
+                }
+            }
+            finally
+            {
+                Services.OnlineManager.Logout(application);
+                Services.TargetSettingsManager.Set(device.DeviceIdentification, "deviceconfiguration\\enablePlcOptionsStopProgram", "true");
+                Services.TargetSettingsManager.Set(device.DeviceIdentification, "deviceconfiguration\\enableAdditionalSettings", "true");
+            }
+        }
+    }
+}
