@@ -86,18 +86,29 @@ namespace Tests.Part003
         }
 
         [Fact]
-        public void ModuleEditorSavesAnEditThroughTheTm5Rule()
+        public void ModuleEditorSavesAnEditThroughTheTm5RuleIntoTheProjectFile()
         {
-            IProject project = EditorHost.OpenSample();
-            using (Form window = EditorHost.Show(project, "TM5 inputs", 1))
+            string path = EditorHost.OpenSample().Path;
+            string[] rows = null;
+            Timer timer = new Timer { Interval = 100 };
+            timer.Tick += delegate
             {
+                Form window = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text.StartsWith("TM5 inputs"));
+                if (window == null)
+                    return;
+                timer.Stop();
                 TreeTableView view = EditorHost.Find<TreeTableView>(window);
-                // "Delay", the input channel and the diagnostic parameter are not shown.
-                Assert.Equal(new[] { "Configuration", "Input filter", "Power", "Sensor consumption slot 1" },
-                    view.Nodes.Select(n => n.CellValues[0].ToString()).ToArray());
-                Assert.True(view.EditCell(EditorHost.Row(view, "Input filter"), 2, "100"));
-                Assert.Equal("100", EditorHost.Parameter(project, "TM5 inputs", 1, 0x03050012).Value);
-            }
+                rows = view.Nodes.Select(n => n.CellValues[0].ToString()).ToArray();
+                view.EditCell(EditorHost.Row(view, "Input filter"), 2, "100");
+                window.Close();
+            };
+            timer.Start();
+            Assert.Equal(0, Example.EditCommand.Run(new[] { path, "TM5 inputs", "1" }, new System.IO.StringWriter()));
+            timer.Dispose();
+            // "Delay", the input channel and the diagnostic parameter are not shown.
+            Assert.Equal(new[] { "Configuration", "Input filter", "Power", "Sensor consumption slot 1" }, rows);
+            IProject saved = SystemInstances.Engine.Projects.OpenProject(path, null);
+            Assert.Equal("100", EditorHost.Parameter(saved, "TM5 inputs", 1, 0x03050012).Value);
         }
 
         [Fact]

@@ -38,8 +38,7 @@ namespace _3S.CoDeSys.StandIn
             if (writer == null)
                 return;
             XElement element = writer(meta.Object);
-            element.AddFirst(new XAttribute("guid", guid.ToString("B")));
-            element.AddFirst(new XAttribute("name", meta.Name));
+            element.ReplaceAttributes(new XAttribute("name", meta.Name), new XAttribute("guid", guid.ToString("B")), element.Attributes().ToArray());
             foreach (Guid child in meta.SubObjectGuids)
                 WriteObject(element, projectHandle, child);
             parent.Add(element);
@@ -82,7 +81,7 @@ namespace _3S.CoDeSys.StandIn
         private static XElement WriteParameter(Parameter p)
         {
             XElement e = WriteElement("Parameter", p);
-            e.AddFirst(new XAttribute("id", p.Id));
+            e.ReplaceAttributes(new XAttribute("id", p.Id), e.Attributes().ToArray());
             if (p.ChannelType != ChannelType.None)
                 e.Add(new XAttribute("channel", p.ChannelType));
             if (p.DiagType != DiagType.None)
