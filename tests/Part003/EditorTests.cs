@@ -126,6 +126,19 @@ namespace Tests.Part003
         }
 
         [Fact]
+        public void RowChangedByTheRuleIsRefreshed()
+        {
+            IProject project = EditorHost.OpenSample();
+            using (Form window = EditorHost.Show(project, "TM5 analog outputs", 1))
+            {
+                TreeTableView view = EditorHost.Find<TreeTableView>(window);
+                Assert.True(view.EditCell(EditorHost.Row(view, "Channel 0 type"), 2, "-10..10 V"));
+                Assert.Equal("256", Cell(view, "Output configuration", 2));
+                Assert.Equal("256", EditorHost.Parameter(project, "TM5 analog outputs", 1, 50659328).Value);
+            }
+        }
+
+        [Fact]
         public void WatchdogTimeIsGreyAndLockedUntilTheWatchdogIsOn()
         {
             IProject project = EditorHost.OpenSample();
