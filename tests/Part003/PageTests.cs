@@ -106,6 +106,31 @@ namespace Tests.Part003
                 Assert.Equal(StopResetBehaviour.KeepBusRunning, device.DriverInfo.StopResetBehaviourSetting);
                 Assert.Equal("1", device.DeviceParameterSet.GetParameter(1000).Value);
                 Assert.True(Services.LanguageModelManager.HasLanguageModel(new Guid("{5A000000-0000-0000-0000-000000000004}")));
+
+                // The user program is picked in the input assistant.
+                EditorHost.Find<ComboBox>(window, "_comboStopBehaviour").SelectedIndex = 2;
+                Timer timer = new Timer { Interval = 100 };
+                timer.Tick += delegate
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text.StartsWith("Input Assistant"));
+                    if (dialog != null)
+                    {
+                        timer.Stop();
+                        EditorHost.Find<TextBox>(dialog).Text = "Application.StopPrg";
+                        dialog.DialogResult = DialogResult.OK;
+                    }
+                };
+                timer.Start();
+                EditorHost.Find<Button>(window, "_btSelectUserProgram").PerformClick();
+                timer.Dispose();
+                Assert.Equal(StopResetBehaviour.UserProgram, device.DriverInfo.StopResetBehaviourSetting);
+                Assert.Equal("Application.StopPrg", device.DriverInfo.StopResetBehaviourUserProgram);
+
+                // Without an I/O application only the unspecified bus cycle task is left.
+                ComboBox ioApplication = EditorHost.Find<ComboBox>(window, "_comboIoApp");
+                ioApplication.SelectedIndex = 0;
+                Assert.Equal(Guid.Empty, device.DriverInfo.IoApplication);
+                Assert.Equal(new[] { "<unspecified>" }, busCycle.Items.Cast<object>().Select(i => i.ToString()).ToArray());
             }
         }
 
