@@ -40,8 +40,10 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor.MXXXPrint
             }
         }
 
-        public bool PaintPage(Graphics graphics, RectangleF bounds)
+        public bool PrintPage(IPrintContext context, out int consumedHeight)
         {
+            Graphics graphics = context.Graphics;
+            Rectangle bounds = context.ThisPageRect;
             IList<string> lines = Lines;
             using (Font font = new Font(FontFamily.GenericSansSerif, 9f))
             {
@@ -52,6 +54,7 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor.MXXXPrint
                     graphics.DrawString(lines[_next++], font, Brushes.Black, bounds.Left, y);
                     y += height;
                 }
+                consumedHeight = (int)(y - bounds.Top);
             }
             return _next < lines.Count;
         }

@@ -9,6 +9,7 @@ using System.Linq;
 using _3S.CoDeSys.Core;
 using _3S.CoDeSys.Core.Objects;
 using GardeNor.Frame.Plugin.Domain;
+using IProject = GardeNor.Frame.Plugin.Domain.IProject;
 
 namespace GardeNor.Frame.Plugin.CoDeSys
 {

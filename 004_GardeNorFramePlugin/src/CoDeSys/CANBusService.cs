@@ -8,7 +8,6 @@ namespace GardeNor.Frame.Plugin.CoDeSys
 	using GardeNor.Frame.Plugin.Resources;
 	using _3S.CoDeSys.Core;
 	using _3S.CoDeSys.Core.LanguageModel;
-	using _3S.CoDeSys.Core.LogicalObjectManager;
 	using _3S.CoDeSys.Core.Objects;
 	using _3S.CoDeSys.DeviceObject;
 	using GardeNor.Frame.Plugin.Localisation;

@@ -62,7 +62,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys
 
             IConnectorCollection connCollection = ((IDeviceObject)metaObject.Object).Connectors;
 
-            foreach (IConnector conn in connCollection)
+            foreach (_3S.CoDeSys.DeviceObject.IConnector conn in connCollection)
             {
                 // Only implicit connectors are kept; explicit connectors are skipped.
                 if (!conn.IsExplicit)

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using _3S.CoDeSys.DeviceObject;
-using _3S.CoDeSys.LogicObject;
 using _3S.CoDeSys.TaskConfig;
 using GardeNor.Frame.Plugin.Domain.Configuration;
 using GardeNor.Frame.Plugin.ViewModel.MachineConfiguration;

@@ -5,7 +5,6 @@ using _3S.CoDeSys.DeviceObject;
 using GardeNor.Frame.Plugin.Classic;
 using ICommandManager = _3S.CoDeSys.Core.ICommandManager2;
 using ISystemEngine = GardeNor.Frame.Plugin.CoDeSys.ISystemEngine;
-using SystemEngineProxy = _3S.CoDeSys.Core.SystemInstances.Engine;
 
 
 namespace GardeNor.Frame.Plugin.CoDeSys
@@ -17,6 +16,11 @@ namespace GardeNor.Frame.Plugin.CoDeSys
 	public class SystemEngine : ISystemEngine
 	{
 		private static readonly System.Guid GUID_VIEWDEVICESCOMMAND = new System.Guid("{954125EC-3A22-4054-84FB-10609B9F1F5C}");
+
+		private static IEngine SystemEngineProxy
+		{
+			get { return SystemInstances.Engine; }
+		}
 
 		public IFrame Frame
         {

@@ -1,17 +1,27 @@
-// Stand-in for the host's API: an open project.
+// Stand-in for the host's API: a project opened in the engine.
+using System;
+using _3S.CoDeSys.Core.Objects;
+
 namespace _3S.CoDeSys.Core
 {
+    public delegate void ProjectChangedEventHandler(IProject project);
+
     public interface IProject
     {
+        event ProjectChangedEventHandler PathChanged;
+        event ProjectChangedEventHandler DirtyChanged;
+
         int Handle { get; }
-
+        Guid Id { get; }
         string Path { get; set; }
-
+        bool Dirty { get; }
         bool Primary { get; }
-
-        /// <summary>Writes the project back to its path.</summary>
+        Guid ActiveApplication { get; set; }
+        ISVNode[] SelectedSVNodes { get; set; }
+        void SelectSVNode(ISVNode node, bool bSelect);
         bool Save();
-
+        void SetDirty();
         void Close();
+        bool HasAttribute(Guid attribute);
     }
 }

@@ -1,17 +1,17 @@
-// Stand-in for the host's API: the open projects and the open-project call.
+// Stand-in for the host's API: the engine's open projects (Engine.Projects).
 using System;
 
 namespace _3S.CoDeSys.Core
 {
+    public delegate void PrimaryProjectSwitchedEventHandler(IProject oldProject, IProject newProject);
+
     public interface IProjectManager
     {
+        event PrimaryProjectSwitchedEventHandler AfterPrimaryProjectSwitched;
+
         IProject PrimaryProject { get; }
-
         IProject[] Projects { get; }
-
-        /// <summary>Opens a project file; the stand-in reads its own XML format (see StandIn/ProjectFileReader.cs).</summary>
-        IProject OpenProject(string path, Guid[] attributes);
-
-        IProject GetProjectByHandle(int handle);
+        IProject OpenProject(string stPath, Guid[] attributes);
+        IProject GetProjectByHandle(int nProjectHandle);
     }
 }

@@ -34,5 +34,10 @@ namespace _3S.CoDeSys.Core
         {
             get { return StandIn.Services.LanguageModelManager; }
         }
+
+        public static Options.IOptionStorage OptionStorage
+        {
+            get { return StandIn.Services.OptionStorage; }
+        }
     }
 }

@@ -28,6 +28,9 @@ namespace _3S.CoDeSys.DeviceObject
         ICustomItemList CustomItems { get; }
 
         IDeviceObject GetDeviceObject();
+
+        /// <summary>The adapters (slots) of the connector (IAdapter items).</summary>
+        IEnumerable Adapters { get; }
     }
 
     public interface IConnectorCollection : IEnumerable

@@ -17,6 +17,14 @@ namespace _3S.CoDeSys.DeviceObject
         ICustomItemList CustomItems { get; }
 
         bool Disable { get; set; }
+
+        /// <summary>Vendor-specific attributes of the device; a missing one reads as null.</summary>
+        System.Collections.Specialized.StringDictionary Attributes { get; }
+
+        bool CheckName(string stName);
+
+        /// <summary>Interfaces of the devices that can be inserted at this child index.</summary>
+        string[] GetPossibleInterfacesForInsert(int nInsertPosition);
     }
 
     public interface IDeviceObject2 : IDeviceObject

@@ -43,6 +43,14 @@ namespace _3S.CoDeSys.StandIn
             get { return CustomItems; }
         }
 
+        /// <summary>The slots of the connector (&lt;Adapter modules="n" [maxDevices="m"]/&gt;).</summary>
+        public System.Collections.Generic.List<IAdapter> Adapters { get; } = new System.Collections.Generic.List<IAdapter>();
+
+        System.Collections.IEnumerable IConnector.Adapters
+        {
+            get { return Adapters; }
+        }
+
         public IDeviceObject GetDeviceObject()
         {
             return _device;

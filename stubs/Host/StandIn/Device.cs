@@ -66,6 +66,30 @@ namespace _3S.CoDeSys.StandIn
             get { return DeviceIdentification; }
         }
 
+        /// <summary>Vendor attributes of the description (&lt;Attribute name="..."&gt;value&lt;/Attribute&gt;).</summary>
+        public System.Collections.Specialized.StringDictionary Attributes { get; } = new System.Collections.Specialized.StringDictionary();
+
+        public bool AllowTopLevel { get; set; } = true;
+
+        public bool HideInCatalogue { get; set; }
+
+        /// <summary>A name is taken when it is an IEC identifier.</summary>
+        public bool CheckName(string stName)
+        {
+            Core.LanguageModel.IToken token = null;
+            return stName != null && new Scanner(stName).Match(Core.LanguageModel.TokenType.Identifier, true, ref token) == stName.Length;
+        }
+
+        /// <summary>Children plug into the device's own (parent-role) implicit connectors, at any position.</summary>
+        public string[] GetPossibleInterfacesForInsert(int nInsertPosition)
+        {
+            var interfaces = new List<string>();
+            foreach (Connector connector in Connectors)
+                if (connector.ConnectorRole == ConnectorRole.Parent && !connector.IsExplicit && !interfaces.Contains(connector.Interface))
+                    interfaces.Add(connector.Interface);
+            return interfaces.ToArray();
+        }
+
         public Connector AddConnector(int connectorId, string interfaceName, ConnectorRole role)
         {
             var connector = new Connector(this, connectorId, interfaceName, role);

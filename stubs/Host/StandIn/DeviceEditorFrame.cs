@@ -2,6 +2,8 @@
 // the device and its connectors, is the editor view whose editor stores the device in its
 // project, and passes the host's parameter and online-state changes on to the pages.
 using System;
+using System.Windows.Forms;
+using _3S.CoDeSys.Core.Objects;
 using _3S.CoDeSys.Core.Views;
 using _3S.CoDeSys.DeviceEditor;
 using _3S.CoDeSys.DeviceObject;
@@ -29,6 +31,37 @@ namespace _3S.CoDeSys.StandIn
         public int ProjectHandle
         {
             get { return Device.MetaObject.ProjectHandle; }
+        }
+
+        public Guid ObjectGuid
+        {
+            get { return Device.MetaObject.ObjectGuid; }
+        }
+
+        public string Caption
+        {
+            get { return Device.MetaObject.Name; }
+        }
+
+        /// <summary>The panel the editor pages are shown in.</summary>
+        public Control Control { get; } = new Panel { Dock = DockStyle.Fill };
+
+        /// <summary>The frame edits its one device; it takes no other object.</summary>
+        public void SetObject(int nProjectHandle, Guid objectGuid)
+        {
+            if (nProjectHandle != ProjectHandle || objectGuid != ObjectGuid)
+                throw new ArgumentException("The device editor frame edits only its own device.");
+        }
+
+        public IMetaObject GetObjectToRead()
+        {
+            return Device.MetaObject;
+        }
+
+        /// <summary>The device changed in the project: the pages reload, as after an online change.</summary>
+        public void Reload()
+        {
+            RaiseOnlineStateChanged();
         }
 
         /// <summary>Stores the device in its project, as the host's editor does.</summary>

@@ -46,6 +46,76 @@ namespace _3S.CoDeSys.StandIn
                 .FirstOrDefault();
         }
 
+        /// <summary>Vendor names by vendor id.</summary>
+        public Dictionary<int, string> Vendors { get; } = new Dictionary<int, string>();
+
+        /// <summary>Device families by key.</summary>
+        public Dictionary<string, DeviceFamily> Families { get; } = new Dictionary<string, DeviceFamily>();
+
+        public IDeviceCollection GetAllDevices()
+        {
+            return new DeviceCollection(_descriptions.Select(ProjectFileReader.ReadDevice).ToList());
+        }
+
+        public IDeviceFamily GetDeviceFamily(string stFamilyKey)
+        {
+            DeviceFamily family;
+            return stFamilyKey != null && Families.TryGetValue(stFamilyKey, out family) ? family : null;
+        }
+
+        public IVendorDescription GetVendorDescription(int nVendorId)
+        {
+            string name;
+            return Vendors.TryGetValue(nVendorId, out name) ? new VendorDescription(name) : null;
+        }
+
+        /// <summary>The description's child element of this name, as an XmlNode; null when it has none.</summary>
+        public System.Xml.XmlNode GetXmlGlobalNode(IDeviceIdentification identification, string stName)
+        {
+            XElement description = _descriptions.FirstOrDefault(d => SameVersion(ProjectFileReader.ReadDevice(d).DeviceIdentification, identification));
+            XElement node = description == null ? null : description.Element(stName);
+            if (node == null)
+                return null;
+            var document = new System.Xml.XmlDocument();
+            document.LoadXml(node.ToString());
+            return document.DocumentElement;
+        }
+
+        private class DeviceCollection : IDeviceCollection
+        {
+            private readonly List<Device> _devices;
+
+            public DeviceCollection(List<Device> devices)
+            {
+                _devices = devices;
+            }
+
+            public string[] Vendors
+            {
+                get { return _devices.Select(d => d.DeviceInfo.Vendor).Where(v => v != null).Distinct().ToArray(); }
+            }
+
+            public System.Collections.IEnumerator GetEnumerator()
+            {
+                return _devices.GetEnumerator();
+            }
+        }
+
+        private class VendorDescription : IVendorDescription, IVendorInfo
+        {
+            public VendorDescription(string name)
+            {
+                Name = name;
+            }
+
+            public string Name { get; private set; }
+
+            public IVendorInfo VendorInfo
+            {
+                get { return this; }
+            }
+        }
+
         internal IEnumerable<XElement> Descriptions
         {
             get { return _descriptions; }

@@ -43,5 +43,28 @@ namespace _3S.CoDeSys.StandIn
         {
             get { return Object.GetType(); }
         }
+
+        public Type[] EmbeddedObjectTypes
+        {
+            get { return new Type[0]; }
+        }
+
+        private readonly Dictionary<Guid, IObjectProperty> _properties = new Dictionary<Guid, IObjectProperty>();
+
+        /// <summary>The property whose class has this [TypeGuid], or null.</summary>
+        public IObjectProperty GetProperty(Guid propertyTypeGuid)
+        {
+            IObjectProperty property;
+            return _properties.TryGetValue(propertyTypeGuid, out property) ? property : null;
+        }
+
+        /// <summary>Adds the property under its class's [TypeGuid], replacing one of the same kind.</summary>
+        public void AddProperty(IObjectProperty property)
+        {
+            var attribute = (Core.Components.TypeGuidAttribute)Attribute.GetCustomAttribute(property.GetType(), typeof(Core.Components.TypeGuidAttribute));
+            if (attribute == null)
+                throw new ArgumentException("The property class has no [TypeGuid]: " + property.GetType());
+            _properties[attribute.Guid] = property;
+        }
     }
 }

@@ -2,6 +2,7 @@
 // with parent and child guids.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using _3S.CoDeSys.Core.Objects;
 
@@ -12,11 +13,15 @@ namespace _3S.CoDeSys.StandIn
         private readonly Dictionary<int, Dictionary<Guid, MetaObject>> _projects = new Dictionary<int, Dictionary<Guid, MetaObject>>();
         private readonly Dictionary<int, List<Guid>> _topLevel = new Dictionary<int, List<Guid>>();
         private readonly Dictionary<int, UndoManager> _undoManagers = new Dictionary<int, UndoManager>();
+        private readonly Dictionary<int, Dictionary<string, byte[]>> _auxiliaryFiles = new Dictionary<int, Dictionary<string, byte[]>>();
         private int _nextHandle = 1;
 
         public event ObjectEventHandler ObjectAdded;
         public event ObjectModifiedEventHandler ObjectModified;
         public event ObjectRemovedEventHandler ObjectRemoved;
+        public event ProjectSavingEventHandler ProjectSaving;
+        public event ProjectClosingEventHandler ProjectClosing;
+        public event ProjectClosedEventHandler ProjectClosed;
 
         /// <summary>Stand-in's own: a new empty project; returns its handle.</summary>
         public int CreateProject()
@@ -24,14 +29,71 @@ namespace _3S.CoDeSys.StandIn
             int handle = _nextHandle++;
             _projects[handle] = new Dictionary<Guid, MetaObject>();
             _topLevel[handle] = new List<Guid>();
+            _auxiliaryFiles[handle] = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
             return handle;
         }
 
         /// <summary>Stand-in's own: forgets a closed project.</summary>
         public void CloseProject(int projectHandle)
         {
+            if (ProjectClosing != null)
+                ProjectClosing(this, new ProjectClosingEventArgs(projectHandle));
             _projects.Remove(projectHandle);
             _topLevel.Remove(projectHandle);
+            _auxiliaryFiles.Remove(projectHandle);
+            _undoManagers.Remove(projectHandle);
+            if (ProjectClosed != null)
+                ProjectClosed(this, new ProjectClosedEventArgs(projectHandle));
+        }
+
+        /// <summary>The project is about to be written to its file.</summary>
+        public void RaiseProjectSaving(int projectHandle)
+        {
+            if (ProjectSaving != null)
+                ProjectSaving(this, new ProjectSavingEventArgs(projectHandle));
+        }
+
+        /// <summary>The names of the project's auxiliary files, as the project file stores them.</summary>
+        public IDictionary<string, byte[]> AuxiliaryFiles(int projectHandle)
+        {
+            Dictionary<string, byte[]> files;
+            return _auxiliaryFiles.TryGetValue(projectHandle, out files) ? files : new Dictionary<string, byte[]>();
+        }
+
+        public void PutAuxiliaryFileEntry(int projectHandle, string stName, Stream stream)
+        {
+            Dictionary<string, byte[]> files;
+            if (!_auxiliaryFiles.TryGetValue(projectHandle, out files))
+                throw new ArgumentException("No project with the handle " + projectHandle);
+            if (stream == null)
+            {
+                files.Remove(stName);
+                return;
+            }
+            var data = new MemoryStream();
+            stream.CopyTo(data);
+            files[stName] = data.ToArray();
+        }
+
+        public void GetAuxiliaryFileEntry(int projectHandle, string stName, Stream stream)
+        {
+            byte[] data;
+            if (!AuxiliaryFiles(projectHandle).TryGetValue(stName, out data))
+                throw new FileNotFoundException("No auxiliary file " + stName);
+            stream.Write(data, 0, data.Length);
+        }
+
+        public bool ExistsAuxiliaryFileEntry(int projectHandle, string stName)
+        {
+            return AuxiliaryFiles(projectHandle).ContainsKey(stName);
+        }
+
+        public string GetFullName(int projectHandle, Guid objectGuid)
+        {
+            MetaObject meta = Find(projectHandle, objectGuid);
+            if (meta == null)
+                throw new InvalidObjectGuidException(projectHandle, objectGuid);
+            return meta.ParentObjectGuid == Guid.Empty ? meta.Name : GetFullName(projectHandle, meta.ParentObjectGuid) + "." + meta.Name;
         }
 
         /// <summary>Stand-in's own: the top-level objects of a project, in order.</summary>
@@ -54,6 +116,11 @@ namespace _3S.CoDeSys.StandIn
         {
             if (metaObject != null && ObjectModified != null)
                 ObjectModified(this, new ObjectModifiedEventArgs(metaObject.ProjectHandle, metaObject.ObjectGuid, hint));
+        }
+
+        public void SetObject(IMetaObject metaObject, bool bRefresh)
+        {
+            SetObject(metaObject, bRefresh, null);
         }
 
         public IMetaObjectStub GetMetaObjectStub(int projectHandle, Guid objectGuid)
@@ -88,6 +155,7 @@ namespace _3S.CoDeSys.StandIn
             List<Guid> siblings = parentGuid == Guid.Empty ? _topLevel[projectHandle] : project[parentGuid].Children;
             project.Add(objectGuid, new MetaObject(projectHandle, objectGuid, parentGuid, obj, name));
             siblings.Insert(index < 0 || index > siblings.Count ? siblings.Count : index, objectGuid);
+            ((UndoManager)GetUndoManager(projectHandle)).Added(objectGuid);
             if (ObjectAdded != null)
                 ObjectAdded(this, new ObjectEventArgs(projectHandle, objectGuid));
             return objectGuid;
@@ -119,7 +187,7 @@ namespace _3S.CoDeSys.StandIn
         {
             UndoManager undoManager;
             if (!_undoManagers.TryGetValue(projectHandle, out undoManager))
-                _undoManagers[projectHandle] = undoManager = new UndoManager();
+                _undoManagers[projectHandle] = undoManager = new UndoManager(projectHandle);
             return undoManager;
         }
 

@@ -10,9 +10,12 @@
 //             deviceName="M258" [vendor="..."] [orderNumber="..."] [description="..."] [disable="true"]>
 //       <String table="localStrings" id="...">text</String>       string table of the description
 //       <CustomItem name="se:...">data</CustomItem>
+//       <Attribute name="...">value</Attribute>                    attributes of the description
+//       (device attributes also: [defaultInstanceName="..."] [allowTopLevel="false"] [hideInCatalogue="true"])
 //       <Parameter .../>                                          the device's own parameter set
 //       <Connector id="1" interface="Zallanex.Mxxx.PCI" role="Parent|Child" [moduleType="0"]
 //                  [explicit="true"] [visibleName="..."]>
+//         <Adapter modules="1" [maxDevices="4"]/>                      slots of the connector
 //         <CustomItem .../>
 //         <Parameter id="1879048193" name="Slot" type="INT" [value="0"] [default="0"] [min="0"] [max="1"]
 //                    [access="readwrite|read|write|none"] [onlineAccess="..."] [channel="None|Input|Output"]
@@ -23,7 +26,10 @@
 //       </Connector>
 //       <Device .../>                  child devices (any element kind of Kinds nests the same way)
 //     </Device>
+//     (a <Task> lists the POUs it calls as <Pou name="..."/>)
+//     <Auxiliary name="...">base64</Auxiliary>   files kept with the project (layout, pictures, ...)
 //   </Project>
+// The <Catalogue> also holds <Vendor id="..." name="..."/> and <Family key="..." name="..." [parent="..."]/>.
 // Ids may be decimal or hex with "0x". A missing value takes the default. Other object kinds
 // (applications, tasks, POUs, ...) are added by putting a reader into Kinds and a writer into
 // ProjectFileWriter.Kinds.
@@ -46,7 +52,7 @@ namespace _3S.CoDeSys.StandIn
             { "PlcLogic", e => new PlcLogic() },
             { "Application", e => new PlcApplication() },
             { "TaskConfiguration", e => new TaskConfiguration() },
-            { "Task", e => new PlcTask() },
+            { "Task", e => ReadTask(e) },
         };
 
         public static void Read(string path, int projectHandle)
@@ -54,7 +60,13 @@ namespace _3S.CoDeSys.StandIn
             XElement root = XDocument.Load(path).Root;
             foreach (XElement description in root.Elements("Catalogue").Elements("Device"))
                 Services.DeviceRepository.Install(description);
+            foreach (XElement vendor in root.Elements("Catalogue").Elements("Vendor"))
+                Services.DeviceRepository.Vendors[(int)Number(vendor, "id", 0)] = (string)vendor.Attribute("name");
+            foreach (XElement family in root.Elements("Catalogue").Elements("Family"))
+                Services.DeviceRepository.Families[(string)family.Attribute("key")] = new DeviceFamily((string)family.Attribute("name"), (string)family.Attribute("parent"));
             ReadChildren(root, projectHandle, Guid.Empty);
+            foreach (XElement file in root.Elements("Auxiliary"))
+                Services.ObjectManager.AuxiliaryFiles(projectHandle)[(string)file.Attribute("name")] = Convert.FromBase64String(file.Value);
         }
 
         public static void ReadChildren(XElement element, int projectHandle, Guid parentGuid)
@@ -71,6 +83,14 @@ namespace _3S.CoDeSys.StandIn
             }
         }
 
+        private static PlcTask ReadTask(XElement e)
+        {
+            var task = new PlcTask();
+            foreach (XElement pou in e.Elements("Pou"))
+                task.POUs.Add(task.CreatePOU((string)pou.Attribute("name")));
+            return task;
+        }
+
         public static Device ReadDevice(XElement e)
         {
             int type = (int)Number(e, "type", 0);
@@ -84,6 +104,7 @@ namespace _3S.CoDeSys.StandIn
                 Vendor = (string)e.Attribute("vendor"),
                 OrderNumber = (string)e.Attribute("orderNumber"),
                 Description = (string)e.Attribute("description"),
+                DefaultInstanceName = (string)e.Attribute("defaultInstanceName"),
             };
             var device = new Device(identification, info) { Disable = (bool?)e.Attribute("disable") ?? false };
             foreach (XElement s in e.Elements("String"))
@@ -94,6 +115,10 @@ namespace _3S.CoDeSys.StandIn
                 Services.TargetSettingsManager.Set(identification, (string)t.Attribute("path"), (string)t.Attribute("value"));
             foreach (XElement c in e.Elements("CustomItem"))
                 device.CustomItems.Add(new CustomItem((string)c.Attribute("name"), c.Value));
+            foreach (XElement a in e.Elements("Attribute"))
+                device.Attributes[(string)a.Attribute("name")] = a.Value;
+            device.AllowTopLevel = (bool?)e.Attribute("allowTopLevel") ?? true;
+            device.HideInCatalogue = (bool?)e.Attribute("hideInCatalogue") ?? false;
             foreach (XElement p in e.Elements("Parameter"))
                 device.DeviceParameterSet.Add(ReadParameter(p));
             foreach (XElement c in e.Elements("Connector"))
@@ -103,6 +128,8 @@ namespace _3S.CoDeSys.StandIn
                 connector.ModuleType = (int)Number(c, "moduleType", 0);
                 connector.IsExplicit = (bool?)c.Attribute("explicit") ?? false;
                 connector.VisibleInterfaceName = (string)c.Attribute("visibleName") ?? connector.Interface;
+                foreach (XElement a in c.Elements("Adapter"))
+                    connector.Adapters.Add(new Adapter((int)Number(a, "modules", 0), a.Attribute("maxDevices") == null ? (int?)null : (int)Number(a, "maxDevices", 0)));
                 foreach (XElement ci in c.Elements("CustomItem"))
                     connector.CustomItems.Add(new CustomItem((string)ci.Attribute("name"), ci.Value));
                 foreach (XElement p in c.Elements("Parameter"))

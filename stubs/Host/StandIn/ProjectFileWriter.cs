@@ -6,6 +6,7 @@ using System.Linq;
 using System.Xml.Linq;
 using _3S.CoDeSys.Core.Objects;
 using _3S.CoDeSys.DeviceObject;
+using _3S.CoDeSys.TaskConfig;
 
 namespace _3S.CoDeSys.StandIn
 {
@@ -18,16 +19,22 @@ namespace _3S.CoDeSys.StandIn
             new KeyValuePair<Type, Func<IObject, XElement>>(typeof(PlcLogic), o => new XElement("PlcLogic")),
             new KeyValuePair<Type, Func<IObject, XElement>>(typeof(PlcApplication), o => new XElement("Application")),
             new KeyValuePair<Type, Func<IObject, XElement>>(typeof(TaskConfiguration), o => new XElement("TaskConfiguration")),
-            new KeyValuePair<Type, Func<IObject, XElement>>(typeof(PlcTask), o => new XElement("Task")),
+            new KeyValuePair<Type, Func<IObject, XElement>>(typeof(PlcTask), o => new XElement("Task", ((PlcTask)o).POUs.Cast<IPou>().Select(p => new XElement("Pou", new XAttribute("name", p.Name))))),
         };
 
         public static void Write(int projectHandle, string path)
         {
             var root = new XElement("Project");
-            if (Services.DeviceRepository.Descriptions.Any())
-                root.Add(new XElement("Catalogue", Services.DeviceRepository.Descriptions));
+            var repository = Services.DeviceRepository;
+            if (repository.Descriptions.Any() || repository.Vendors.Count > 0 || repository.Families.Count > 0)
+                root.Add(new XElement("Catalogue", repository.Descriptions,
+                    repository.Vendors.Select(v => new XElement("Vendor", new XAttribute("id", v.Key), new XAttribute("name", v.Value))),
+                    repository.Families.Select(f => new XElement("Family", new XAttribute("key", f.Key), new XAttribute("name", f.Value.Name),
+                        f.Value.ParentFamily == null ? null : new XAttribute("parent", f.Value.ParentFamily)))));
             foreach (Guid guid in Services.ObjectManager.GetTopLevelObjects(projectHandle))
                 WriteObject(root, projectHandle, guid);
+            foreach (var file in Services.ObjectManager.AuxiliaryFiles(projectHandle))
+                root.Add(new XElement("Auxiliary", new XAttribute("name", file.Key), Convert.ToBase64String(file.Value)));
             new XDocument(root).Save(path);
         }
 
@@ -52,6 +59,9 @@ namespace _3S.CoDeSys.StandIn
                 Optional("moduleId", id is ModuleIdentification ? ((ModuleIdentification)id).ModuleId : null),
                 Optional("deviceName", device.DeviceInfo.Name), Optional("vendor", device.DeviceInfo.Vendor),
                 Optional("orderNumber", device.DeviceInfo.OrderNumber), Optional("description", device.DeviceInfo.Description),
+                Optional("defaultInstanceName", ((DeviceInfo)device.DeviceInfo).DefaultInstanceName),
+                device.AllowTopLevel ? null : new XAttribute("allowTopLevel", "false"),
+                device.HideInCatalogue ? new XAttribute("hideInCatalogue", "true") : null,
                 device.Disable ? new XAttribute("disable", "true") : null);
             foreach (var entry in device.StringTable.Entries)
             {
@@ -66,6 +76,8 @@ namespace _3S.CoDeSys.StandIn
                 new XAttribute("plcAlwaysMapping", d.PlcAlwaysMapping), new XAttribute("createForceVariables", d.CreateForceVariables)));
             e.Add(Services.TargetSettingsManager.Get(id).Select(t => new XElement("TargetSetting", new XAttribute("path", t.Key), new XAttribute("value", t.Value))));
             e.Add(device.CustomItems.Select(c => new XElement("CustomItem", new XAttribute("name", c.Name), c.Data)));
+            foreach (string key in device.Attributes.Keys)
+                e.Add(new XElement("Attribute", new XAttribute("name", key), device.Attributes[key]));
             e.Add(device.DeviceParameterSet.Cast<Parameter>().Select(WriteParameter));
             foreach (Connector c in device.Connectors)
                 e.Add(new XElement("Connector",
@@ -73,6 +85,7 @@ namespace _3S.CoDeSys.StandIn
                     c.ModuleType != 0 ? new XAttribute("moduleType", c.ModuleType) : null,
                     c.IsExplicit ? new XAttribute("explicit", "true") : null,
                     c.VisibleInterfaceName != c.Interface ? new XAttribute("visibleName", c.VisibleInterfaceName) : null,
+                    c.Adapters.Cast<Adapter>().Select(a => new XElement("Adapter", new XAttribute("modules", a.ModulesCount), a.MaxDevices == null ? null : new XAttribute("maxDevices", a.MaxDevices))),
                     c.CustomItems.Select(ci => new XElement("CustomItem", new XAttribute("name", ci.Name), ci.Data)),
                     c.HostParameterSet.Cast<Parameter>().Select(WriteParameter)));
             return e;

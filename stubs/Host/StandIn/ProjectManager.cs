@@ -1,4 +1,6 @@
-// Stand-in for the host's API: opens project files of the stand-in's XML format and keeps them open.
+// Stand-in for the host's API: opens project files of the stand-in's XML format and keeps them
+// open; the first project opened with the primary attribute (or while none is primary) is the
+// primary project.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,6 +12,8 @@ namespace _3S.CoDeSys.StandIn
     {
         private readonly List<Project> _projects = new List<Project>();
 
+        public event PrimaryProjectSwitchedEventHandler AfterPrimaryProjectSwitched;
+
         public IProject PrimaryProject
         {
             get { return _projects.FirstOrDefault(p => p.Primary); }
@@ -20,10 +24,17 @@ namespace _3S.CoDeSys.StandIn
             get { return _projects.ToArray(); }
         }
 
+        internal IEnumerable<Project> OpenProjects
+        {
+            get { return _projects; }
+        }
+
         public IProject OpenProject(string path, Guid[] attributes)
         {
+            if (!System.IO.File.Exists(path))
+                throw new System.IO.FileNotFoundException("No project file " + path, path);
             int handle = Services.ObjectManager.CreateProject();
-            var project = new Project(this, handle, path, PrimaryProject == null);
+            var project = NewProject(handle, path, attributes);
             try
             {
                 ProjectFileReader.Read(path, handle);
@@ -33,7 +44,15 @@ namespace _3S.CoDeSys.StandIn
                 Services.ObjectManager.CloseProject(handle);
                 throw;
             }
-            _projects.Add(project);
+            return Add(project);
+        }
+
+        /// <summary>Stand-in's own: a new empty project at the path, written at once (the host's "new project" command).</summary>
+        public IProject CreateProject(string path, Guid[] attributes)
+        {
+            int handle = Services.ObjectManager.CreateProject();
+            var project = Add(NewProject(handle, path, attributes));
+            ProjectFileWriter.Write(handle, path);
             return project;
         }
 
@@ -42,9 +61,34 @@ namespace _3S.CoDeSys.StandIn
             return _projects.FirstOrDefault(p => p.Handle == handle);
         }
 
+        private Project NewProject(int handle, string path, Guid[] attributes)
+        {
+            bool primary = (attributes != null && attributes.Contains(ProjectAttributes.Primary)) || PrimaryProject == null;
+            return new Project(this, handle, path, primary, attributes);
+        }
+
+        private Project Add(Project project)
+        {
+            IProject oldPrimary = PrimaryProject;
+            if (project.Primary && oldPrimary != null)
+                ((Project)oldPrimary).Primary = false;
+            _projects.Add(project);
+            if (project.Primary)
+                Switched(oldPrimary, project);
+            return project;
+        }
+
         internal void Closed(Project project)
         {
             _projects.Remove(project);
+            if (project.Primary)
+                Switched(project, null);
+        }
+
+        private void Switched(IProject oldPrimary, IProject newPrimary)
+        {
+            if (AfterPrimaryProjectSwitched != null)
+                AfterPrimaryProjectSwitched(oldPrimary, newPrimary);
         }
     }
 }

@@ -24,12 +24,17 @@ namespace _3S.CoDeSys.StandIn
 
         public static readonly LanguageModelManager LanguageModelManager = new LanguageModelManager();
 
+        public static readonly OptionStorage OptionStorage = new OptionStorage();
+
+        public static readonly DeviceController DeviceController = new DeviceController();
+
         internal static void Register(InstanceFactory factory)
         {
             factory.RegisterSystemInstance(typeof(IObjectManager), () => ObjectManager);
             factory.RegisterSystemInstance(typeof(IDeviceManager), () => DeviceManager);
             factory.RegisterSystemInstance(typeof(IDeviceRepository), () => DeviceRepository);
             factory.RegisterSystemInstance(typeof(IEngine), () => Engine);
+            factory.RegisterSystemInstance(typeof(IDeviceController), () => DeviceController);
         }
     }
 }

@@ -32,6 +32,17 @@ namespace _3S.CoDeSys.StandIn
             get { return Children.Length; }
         }
 
+        public ISVNode AddObject(Guid objectGuid, IObject obj, string stName)
+        {
+            return new Node(this, _objectManager.AddObject(_projectHandle, Guid.Empty, objectGuid, obj, stName, -1));
+        }
+
+        public void Remove(ISVNode[] nodes)
+        {
+            foreach (ISVNode node in nodes)
+                _objectManager.RemoveObject(_projectHandle, node.ObjectGuid);
+        }
+
         private class Node : ISVNode
         {
             private readonly StructuredView _view;
@@ -82,6 +93,26 @@ namespace _3S.CoDeSys.StandIn
             public IMetaObjectStub GetMetaObjectStub()
             {
                 return _view._objectManager.GetMetaObjectStub(_view._projectHandle, ObjectGuid);
+            }
+
+            public Type ObjectType
+            {
+                get { return Meta.Object.GetType(); }
+            }
+
+            public bool IsFolder
+            {
+                get { return Meta.Object is ExternalFileObject.IFolderObject; }
+            }
+
+            public ISVNode AddObject(Guid objectGuid, IObject obj, string stName, int nIndex)
+            {
+                return new Node(_view, _view._objectManager.AddObject(_view._projectHandle, ObjectGuid, objectGuid, obj, stName, nIndex));
+            }
+
+            public string GetFullName()
+            {
+                return _view._objectManager.GetFullName(_view._projectHandle, ObjectGuid);
             }
         }
     }

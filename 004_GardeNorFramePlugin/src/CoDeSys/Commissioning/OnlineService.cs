@@ -18,14 +18,12 @@ using _3S.CoDeSys.Core.Objects;
 using _3S.CoDeSys.Core.Online;
 using _3S.CoDeSys.Core.Options;
 using _3S.CoDeSys.DeviceObject;
-using _3S.CoDeSys.OnlineUI;
 using _3S.CoDeSys.ProjectArchive;
 
 using System.IO;
 using System.Text;
 
 using GardeNor.Frame.Plugin.Classic;
-using GardeNor.Frame.Plugin.CoDeSys.Workflow;
 
 using GardeNor.Frame.Plugin.Domain;
 using GardeNor.Frame.Plugin.Logging;

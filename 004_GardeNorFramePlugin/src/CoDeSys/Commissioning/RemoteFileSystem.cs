@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using _3S.CoDeSys.Core;
-using _3S.CoDeSys.Core.IoStream;
 using _3S.CoDeSys.Core.Online;
 using GardeNor.Frame.Plugin.Logging;
 

@@ -5,12 +5,9 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using JaldeMex.M_SolutionDesigner.VijeoDesignerIntegration;
-using GardeNor.Core;
 using GardeNor.Frame.Plugin.Domain;
 using GardeNor.Frame.Plugin.Domain.Configuration;
 using GardeNor.Frame.Plugin.Domain.EnumerationsAndConstants;
-using GardeNor.Frame.Plugin.Domain.Events;
-using GardeNor.Frame.Plugin.Domain.FileTransfer;
 using GardeNor.Frame.Plugin.Localisation;
 using GardeNor.Frame.Plugin.Logging;
 using GardeNor.Frame.Plugin.ViewModel.MachineConfiguration;
@@ -24,6 +21,7 @@ using _3S.CoDeSys.DeviceObject;
 using _3S.CoDeSys.PlcLogicObject;
 using _3S.CoDeSys.POUObject;
 using GardeNor.Frame.Plugin.CoDeSys.Properties;
+using IProject = _3S.CoDeSys.Core.IProject;
 
 namespace GardeNor.Frame.Plugin.CoDeSys.Configuration
 {
@@ -583,7 +581,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Configuration
             var metaDevices = new List<IMetaDevice>();
             foreach (IDeviceDescription device in deviceRepository.GetAllDevices())
             {
-                foreach (IConnector connector in device.Connectors)
+                foreach (_3S.CoDeSys.DeviceObject.IConnector connector in device.Connectors)
                 {
                     if (!connector.IsExplicit && connector.Interface == connectorInterfaceName)
                     {
@@ -595,7 +593,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Configuration
             return metaDevices;
         }
 
-        private void InitializeDeviceFromExplicitConnector(IDeviceModel deviceModel, Guid guid, IMetaObject childMetaObject, IConnector explicitConnector)
+        private void InitializeDeviceFromExplicitConnector(IDeviceModel deviceModel, Guid guid, IMetaObject childMetaObject, _3S.CoDeSys.DeviceObject.IConnector explicitConnector)
         {
             string interfaceName = explicitConnector.Interface;
 

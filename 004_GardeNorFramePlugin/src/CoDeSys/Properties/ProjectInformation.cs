@@ -26,6 +26,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Properties
     using GardeNor.Frame.Plugin.Domain;
     using GardeNor.Frame.Plugin.Domain.Properties;
     using GardeNor.Frame.Plugin.Localisation;
+    using IProject = GardeNor.Frame.Plugin.Domain.IProject;
 
     public class ProjectInformation : IProjectInformation
     {

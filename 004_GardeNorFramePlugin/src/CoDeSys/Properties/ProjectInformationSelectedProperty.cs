@@ -7,7 +7,6 @@
 using System;
 using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.Core.Objects;
-using _3S.CoDeSys.ObjectManagementPkg;
 
 
 namespace GardeNor.Frame.Plugin.CoDeSys.Properties

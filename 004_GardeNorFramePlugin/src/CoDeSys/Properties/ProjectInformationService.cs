@@ -6,13 +6,13 @@
  */
 using System.Resources;
 using System.Windows;
-using GardeNor.Frame.Plugin.Controls.StructuredView;
 using GardeNor.Frame.Plugin.Domain;
 using System;
 using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.Core;
 using _3S.CoDeSys.Core.Objects;
 using _3S.CoDeSys.ProjectInfoObject;
+using IProject = GardeNor.Frame.Plugin.Domain.IProject;
 
 namespace GardeNor.Frame.Plugin.CoDeSys.Properties
 {

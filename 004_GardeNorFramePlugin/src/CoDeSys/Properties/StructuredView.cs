@@ -9,8 +9,6 @@ using _3S.CoDeSys.Core.External;
 using _3S.CoDeSys.ObjectCommands;
 using GardeNor.Frame.Plugin.Domain;
 using GardeNor.Frame.Plugin.Logging;
-using GardeNor.Frame.Plugin.Domain.Exceptions;
-using GardeNor.Frame.Plugin.Framework.Exceptions;
 using _3S.CoDeSys.Core.Views;
 using IProject = GardeNor.Frame.Plugin.Domain.IProject;
 

@@ -7,7 +7,6 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Report
 	using _3S.CoDeSys.Core;
 	using _3S.CoDeSys.Core.Components;
 	using System.Windows.Controls;
-	using _3S.CoDeSys.Core.Compile;
 
 	#endregion
 

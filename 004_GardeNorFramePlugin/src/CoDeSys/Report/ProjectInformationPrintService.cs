@@ -11,6 +11,7 @@ using GardeNor.Frame.Plugin.Util;
 using System.Drawing.Imaging;
 using GardeNor.Frame.Plugin.CoDeSys.Properties;
 using _3S.CoDeSys.Core;
+using IProject = GardeNor.Frame.Plugin.Domain.IProject;
 using Graphics = System.Drawing.Graphics;
 
 namespace GardeNor.Frame.Plugin.CoDeSys.Report

@@ -14,7 +14,6 @@ using GardeNor.Frame.Plugin.Domain;
 using GardeNor.Frame.Plugin.Localisation;
 using GardeNor.Frame.Plugin.Logging;
 using GardeNor.Frame.Plugin.Util;
-using GardeNor.Frame.Plugin.ViewUtilities;
 
 #endregion
 

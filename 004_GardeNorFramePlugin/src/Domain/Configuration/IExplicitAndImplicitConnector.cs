@@ -8,7 +8,7 @@ namespace GardeNor.Frame.Plugin.Domain.Configuration
     /// <summary>
     /// A device connector together with the device Guid, project handle and id that locate it.
     /// </summary>
-    public interface IExplicitAndImplicitConnector : IConnector
+    public interface IExplicitAndImplicitConnector : CoDeSys.IConnector
     {
         Image ConnectorImage { get; }
 

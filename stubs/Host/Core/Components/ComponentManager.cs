@@ -28,6 +28,11 @@ namespace _3S.CoDeSys.Core.Components
         /// <summary>The language the user interface starts in when it is not the operating system's.</summary>
         public System.Globalization.CultureInfo SpecificStartupCulture { get; set; } = System.Globalization.CultureInfo.InstalledUICulture;
 
+        public PlugInCache PlugInCache { get; } = new PlugInCache();
+
+        /// <summary>The name of the profile the host was started with.</summary>
+        public string ActiveProfileName { get; set; } = "Standard";
+
         /// <summary>Creates a new instance of the plug-in class marked with this type GUID.</summary>
         public object CreateInstance(Guid typeGuid)
         {

@@ -24,6 +24,11 @@ namespace _3S.CoDeSys.Core.Components
             return ComponentManager.Singleton.CreateInstance(typeGuid);
         }
 
+        public object CreateInstance(Guid typeGuid, NewestVersionConstraint constraint)
+        {
+            return ComponentManager.Singleton.CreateInstance(typeGuid);
+        }
+
         /// <summary>Stand-in's own: registers a host service under the full name of its interface.</summary>
         public void RegisterSystemInstance(Type serviceInterface, Func<object> instance)
         {

@@ -16,6 +16,9 @@ namespace _3S.CoDeSys.Core.Objects
         int ProjectHandle { get; }
 
         Type ObjectType { get; }
+
+        /// <summary>Types of the objects embedded in this one.</summary>
+        Type[] EmbeddedObjectTypes { get; }
     }
 
     public interface IMetaObject
@@ -34,5 +37,10 @@ namespace _3S.CoDeSys.Core.Objects
 
         /// <summary>Position among the parent's children.</summary>
         int Index { get; }
+
+        /// <summary>The property of this type GUID, or null.</summary>
+        IObjectProperty GetProperty(Guid propertyTypeGuid);
+
+        void AddProperty(IObjectProperty property);
     }
 }

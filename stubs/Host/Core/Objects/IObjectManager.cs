@@ -30,6 +30,25 @@ namespace _3S.CoDeSys.Core.Objects
 
         IUndoManager GetUndoManager(int projectHandle);
 
+        void SetObject(IMetaObject metaObject, bool bRefresh);
+
+        /// <summary>The object's path, e.g. "Device.Application.PLC_PRG".</summary>
+        string GetFullName(int projectHandle, Guid objectGuid);
+
+        /// <summary>Stores the stream's bytes as a file kept with the project; a null stream deletes it.</summary>
+        void PutAuxiliaryFileEntry(int projectHandle, string stName, System.IO.Stream stream);
+
+        /// <summary>Copies the stored file into the stream.</summary>
+        void GetAuxiliaryFileEntry(int projectHandle, string stName, System.IO.Stream stream);
+
+        bool ExistsAuxiliaryFileEntry(int projectHandle, string stName);
+
+        event ProjectSavingEventHandler ProjectSaving;
+
+        event ProjectClosingEventHandler ProjectClosing;
+
+        event ProjectClosedEventHandler ProjectClosed;
+
         event ObjectEventHandler ObjectAdded;
 
         event ObjectModifiedEventHandler ObjectModified;

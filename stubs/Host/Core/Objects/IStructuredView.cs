@@ -11,6 +11,12 @@ namespace _3S.CoDeSys.Core.Objects
         ISVNode[] Children { get; }
 
         int ChildCount { get; }
+
+        /// <summary>Adds an object at the top of the view.</summary>
+        ISVNode AddObject(Guid objectGuid, IObject obj, string stName);
+
+        /// <summary>Removes the nodes' objects from the project.</summary>
+        void Remove(ISVNode[] nodes);
     }
 
     public interface ISVNode
@@ -31,5 +37,15 @@ namespace _3S.CoDeSys.Core.Objects
         IMetaObject GetObjectToRead();
 
         IMetaObjectStub GetMetaObjectStub();
+
+        Type ObjectType { get; }
+
+        bool IsFolder { get; }
+
+        /// <summary>Adds an object below this node at the index (-1: last).</summary>
+        ISVNode AddObject(Guid objectGuid, IObject obj, string stName, int nIndex);
+
+        /// <summary>The node's path in the view, e.g. "Device.Application".</summary>
+        string GetFullName();
     }
 }

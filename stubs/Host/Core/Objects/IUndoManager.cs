@@ -7,6 +7,7 @@ namespace _3S.CoDeSys.Core.Objects
     {
         void BeginCompoundAction(string name);
         void EndCompoundAction();
+        void Undo();
     }
 
     public interface IUndoManager2 : IUndoManager

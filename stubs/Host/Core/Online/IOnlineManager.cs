@@ -1,16 +1,20 @@
-// Stand-in for the host's API: the online manager and the online state of an application.
+// Stand-in for the host's API: the online manager (SystemInstances.OnlineMgr).
 using System;
 
 namespace _3S.CoDeSys.Core.Online
 {
-    public interface IOnlineApplication
+    public interface IGateway
     {
-        Guid ApplicationGuid { get; }
-        bool IsLoggedIn { get; }
+        string Name { get; }
     }
 
     public interface IOnlineManager
     {
+        event OnlineEventHandler AfterApplicationLogin;
+        event OnlineEventHandler AfterApplicationLogout;
+
         IOnlineApplication GetApplication(Guid applicationGuid);
+        IOnlineDevice GetOnlineDevice(Guid deviceGuid);
+        IGateway[] GetGateways();
     }
 }

@@ -1,16 +1,18 @@
-// Stand-in for the host's API: a view showing an editor of an object, and that editor.
+// Stand-in for the host's API: a view that shows an object through its editor; the modal kind
+// shows it in a dialog form.
+using System.Windows.Forms;
+using _3S.CoDeSys.Core.Objects;
+
 namespace _3S.CoDeSys.Core.Views
 {
-    public interface IEditorView
+    public interface IEditorView : IView
     {
         IEditor Editor { get; }
     }
 
-    public interface IEditor
+    public interface IModalEditorView
     {
-        int ProjectHandle { get; }
-
-        /// <summary>Stores the edited object in its project.</summary>
-        void Save(bool commit);
+        IEditor Editor { get; }
+        Form Form { get; }
     }
 }

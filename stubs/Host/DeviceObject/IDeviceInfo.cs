@@ -1,5 +1,7 @@
 // Stand-in for the host's API: descriptive information of a device from its description.
-namespace _3S.CoDeSys.Core.Device
+using System.Drawing;
+
+namespace _3S.CoDeSys.DeviceObject
 {
     public interface IDeviceInfo
     {
@@ -12,5 +14,13 @@ namespace _3S.CoDeSys.Core.Device
         string OrderNumber { get; }
 
         string[] Families { get; }
+
+        Image Image { get; }
+    }
+
+    public interface IDeviceInfo2 : IDeviceInfo
+    {
+        /// <summary>The name a new device of this kind gets; null for none.</summary>
+        string DefaultInstanceName { get; }
     }
 }
