@@ -61,6 +61,14 @@ namespace Tests.Part003
                 Assert.Equal("Servo", Cell(view, "Axis", 2));
                 Assert.Equal("UDINT(1..20)", Cell(view, "Cycle time", 1));
                 Assert.Equal("4", Cell(view, "Cycle time", 2));
+                // The selected row's description shows below the tree.
+                ListView list = EditorHost.Find<ListView>(view);
+                TextBox description = EditorHost.Find<TextBox>(window, "_lblDescription");
+                list.Items[3].Selected = true;
+                Assert.Equal("Cycle of the motion task", description.Text);
+                list.Items[3].Selected = false;
+                list.Items[1].Selected = true;
+                Assert.Equal("", description.Text);
             }
         }
 

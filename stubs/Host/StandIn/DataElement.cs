@@ -19,9 +19,22 @@ namespace _3S.CoDeSys.StandIn
 
         public string VisibleName { get; set; }
 
-        public string Description { get; set; }
+        private string _description = string.Empty;
+        private string _unit = string.Empty;
 
-        public string Unit { get; set; }
+        /// <summary>Empty when the description gives none, as the host's.</summary>
+        public string Description
+        {
+            get { return _description; }
+            set { _description = value ?? string.Empty; }
+        }
+
+        /// <summary>Empty when the description gives none, as the host's.</summary>
+        public string Unit
+        {
+            get { return _unit; }
+            set { _unit = value ?? string.Empty; }
+        }
 
         public string Value { get; set; }
 

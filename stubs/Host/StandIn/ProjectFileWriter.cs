@@ -113,7 +113,7 @@ namespace _3S.CoDeSys.StandIn
                 name == "Element" ? new XAttribute("id", d.Identifier) : null,
                 Optional("name", d.VisibleName), Optional("type", d.BaseType), Optional("value", d.Value),
                 Optional("default", d.DefaultValue), Optional("min", d.MinValue), Optional("max", d.MaxValue),
-                Optional("unit", d.Unit), Optional("description", d.Description),
+                Optional("unit", d.Unit == "" ? null : d.Unit), Optional("description", d.Description == "" ? null : d.Description),
                 d.OfflineAccess != AccessRight.ReadWrite ? new XAttribute("access", d.OfflineAccess) : null,
                 d.OnlineAccess != d.OfflineAccess ? new XAttribute("onlineAccess", d.OnlineAccess) : null,
                 d.CustomItems.Select(c => new XElement("CustomItem", new XAttribute("name", c.Name), c.Data)),

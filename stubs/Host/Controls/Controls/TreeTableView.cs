@@ -1,7 +1,8 @@
 // Stand-in for the host's API: the host's tree-table view, here a plain list view showing every
 // node of the model (all expanded, indented by depth), one column a model column, each cell
-// drawn by the column's renderer. Double-clicking an editable cell opens a text or choice box;
-// what is entered goes through the column's editor into the model node's SetValue.
+// drawn by the column's renderer. Double-clicking an editable cell opens a text box (Enter or
+// leaving it commits, Escape cancels) or a choice box (a new choice commits); what is entered goes
+// through the column's editor into the model node's SetValue.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -189,18 +190,24 @@ namespace _3S.CoDeSys.Controls.Controls
                 foreach (object item in choice.Items)
                     combo.Items.Add(item.ToString());
                 combo.SelectedIndex = choice.Selection;
-                combo.SelectionChangeCommitted += delegate { CloseEditBox(node, column, combo.Text); };
+                combo.SelectedIndexChanged += delegate { CloseEditBox(node, column, combo.Text); };
                 _editBox = combo;
             }
             else
             {
                 TextBox box = new TextBox();
                 box.Text = value == null ? string.Empty : value.ToString();
-                box.KeyDown += delegate(object s, KeyEventArgs k) { if (k.KeyCode == Keys.Enter) CloseEditBox(node, column, box.Text); };
+                box.LostFocus += delegate { CloseEditBox(node, column, box.Text); };
                 _editBox = box;
             }
             _editBox.Bounds = hit.SubItem.Bounds;
-            _editBox.LostFocus += delegate { CloseEditBox(null, column, null); };
+            _editBox.KeyDown += delegate(object s, KeyEventArgs k)
+            {
+                if (k.KeyCode == Keys.Enter)
+                    CloseEditBox(node, column, _editBox.Text);
+                else if (k.KeyCode == Keys.Escape)
+                    CloseEditBox(null, column, null);
+            };
             _list.Controls.Add(_editBox);
             _editBox.Focus();
         }
