@@ -20,6 +20,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys
     using GardeNor.Frame.Plugin.Localisation;
     using GardeNor.Frame.Plugin.Logging;
     using GardeNor.Frame.Plugin.ViewModel.MachineConfiguration;
+    using IProject = GardeNor.Frame.Plugin.Domain.IProject;
 
     public partial class DevicesService : IDevicesService
     {

@@ -12,7 +12,8 @@ namespace _3S.CoDeSys.Core
         event ProjectChangedEventHandler DirtyChanged;
 
         int Handle { get; }
-        Guid Id { get; }
+        /// <summary>The project's id, as library paths of compile contexts name it.</summary>
+        string Id { get; }
         string Path { get; set; }
         bool Dirty { get; }
         bool Primary { get; }

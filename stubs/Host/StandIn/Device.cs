@@ -6,7 +6,7 @@ using _3S.CoDeSys.DeviceObject;
 
 namespace _3S.CoDeSys.StandIn
 {
-    public class Device : IDeviceObject5, IDeviceDescription
+    public class Device : ProjectObject, IDeviceObject5, IDeviceDescription
     {
         public Device(IDeviceIdentification identification, DeviceInfo info)
         {
@@ -14,8 +14,6 @@ namespace _3S.CoDeSys.StandIn
             DeviceInfo = info;
             DeviceParameterSet = new ParameterSet(StringTable);
         }
-
-        public IMetaObject MetaObject { get; set; }
 
         public DriverInfo DriverInfo { get; } = new DriverInfo();
 
@@ -72,13 +70,6 @@ namespace _3S.CoDeSys.StandIn
         public bool AllowTopLevel { get; set; } = true;
 
         public bool HideInCatalogue { get; set; }
-
-        /// <summary>A name is taken when it is an IEC identifier.</summary>
-        public bool CheckName(string stName)
-        {
-            Core.LanguageModel.IToken token = null;
-            return stName != null && new Scanner(stName).Match(Core.LanguageModel.TokenType.Identifier, true, ref token) == stName.Length;
-        }
 
         /// <summary>Children plug into the device's own (parent-role) implicit connectors, at any position.</summary>
         public string[] GetPossibleInterfacesForInsert(int nInsertPosition)

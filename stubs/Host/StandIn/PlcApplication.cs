@@ -6,10 +6,8 @@ using _3S.CoDeSys.DeviceObject;
 
 namespace _3S.CoDeSys.StandIn
 {
-    public class PlcApplication : IApplicationObject
+    public class PlcApplication : ProjectObject, IApplicationObject
     {
-        public IMetaObject MetaObject { get; set; }
-
         /// <summary>The application runs under its own guid.</summary>
         public Guid ApplicationGuid
         {

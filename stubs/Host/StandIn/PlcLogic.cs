@@ -4,8 +4,7 @@ using _3S.CoDeSys.PlcLogicObject;
 
 namespace _3S.CoDeSys.StandIn
 {
-    public class PlcLogic : IPlcLogicObject
+    public class PlcLogic : ProjectObject, IPlcLogicObject
     {
-        public IMetaObject MetaObject { get; set; }
     }
 }

@@ -6,10 +6,8 @@ using _3S.CoDeSys.TaskConfig;
 
 namespace _3S.CoDeSys.StandIn
 {
-    public class PlcTask : ITaskObject
+    public class PlcTask : ProjectObject, ITaskObject
     {
-        public IMetaObject MetaObject { get; set; }
-
         public string Name
         {
             get { return MetaObject.Name; }

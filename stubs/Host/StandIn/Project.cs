@@ -39,7 +39,7 @@ namespace _3S.CoDeSys.StandIn
 
         public int Handle { get; private set; }
 
-        public Guid Id { get; } = Guid.NewGuid();
+        public string Id { get; } = Guid.NewGuid().ToString();
 
         public string Path
         {

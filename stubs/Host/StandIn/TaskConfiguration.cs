@@ -4,8 +4,7 @@ using _3S.CoDeSys.TaskConfig;
 
 namespace _3S.CoDeSys.StandIn
 {
-    public class TaskConfiguration : ITaskConfigObject
+    public class TaskConfiguration : ProjectObject, ITaskConfigObject
     {
-        public IMetaObject MetaObject { get; set; }
     }
 }

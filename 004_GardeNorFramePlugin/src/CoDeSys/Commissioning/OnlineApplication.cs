@@ -121,7 +121,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Commissioning
                             break;
                     }
                 }
-                return onlineApplication.IsLoggedIn ? OnlineState.RunningStatus.not_connected : OnlineState.RunningStatus.local_error;
+                return onlineApplication.IsLoggedIn ? OnlineState.RunningStatus.logged_in : OnlineState.RunningStatus.not_logged_in;
             }
         }
 

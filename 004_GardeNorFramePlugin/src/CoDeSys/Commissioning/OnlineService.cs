@@ -32,6 +32,7 @@ using GardeNor.Frame.Plugin.Localisation;
 using GardeNor.Frame.Plugin.ViewModel.Commissioning;
 
 using IProject = _3S.CoDeSys.Core.IProject;
+using OnlineState = _3S.CoDeSys.OnlineUI.OnlineState;
 
 namespace GardeNor.Frame.Plugin.CoDeSys.Commissioning
 {
