@@ -36,7 +36,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Report
         /// position, those without one after them in the project's order, and their positions are
         /// then renumbered 0, 1, 2, ... as the report view expects.
         /// </summary>
-        public ObservableCollection<IProjectItem> CreateProjectTree(IProject project)
+        public ObservableCollection<IProjectItem> CreateProjectTree(Domain.IProject project)
         {
             IEnumerable<IMetaObject> topLevelObjects = SystemInstances.ObjectMgr.GetAllObjects(project.Handle)
                                                                       .Select(guid => SystemInstances.ObjectMgr.GetObjectToRead(project.Handle, guid))
@@ -45,7 +45,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Report
             return CreateItems(project, topLevelObjects, null);
         }
 
-        private ObservableCollection<IProjectItem> CreateItems(IProject project, IEnumerable<IMetaObject> metaObjects, IProjectItem parent)
+        private ObservableCollection<IProjectItem> CreateItems(Domain.IProject project, IEnumerable<IMetaObject> metaObjects, IProjectItem parent)
         {
             var items = new List<IProjectItem>();
             foreach (IMetaObject metaObject in metaObjects)

@@ -1,5 +1,4 @@
 using System;
-using GardeNor.Frame.Plugin.CoDeSys.Configuration;
 using GardeNor.Frame.Plugin.ViewModel.MachineConfiguration;
 
 namespace GardeNor.Frame.Plugin.Domain.Configuration

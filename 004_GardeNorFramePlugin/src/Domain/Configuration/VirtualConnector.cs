@@ -10,7 +10,6 @@ using _3S.CoDeSys.DeviceObject;
 using GardeNor.Frame.Plugin.CoDeSys;
 using System.Windows.Controls;
 using _3S.CoDeSys;
-using _3S.CoDeSys.Core.Object;
 using System.Windows.Media.Imaging;
 using GardeNor.Frame.Plugin.ViewModel.MachineConfiguration;
 using System;

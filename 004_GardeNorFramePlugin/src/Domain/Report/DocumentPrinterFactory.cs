@@ -50,7 +50,7 @@ namespace GardeNor.Frame.Plugin.Domain.Report
         public Document GetDocument(IProject project, PageSettings pageSettings, PrinterSettings printerSettings)
         {
             var auxiliaryFileHandling = new CoDeSys.AuxiliaryFileHandling();
-            var reportCustomization = new ReportCustomization(project, new AuxiliaryProperties(auxiliaryFileHandling, ReportCustomizationModel.KEY_FOR_AUXILIARY_PROPERTIES), new AuxiliaryPictureService(auxiliaryFileHandling, new Util.FileSelectorDialog()));
+            var reportCustomization = new ReportCustomization(project, new AuxiliaryProperties(auxiliaryFileHandling, ReportCustomizationModel.KEY_FOR_AUXILIARY_PROPERTIES), new AuxiliaryPictureService(auxiliaryFileHandling, new FileSelectorDialog()));
 
             HeaderBuilder headerBuilder = new HeaderBuilder(reportCustomization);
 
