@@ -520,7 +520,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
         /// exactly with string.Equals, so case matters. Returns null when nothing matches or when
         /// the name array is empty.
         /// </summary>
-        public IParameterElement GetSpecificParameter(ParameterIDs parameterId, string[] connectorInterfacesInterfaceNames)
+        public IParameterElement GetSpecificParameter(ParameterIDs parameterId, params string[] connectorInterfacesInterfaceNames)
         {
             foreach (var connector in ImplicitConnectors)
             {

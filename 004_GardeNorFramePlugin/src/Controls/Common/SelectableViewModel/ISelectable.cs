@@ -7,6 +7,10 @@ using System.ComponentModel;
 
 namespace GardeNor.Frame.Plugin.Controls.Common.SelectableViewModel
 {
+	/// <summary>
+	/// A node in a selection tree that can save and restore its selection through an opaque state
+	/// object.
+	/// </summary>
     interface ISelectable : INotifyPropertyChanged
     {
         ISelectable Parent { set; }
@@ -17,8 +21,14 @@ namespace GardeNor.Frame.Plugin.Controls.Common.SelectableViewModel
 
         bool IsSelected { get; set; }
 
+		/// <summary>
+		/// Clears selection on the other children and keeps the given one selected.
+		/// </summary>
         void UnselectAllChildrenExceptMe(ISelectable me);
 
+		/// <summary>
+		/// The object returned here is what ApplySelection and GetSelected accept.
+		/// </summary>
         object GetSelectionState();
         void ApplySelection(object state);
         ISelectable GetSelected(object state);
