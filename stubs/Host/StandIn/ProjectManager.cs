@@ -12,6 +12,9 @@ namespace _3S.CoDeSys.StandIn
     {
         private readonly List<Project> _projects = new List<Project>();
 
+        /// <summary>The project files opened last, newest first (the host's recent-projects list).</summary>
+        public List<string> RecentProjects { get; } = new List<string>();
+
         public event PrimaryProjectSwitchedEventHandler AfterPrimaryProjectSwitched;
 
         public IProject PrimaryProject
@@ -39,11 +42,17 @@ namespace _3S.CoDeSys.StandIn
             {
                 ProjectFileReader.Read(path, handle);
             }
+            catch (System.Xml.XmlException e)
+            {
+                Services.ObjectManager.CloseProject(handle);
+                throw new System.IO.IOException("The file is no project: " + path, e);
+            }
             catch
             {
                 Services.ObjectManager.CloseProject(handle);
                 throw;
             }
+            Remember(path);
             return Add(project);
         }
 
@@ -53,7 +62,17 @@ namespace _3S.CoDeSys.StandIn
             int handle = Services.ObjectManager.CreateProject();
             var project = Add(NewProject(handle, path, attributes));
             ProjectFileWriter.Write(handle, path);
+            Remember(path);
             return project;
+        }
+
+        /// <summary>Puts the path first in the recent-projects list (at most ten).</summary>
+        public void Remember(string path)
+        {
+            RecentProjects.RemoveAll(p => string.Equals(p, path, StringComparison.OrdinalIgnoreCase));
+            RecentProjects.Insert(0, path);
+            if (RecentProjects.Count > 10)
+                RecentProjects.RemoveAt(10);
         }
 
         public IProject GetProjectByHandle(int handle)

@@ -1,4 +1,5 @@
 // Stand-in for the host's API: the stand-in's own registry of the host's service instances.
+using System;
 using _3S.CoDeSys.Core;
 using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.Core.Objects;
@@ -27,6 +28,21 @@ namespace _3S.CoDeSys.StandIn
         public static readonly OptionStorage OptionStorage = new OptionStorage();
 
         public static readonly DeviceController DeviceController = new DeviceController();
+
+        static Services()
+        {
+            // A changed object of an application makes that application's build out of date.
+            ObjectManager.ObjectModified += (s, e) => ApplicationChanged(e.ProjectHandle, e.ObjectGuid);
+            ObjectManager.ObjectAdded += (s, e) => ApplicationChanged(e.ProjectHandle, e.ObjectGuid);
+        }
+
+        private static void ApplicationChanged(int projectHandle, Guid objectGuid)
+        {
+            for (IMetaObject meta = ObjectManager.GetObjectToRead(projectHandle, objectGuid); meta != null;
+                 meta = meta.ParentObjectGuid == Guid.Empty ? null : ObjectManager.GetObjectToRead(projectHandle, meta.ParentObjectGuid))
+                if (meta.Object is ApplicationObject.IApplicationObject)
+                    LanguageModelManager.Changed(meta.ObjectGuid);
+        }
 
         internal static void Register(InstanceFactory factory)
         {
