@@ -2,10 +2,6 @@ using System;
 using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.Core.Objects;
 using _3S.CoDeSys.Core.Device;
-using _3S.CoDeSys.LanguageModel.Syntax;
-using _3S.CoDeSys.LanguageModel.SyntaxFactory;
-using _3S.CoDeSys.LanguageModel.TextSupport;
-using _3S.CoDeSys.CompilerInterfaces;
 using _3S.CoDeSys.PlcLogicObject;
 using _3S.CoDeSys.ApplicationObject;
 using _3S.CoDeSys.DeviceObject;
@@ -39,7 +35,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
 			{
 				if (metaObj is IApplicationObject)
 				{
-					string message = Resources.M258BuildConfiguration.AppUniqueness;
+					string message = string.Format(Resources.M258BuildConfiguration.AppUniqueness, metaObj.Name);
 					analyser.AddMessage(metaObj.ObjectGuid, 0, message, CompilerMessage.Error, CompilerMessageWhen.Compile);
 					return;
 				}
@@ -71,7 +67,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
                     applicationCount += AnalyzeApplicationUniqueness(innerMetaObj, analyser);
                     if (applicationCount > 1)
                     {
-                        string message = Resources.M258BuildConfiguration.AppUniqueness;
+                        string message = string.Format(Resources.M258BuildConfiguration.AppUniqueness, innerMetaObj.Name);
                         analyser.AddMessage(guid, 0, message, CompilerMessage.Error, CompilerMessageWhen.Compile);
                         return applicationCount;
                     }

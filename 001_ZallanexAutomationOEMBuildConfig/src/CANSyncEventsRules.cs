@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.Core.Objects;
 using _3S.CoDeSys.Core.Device;
-using _3S.CoDeSys.LanguageModel.Syntax;
-using _3S.CoDeSys.LanguageModel.SyntaxFactory;
-using _3S.CoDeSys.LanguageModel.TextSupport;
-using _3S.CoDeSys.CompilerInterfaces;
 using _3S.CoDeSys.DeviceObject;
 using _3S.CoDeSys.Core.LanguageModel;
 using Zallanex.Automation.OEM.MxxxErrorProviderInterfaces;
@@ -14,7 +10,6 @@ using Zallanex.Automation.OEM.M258Common;
 using _3S.CoDeSys.Core;
 using PlcDevice = _3S.CoDeSys.PlcLogicObject;
 using CoreNamespace = _3S.CoDeSys.Core;
-using _3S.CoDeSys.CoreArchive;
 using _3S.CoDeSys.ApplicationObject;
 using _3S.CoDeSys.TaskConfig;
 
@@ -170,10 +165,10 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
                     ITaskConfigObject taskConfigObject = metaObj.Object as ITaskConfigObject;
                     foreach (ITaskObject task in taskConfigObject.Tasks)
                     {
-                        // Only interrupt tasks count, since only they are driven by an external
+                        // Only external tasks count, since only they are driven by an external
                         // event; cyclic or freewheeling tasks with the same event name are
                         // skipped.
-                        if (task == null || task.KindOf != KindOfTask.Interrupt)
+                        if (task == null || task.KindOf != KindOfTask.External)
                             continue;
                         switch (task.ExternalEvent)
                         {

@@ -4,14 +4,9 @@ using System.Collections.Generic;
 using _3S.CoDeSys.Core.Objects;
 using _3S.CoDeSys.Core.Device;
 using _3S.CoDeSys.Core.LanguageModel;
-using _3S.CoDeSys.CompilerInterfaces;
 using _3S.CoDeSys.Core.Components;
-using _3S.CoDeSys.LanguageModel.Syntax;
-using _3S.CoDeSys.Core.CodeModel;
-using _3S.CoDeSys.LanguageModel.TextSupport;
 using _3S.CoDeSys.Core;
 using _3S.CoDeSys.DeviceObject;
-using Zallanex.Automation.OEM.MSSafetyCompilerInterfaces;
 using Zallanex.Automation.OEM.M258Common;
 using Zallanex.Automation.OEM.MSDPOUsAnalyserInterfaces;
 

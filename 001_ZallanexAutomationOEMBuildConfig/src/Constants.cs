@@ -144,6 +144,12 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
         #endregion
 
         /// <summary>
+        /// Type GUID of the POU analyser (MSDPOUsAnalyser.POUsAnalyserManager) that the I/O use
+        /// check creates through the component manager.
+        /// </summary>
+        public static readonly System.Guid PousAnalyserManagerGuid = new System.Guid("{7B0C5E1A-3F2D-4C8E-9A61-2D5E8F4B7C13}");
+
+        /// <summary>
         /// List of read only symbols defined by PLC_PRG. These symbols should not be written
         /// </summary>
         public static List<string> ReadOnlyVariables = new List<string> { "ETH_R", "PLC_R", "PROFIBUS_R", "SERIAL_R", "TM5_MODULE_R" };

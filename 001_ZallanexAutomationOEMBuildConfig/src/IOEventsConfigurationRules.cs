@@ -207,7 +207,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
                     {
                         // Only external event tasks whose event name matches a tracked input
                         // count; other tasks are ignored.
-                        if(item != null && item.KindOf == KindOfTask.ExternalEvent && _controllerInputEvents.ContainsKey(item.ExternalEvent))
+                        if(item != null && item.KindOf == KindOfTask.External && _controllerInputEvents.ContainsKey(item.ExternalEvent))
                         {
                             InputCouple ic =_controllerInputEvents[item.ExternalEvent];
                             ic._task = true;
@@ -232,7 +232,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
                     // a task waits on an input that is not set as an event.
                     if (item.Value._controller)
                     {
-                        messageLog = string.Format(Resources.M258BuildConfiguration.EventConfigurationTaskError, item.Key);
+                        messageLog = string.Format(Resources.M258BuildConfiguration.EventConfigurationTaskError, item.Key, item.Key);
                     }
                     else
                     {

@@ -2,10 +2,6 @@ using System;
 using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.Core.Objects;
 using _3S.CoDeSys.Core.Device;
-using _3S.CoDeSys.LanguageModel.Syntax;
-using _3S.CoDeSys.LanguageModel.SyntaxFactory;
-using _3S.CoDeSys.LanguageModel.TextSupport;
-using _3S.CoDeSys.CompilerInterfaces;
 using _3S.CoDeSys.DeviceObject;
 using _3S.CoDeSys.Core.LanguageModel;
 using Zallanex.Automation.OEM.MxxxErrorProviderInterfaces;
@@ -54,7 +50,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
                         // and the message shows 20, so 25000 is reported as over 20.
                         int.TryParse(parameter.Value, out result);
                         if (result > 20000)
-                            analyser.AddMessage(metaObject2.ObjectGuid, parameter.LanguageModelPositionId, string.Format(Resources.M258BuildConfiguration.CANmotionCyclePeriodeHighLimit, 20.ToString()), CompilerMessage.Error, CompilerMessageWhen.UnDefine);
+                            analyser.AddMessage(metaObject2.ObjectGuid, parameter.LanguageModelPositionId, string.Format(Resources.M258BuildConfiguration.CANmotionCyclePeriodeHighLimit, metaObject2.Name, 20.ToString()), CompilerMessage.Error, CompilerMessageWhen.UnDefine);
                     }
                 }
             }

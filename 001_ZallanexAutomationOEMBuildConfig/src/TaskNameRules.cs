@@ -2,10 +2,6 @@ using System;
 using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.Core.Objects;
 using _3S.CoDeSys.Core.Device;
-using _3S.CoDeSys.LanguageModel.Syntax;
-using _3S.CoDeSys.LanguageModel.SyntaxFactory;
-using _3S.CoDeSys.LanguageModel.TextSupport;
-using _3S.CoDeSys.CompilerInterfaces;
 using _3S.CoDeSys.DeviceObject;
 using _3S.CoDeSys.Core.LanguageModel;
 using Zallanex.Automation.OEM.MxxxErrorProviderInterfaces;
@@ -80,7 +76,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
 
             if (task == null)
             {
-                string message = Resources.M258BuildConfiguration.TaskMustHaveName;
+                string message = string.Format(Resources.M258BuildConfiguration.TaskMustHaveName, taskName);
                 analyser.AddMessage(taskMetaObj.ObjectGuid, 0, message, CompilerMessage.Error, CompilerMessageWhen.Compile);
             }
         }

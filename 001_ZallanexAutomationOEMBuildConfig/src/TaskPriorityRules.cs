@@ -58,7 +58,8 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
                         }
                         else
                         {
-                            string message = String.Format(Resources.M258BuildConfiguration.TaskWithExistingPriorityError, priority, taskobject.Name);
+                            string message = String.Format(Resources.M258BuildConfiguration.TaskWithExistingPriorityError,
+                                SystemInstances.ObjectMgr.GetObjectToRead(applicationMetaObj.ProjectHandle, taskpriorities[priority]).Name, taskobject.Name, priority);
                             analyser.AddMessage(taskobject.MetaObject.ObjectGuid, (long)0, message, CompilerMessage.Error, CompilerMessageWhen.DuringAnyBuild);
                         }
 

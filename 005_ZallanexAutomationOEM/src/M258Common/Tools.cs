@@ -1,10 +1,16 @@
 // Part of the maker's library Zallanex.Automation.OEM.M258Common (absent from the first commit),
-// written from its callers: the TM5 module rules and I/O mappers of this part.
+// written from its callers: the TM5 module rules and I/O mappers of this part, and the build rules
+// of part 001.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using _3S.CoDeSys.Core;
 using _3S.CoDeSys.Core.Components;
+using _3S.CoDeSys.Core.Device;
+using _3S.CoDeSys.Core.Objects;
 using _3S.CoDeSys.DeviceEditor;
 using _3S.CoDeSys.DeviceObject;
+using _3S.CoDeSys.TaskConfig;
 
 namespace Zallanex.Automation.OEM.M258Common
 {
@@ -206,6 +212,163 @@ namespace Zallanex.Automation.OEM.M258Common
                 foreach (IConnector other in sibling.Connectors)
                     if (other.Interface == connector.Interface && other.ConnectorRole == connector.ConnectorRole)
                         yield return other;
+            }
+        }
+
+        #endregion
+
+        #region Build checks
+
+        private const string ExpertIOInterface = "Zallanex.M258.ExpertIO";
+        private const string PCIInterface = "Zallanex.Mxxx.PCI";
+        private const int PCISerialLineType = 41000;
+
+        /// <summary>The object's build property decides (the first one found); none: not excluded.</summary>
+        public static bool IsExcludeFromBuild(IMetaObject metaObject)
+        {
+            foreach (object property in metaObject.Properties)
+            {
+                IBuildProperty buildProperty = property as IBuildProperty;
+                if (buildProperty != null)
+                    return buildProperty.ExcludeFromBuild;
+            }
+            return false;
+        }
+
+        /// <summary>The explicit expert I/O connector of the controller, or null.</summary>
+        public static IExplicitConnector GetExpertIOConnector(IDeviceObject plc)
+        {
+            foreach (IMetaObject child in Children(plc.MetaObject))
+            {
+                IExplicitConnector connector = child.Object as IExplicitConnector;
+                if (connector != null && connector.Interface == ExpertIOInterface)
+                    return connector;
+            }
+            return null;
+        }
+
+        /// <summary>A DM72F module: its module id starts with "DM72F" (DM72F0, DM72F1).</summary>
+        public static bool IsDM72FModule(IDeviceObject device)
+        {
+            IModuleIdentification module = device == null ? null : device.DeviceIdentification as IModuleIdentification;
+            return module != null && module.ModuleId != null && module.ModuleId.StartsWith("DM72F", StringComparison.Ordinal);
+        }
+
+        /// <summary>The DM72F modules plugged into the controller's expert I/O.</summary>
+        public static IDeviceObject[] GetDM72FModules(IDeviceObject plc)
+        {
+            var modules = new List<IDeviceObject>();
+            IExplicitConnector expertIO = GetExpertIOConnector(plc);
+            if (expertIO != null)
+                foreach (IMetaObject child in Children(expertIO.MetaObject))
+                    if (IsDM72FModule(child.Object as IDeviceObject))
+                        modules.Add((IDeviceObject)child.Object);
+            return modules.ToArray();
+        }
+
+        /// <summary>
+        /// The variables mapped onto the channels of the expert I/O (the devices below it), each with
+        /// the address of its channel.
+        /// </summary>
+        public static Dictionary<string, string> GetVariableAndAddressesExpertIO(IMetaObject plc)
+        {
+            var variables = new Dictionary<string, string>();
+            IExplicitConnector expertIO = GetExpertIOConnector(plc.Object as IDeviceObject);
+            if (expertIO != null)
+                AddMappedVariables(expertIO.MetaObject, variables);
+            return variables;
+        }
+
+        private static void AddMappedVariables(IMetaObject parent, Dictionary<string, string> variables)
+        {
+            foreach (IMetaObject child in Children(parent))
+            {
+                IDeviceObject device = child.Object as IDeviceObject;
+                if (device == null)
+                    continue;
+                foreach (IConnector connector in device.Connectors)
+                    foreach (IParameter parameter in connector.HostParameterSet)
+                        if (parameter.IoMapping != null)
+                            foreach (IVariableMapping mapping in parameter.IoMapping.VariableMappings)
+                                variables[mapping.Variable] = parameter.IoMapping.IecAddress;
+                AddMappedVariables(child, variables);
+            }
+        }
+
+        /// <summary>
+        /// Looks through the controller's devices for a parent connector with more modules plugged
+        /// in than its adapter takes. On the first one found it gives the limit, the count, the object to show
+        /// the error on (the device of the connector) and the position (0), and returns true.
+        /// </summary>
+        public static bool IsExceededCountModuleMax(IMetaObject plc, ref int max, ref int found, ref Guid objectGuid, ref long position)
+        {
+            IDeviceObject device = plc.Object as IDeviceObject;
+            if (device != null && !device.Disable)
+                foreach (IConnector connector in device.Connectors)
+                {
+                    IConnector5 connector5 = connector as IConnector5;
+                    if (connector5 == null || connector.ConnectorRole != ConnectorRole.Parent)
+                        continue;
+                    int plugged = 0;
+                    IIoModuleIterator modules = connector5.CreateModuleIterator();
+                    for (bool more = modules.MoveToFirstChild(); more; more = modules.MoveToNextSibling())
+                        plugged++;
+                    foreach (IAdapter adapter in connector5.Adapters)
+                    {
+                        IVarAdapter varAdapter = adapter as IVarAdapter;
+                        if (varAdapter != null && varAdapter.MaxDevices.HasValue && plugged > varAdapter.MaxDevices.Value)
+                        {
+                            max = varAdapter.MaxDevices.Value;
+                            found = plugged;
+                            objectGuid = plc.ObjectGuid;
+                            position = 0;
+                            return true;
+                        }
+                    }
+                }
+            foreach (IMetaObject child in Children(plc))
+                if (IsExceededCountModuleMax(child, ref max, ref found, ref objectGuid, ref position))
+                    return true;
+            return false;
+        }
+
+        /// <summary>The serial line cards (PCI modules of type 41000) fitted on the controller.</summary>
+        public static int GetCountSerialLineDevice(IMetaObject plc)
+        {
+            int count = 0;
+            foreach (IMetaObject child in Children(plc))
+            {
+                IExplicitConnector pci = child.Object as IExplicitConnector;
+                if (pci == null || pci.Interface != PCIInterface)
+                    continue;
+                foreach (IMetaObject card in Children(child))
+                {
+                    IDeviceObject device = card.Object as IDeviceObject;
+                    if (device != null && !device.Disable && device.DeviceIdentification.Type == PCISerialLineType)
+                        count++;
+                }
+            }
+            return count;
+        }
+
+        /// <summary>The task configuration of an application, or null.</summary>
+        public static IMetaObjectStub GetTaskConfigObject(IMetaObject application)
+        {
+            foreach (IMetaObject child in Children(application))
+                if (child.Object is ITaskConfigObject)
+                    return SystemInstances.ObjectMgr.GetMetaObjectStub(child.ProjectHandle, child.ObjectGuid);
+            return null;
+        }
+
+        private static IEnumerable<IMetaObject> Children(IMetaObject parent)
+        {
+            if (parent == null)
+                yield break;
+            foreach (Guid guid in parent.SubObjectGuids)
+            {
+                IMetaObject child = SystemInstances.ObjectMgr.GetObjectToRead(parent.ProjectHandle, guid);
+                if (child != null)
+                    yield return child;
             }
         }
 

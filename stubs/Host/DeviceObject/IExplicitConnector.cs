@@ -1,11 +1,13 @@
-// Stand-in for the host's API: a connector shown as an object of its own in the device tree, and
-// the adapters (slots) of a connector.
+// Stand-in for the host's API: a connector shown as an object of its own in the device tree (the
+// devices plugged into it are its child objects), the later versions of the connector interface,
+// and the adapters (slots) of a connector.
 using System.Collections;
 using System.Collections.Generic;
+using _3S.CoDeSys.Core.Objects;
 
 namespace _3S.CoDeSys.DeviceObject
 {
-    public interface IExplicitConnector : IConnector
+    public interface IExplicitConnector : IConnector7, IObject
     {
         /// <summary>Interfaces of the devices that can be inserted at this child index.</summary>
         string[] GetPossibleInterfacesForInsert(int nInsertPosition);
@@ -18,7 +20,22 @@ namespace _3S.CoDeSys.DeviceObject
         public override string ToString() { return Interface; }
     }
 
-    public interface IConnector7 : IConnector
+    public interface IConnector5 : IConnector
+    {
+        /// <summary>Iterates over the modules (device objects) plugged into this connector.</summary>
+        IIoModuleIterator CreateModuleIterator();
+    }
+
+    public interface IIoModuleIterator
+    {
+        bool MoveToFirstChild();
+
+        bool MoveToNextSibling();
+
+        IMetaObjectStub Current { get; }
+    }
+
+    public interface IConnector7 : IConnector5
     {
         ICollection<ConnectorInterface> AdditionalInterfaces { get; }
     }

@@ -33,6 +33,9 @@ namespace _3S.CoDeSys.DeviceObject
 
         /// <summary>The sub-element with this identifier, or null.</summary>
         IDataElement this[string identifier] { get; }
+
+        /// <summary>The I/O mapping of a channel parameter; null for other parameters.</summary>
+        IIoMapping IoMapping { get; }
     }
 
     public interface IParameter2 : IParameter

@@ -81,9 +81,9 @@ namespace _3S.CoDeSys.StandIn
             return interfaces.ToArray();
         }
 
-        public Connector AddConnector(int connectorId, string interfaceName, ConnectorRole role)
+        public Connector AddConnector(int connectorId, string interfaceName, ConnectorRole role, bool isExplicit = false)
         {
-            var connector = new Connector(this, connectorId, interfaceName, role);
+            var connector = isExplicit ? new ExplicitConnector(this, connectorId, interfaceName, role) : new Connector(this, connectorId, interfaceName, role);
             Connectors.Add(connector);
             return connector;
         }

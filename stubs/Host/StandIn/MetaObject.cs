@@ -39,6 +39,11 @@ namespace _3S.CoDeSys.StandIn
             get { return Services.ObjectManager.IndexOf(this); }
         }
 
+        public IObjectProperty[] Properties
+        {
+            get { return new List<IObjectProperty>(_properties.Values).ToArray(); }
+        }
+
         public Type ObjectType
         {
             get { return Object.GetType(); }

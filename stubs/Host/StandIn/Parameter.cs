@@ -24,6 +24,32 @@ namespace _3S.CoDeSys.StandIn
         {
             get { return SubElements[identifier]; }
         }
+
+        public IoMapping IoMapping { get; set; }
+
+        IIoMapping IParameter.IoMapping
+        {
+            get { return IoMapping; }
+        }
+    }
+
+    /// <summary>Stand-in's own: the I/O mapping of a channel parameter, with one mapped variable at most.</summary>
+    public class IoMapping : IIoMapping, IVariableMapping
+    {
+        public IoMapping(string iecAddress, string variable)
+        {
+            IecAddress = iecAddress;
+            Variable = variable;
+        }
+
+        public string IecAddress { get; private set; }
+
+        public string Variable { get; private set; }
+
+        public IVariableMapping[] VariableMappings
+        {
+            get { return string.IsNullOrEmpty(Variable) ? new IVariableMapping[0] : new IVariableMapping[] { this }; }
+        }
     }
 
     public class ParameterSection : IParameterSection

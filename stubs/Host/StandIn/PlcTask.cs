@@ -13,6 +13,12 @@ namespace _3S.CoDeSys.StandIn
             get { return MetaObject.Name; }
         }
 
+        public KindOfTask KindOf { get; set; }
+
+        public string ExternalEvent { get; set; } = "";
+
+        public string Priority { get; set; } = "1";
+
         public IList POUs { get; } = new ArrayList();
 
         public IPou CreatePOU(string stName)

@@ -69,8 +69,6 @@ namespace _3S.CoDeSys.StandIn
             }
         }
 
-        public Guid ActiveApplication { get; set; }
-
         public ISVNode[] SelectedSVNodes
         {
             get { return _selected; }
@@ -93,6 +91,22 @@ namespace _3S.CoDeSys.StandIn
         public void SetDirty()
         {
             Dirty = true;
+        }
+
+        private System.Guid _activeApplication;
+
+        /// <summary>Until one is set, the project's first application is the active one.</summary>
+        public System.Guid ActiveApplication
+        {
+            get
+            {
+                if (_activeApplication == System.Guid.Empty)
+                    foreach (System.Guid guid in Services.ObjectManager.GetAllObjects(Handle))
+                        if (Services.ObjectManager.GetObjectToRead(Handle, guid).Object is ApplicationObject.IApplicationObject)
+                            return guid;
+                return _activeApplication;
+            }
+            set { _activeApplication = value; }
         }
 
         public bool Save()

@@ -30,6 +30,12 @@
 //     <Auxiliary name="...">base64</Auxiliary>   files kept with the project (layout, pictures, ...)
 //   </Project>
 // The <Catalogue> also holds <Vendor id="..." name="..."/> and <Family key="..." name="..." [parent="..."]/>.
+// An explicit connector (explicit="true") is an object of its own under its device: give it a guid
+// and nest the devices plugged into it inside the <Connector> element. A channel parameter's I/O mapping: address="%IX0.2" [variable="x"].
+// The PLC logic of a device: <PlcLogic><Application name="Application"><TaskConfiguration>
+//   <Task name="MAST" kind="Cyclic|Freewheeling|External" priority="1" [event="..."]> <Pou name="..."/>... </Task>
+// </TaskConfiguration><POU name="PLC_PRG">body (see ParseTreeReader)</POU></Application></PlcLogic>.
+// Any object: excludeFromBuild="true".
 // Ids may be decimal or hex with "0x". A missing value takes the default. Other object kinds
 // (applications, tasks, POUs, ...) are added by putting a reader into Kinds and a writer into
 // ProjectFileWriter.Kinds.
@@ -40,6 +46,7 @@ using System.Linq;
 using System.Xml.Linq;
 using _3S.CoDeSys.Core.Objects;
 using _3S.CoDeSys.DeviceObject;
+using _3S.CoDeSys.TaskConfig;
 
 namespace _3S.CoDeSys.StandIn
 {
@@ -53,6 +60,7 @@ namespace _3S.CoDeSys.StandIn
             { "Application", e => new PlcApplication() },
             { "TaskConfiguration", e => new TaskConfiguration() },
             { "Task", e => ReadTask(e) },
+            { "POU", e => new Pou(e) },
         };
 
         public static void Read(string path, int projectHandle)
@@ -79,13 +87,37 @@ namespace _3S.CoDeSys.StandIn
                 string guid = (string)child.Attribute("guid");
                 Guid objectGuid = Services.ObjectManager.AddObject(projectHandle, parentGuid,
                     guid != null ? new Guid(guid) : Guid.NewGuid(), read(child), (string)child.Attribute("name") ?? child.Name.LocalName, -1);
-                ReadChildren(child, projectHandle, objectGuid);
+                ReadObjectChildren(child, projectHandle, objectGuid);
             }
+        }
+
+        /// <summary>The build property, the explicit connectors of a device and the child objects.</summary>
+        private static void ReadObjectChildren(XElement e, int projectHandle, Guid objectGuid)
+        {
+            IMetaObject meta = Services.ObjectManager.GetObjectToRead(projectHandle, objectGuid);
+            if ((bool?)e.Attribute("excludeFromBuild") == true)
+                meta.AddProperty(new BuildProperty { ExcludeFromBuild = true });
+            Device device = meta.Object as Device;
+            if (device != null)
+                foreach (XElement c in e.Elements("Connector").Where(c => (bool?)c.Attribute("explicit") == true))
+                {
+                    var connector = (ExplicitConnector)device.GetConnector((int)Number(c, "id", 0));
+                    string guid = (string)c.Attribute("guid");
+                    Guid connectorGuid = Services.ObjectManager.AddObject(projectHandle, objectGuid,
+                        guid != null ? new Guid(guid) : Guid.NewGuid(), connector, connector.VisibleInterfaceName, -1);
+                    ReadObjectChildren(c, projectHandle, connectorGuid);
+                }
+            ReadChildren(e, projectHandle, objectGuid);
         }
 
         private static PlcTask ReadTask(XElement e)
         {
-            var task = new PlcTask();
+            var task = new PlcTask
+            {
+                KindOf = (KindOfTask)Enum.Parse(typeof(KindOfTask), (string)e.Attribute("kind") ?? "Cyclic", true),
+                ExternalEvent = (string)e.Attribute("event") ?? "",
+                Priority = (string)e.Attribute("priority") ?? "1",
+            };
             foreach (XElement pou in e.Elements("Pou"))
                 task.POUs.Add(task.CreatePOU((string)pou.Attribute("name")));
             return task;
@@ -124,7 +156,7 @@ namespace _3S.CoDeSys.StandIn
             foreach (XElement c in e.Elements("Connector"))
             {
                 Connector connector = device.AddConnector((int)Number(c, "id", 0), (string)c.Attribute("interface"),
-                    (string)c.Attribute("role") == "Parent" ? ConnectorRole.Parent : ConnectorRole.Child);
+                    (string)c.Attribute("role") == "Parent" ? ConnectorRole.Parent : ConnectorRole.Child, (bool?)c.Attribute("explicit") == true);
                 connector.ModuleType = (int)Number(c, "moduleType", 0);
                 connector.IsExplicit = (bool?)c.Attribute("explicit") ?? false;
                 connector.VisibleInterfaceName = (string)c.Attribute("visibleName") ?? connector.Interface;
@@ -163,6 +195,8 @@ namespace _3S.CoDeSys.StandIn
             string channel = (string)e.Attribute("channel");
             parameter.ChannelType = channel == null ? ChannelType.None : (ChannelType)Enum.Parse(typeof(ChannelType), channel, true);
             parameter.DiagType = (bool?)e.Attribute("diag") == true ? DiagType.Diagnostic : DiagType.None;
+            if (e.Attribute("address") != null)
+                parameter.IoMapping = new IoMapping((string)e.Attribute("address"), (string)e.Attribute("variable"));
             string section = (string)e.Attribute("section");
             if (section != null)
                 foreach (string name in section.Split('/'))

@@ -19,7 +19,8 @@ namespace _3S.CoDeSys.StandIn
             new KeyValuePair<Type, Func<IObject, XElement>>(typeof(PlcLogic), o => new XElement("PlcLogic")),
             new KeyValuePair<Type, Func<IObject, XElement>>(typeof(PlcApplication), o => new XElement("Application")),
             new KeyValuePair<Type, Func<IObject, XElement>>(typeof(TaskConfiguration), o => new XElement("TaskConfiguration")),
-            new KeyValuePair<Type, Func<IObject, XElement>>(typeof(PlcTask), o => new XElement("Task", ((PlcTask)o).POUs.Cast<IPou>().Select(p => new XElement("Pou", new XAttribute("name", p.Name))))),
+            new KeyValuePair<Type, Func<IObject, XElement>>(typeof(PlcTask), o => new XElement("Task", new XAttribute("kind", ((PlcTask)o).KindOf), new XAttribute("priority", ((PlcTask)o).Priority), ((PlcTask)o).ExternalEvent == "" ? null : new XAttribute("event", ((PlcTask)o).ExternalEvent), ((PlcTask)o).POUs.Cast<IPou>().Select(p => new XElement("Pou", new XAttribute("name", p.Name))))),
+            new KeyValuePair<Type, Func<IObject, XElement>>(typeof(Pou), o => new XElement("POU", ((Pou)o).Body.Elements())),
         };
 
         public static void Write(int projectHandle, string path)
@@ -46,8 +47,25 @@ namespace _3S.CoDeSys.StandIn
                 return;
             XElement element = writer(meta.Object);
             element.ReplaceAttributes(new XAttribute("name", meta.Name), new XAttribute("guid", guid.ToString("B")), element.Attributes().ToArray());
+            if (meta.Properties.OfType<IBuildProperty>().Any(p => p.ExcludeFromBuild))
+                element.Add(new XAttribute("excludeFromBuild", "true"));
             foreach (Guid child in meta.SubObjectGuids)
-                WriteObject(element, projectHandle, child);
+            {
+                IMetaObject childMeta = Services.ObjectManager.GetObjectToRead(projectHandle, child);
+                var connector = childMeta.Object as ExplicitConnector;
+                XElement connectorElement = connector == null ? null : element.Elements("Connector")
+                    .FirstOrDefault(c => (int)c.Attribute("id") == connector.ConnectorId && c.Attribute("guid") == null);
+                if (connectorElement == null)
+                {
+                    WriteObject(element, projectHandle, child);
+                    continue;
+                }
+                connectorElement.Add(new XAttribute("guid", child.ToString("B")));
+                if (childMeta.Properties.OfType<IBuildProperty>().Any(p => p.ExcludeFromBuild))
+                    connectorElement.Add(new XAttribute("excludeFromBuild", "true"));
+                foreach (Guid plugged in childMeta.SubObjectGuids)
+                    WriteObject(connectorElement, projectHandle, plugged);
+            }
             parent.Add(element);
         }
 
@@ -97,6 +115,8 @@ namespace _3S.CoDeSys.StandIn
             e.ReplaceAttributes(new XAttribute("id", p.Id), e.Attributes().ToArray());
             if (p.ChannelType != ChannelType.None)
                 e.Add(new XAttribute("channel", p.ChannelType));
+            if (p.IoMapping != null)
+                e.Add(new XAttribute("address", p.IoMapping.IecAddress), Optional("variable", p.IoMapping.Variable));
             if (p.DiagType != DiagType.None)
                 e.Add(new XAttribute("diag", "true"));
             var sections = new List<string>();

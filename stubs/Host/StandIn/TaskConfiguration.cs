@@ -1,4 +1,5 @@
 // Stand-in for the host's API: the task configuration of an application (read from and written to the project file).
+using System.Linq;
 using _3S.CoDeSys.Core.Objects;
 using _3S.CoDeSys.TaskConfig;
 
@@ -6,5 +7,14 @@ namespace _3S.CoDeSys.StandIn
 {
     public class TaskConfiguration : ProjectObject, ITaskConfigObject
     {
+        public ITaskObject[] Tasks
+        {
+            get
+            {
+                return MetaObject.SubObjectGuids
+                    .Select(g => Services.ObjectManager.GetObjectToRead(MetaObject.ProjectHandle, g).Object)
+                    .OfType<ITaskObject>().ToArray();
+            }
+        }
     }
 }

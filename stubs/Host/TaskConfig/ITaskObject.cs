@@ -4,8 +4,18 @@ using _3S.CoDeSys.Core.Objects;
 
 namespace _3S.CoDeSys.TaskConfig
 {
+    /// <summary>How a task is started: each cycle, as often as it can, or by an external event.</summary>
+    public enum KindOfTask
+    {
+        Cyclic,
+        Freewheeling,
+        External
+    }
+
     public interface ITaskConfigObject : IObject
     {
+        /// <summary>The tasks of the configuration (its child objects), in order.</summary>
+        ITaskObject[] Tasks { get; }
     }
 
     public interface IPou
@@ -16,6 +26,14 @@ namespace _3S.CoDeSys.TaskConfig
     public interface ITaskObject : IObject
     {
         string Name { get; }
+
+        KindOfTask KindOf { get; }
+
+        /// <summary>The event that starts an external task, e.g. "CAN0_SYNC".</summary>
+        string ExternalEvent { get; }
+
+        /// <summary>The priority as text, e.g. "1".</summary>
+        string Priority { get; }
 
         /// <summary>The POU calls of the task (IPou items).</summary>
         IList POUs { get; }

@@ -42,5 +42,8 @@ namespace _3S.CoDeSys.Core.Objects
         IObjectProperty GetProperty(Guid propertyTypeGuid);
 
         void AddProperty(IObjectProperty property);
+
+        /// <summary>The properties attached to the object (e.g. its build property).</summary>
+        IObjectProperty[] Properties { get; }
     }
 }
