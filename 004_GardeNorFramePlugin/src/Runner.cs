@@ -3,7 +3,6 @@ using System.Windows;
 using _3S.CoDeSys.Core;
 using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.DeviceObject;
-using _3S.CoDeSys.DeviceObject.CoDeSysObjects.LibMan;
 using log4net.Config;
 using Microsoft.Win32;
 using GardeNor.Frame.Plugin.Classic;
