@@ -24,7 +24,7 @@ namespace GardeNor.Frame.Plugin.Util
         {
             get
             {
-                return Application.StartupPath + @"\..\";
+                return Path.Combine(Application.StartupPath, "..") + Path.DirectorySeparatorChar;
             }
         }
 

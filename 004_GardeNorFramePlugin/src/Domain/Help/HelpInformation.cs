@@ -218,9 +218,9 @@ namespace GardeNor.Frame.Plugin.Domain.Help
 		{
 			IHelpFile helpFile = null;
 			String helpFileDirectory;
-			// A path containing the volume separator is taken as absolute; anything else is
+			// A rooted path (drive letter or root) is taken as absolute; anything else is
 			// resolved against the help directory.
-			if (relativeDirectory.IndexOf(Path.VolumeSeparatorChar) == -1)
+			if (!Path.IsPathRooted(relativeDirectory))
 			{
 				helpFileDirectory = directoryPrefix + relativeDirectory;
 			}

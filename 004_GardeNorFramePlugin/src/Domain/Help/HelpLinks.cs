@@ -114,14 +114,14 @@ namespace GardeNor.Frame.Plugin.Domain.Help
         }
 
         /// <summary>
-        /// Text with no volume separator is treated as relative to the help file's directory. The
+        /// Text that is not a rooted path is treated as relative to the help file's directory. The
         /// link is kept only if the resolved folder exists.
         /// </summary>
         private void AddLink(string title, string relativeDirectory)
         {
             string path;
 
-            if (relativeDirectory.IndexOf(System.IO.Path.VolumeSeparatorChar) == -1)
+            if (!System.IO.Path.IsPathRooted(relativeDirectory))
             {
                 path = this.directoryPrefix + relativeDirectory;
             }

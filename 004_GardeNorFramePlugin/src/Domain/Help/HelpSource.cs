@@ -56,7 +56,7 @@ namespace GardeNor.Frame.Plugin.Domain.Help
                     return string.Empty;
 
                 // With base "C:\h\", "..\x" becomes "C:\h\..\x" and ".\x" becomes "C:\h\x". A
-                // value containing ":" or starting with "\\" is treated as absolute and returned
+                // rooted value (a drive or a root) or one starting with "\\" is treated as absolute and returned
                 // unchanged.
                 if (directory.StartsWith(".." + Path.DirectorySeparatorChar))
                     return helpInformationDirectory + directory;
@@ -64,7 +64,7 @@ namespace GardeNor.Frame.Plugin.Domain.Help
                 if (directory.StartsWith("." + Path.DirectorySeparatorChar))
                     return helpInformationDirectory + directory.Substring(2);
 
-                if (directory.Contains(Path.VolumeSeparatorChar))
+                if (Path.IsPathRooted(directory))
                     return directory;
 
                 if (directory.StartsWith(@"\\"))

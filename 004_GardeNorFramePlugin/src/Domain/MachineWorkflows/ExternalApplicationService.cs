@@ -36,11 +36,11 @@ namespace GardeNor.Frame.Plugin.Domain.MachineWorkflows
             var process = new Process();
             try
             {
-                // Example: "C:\Tools\app.exe" gives FileName "app.exe" and WorkingDirectory
-                // "C:\Tools". A path with no separator (index -1) keeps the whole string as
-                // FileName and leaves the working directory unset.
+                // Example: "C:\Tools\app.exe" is started in the working directory "C:\Tools". A
+                // path with no separator (index -1) leaves the working directory unset. The whole
+                // path is the file name, as not every shell looks for it in the working directory.
                 int index = absolutePath.LastIndexOf(Path.DirectorySeparatorChar);
-                process.StartInfo.FileName = absolutePath.Substring(index + 1);
+                process.StartInfo.FileName = absolutePath;
                 if (index > 0)
                 {
                     process.StartInfo.WorkingDirectory = absolutePath.Substring(0, index);
@@ -67,8 +67,8 @@ namespace GardeNor.Frame.Plugin.Domain.MachineWorkflows
         {
             string systemPath;
 
-            // case 1: it's an absolute path since it contains a volume separator char (i.e. ':')
-            if (path.Contains(Path.VolumeSeparatorChar.ToString()))
+            // case 1: it's an absolute path since it is rooted (a drive letter or root)
+            if (Path.IsPathRooted(path))
             {
                 systemPath = path;
             }

@@ -69,7 +69,7 @@ namespace GardeNor.Frame.Plugin.Domain.OpenOrCreateProject
 					// A leading "./" prefix is dropped, so "./de" becomes folder + "de".
 					if ( tvdaDirectory.StartsWith("."+Path.DirectorySeparatorChar) )
 						return this.tvdaInformationDirectory + tvdaDirectory.Substring(2);
-					if (tvdaDirectory.Contains(Path.VolumeSeparatorChar)) // on windows this is ':', on linux '/' so Path.VolumeSeparatorChar is always the right choice
+					if (Path.IsPathRooted(tvdaDirectory)) // a drive or root: absolute on Windows and Linux
 						return tvdaDirectory;
 					// we have an UNC path
 					if (tvdaDirectory.StartsWith(@"\\"))

@@ -310,9 +310,9 @@ namespace GardeNor.Frame.Plugin.Domain.OpenOrCreateProject
             string absoluteDirectory = null;
             if (directory != null)
             {
-                // A path containing no volume separator (no drive letter) is treated as relative
+                // A path that is not rooted (no drive letter or root) is treated as relative
                 // to the folder of the information file.
-                if (directory.IndexOf(Path.VolumeSeparatorChar) == -1)
+                if (!Path.IsPathRooted(directory))
                 {
                     // Relative path
                     absoluteDirectory = _projectInformationRootDirectory + Path.DirectorySeparatorChar + directory;

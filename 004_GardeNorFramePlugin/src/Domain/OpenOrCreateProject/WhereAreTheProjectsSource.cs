@@ -73,7 +73,7 @@ namespace GardeNor.Frame.Plugin.Domain.OpenOrCreateProject
 					return projectInformationDirectory + stringDirectory;
 				else if ( stringDirectory.StartsWith( "." + Path.DirectorySeparatorChar ) )
 					return projectInformationDirectory + stringDirectory.Substring( 2 ); // cut off the .\ from the path
-				else if ( stringDirectory.Contains( Path.VolumeSeparatorChar ) )
+				else if ( Path.IsPathRooted( stringDirectory ) )
 					return stringDirectory;
 				else if ( stringDirectory.StartsWith( @"\\" ) )
 					return stringDirectory;

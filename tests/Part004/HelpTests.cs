@@ -1,0 +1,53 @@
+using System.IO;
+using GardeNor.Frame.Plugin.Domain.Help;
+using Xunit;
+
+namespace Tests.Part004
+{
+    /// <summary>
+    /// F15: the help categories' folders per language and the help links, read from the shipped
+    /// NewGUI files (the list of help files holds WPF images and does not run here).
+    /// </summary>
+    public class HelpTests
+    {
+        private static string Setting(string name)
+        {
+            return (string)FrameRoot.Settings[name];
+        }
+
+        [Fact]
+        public void F15_EachHelpCategoryHasItsFolderForTheLanguage()
+        {
+            // As the help model finds a category: NewGUI, the help folder, the category; HelpSource names the language's folder.
+            foreach (string category in new[] { "HelpQuickOverviewFolder", "HelpExamplesFolder", "HelpELearningFolder", "HelpTrainingManual" })
+            {
+                var source = new HelpSource(FrameRoot.NewGUI + Path.DirectorySeparatorChar + Setting("HelpFolder") + Path.DirectorySeparatorChar + Setting(category));
+
+                Assert.True(File.Exists(Path.Combine(source.GetHelpDirectory("en"), HelpInformation.HELP_INFORMATION_FILE)), category);
+                Assert.Equal(string.Empty, source.GetHelpDirectory("de"));
+            }
+        }
+
+        [Fact]
+        public void F15_HelpLinksOfTheMainWindowLeadToExistingFolders()
+        {
+            var links = new HelpLinks();
+            links.ReadLinks(FrameRoot.NewGUI);
+
+            foreach (string title in new[] { "Examples", "E-Learning", "Quick Overview", "Training Manual", "Documentation" })
+                Assert.True(Directory.Exists(links.GetLink(title)), title);
+            Assert.Null(links.GetLink("No such link"));
+        }
+
+        [Fact]
+        public void MissingHelpFolderGivesNoDirectoryAndNoFiles()
+        {
+            string missing = Path.Combine(FrameRoot.TempFolder(), "Help");
+            var information = new HelpInformation();
+
+            Assert.Equal(string.Empty, new HelpSource(missing).GetHelpDirectory("en"));
+            information.ReadMapping(missing);
+            Assert.Empty(information.GetMapping());
+        }
+    }
+}

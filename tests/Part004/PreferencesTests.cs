@@ -1,0 +1,61 @@
+using System.Globalization;
+using System.Linq;
+using _3S.CoDeSys.Core.Components;
+using GardeNor.Frame.Plugin.CoDeSys;
+using GardeNor.Frame.Plugin.Domain;
+using GardeNor.Frame.Plugin.Util;
+using Xunit;
+
+namespace Tests.Part004
+{
+    /// <summary>F17: preferences and language.</summary>
+    public class PreferencesTests
+    {
+        [Fact]
+        public void F17_ChosenLanguageBecomesTheHostsStartupCultureAndTheFilesLanguage()
+        {
+            var languages = new LanguagesService();
+            LanguageInfo english = languages.SupportedLanguages.First(l => l.CultureInfo != null && l.CultureInfo.Name == "en");
+            try
+            {
+                languages.ApplicationLanguage = english;
+
+                Assert.False(ComponentManager.Singleton.SameStartupCultureAsOS);
+                Assert.Equal("en", ComponentManager.Singleton.SpecificStartupCulture.Name);
+                Assert.Equal("en", languages.GetApplicationLanguageNameOrDefaultNameIfNotSupported());
+            }
+            finally
+            {
+                languages.ApplicationLanguage = languages.SupportedLanguages.Last();
+            }
+            Assert.True(ComponentManager.Singleton.SameStartupCultureAsOS);
+        }
+
+        [Fact]
+        public void F17_SavedPreferencesReachTheSettingsAndTheExtractLocation()
+        {
+            var model = new PreferencesModel(new SpecialPaths(new PathSettings()), null);
+            var settings = FrameRoot.Settings;
+            int polling = (int)settings["OnlinePollingIntervall"];
+            string path = (string)settings["PreferredPath"];
+            string folder = FrameRoot.TempFolder();
+            try
+            {
+                model.OnlinePollingIntervall = polling + 500;
+                model.PreferredPath = folder;
+                model.SaveSettings();
+
+                Assert.Equal(polling + 500, settings["OnlinePollingIntervall"]);
+                Assert.Equal(folder, settings["LastSelectedPath"]);
+                var key = _3S.CoDeSys.Core.SystemInstances.OptionStorage.GetRootKey(_3S.CoDeSys.Core.Options.OptionRoot.User)
+                    .CreateSubKey("{E93963DB-3847-4430-AD38-685BBD450300}");
+                Assert.Equal(folder, key["ExtractProjectLocation"]);
+            }
+            finally
+            {
+                settings["OnlinePollingIntervall"] = polling;
+                settings["PreferredPath"] = path;
+            }
+        }
+    }
+}

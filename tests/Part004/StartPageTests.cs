@@ -1,0 +1,48 @@
+using System.IO;
+using System.Linq;
+using GardeNor.Frame.Plugin.CoDeSys;
+using GardeNor.Frame.Plugin.Domain.OpenOrCreateProject;
+using GardeNor.Frame.Plugin.ViewModel.OpenOrCreateProject;
+using Xunit;
+
+namespace Tests.Part004
+{
+    /// <summary>F4: the start page's project lists and the preferred-implementation advisor, read from the shipped NewGUI files.</summary>
+    public class StartPageTests
+    {
+        private static WhereAreTheProjects Projects()
+        {
+            // As Runner builds it: the template references below the root, in the application's language.
+            return new WhereAreTheProjects(FrameRoot.Path + "NewGUI" + Path.DirectorySeparatorChar + "ProjectTemplateReferences", new LanguagesService());
+        }
+
+        [Fact]
+        public void F4_ApplicationsAndPreferredImplementationsAreListedWithTheirDetails()
+        {
+            var applications = Projects().Applications;
+            var templates = Projects().PreferredImplementations;
+
+            ProjectFolder packaging = Assert.Single(applications);
+            Assert.Equal("Packaging", packaging.Name);
+            ProjectDescription wrapper = Assert.Single(packaging.Projects);
+            Assert.Equal("Flow wrapper.project", wrapper.Name);
+            Assert.Equal("Flow wrapper.txt", wrapper.DetailInformationPath.Name);
+            Assert.Equal(new[] { "Conveyor with axes.project", "Conveyor.project" }, templates.Projects.Select(p => p.Name).OrderBy(n => n, System.StringComparer.Ordinal));
+        }
+
+        [Fact]
+        public void F4_AdvisorQuestionsAreLocalisedAndANestedQuestionShowsOnlyAfterItsAnswer()
+        {
+            string folder = new TVDASource(FrameRoot.NewGUI + Path.DirectorySeparatorChar + "TVDA").GetTVDADirectory("en");
+            var questions = new TVDAInformation().ReadTVDAMatrix(folder, "en");
+
+            Assert.Equal(new[] { "Does the machine move axes?", "Are the axes synchronised?" }, questions.Select(q => q.QuestionText));
+            ITVDAQuestion axes = questions[0], sync = questions[1];
+            Assert.Equal(new[] { "Yes", "No" }, axes.Answers.Skip(1).Select(a => a.AnswerText));
+            Assert.False(sync.IsVisible);
+            axes.SelectedAnswerIndex = 1;
+            Assert.True(sync.IsVisible);
+            Assert.Equal(new[] { "Conveyor.project" }, axes.SelectedAnswer.ExcludedTVDAs);
+        }
+    }
+}
