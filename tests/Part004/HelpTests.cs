@@ -1,4 +1,7 @@
 using System.IO;
+using System.Linq;
+using _3S.CoDeSys.StandIn;
+using GardeNor.Frame.Plugin.CoDeSys;
 using GardeNor.Frame.Plugin.Domain.Help;
 using Xunit;
 
@@ -37,6 +40,18 @@ namespace Tests.Part004
             foreach (string title in new[] { "Examples", "E-Learning", "Quick Overview", "Training Manual", "Documentation" })
                 Assert.True(Directory.Exists(links.GetLink(title)), title);
             Assert.Null(links.GetLink("No such link"));
+        }
+
+        [Fact]
+        public void F15_F1OnAScreenShowsItsOnlineHelpTopic()
+        {
+            // The topic a screen names through OnlineHelpLink, shown as OnlineHelpProvider does on F1.
+            string topic = new OnlineHelpLink("OnlineHelpLinkCommissionMachine").Link;
+
+            new HelpService().ShowContextSensitiveHelp(topic);
+
+            Assert.Equal(topic, OnlineHelpService.Shown.Last());
+            Assert.Contains("D-SE-0001278", topic);
         }
 
         [Fact]
