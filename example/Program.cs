@@ -17,6 +17,7 @@ namespace Example
                 case "plug": return PlugCommand.Run(rest, Console.Out);
                 case "update": return UpdateCommand.Run(rest, Console.Out);
                 case "edit": return EditCommand.Run(rest, Console.Out);
+                case "build": return BuildCommand.Run(rest, Console.Out);
                 default:
                     Console.Error.WriteLine("usage: Example COMMAND ARGS...");
                     return 2;

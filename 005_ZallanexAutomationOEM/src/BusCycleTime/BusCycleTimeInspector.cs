@@ -19,7 +19,7 @@ namespace Zallanex.Automation.OEM.BusCycleTime
         /// <summary>The length of the bus (m).</summary>
         int BusLength { get; }
 
-        /// <summary>The modules on the bus.</summary>
+        /// <summary>The modules on the bus (the devices below the manager).</summary>
         int ModuleCount { get; }
     }
 
@@ -82,13 +82,7 @@ namespace Zallanex.Automation.OEM.BusCycleTime
                 Name = meta.Name;
                 BusCycleTime = Number(manager, BusCycleTimeParameterId);
                 BusLength = Number(manager, BusLengthParameterId) ?? 0;
-                foreach (IConnector connector in manager.Connectors)
-                    if (connector.ConnectorRole == ConnectorRole.Parent && connector is IConnector5)
-                    {
-                        IIoModuleIterator modules = ((IConnector5)connector).CreateModuleIterator();
-                        for (bool more = modules.MoveToFirstChild(); more; more = modules.MoveToNextSibling())
-                            ModuleCount++;
-                    }
+                ModuleCount = CountModules(meta);
             }
 
             public string Name { get; private set; }
@@ -98,6 +92,21 @@ namespace Zallanex.Automation.OEM.BusCycleTime
             public int BusLength { get; private set; }
 
             public int ModuleCount { get; private set; }
+
+            /// <summary>The enabled devices below the manager, at any depth.</summary>
+            private static int CountModules(IMetaObject parent)
+            {
+                int count = 0;
+                foreach (Guid guid in parent.SubObjectGuids)
+                {
+                    IMetaObject child = SystemInstances.ObjectMgr.GetObjectToRead(parent.ProjectHandle, guid);
+                    IDeviceObject device = child.Object as IDeviceObject;
+                    if (device != null && !device.Disable)
+                        count++;
+                    count += CountModules(child);
+                }
+                return count;
+            }
 
             private static int? Number(IDeviceObject device, long id)
             {
