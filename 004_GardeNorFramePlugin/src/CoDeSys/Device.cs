@@ -288,11 +288,11 @@ namespace GardeNor.Frame.Plugin.CoDeSys
                 // Because we could not get the Device Image we need to load our own.
                 if (!IsDTMDevice)
                 { 
-                    image.UriSource = new Uri("pack://application:,,,/IXMETORNewGUI.Frame.Plugin;component/Resources/NoDeviceImage.png");
+                    image.UriSource = new Uri("pack://application:,,,/GardeNor.Frame.Plugin;component/Resources/NoDeviceImage.png");
                 }
                 else
                 {
-                    image.UriSource = new Uri("pack://application:,,,/IXMETORNewGUI.Frame.Plugin;component/Resources/NoDeviceImageDTM.png");
+                    image.UriSource = new Uri("pack://application:,,,/GardeNor.Frame.Plugin;component/Resources/NoDeviceImageDTM.png");
                 }
                 image.EndInit();
                 // The tag marks this image as a fallback, so callers can tell it apart from a real

@@ -272,7 +272,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys
 			Image _image = new Image();
 			BitmapImage imageSource = new BitmapImage();
 			imageSource.BeginInit();
-			imageSource.UriSource = new Uri( "pack://application:,,,/IXMETORNewGUI.Frame.Plugin;component/Resources/Connector.bmp" );
+			imageSource.UriSource = new Uri( "pack://application:,,,/GardeNor.Frame.Plugin;component/Resources/Connector.bmp" );
 			imageSource.EndInit();
 			_image.Source = imageSource;
 			return _image;

@@ -269,7 +269,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys
             Image image = new Image();
             BitmapImage src = new BitmapImage();
             src.BeginInit();
-            src.UriSource = new Uri("pack://application:,,,/ZalbeRa.Frame.Plugin;component/Resources/Connector.bmp");
+            src.UriSource = new Uri("pack://application:,,,/GardeNor.Frame.Plugin;component/Resources/Connector.bmp");
             src.EndInit();
             image.Source = src;
             return image;

@@ -244,11 +244,11 @@ namespace GardeNor.Frame.Plugin.CoDeSys
                 // used. DTM devices get their own placeholder.
                 if (!IsDTMDevice)
                 {
-                    bitmapImage.UriSource = new Uri("pack://application:,,,/IXMETORNewGUI.Frame.Plugin;component/Resources/NoDeviceImage.png");
+                    bitmapImage.UriSource = new Uri("pack://application:,,,/GardeNor.Frame.Plugin;component/Resources/NoDeviceImage.png");
                 }
                 else
                 {
-                    bitmapImage.UriSource = new Uri("pack://application:,,,/IXMETORNewGUI.Frame.Plugin;component/Resources/NoDeviceImageDTM.png");
+                    bitmapImage.UriSource = new Uri("pack://application:,,,/GardeNor.Frame.Plugin;component/Resources/NoDeviceImageDTM.png");
                 }
                 bitmapImage.EndInit();
                 

@@ -158,7 +158,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Properties
             {
                 // Both the stored bytes and the packaged default image URI are handed to
                 // PictureHandling.CreateImage, which builds the control.
-                return PictureHandling.CreateImage(this.ProjectPicture, new Uri("pack://application:,,,/IXMETORNewGUI.Frame.Plugin;component/Resources/Images/DefaultProjectPicture.PNG"));
+                return PictureHandling.CreateImage(this.ProjectPicture, new Uri("pack://application:,,,/GardeNor.Frame.Plugin;component/Resources/Images/DefaultProjectPicture.PNG"));
             }
         }
 

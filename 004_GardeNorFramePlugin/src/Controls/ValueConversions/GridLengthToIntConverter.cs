@@ -8,10 +8,7 @@ namespace GardeNor.Frame.Plugin.Controls.ValueConversions
 	public class GridLengthToIntConverter : IValueConverter
 	{
 	    
-	    /// <summary>
-	    /// This field holds a VisibilityConverter, not an instance of this class.
-	    /// </summary>
-	    public static VisibilityConverter Instance = new VisibilityConverter();
+	    public static GridLengthToIntConverter Instance = new GridLengthToIntConverter();
 	    
 		public Object Convert(Object value, Type targetType, Object parameter, System.Globalization.CultureInfo culture)
 		{

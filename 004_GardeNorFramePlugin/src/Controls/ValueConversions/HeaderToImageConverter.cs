@@ -14,7 +14,7 @@ namespace GardeNor.Frame.Plugin.Controls.ValueConversions
 
         #region IValueConverter Members
 
-        private const string BASE_PATH = "pack://application:,,,/ZalbeRa.Frame.Plugin;component/Resources/Images/";
+        private const string BASE_PATH = "pack://application:,,,/GardeNor.Frame.Plugin;component/Resources/Images/";
 
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {

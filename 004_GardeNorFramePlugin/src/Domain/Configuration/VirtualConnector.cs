@@ -192,7 +192,7 @@ namespace GardeNor.Frame.Plugin.Domain.Configuration
                              {
                                  Source = new BitmapImage(
                                      new Uri(
-                                         "pack://application:,,,/IXMETORNewGUI.Frame.Plugin;component/Resources/Connector.bmp"))
+                                         "pack://application:,,,/GardeNor.Frame.Plugin;component/Resources/Connector.bmp"))
                              };
             return result;
         }

@@ -88,28 +88,28 @@ namespace GardeNor.Frame.Plugin.ViewModel.Help
             folderImage = new System.Windows.Controls.Image();
             BitmapImage folderImageSource = new BitmapImage();
             folderImageSource.BeginInit();
-            folderImageSource.UriSource = new Uri("pack://application:,,,/IXMETORNewGUI.Frame.Plugin;component/Resources/Images/helpfolder.png");
+            folderImageSource.UriSource = new Uri("pack://application:,,,/GardeNor.Frame.Plugin;component/Resources/Images/helpfolder.png");
             folderImageSource.EndInit();
             folderImage.Source = folderImageSource;
 
             projectImage = new System.Windows.Controls.Image();
             BitmapImage projectImageSource = new BitmapImage();
             projectImageSource.BeginInit();
-            projectImageSource.UriSource = new Uri("pack://application:,,,/IXMETORNewGUI.Frame.Plugin;component/Resources/Images/Machines.PNG");
+            projectImageSource.UriSource = new Uri("pack://application:,,,/GardeNor.Frame.Plugin;component/Resources/Images/Machines.PNG");
             projectImageSource.EndInit();
             projectImage.Source = projectImageSource;
             
             documentImage = new System.Windows.Controls.Image();
             BitmapImage docImageSource = new BitmapImage();
             docImageSource.BeginInit();
-            docImageSource.UriSource = new Uri("pack://application:,,,/IXMETORNewGUI.Frame.Plugin;component/Resources/Images/HelpDocument.PNG");
+            docImageSource.UriSource = new Uri("pack://application:,,,/GardeNor.Frame.Plugin;component/Resources/Images/HelpDocument.PNG");
             docImageSource.EndInit();
             documentImage.Source = docImageSource;
 
             pictureImage = new System.Windows.Controls.Image();
             BitmapImage pictureImageSource = new BitmapImage();
             pictureImageSource.BeginInit();
-            pictureImageSource.UriSource = new Uri("pack://application:,,,/IXMETORNewGUI.Frame.Plugin;component/Resources/Images/HelpPicture.PNG");
+            pictureImageSource.UriSource = new Uri("pack://application:,,,/GardeNor.Frame.Plugin;component/Resources/Images/HelpPicture.PNG");
             pictureImageSource.EndInit();
             pictureImage.Source = pictureImageSource;
         }

@@ -65,7 +65,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
 
         BitmapImage bitmapImage = new BitmapImage();
         bitmapImage.BeginInit();
-        bitmapImage.UriSource = new Uri( "pack://application:,,,/IXMETORNewGUI.Frame.Plugin;component/Resources/NoDeviceImage.png" );
+        bitmapImage.UriSource = new Uri( "pack://application:,,,/GardeNor.Frame.Plugin;component/Resources/NoDeviceImage.png" );
         bitmapImage.EndInit();
 
         deviceImage.Source = bitmapImage;

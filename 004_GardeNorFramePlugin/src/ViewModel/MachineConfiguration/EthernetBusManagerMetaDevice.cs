@@ -47,7 +47,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
                 Image busImage = new Image();
                 BitmapImage image = new BitmapImage();
                 image.BeginInit();
-                image.UriSource = new Uri(@"pack://application:,,,/IXMETORNewGUI.Frame.Plugin;component/Resources/BusCatalogImage.bmp");
+                image.UriSource = new Uri(@"pack://application:,,,/GardeNor.Frame.Plugin;component/Resources/BusCatalogImage.bmp");
                 image.EndInit();
                 busImage.Source = image;
                 return busImage;

@@ -19,11 +19,11 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
                 bitmap.BeginInit();
                 if (device == null || !device.IsDTMDevice)
                 {
-                    bitmap.UriSource = new Uri("pack://application:,,,/IXMETORNewGUI.Frame.Plugin;component/Resources/NoExpansionModuleDeviceImage.png");
+                    bitmap.UriSource = new Uri("pack://application:,,,/GardeNor.Frame.Plugin;component/Resources/NoExpansionModuleDeviceImage.png");
                 }
                 else
                 {
-                    bitmap.UriSource = new Uri("pack://application:,,,/IXMETORNewGUI.Frame.Plugin;component/Resources/NoExpansionModuleDeviceImageDTM.png");
+                    bitmap.UriSource = new Uri("pack://application:,,,/GardeNor.Frame.Plugin;component/Resources/NoExpansionModuleDeviceImageDTM.png");
                 }
                 // The bitmap properties can only be set between BeginInit and EndInit.
                 bitmap.EndInit();

@@ -42,7 +42,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
                 Image deviceImage = new Image();
                 BitmapImage image = new BitmapImage();
                 image.BeginInit();
-                image.UriSource = new Uri(@"pack://application:,,,/IXMETORNewGUI.Frame.Plugin;component/Resources/NoDeviceImage.png");
+                image.UriSource = new Uri(@"pack://application:,,,/GardeNor.Frame.Plugin;component/Resources/NoDeviceImage.png");
                 image.EndInit();
                 deviceImage.Source = image;
                 return deviceImage;

@@ -9,7 +9,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
     /// <summary>
     /// view model of modbus TCP slave
     /// </summary>
-    public class ModbusTCPSlaveManagerDeviceModel : DeviceModel, IBusDeviceModel
+    public class ModbusTCPSlaveManagerDeviceModel : DeviceModel, IBusDeviceModel, IPortManager
     {
         #region Constructor
 

@@ -61,7 +61,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
                 var bitmap = new BitmapImage();
                 bitmap.BeginInit();
 
-                bitmap.UriSource = new Uri("pack://application:,,,/IXMETORNewGUI.Frame.Plugin;component/Resources/ProfibusBusCatalogImage.bmp");
+                bitmap.UriSource = new Uri("pack://application:,,,/GardeNor.Frame.Plugin;component/Resources/ProfibusBusCatalogImage.bmp");
 
 
                 bitmap.EndInit();

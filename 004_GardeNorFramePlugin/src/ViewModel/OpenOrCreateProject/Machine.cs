@@ -66,7 +66,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.OpenOrCreateProject
 				var defaultImageBitmap = new System.Windows.Media.Imaging.BitmapImage();
 				defaultImageBitmap.BeginInit();
 				// Pack URI naming an image resource compiled into the named assembly.
-				defaultImageBitmap.UriSource = new Uri("pack://application:,,,/IXMETORNewGUI.Frame.Plugin;component/Resources/Images/DefaultProjectPicture.PNG");
+				defaultImageBitmap.UriSource = new Uri("pack://application:,,,/GardeNor.Frame.Plugin;component/Resources/Images/DefaultProjectPicture.PNG");
 				defaultImageBitmap.EndInit();
 				this.projectImage = new System.Windows.Controls.Image()
 					{
