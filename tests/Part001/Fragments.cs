@@ -71,7 +71,7 @@ namespace Tests.Part001
             return "<Connector id='13' interface='Zallanex.Mxxx.PCI' role='Parent' explicit='true' visibleName='PCI'>" + cards + "</Connector>";
         }
 
-        public static string SerialLine(string bauds, string dataBits)
+        public static string LineSettings(string bauds, string dataBits)
         {
             return "<Parameter id='10000' name='Serial line' type='CFG'>" + E("Bauds", bauds) + E("DataFormat", dataBits) + "</Parameter>";
         }
@@ -79,7 +79,7 @@ namespace Tests.Part001
         /// <summary>The embedded serial line with a manager of a type, plugged by a connector with the parameters.</summary>
         public static string Serial1(string bauds, string dataBits, int managerType, string managerParameters)
         {
-            return "<Connector id='14' interface='Zallanex.Mxxx.Serial1' role='Parent' explicit='true' visibleName='Serial_Line_1'>" + SerialLine(bauds, dataBits)
+            return "<Connector id='14' interface='Zallanex.Mxxx.Serial1' role='Parent' explicit='true' visibleName='Serial_Line_1'>" + LineSettings(bauds, dataBits)
                 + "<Device name='Manager' type='" + managerType + "' id='SL' deviceName='Manager'><Connector id='1' interface='Zallanex.Mxxx.Serial1' role='Child'>"
                 + managerParameters + "</Connector></Device></Connector>";
         }
