@@ -175,6 +175,7 @@ namespace Tests.Part001
         public void BuildCommandPassesTheGoodSampleAndFailsTheBrokenOne()
         {
             var output = new StringWriter();
+            OpenAsPrimary(Sample("build-ok.project.xml")).Close();
             Assert.Equal(0, Example.BuildCommand.Run(new[] { Sample("build-ok.project.xml") }, output));
             Assert.Equal("", output.ToString());
             Assert.Equal(1, Example.BuildCommand.Run(new[] { Sample("build-broken.project.xml") }, output));

@@ -31,7 +31,7 @@ namespace Tests.Part001
         {
             string path = Path.GetTempFileName();
             File.WriteAllText(path, projectXml);
-            IProject project = SystemInstances.Engine.Projects.OpenProject(path, null);
+            IProject project = OpenAsPrimary(path);
             var messages = new List<string>();
             try
             {
@@ -52,6 +52,14 @@ namespace Tests.Part001
                 project.Close();
                 File.Delete(path);
             }
+        }
+
+        /// <summary>Opens the project as the primary one (a build runs on it): projects left open are closed first.</summary>
+        public static IProject OpenAsPrimary(string path)
+        {
+            foreach (IProject open in SystemInstances.Engine.Projects.Projects)
+                open.Close();
+            return SystemInstances.Engine.Projects.OpenProject(path, null);
         }
 
         private static Guid DeviceOf(IMetaObject meta)
