@@ -30,7 +30,10 @@ namespace Example
             IProject project = SystemInstances.Engine.Projects.OpenProject(args[0], null);
             try
             {
-                return Build(project, output) > 0 ? 1 : 0;
+                var rules = new List<IBuildAnalyserRule>();
+                foreach (Guid guid in ComponentManager.Singleton.FindTypeGuids(typeof(IBuildAnalyserRule)))
+                    rules.Add((IBuildAnalyserRule)ComponentManager.Singleton.CreateInstance(guid));
+                return Build(project, rules, output.WriteLine) > 0 ? 1 : 0;
             }
             finally
             {
@@ -38,12 +41,12 @@ namespace Example
             }
         }
 
-        /// <summary>Builds every application of the project; returns the number of errors.</summary>
-        public static int Build(IProject project, TextWriter output)
+        /// <summary>
+        /// Runs the rules on every application of the project, reporting each message as
+        /// "severity: object: text"; returns the number of errors.
+        /// </summary>
+        public static int Build(IProject project, IEnumerable<IBuildAnalyserRule> rules, Action<string> report)
         {
-            var rules = new List<IBuildAnalyserRule>();
-            foreach (Guid guid in ComponentManager.Singleton.FindTypeGuids(typeof(IBuildAnalyserRule)))
-                rules.Add((IBuildAnalyserRule)ComponentManager.Singleton.CreateInstance(guid));
             Services.LanguageModelManager.CodeMessages.Clear();
             int errors = 0;
             foreach (Guid application in SystemInstances.ObjectMgr.GetAllObjects(project.Handle))
@@ -51,7 +54,7 @@ namespace Example
                 IMetaObject meta = SystemInstances.ObjectMgr.GetObjectToRead(project.Handle, application);
                 if (!(meta.Object is IApplicationObject))
                     continue;
-                var logger = new Logger(project.Handle, DeviceOf(meta), application, output);
+                var logger = new Logger(project.Handle, DeviceOf(meta), application, report);
                 foreach (IBuildAnalyserRule rule in rules)
                 {
                     try
@@ -67,7 +70,7 @@ namespace Example
             }
             foreach (CodeMessage message in Services.LanguageModelManager.CodeMessages)
             {
-                output.WriteLine("{0}: {1}: {2}", message.IsError ? "error" : "warning", message.Pou, message.Text);
+                report((message.IsError ? "error: " : "warning: ") + message.Pou + ": " + message.Text);
                 if (message.IsError)
                     errors++;
             }
@@ -85,14 +88,14 @@ namespace Example
 
         private class Logger : IBuildMessageLogger
         {
-            private readonly TextWriter _output;
+            private readonly Action<string> _report;
 
-            public Logger(int projectHandle, Guid device, Guid application, TextWriter output)
+            public Logger(int projectHandle, Guid device, Guid application, Action<string> report)
             {
                 ProjectHandle = projectHandle;
                 Device = device;
                 Application = application;
-                _output = output;
+                _report = report;
             }
 
             public int ProjectHandle { get; private set; }
@@ -106,7 +109,7 @@ namespace Example
             public void AddMessage(Guid objectGuid, long position, string message, CompilerMessage kind, CompilerMessageWhen when)
             {
                 IMetaObject meta = objectGuid == Guid.Empty ? null : SystemInstances.ObjectMgr.GetObjectToRead(ProjectHandle, objectGuid);
-                _output.WriteLine("{0}: {1}: {2}", kind == CompilerMessage.Error ? "error" : "warning", meta == null ? "-" : meta.Name, message);
+                _report((kind == CompilerMessage.Error ? "error: " : "warning: ") + (meta == null ? "-" : meta.Name) + ": " + message);
                 if (kind == CompilerMessage.Error)
                     Errors++;
             }

@@ -1,20 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using _3S.CoDeSys.ApplicationObject;
 using _3S.CoDeSys.Core;
 using _3S.CoDeSys.Core.Components;
-using _3S.CoDeSys.Core.Objects;
-using _3S.CoDeSys.DeviceObject;
-using _3S.CoDeSys.StandIn;
+using Example;
 using Zallanex.Automation.OEM.MxxxErrorProviderInterfaces;
 
 namespace Tests.Part001
 {
     /// <summary>
-    /// Opens a stand-in project of a controller "PLC" with one application and runs one build rule,
-    /// created by its type GUID, on each application and its device as a build does. The messages
-    /// come back as "error|warning: object: text", those put on code after.
+    /// Opens a stand-in project of a controller "PLC" with one application and builds it as the
+    /// example's build command does, with one rule created by its type GUID. The messages come back
+    /// as "error|warning: object: text", those put on code after.
     /// </summary>
     public static class BuildRun
     {
@@ -32,19 +29,11 @@ namespace Tests.Part001
             string path = Path.GetTempFileName();
             File.WriteAllText(path, projectXml);
             IProject project = OpenAsPrimary(path);
-            var messages = new List<string>();
             try
             {
+                var messages = new List<string>();
                 var rule = (IBuildAnalyserRule)ComponentManager.Singleton.CreateInstance(new Guid(ruleGuid));
-                Services.LanguageModelManager.CodeMessages.Clear();
-                foreach (Guid guid in SystemInstances.ObjectMgr.GetAllObjects(project.Handle))
-                {
-                    IMetaObject meta = SystemInstances.ObjectMgr.GetObjectToRead(project.Handle, guid);
-                    if (meta.Object is IApplicationObject)
-                        rule.Analyse(new Logger(project.Handle, DeviceOf(meta), guid, messages));
-                }
-                foreach (CodeMessage message in Services.LanguageModelManager.CodeMessages)
-                    messages.Add((message.IsError ? "error: " : "warning: ") + message.Pou + ": " + message.Text);
+                BuildCommand.Build(project, new[] { rule }, messages.Add);
                 return messages;
             }
             finally
@@ -60,38 +49,6 @@ namespace Tests.Part001
             foreach (IProject open in SystemInstances.Engine.Projects.Projects)
                 open.Close();
             return SystemInstances.Engine.Projects.OpenProject(path, null);
-        }
-
-        private static Guid DeviceOf(IMetaObject meta)
-        {
-            while (!(meta.Object is IDeviceObject))
-                meta = SystemInstances.ObjectMgr.GetObjectToRead(meta.ProjectHandle, meta.ParentObjectGuid);
-            return meta.ObjectGuid;
-        }
-
-        private class Logger : IBuildMessageLogger
-        {
-            private readonly List<string> _messages;
-
-            public Logger(int projectHandle, Guid device, Guid application, List<string> messages)
-            {
-                ProjectHandle = projectHandle;
-                Device = device;
-                Application = application;
-                _messages = messages;
-            }
-
-            public int ProjectHandle { get; private set; }
-
-            public Guid Device { get; private set; }
-
-            public Guid Application { get; private set; }
-
-            public void AddMessage(Guid objectGuid, long position, string message, CompilerMessage kind, CompilerMessageWhen when)
-            {
-                IMetaObject meta = SystemInstances.ObjectMgr.GetObjectToRead(ProjectHandle, objectGuid);
-                _messages.Add((kind == CompilerMessage.Error ? "error: " : "warning: ") + (meta == null ? "-" : meta.Name) + ": " + message);
-            }
         }
     }
 }
