@@ -1,0 +1,75 @@
+using System;
+using System.Drawing;
+using System.Drawing.Printing;
+using System.Linq;
+using System.Reflection;
+using GardeNor.Frame.Plugin.CoDeSys.Report;
+using GardeNor.Frame.Plugin.Domain.Report;
+using Xunit;
+
+namespace Tests.Part004
+{
+    /// <summary>F14: the report document, its pages printed as the preview shows them, report items removed with their objects.</summary>
+    public class ReportTests
+    {
+        private static Image Printout(int height)
+        {
+            var image = new Bitmap(700, height);
+            using (Graphics g = Graphics.FromImage(image))
+                g.Clear(Color.LightGray);
+            return image;
+        }
+
+        /// <summary>What a print controller does with a print document (no printer is installed here): pages until none is left.</summary>
+        private static int PrintPages(PrintDocument printDocument)
+        {
+            MethodInfo printPage = typeof(PrintDocument).GetMethod("OnPrintPage", BindingFlags.Instance | BindingFlags.NonPublic);
+            int pages = 0;
+            PrintPageEventArgs page;
+            do
+            {
+                using (var sheet = new Bitmap(850, 1100))
+                using (Graphics g = Graphics.FromImage(sheet))
+                {
+                    page = new PrintPageEventArgs(g, new Rectangle(75, 50, 700, 1000), new Rectangle(0, 0, 850, 1100), new PageSettings());
+                    printPage.Invoke(printDocument, new object[] { page });
+                    pages++;
+                }
+            }
+            while (page.HasMorePages && pages < 100);
+            return pages;
+        }
+
+        [Fact]
+        public void F14_ReportDocumentPrintsItsTitleContentsAndChapterPages()
+        {
+            var measurement = Graphics.FromImage(new Bitmap(10, 10));
+            var document = new Document(measurement, 700, 1000, new EmptyHeaderPrinter());
+            document.AddTitlePage();
+            document.AppendContentChapter("Controller", new[] { Printout(400) });
+            document.AppendContentChapter("Task configuration", new[] { Printout(700), Printout(700) });
+            document.BuildTableOfContents("Contents");
+            var printer = new DocumentPrinter(document, new PrinterSettings(), new PageSettings(), "Conveyor_18-12-2026");
+
+            int printed = PrintPages(printer.PrintDocument);
+
+            Assert.Equal(3, document.ContentPages.Count);
+            Assert.Equal(new object[] { document.TitlePage, document.TableOfContentsPages.Single() }.Concat(document.ContentPages), document.Pages);
+            Assert.Equal(5, printed);
+        }
+
+        [Fact]
+        public void F14_ReportItemsOfADeletedObjectAreRemoved()
+        {
+            Guid deleted = Guid.NewGuid(), kept = Guid.NewGuid();
+            ProjectItemReportService.SetProjectReportItemsParameters(new ReportItemParameters { Guid = deleted, Position = 2, ToBePrinted = false });
+            ProjectItemReportService.SetProjectReportItemsParameters(new ReportItemParameters { Guid = kept, Position = 3 });
+
+            // Runner hands this to the project service's AfterObjectDeleted.
+            ProjectItemReportService.RemoveProjectReportItemsParameters(deleted);
+
+            Assert.Null(ProjectItemReportService.GetProjectReportItemsParameters(deleted));
+            Assert.Equal(3, ProjectItemReportService.GetProjectReportItemsParameters(kept).Position);
+        }
+    }
+}
