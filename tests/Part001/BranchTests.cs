@@ -95,14 +95,11 @@ namespace Tests.Part001
         }
 
         [Fact]
-        public void SupplyModuleFeedsTheModulesAfterIt()
+        public void IOSupplyOverdrawIsAWarningAndASupplyModuleFeedsTheModulesAfterIt()
         {
-            string supply = "<Device name='Supply' type='4211' id='S' deviceName='S'><CustomItem name='se:PowerSupply'>500</CustomItem><Connector id='1' interface='Zallanex.M258.TM5.Bus' role='Child'/></Device>";
-            Assert.Equal(new[] { "warning: Application: The supply module 'Supply' feeds no module." },
-                Run(PowerConsumption, Tm5("1000", 4, 900).Replace("</Device></Device></Device>", "</Device>" + supply + "</Device></Device>")));
-            string fed = Tm5("1000", 4, 900).Replace("</Device></Device></Device>", "</Device>" + supply
-                + "<Device name='Big' type='4210' id='M' deviceName='M'><CustomItem name='se:PowerConsumption'>400</CustomItem><Connector id='1' interface='Zallanex.M258.TM5.Bus' role='Child'/></Device></Device></Device>");
-            Assert.Empty(Run(PowerConsumption, fed));
+            Assert.Equal(new[] { "warning: Application: The modules fed by 'TM5_Bus' draw 1100 mA on the 24 VDC I/O supply, more than its 1000 mA, from 'B' on." },
+                Run(PowerConsumption, Tm5Bus("1000", 4, Tm5Module("A", 100, 600, 0) + Tm5Module("B", 100, 500, 0))));
+            Assert.Empty(Run(PowerConsumption, Tm5Bus("1000", 4, Tm5Module("A", 100, 600, 0) + Tm5Module("Supply", 100, 0, 800) + Tm5Module("B", 100, 500, 0))));
         }
 
         [Fact]

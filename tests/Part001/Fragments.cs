@@ -84,19 +84,33 @@ namespace Tests.Part001
                 + managerParameters + "</Connector></Device></Connector>";
         }
 
-        /// <summary>A TM5 bus manager with a bus cycle time and modules on a bus that takes maxModules, each drawing its current.</summary>
+        /// <summary>A TM5 bus manager with a bus cycle time and modules on a bus that takes maxModules, each drawing its TM5 current.</summary>
         public static string Tm5(string cycle, int maxModules, params int[] draws)
         {
             string modules = "";
             for (int i = 0; i < draws.Length; i++)
-                modules += "<Device name='Module" + i + "' type='4210' id='M' deviceName='M'><CustomItem name='se:PowerConsumption'>" + draws[i]
-                    + "</CustomItem><Connector id='1' interface='Zallanex.M258.TM5.Bus' role='Child'/></Device>";
+                modules += Tm5Module("Module" + i, draws[i], 0, 0);
+            return Tm5Bus(cycle, maxModules, modules);
+        }
+
+        /// <summary>The bus provides 1000 mA on the TM5 bus and on the 24 VDC I/O supply.</summary>
+        public static string Tm5Bus(string cycle, int maxModules, string modules)
+        {
             return "<Device name='TM5_Manager' type='4200' id='TM5_MANAGER' deviceName='TM5 Manager'>"
                 + "<Parameter id='16777218' name='Bus cycle time' type='UDINT' value='" + cycle + "'/><Parameter id='33488905' name='Bus length' type='UINT' value='2'/>"
                 + "<Connector id='1' interface='Zallanex.Mxxx.XbusEmbedded' role='Child'/><Connector id='2' interface='Zallanex.M258.TM5' role='Parent'/>"
-                + "<Device name='TM5_Bus' type='4201' id='TM5_BUS' deviceName='TM5 bus' orderNumber='TM5'><CustomItem name='se:PowerSupply'>1000</CustomItem>"
+                + "<Device name='TM5_Bus' type='4201' id='TM5_BUS' deviceName='TM5 bus' orderNumber='TM5'>"
+                + "<Parameter id='0x90000003' name='TM5' type='UINT' value='1000'/><Parameter id='0x90000004' name='24V' type='UINT' value='1000'/>"
                 + "<Connector id='1' interface='Zallanex.M258.TM5' role='Child'/><Connector id='2' interface='Zallanex.M258.TM5.Bus' role='Parent'><Adapter modules='0' maxDevices='" + maxModules + "'/></Connector>"
                 + modules + "</Device></Device>";
+        }
+
+        /// <summary>A TM5 module with its power parameters (mA).</summary>
+        public static string Tm5Module(string name, int tm5, int sensors, int provides24V)
+        {
+            return "<Device name='" + name + "' type='4210' id='M' deviceName='M'><Connector id='1' interface='Zallanex.M258.TM5.Bus' role='Child'>"
+                + "<Parameter id='0x90000005' name='TM5' type='UINT' value='" + tm5 + "'/><Parameter id='0x90000002' name='Sensors' type='UINT' value='" + sensors + "'/>"
+                + "<Parameter id='0x90000004' name='24V' type='UINT' value='" + provides24V + "'/></Connector></Device>";
         }
     }
 }

@@ -147,7 +147,7 @@ namespace Tests.Part001
         public void B14_PowerBudgetOfTheIOBus()
         {
             Assert.Empty(Run(PowerConsumption, Tm5("1000", 4, 500, 500)));
-            Assert.Equal(new[] { "error: Module1: The modules fed by 'TM5_Bus' draw 1100 mA, more than its 1000 mA, from 'Module1' on." },
+            Assert.Equal(new[] { "error: Module1: The modules fed by 'TM5_Bus' draw 1100 mA on the TM5 bus, more than its 1000 mA, from 'Module1' on." },
                 Run(PowerConsumption, Tm5("1000", 4, 500, 600)));
         }
 

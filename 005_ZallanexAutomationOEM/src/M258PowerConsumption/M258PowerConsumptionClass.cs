@@ -1,5 +1,6 @@
 // Part of the maker's library Zallanex.Automation.OEM.M258PowerConsumption (absent from the first
-// commit), written from its caller: the power consumption check of part 001.
+// commit), written from its caller: the power consumption check of part 001. It reads the power
+// parameters the TM5 module rules of this part keep on each module.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -9,15 +10,27 @@ using _3S.CoDeSys.DeviceObject;
 
 namespace Zallanex.Automation.OEM.M258PowerConsumption
 {
+    /// <summary>The two supplies of the I/O bus: the TM5 bus itself and the 24 VDC I/O supply.</summary>
+    public enum Rail
+    {
+        Tm5Bus,
+        Io24V
+    }
+
     /// <summary>
-    /// Reads the power budget of the I/O bus: the bus device and each supply module feed the
-    /// modules after them (custom item "se:PowerSupply", mA) until the next supply module; each
-    /// module draws its custom item "se:PowerConsumption" (mA). Disabled modules draw nothing.
+    /// Reads the power budget of the I/O bus from the modules' power parameters (mA): the bus
+    /// device and each module that provides current on a rail feed the modules after them on that
+    /// rail, until the next one that provides. On the TM5 bus a module draws its internal TM5
+    /// current; on the 24 VDC I/O supply its internal 24 VDC current plus its sensors and actuators.
+    /// Disabled modules draw nothing.
     /// </summary>
     public class M258PowerConsumptionClass
     {
-        public const string PowerSupplyItem = "se:PowerSupply";
-        public const string PowerConsumptionItem = "se:PowerConsumption";
+        public const long SensorActuatorConsumptionId = 0x90000002;
+        public const long ProvidedTM5Id = 0x90000003;
+        public const long Provided24VIOId = 0x90000004;
+        public const long InternalTM5Id = 0x90000005;
+        public const long Internal24VIOId = 0x90000006;
 
         /// <summary>The supply segments of the bus device's modules, in bus order; none for no device.</summary>
         public SupplyConsumptions ParseDeviceObject(IDeviceObject bus)
@@ -25,59 +38,63 @@ namespace Zallanex.Automation.OEM.M258PowerConsumption
             var segments = new SupplyConsumptions();
             if (bus == null || bus.MetaObject == null)
                 return segments;
-            var segment = new SupplyConsumption(bus.MetaObject.Name, Guid.Empty, Current(bus, PowerSupplyItem) ?? 0);
-            segments.Add(segment);
+            var tm5 = new SupplyConsumption(Rail.Tm5Bus, bus.MetaObject.Name, Current(bus, ProvidedTM5Id));
+            var io = new SupplyConsumption(Rail.Io24V, bus.MetaObject.Name, Current(bus, Provided24VIOId));
+            segments.Add(tm5);
+            segments.Add(io);
             foreach (Guid guid in bus.MetaObject.SubObjectGuids)
             {
                 IMetaObject meta = SystemInstances.ObjectMgr.GetObjectToRead(bus.MetaObject.ProjectHandle, guid);
                 IDeviceObject module = meta.Object as IDeviceObject;
                 if (module == null || module.Disable)
                     continue;
-                int? supply = Current(module, PowerSupplyItem);
-                if (supply.HasValue)
-                {
-                    segment = new SupplyConsumption(meta.Name, meta.ObjectGuid, supply.Value);
-                    segments.Add(segment);
-                    continue;
-                }
-                segment.Consumers.Add(new KeyValuePair<Guid, int>(meta.ObjectGuid, Current(module, PowerConsumptionItem) ?? 0));
-                segment.ConsumerNames.Add(meta.Name);
+                if (Current(module, ProvidedTM5Id) > 0)
+                    segments.Add(tm5 = new SupplyConsumption(Rail.Tm5Bus, meta.Name, Current(module, ProvidedTM5Id)));
+                if (Current(module, Provided24VIOId) > 0)
+                    segments.Add(io = new SupplyConsumption(Rail.Io24V, meta.Name, Current(module, Provided24VIOId)));
+                tm5.Add(meta, Current(module, InternalTM5Id));
+                io.Add(meta, Current(module, Internal24VIOId) + Current(module, SensorActuatorConsumptionId));
             }
             return segments;
         }
 
-        private static int? Current(IDeviceObject device, string item)
+        /// <summary>The value of the parameter on the device or one of its connectors; 0 when it has none.</summary>
+        private static int Current(IDeviceObject device, long id)
         {
-            foreach (ICustomItem customItem in device.CustomItems)
-            {
-                int value;
-                if (customItem.Name == item && int.TryParse(customItem.Data, NumberStyles.Integer, CultureInfo.InvariantCulture, out value))
-                    return value;
-            }
-            return null;
+            IParameter parameter = device.DeviceParameterSet.GetParameter(id);
+            foreach (IConnector connector in device.Connectors)
+                if (parameter == null)
+                    parameter = connector.HostParameterSet.GetParameter(id);
+            int value;
+            return parameter != null && int.TryParse(parameter.Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : 0;
         }
     }
 
-    /// <summary>One supplier of the bus and the modules it feeds, in bus order.</summary>
+    /// <summary>One supplier on a rail and the modules it feeds, in bus order.</summary>
     public class SupplyConsumption
     {
-        public SupplyConsumption(string supplier, Guid supplierGuid, int supply)
+        public SupplyConsumption(Rail rail, string supplier, int supply)
         {
+            Rail = rail;
             Supplier = supplier;
-            SupplierGuid = supplierGuid;
             Supply = supply;
         }
 
-        public string Supplier { get; private set; }
+        public Rail Rail { get; private set; }
 
-        /// <summary>Guid.Empty for the bus device's own supply.</summary>
-        public Guid SupplierGuid { get; private set; }
+        public string Supplier { get; private set; }
 
         public int Supply { get; private set; }
 
-        public List<KeyValuePair<Guid, int>> Consumers { get; } = new List<KeyValuePair<Guid, int>>();
+        public List<IMetaObject> Consumers { get; } = new List<IMetaObject>();
 
-        public List<string> ConsumerNames { get; } = new List<string>();
+        public List<int> Draws { get; } = new List<int>();
+
+        public void Add(IMetaObject consumer, int draw)
+        {
+            Consumers.Add(consumer);
+            Draws.Add(draw);
+        }
     }
 
     public class SupplyConsumptions : List<SupplyConsumption>
@@ -86,9 +103,9 @@ namespace Zallanex.Automation.OEM.M258PowerConsumption
 
     public enum MessageType
     {
-        /// <summary>A module draws more than its supply has left.</summary>
+        /// <summary>The modules on a stretch of the TM5 bus draw more than it supplies.</summary>
         deviceMessage,
-        /// <summary>A supply module (expansion supply module) feeds nothing.</summary>
+        /// <summary>The modules on a stretch of the 24 VDC I/O supply (expansion supply) draw more than it supplies.</summary>
         esmMessage
     }
 
@@ -123,31 +140,23 @@ namespace Zallanex.Automation.OEM.M258PowerConsumption
 
     public class Analyses
     {
-        /// <summary>
-        /// A device message on the first module of a segment whose running draw passes the supply;
-        /// an ESM message for each supply module that feeds no module.
-        /// </summary>
+        /// <summary>One message per segment whose draw passes its supply, on the first module past it.</summary>
         public Messages GetMessages(SupplyConsumptions segments)
         {
             var messages = new Messages();
             foreach (SupplyConsumption segment in segments)
             {
-                if (segment.SupplierGuid != Guid.Empty && segment.Consumers.Count == 0)
-                    messages.Add(new Message(MessageType.esmMessage, segment.SupplierGuid,
-                        string.Format("The supply module '{0}' feeds no module.", segment.Supplier)));
-                int usage = 0;
+                int usage = 0, total = 0;
+                segment.Draws.ForEach(d => total += d);
                 for (int i = 0; i < segment.Consumers.Count; i++)
                 {
-                    usage += segment.Consumers[i].Value;
-                    if (usage > segment.Supply)
-                    {
-                        int total = 0;
-                        segment.Consumers.ForEach(c => total += c.Value);
-                        messages.Add(new Message(MessageType.deviceMessage, segment.Consumers[i].Key,
-                            string.Format("The modules fed by '{0}' draw {1} mA, more than its {2} mA, from '{3}' on.",
-                                segment.Supplier, total, segment.Supply, segment.ConsumerNames[i])));
-                        break;
-                    }
+                    usage += segment.Draws[i];
+                    if (usage <= segment.Supply)
+                        continue;
+                    messages.Add(new Message(segment.Rail == Rail.Tm5Bus ? MessageType.deviceMessage : MessageType.esmMessage, segment.Consumers[i].ObjectGuid,
+                        string.Format("The modules fed by '{0}' draw {1} mA on the {2}, more than its {3} mA, from '{4}' on.",
+                            segment.Supplier, total, segment.Rail == Rail.Tm5Bus ? "TM5 bus" : "24 VDC I/O supply", segment.Supply, segment.Consumers[i].Name)));
+                    break;
                 }
             }
             return messages;
