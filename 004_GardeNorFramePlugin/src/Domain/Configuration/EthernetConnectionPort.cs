@@ -24,6 +24,16 @@ namespace GardeNor.Frame.Plugin.Domain.Configuration
             : base(connector)
         {
         }
+
+        /// <summary>
+        /// The port's managers come from getManagers: the first is its port manager, a second one
+        /// its additional port manager.
+        /// </summary>
+        public EthernetConnectionPort(IExplicitAndImplicitConnector connector, Func<IConnectionPort, ICollection<IPortManager>> getManagers)
+            : base(connector, port => getManagers(port).FirstOrDefault())
+        {
+            this.getManagers = getManagers;
+        }
         public override List<IPortManager> AllPortManagers()
         {
             // The list always has two entries, and the second is null when there is no second

@@ -7,7 +7,6 @@
  */
 using System;
 using System.Windows.Media;
-using FdtIntegration;
 
 namespace GardeNor.Frame.Plugin.ViewModel.Commissioning {
 	/// <summary>
