@@ -333,8 +333,8 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Commissioning
 
             Guid deviceGuid = GetDeviceObjectGuid(projectHandle, applicationGuid);
 
-            // The delegate passed here is never invoked by LoginSelectedApplication, so
-            // switchToDeviceParameterWorkflowItem is not called from this path.
+            // Invalid communication settings found by the login lead to the device's parameter
+            // screen.
             LoginSelectedApplication(() =>
             {
                 switchToDeviceParameterWorkflowItem(deviceGuid);
@@ -844,6 +844,11 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Commissioning
 
             try
             {
+                // While the login runs, its prompt about invalid communication settings is
+                // watched for and hands over to the delegate.
+                if (engine != null && msgSvc != null)
+                    engine.SetMessageService(new MessageServiceWatchForCommunicationSetting(msgSvc, invalidCommunicationSettingsDelegate));
+
                 ICommandManager cmdMngr = SystemInstances.Engine.CommandManager;
 
                 if (cmdMngr != null && cmdMngr is ICommandManager2)
@@ -858,7 +863,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Commissioning
             finally
             {
                 // The message service captured before the login command is restored afterwards, so
-                // any replacement the command installs does not outlive it.
+                // the watching service does not outlive it.
                 if (engine != null)
                     engine.SetMessageService(msgSvc);
 
