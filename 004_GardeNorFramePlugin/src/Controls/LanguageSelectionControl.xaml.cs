@@ -4,7 +4,6 @@
  */
 using _3S.CoDeSys.DeviceObject;
 using GardeNor.Frame.Plugin.CoDeSys;
-using GardeNor.Frame.Plugin.Helper;
 using GardeNor.Frame.Plugin.ViewModel;
 using System.Globalization;
 using System.Windows;
