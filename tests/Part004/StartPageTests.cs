@@ -3,6 +3,10 @@ using System.Linq;
 using GardeNor.Frame.Plugin.CoDeSys;
 using GardeNor.Frame.Plugin.Domain.OpenOrCreateProject;
 using GardeNor.Frame.Plugin.ViewModel.OpenOrCreateProject;
+using _3S.CoDeSys.StandIn;
+using GardeNor.Frame.Plugin;
+using GardeNor.Frame.Plugin.Classic;
+using GardeNor.Frame.Plugin.Util;
 using Xunit;
 
 namespace Tests.Part004
@@ -43,6 +47,25 @@ namespace Tests.Part004
             axes.SelectedAnswerIndex = 1;
             Assert.True(sync.IsVisible);
             Assert.Equal(new[] { "Conveyor.project" }, axes.SelectedAnswer.ExcludedTVDAs);
+        }
+
+        [Fact]
+        public void F4_TemplateIsCopiedForTheNewProjectAndAFailedCopyIsReported()
+        {
+            // As Runner builds it; CreateNewProjectFromExisting copies the chosen template to the temp folder.
+            var duplicator = new ProjectDuplicatorWithDialog(new SpecialPaths(new PathSettings()));
+            UserMessage.SetUserPromptSink(new CoDeSysUserPrompt());
+            string template = Projects().Applications[0].Projects[0].Path.FullName;
+            string target = FrameRoot.TempFolder();
+            FileInfo copy, failed;
+
+            Assert.True(duplicator.CreateCopy(template, target, out copy));
+            Assert.False(duplicator.CreateCopy(Path.Combine(target, "Missing.project"), target, out failed));
+
+            Assert.Equal(File.ReadAllText(template), File.ReadAllText(copy.FullName));
+            Assert.Equal(target, copy.DirectoryName);
+            Assert.Null(failed);
+            Assert.Contains(((MessageService)Services.Engine.MessageService).Errors, e => e.Contains("Missing.project"));
         }
     }
 }

@@ -27,6 +27,9 @@ namespace GardeNor.Frame.Plugin.ViewModel.OpenOrCreateProject
                 destinationFileInfo.IsReadOnly = false;
             }
             File.Copy(sourceFileInfo.FullName, destinationFileInfo.FullName, true);
+            // The FileInfo read the target before the copy existed; Mono keeps that state, so it
+            // is read again before the attributes are set.
+            destinationFileInfo.Refresh();
             destinationFileInfo.Attributes = sourceFileInfo.Attributes;
             // the new copy's content shall be editable
             destinationFileInfo.IsReadOnly = false;
