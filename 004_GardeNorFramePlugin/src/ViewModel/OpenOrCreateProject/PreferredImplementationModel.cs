@@ -155,7 +155,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.OpenOrCreateProject
             }
             sb.Append(ROOT_PATH_TO_TVDA_FOLDER);
             sb.Append(Path.DirectorySeparatorChar);
-            sb.Append(Properties.Settings.Default.TVDAFolder);
+            sb.Append(Plugin.Properties.Settings.Default.TVDAFolder);
             sb.Append(Path.DirectorySeparatorChar);
 
             return AddLanguageDependentSubDirectory(sb.ToString());

@@ -46,7 +46,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.OpenOrCreateProject
     /// <summary>
     /// The saved setting is an index into viewList: 0 is thumbnails and 1 is list.
     /// </summary>
-    private string selectedView = viewList[Properties.Settings.Default.ViewSelection];
+    private string selectedView = viewList[Plugin.Properties.Settings.Default.ViewSelection];
     /// <summary>
     /// These flags are static, so every instance shares one view state and the last change wins.
     /// </summary>
@@ -77,7 +77,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.OpenOrCreateProject
     public void InitializeFilter()
     {
       // Throws if the saved extension is not one of the five known extensions.
-      selectedFilter = extToType[Properties.Settings.Default.FileExtSelection];
+      selectedFilter = extToType[Plugin.Properties.Settings.Default.FileExtSelection];
     }
 
     #region viewModel
@@ -100,7 +100,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.OpenOrCreateProject
         }
         // Unlike the guarded call above, this lookup throws for an unknown name, after the new
         // value has already been stored and announced.
-        Properties.Settings.Default.FileExtSelection = typeToExt[value];
+        Plugin.Properties.Settings.Default.FileExtSelection = typeToExt[value];
       }
     }
 
@@ -148,7 +148,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.OpenOrCreateProject
         UpdateViews(selectedView);
         OnPropertyChanged("SelectedView");
         // A value not in viewList stores -1 as the saved index.
-        Properties.Settings.Default.ViewSelection = viewList.IndexOf(value);
+        Plugin.Properties.Settings.Default.ViewSelection = viewList.IndexOf(value);
       }
     }
 
