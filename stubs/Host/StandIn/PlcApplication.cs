@@ -6,6 +6,7 @@ using _3S.CoDeSys.DeviceObject;
 
 namespace _3S.CoDeSys.StandIn
 {
+    [Core.Components.TypeGuid("{639B491F-5557-464c-AF91-1471BAC9F549}")]
     public class PlcApplication : ProjectObject, IApplicationObject
     {
         /// <summary>The application runs under its own guid.</summary>

@@ -26,10 +26,12 @@
 //       </Connector>
 //       <Device .../>                  child devices (any element kind of Kinds nests the same way)
 //     </Device>
-//     (a <Task> lists the POUs it calls as <Pou name="..."/>)
+//     (a <Task> lists the POUs it calls as <Pou name="..."/>; a <POU> keeps its declaration text in
+//      <Declaration>; see ProjectObjects.cs for <Folder>, <ExternalFile> and <ProjectInformation>)
 //     <Auxiliary name="...">base64</Auxiliary>   files kept with the project (layout, pictures, ...)
 //   </Project>
-// The <Catalogue> also holds <Vendor id="..." name="..."/> and <Family key="..." name="..." [parent="..."]/>.
+// The <Catalogue> also holds <Vendor id="..." name="..."/>, <Family key="..." name="..." [parent="..."]/>
+// and <Library company="..." title="..." version="..."/> (the library repository).
 // An explicit connector (explicit="true") is an object of its own under its device: give it a guid
 // and nest the devices plugged into it inside the <Connector> element. A channel parameter's I/O mapping: address="%IX0.2" [variable="x"].
 // The PLC logic of a device: <PlcLogic><Application name="Application"><TaskConfiguration>
@@ -60,6 +62,10 @@ namespace _3S.CoDeSys.StandIn
             { "Application", e => new PlcApplication() },
             { "TaskConfiguration", e => new TaskConfiguration() },
             { "Task", e => ReadTask(e) },
+            { "Folder", e => new Folder() },
+            { "LibraryReference", e => new LibraryReference() },
+            { "ExternalFile", e => ReadExternalFile(e) },
+            { "ProjectInformation", e => ReadProjectInfo(e) },
             { "POU", e => new Pou(e) },
         };
 
@@ -68,6 +74,9 @@ namespace _3S.CoDeSys.StandIn
             XElement root = XDocument.Load(path).Root;
             foreach (XElement description in root.Elements("Catalogue").Elements("Device"))
                 Services.DeviceRepository.Install(description);
+            foreach (XElement library in root.Elements("Catalogue").Elements("Library"))
+                if (!LibraryManager.Installed.Any(l => l.Title == (string)library.Attribute("title") && l.Version == new Version((string)library.Attribute("version"))))
+                    LibraryManager.Installed.Add(new ManagedLibrary((string)library.Attribute("company"), (string)library.Attribute("title"), new Version((string)library.Attribute("version"))));
             foreach (XElement vendor in root.Elements("Catalogue").Elements("Vendor"))
                 Services.DeviceRepository.Vendors[(int)Number(vendor, "id", 0)] = (string)vendor.Attribute("name");
             foreach (XElement family in root.Elements("Catalogue").Elements("Family"))
@@ -108,6 +117,26 @@ namespace _3S.CoDeSys.StandIn
                     ReadObjectChildren(c, projectHandle, connectorGuid);
                 }
             ReadChildren(e, projectHandle, objectGuid);
+        }
+
+        private static ExternalFile ReadExternalFile(XElement e)
+        {
+            string data = (string)e.Attribute("data");
+            return new ExternalFile
+            {
+                RelativePath = (string)e.Attribute("path"),
+                FileId = (string)e.Attribute("id") ?? Guid.NewGuid().ToString(),
+                Embedded = (bool?)e.Attribute("embedded") ?? false,
+                Data = data == null ? null : Convert.FromBase64String(data),
+            };
+        }
+
+        private static ProjectInfo ReadProjectInfo(XElement e)
+        {
+            var info = new ProjectInfo();
+            foreach (XElement value in e.Elements("Value"))
+                info.Values[(string)value.Attribute("key")] = value.Value;
+            return info;
         }
 
         private static PlcTask ReadTask(XElement e)

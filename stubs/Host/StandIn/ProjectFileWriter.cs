@@ -19,6 +19,11 @@ namespace _3S.CoDeSys.StandIn
             new KeyValuePair<Type, Func<IObject, XElement>>(typeof(PlcLogic), o => new XElement("PlcLogic")),
             new KeyValuePair<Type, Func<IObject, XElement>>(typeof(PlcApplication), o => new XElement("Application")),
             new KeyValuePair<Type, Func<IObject, XElement>>(typeof(TaskConfiguration), o => new XElement("TaskConfiguration")),
+            new KeyValuePair<Type, Func<IObject, XElement>>(typeof(Folder), o => new XElement("Folder")),
+            new KeyValuePair<Type, Func<IObject, XElement>>(typeof(LibraryReference), o => new XElement("LibraryReference")),
+            new KeyValuePair<Type, Func<IObject, XElement>>(typeof(ExternalFile), o => WriteExternalFile((ExternalFile)o)),
+            new KeyValuePair<Type, Func<IObject, XElement>>(typeof(ProjectInfo), o => new XElement("ProjectInformation",
+                ((ProjectInfo)o).Values.Select(v => new XElement("Value", new XAttribute("key", v.Key), Convert.ToString(v.Value))))),
             new KeyValuePair<Type, Func<IObject, XElement>>(typeof(PlcTask), o => new XElement("Task", new XAttribute("kind", ((PlcTask)o).KindOf), new XAttribute("priority", ((PlcTask)o).Priority), ((PlcTask)o).ExternalEvent == "" ? null : new XAttribute("event", ((PlcTask)o).ExternalEvent), ((PlcTask)o).POUs.Cast<IPou>().Select(p => new XElement("Pou", new XAttribute("name", p.Name))))),
             new KeyValuePair<Type, Func<IObject, XElement>>(typeof(Pou), o => new XElement("POU", ((Pou)o).Body.Elements())),
         };
@@ -27,8 +32,9 @@ namespace _3S.CoDeSys.StandIn
         {
             var root = new XElement("Project");
             var repository = Services.DeviceRepository;
-            if (repository.Descriptions.Any() || repository.Vendors.Count > 0 || repository.Families.Count > 0)
+            if (repository.Descriptions.Any() || repository.Vendors.Count > 0 || repository.Families.Count > 0 || LibraryManager.Installed.Count > 0)
                 root.Add(new XElement("Catalogue", repository.Descriptions,
+                    LibraryManager.Installed.Select(l => new XElement("Library", new XAttribute("company", l.Company ?? ""), new XAttribute("title", l.Title), new XAttribute("version", l.Version))),
                     repository.Vendors.Select(v => new XElement("Vendor", new XAttribute("id", v.Key), new XAttribute("name", v.Value))),
                     repository.Families.Select(f => new XElement("Family", new XAttribute("key", f.Key), new XAttribute("name", f.Value.Name),
                         f.Value.ParentFamily == null ? null : new XAttribute("parent", f.Value.ParentFamily)))));
@@ -67,6 +73,13 @@ namespace _3S.CoDeSys.StandIn
                     WriteObject(connectorElement, projectHandle, plugged);
             }
             parent.Add(element);
+        }
+
+        private static XElement WriteExternalFile(ExternalFile file)
+        {
+            return new XElement("ExternalFile", Optional("path", file.RelativePath), new XAttribute("id", file.FileId),
+                file.Embedded ? new XAttribute("embedded", "true") : null,
+                file.Data == null ? null : new XAttribute("data", Convert.ToBase64String(file.Data)));
         }
 
         public static XElement WriteDevice(Device device)

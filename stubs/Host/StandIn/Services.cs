@@ -51,6 +51,7 @@ namespace _3S.CoDeSys.StandIn
             factory.RegisterSystemInstance(typeof(IDeviceRepository), () => DeviceRepository);
             factory.RegisterSystemInstance(typeof(IEngine), () => Engine);
             factory.RegisterSystemInstance(typeof(IDeviceController), () => DeviceController);
+            factory.RegisterSystemInstance(typeof(LibManObject.ILibraryLoader), () => new LibraryLoader());
         }
     }
 }

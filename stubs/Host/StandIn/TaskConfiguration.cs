@@ -5,6 +5,7 @@ using _3S.CoDeSys.TaskConfig;
 
 namespace _3S.CoDeSys.StandIn
 {
+    [Core.Components.TypeGuid("{AE1DE277-A207-4a28-9EFB-456C06BD52F3}")]
     public class TaskConfiguration : ProjectObject, ITaskConfigObject
     {
         public ITaskObject[] Tasks
