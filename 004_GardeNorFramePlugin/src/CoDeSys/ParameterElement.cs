@@ -1,25 +1,24 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using _3S.CoDeSys.DeviceObject;
 using GardeNor.Frame.Plugin.Domain.EnumerationsAndConstants;
-using GardeNor.Frame.Plugin.Logging;
 
 namespace GardeNor.Frame.Plugin.CoDeSys
 {
     /// <summary>
     /// Wraps a parameter of a connector's parameter set and records which connector interface it
-    /// belongs to; its sub-elements are wrapped as ParameterDataElements.
+    /// belongs to; its values are read as a ParameterDataElement's, and its sub-elements are
+    /// wrapped as ParameterDataElements.
     /// </summary>
     public class ParameterElement : IParameterElement
     {
         private readonly IParameter parameter;
-        private readonly string connectorInterfaceNameThisParameterBelongsTo;
+        private readonly ParameterDataElement element;
 
         public ParameterElement(IParameter parameter, string connectorInterfaceNameThisParameterBelongsTo)
         {
             this.parameter = parameter;
-            this.connectorInterfaceNameThisParameterBelongsTo = connectorInterfaceNameThisParameterBelongsTo;
+            element = new ParameterDataElement(parameter, connectorInterfaceNameThisParameterBelongsTo, null);
         }
 
         public ICollection<IParameterDataElement> SubElements
@@ -27,7 +26,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys
             get
             {
                 return parameter.SubElements.Cast<IDataElement>()
-                                .Select(element => (IParameterDataElement)new ParameterDataElement(element, connectorInterfaceNameThisParameterBelongsTo, parameter.Identifier))
+                                .Select(sub => (IParameterDataElement)new ParameterDataElement(sub, ConnectorInterfaceNameThisParameterBelongsTo, parameter.Identifier))
                                 .ToList();
             }
         }
@@ -39,58 +38,32 @@ namespace GardeNor.Frame.Plugin.CoDeSys
 
         public string Value
         {
-            get { return parameter.Value; }
+            get { return element.Value; }
         }
 
         public string Name
         {
-            get { return parameter.VisibleName; }
+            get { return element.Name; }
         }
 
-        /// <summary>
-        /// The parameter throws InvalidOperationException when it has no limit; that case is
-        /// logged and returned as null.
-        /// </summary>
         public string MaxValue
         {
-            get
-            {
-                try
-                {
-                    return parameter.MaxValue;
-                }
-                catch (InvalidOperationException e)
-                {
-                    Log.Error(e);
-                    return null;
-                }
-            }
+            get { return element.MaxValue; }
         }
 
         public string MinValue
         {
-            get
-            {
-                try
-                {
-                    return parameter.MinValue;
-                }
-                catch (InvalidOperationException e)
-                {
-                    Log.Error(e);
-                    return null;
-                }
-            }
+            get { return element.MinValue; }
         }
 
         public string Identifier
         {
-            get { return parameter.Identifier; }
+            get { return element.Identifier; }
         }
 
         public string ConnectorInterfaceNameThisParameterBelongsTo
         {
-            get { return connectorInterfaceNameThisParameterBelongsTo; }
+            get { return element.ConnectorInterfaceNameThisParameterBelongsTo; }
         }
 
         public IDataElement CoDeSysElement
