@@ -18,6 +18,7 @@ namespace Example
                 case "update": return UpdateCommand.Run(rest, Console.Out);
                 case "edit": return EditCommand.Run(rest, Console.Out);
                 case "build": return BuildCommand.Run(rest, Console.Out);
+                case "run": return RunCommand.Run(rest, Console.Out);
                 default:
                     Console.Error.WriteLine("usage: Example COMMAND ARGS...");
                     return 2;
