@@ -284,7 +284,7 @@ namespace GardeNor.Frame.Plugin.ViewModel
 
 				if (device.ParentGuid == System.Guid.Empty)
 				{ //  is not nested into another device
-					if (deviceModel.DeviceType == EnumerationsAndConstants.DeviceTypes.SpecialRuntimeComponent)
+					if (deviceModel.DeviceType == Domain.EnumerationsAndConstants.DeviceTypes.SpecialRuntimeComponent)
 					{
 						continue;
 					}

@@ -5,11 +5,7 @@ using System.Windows.Media;
 using GardeNor.Frame.Plugin.CoDeSys;
 using GardeNor.Frame.Plugin.Domain.Configuration;
 using GardeNor.Frame.Plugin.Localisation;
-using Utilities.ObjectManagement;
 using GardeNor.Frame.Plugin.Domain.EnumerationsAndConstants;
-using GardeNor.Frame.Plugin.Domain.Core;
-using GardeNor.Frame.Plugin.ViewModel.MessageManagement;
-using GardeNor.Frame.Plugin.ViewModel.MachineConfiguration.MessageManagement.ErrorMessage;
 using System.Collections;
 
 
