@@ -2,7 +2,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 using _3S.CoDeSys.DeviceObject;
-using _3S.CoDeSys.DeviceObject.Configurator;
 using GardeNor.Frame.Plugin.Controls.Configuration;
 using GardeNor.Frame.Plugin.Domain.Configuration;
 using GardeNor.Frame.Plugin.Domain.Configuration.Routing;

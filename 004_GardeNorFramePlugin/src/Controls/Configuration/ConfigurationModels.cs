@@ -6,13 +6,9 @@ using GardeNor.Frame.Plugin.CoDeSys;
 using System.Windows.Input;
 using GardeNor.Frame.Plugin.Workflow;
 using GardeNor.Frame.Plugin.Controls.Common.SelectableViewModel;
-using GardeNor.Frame.Plugin.Domain.OnlineUI;
-using GardeNor.Frame.Plugin.Notification;
-using GardeNor.Frame.Plugin.StringResources;
 using GardeNor.Frame.Plugin.ViewModel.Commissioning;
 using GardeNor.Frame.Plugin.CoDeSys.Commissioning;
 using GardeNor.Frame.Plugin.Domain.EnumerationsAndConstants;
-using CommandManager = GardeNor.Frame.Plugin.Commands.CommandManager;
 
 namespace GardeNor.Frame.Plugin.Controls.Configuration
 {

@@ -12,7 +12,6 @@ using System.Windows.Controls;
 using System.Windows.Automation.Peers;
 using GardeNor.Frame.Plugin.ViewModel.MachineConfiguration;
 using System.ComponentModel;
-using GardeNor.Frame.Plugin.Interfaces;
 using System.Windows.Automation.Provider;
 using System.Windows.Automation;
 

@@ -15,7 +15,6 @@ using System.Windows.Documents;
 using GardeNor.Frame.Plugin.Controls.Commissioning;
 using GardeNor.Frame.Plugin.Domain;
 using GardeNor.Frame.Plugin.Logging;
-using GardeNor.Frame.Plugin.Service;
 using GardeNor.Frame.Plugin.ViewModel.MachineConfiguration;
 
 namespace GardeNor.Frame.Plugin.Controls.Configuration

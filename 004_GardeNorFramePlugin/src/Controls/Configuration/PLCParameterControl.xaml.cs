@@ -17,7 +17,6 @@ using GardeNor.Frame.Plugin.Domain.Help;
 using GardeNor.Frame.Plugin.Localisation;
 using GardeNor.Frame.Plugin.Logging;
 using GardeNor.Frame.Plugin.ViewModel.MachineConfiguration;
-using GardeNor.Frame.Plugin.VMcomponents;
 
 namespace GardeNor.Frame.Plugin.Controls.Configuration
 {

@@ -2,7 +2,6 @@
  * Shows an object's report details, and once a model is assigned through the write-only Model
  * property, makes that model the DataContext which the panel's TextBlocks inherit.
  */
-using GardeNor.Frame.Plugin.Views;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -7,11 +7,8 @@ using System.Windows;
 using GardeNor.Frame.Plugin.ViewModel.Commissioning;
 using GardeNor.Frame.Plugin.Controls.Commissioning;
 using GardeNor.Frame.Plugin.CoDeSys.Commissioning;
-using _3S.CoDeSys.Core.Project;
 using _3S.CoDeSys.Core.Objects;
 using _3S.CoDeSys.DeviceObject;
-using _3S.CoDeSys.DeviceObject.Dialogs;
-using GardeNor.Frame.Plugin.Domain.Commissioning;
 using HWND = System.UInt32;
 using IEC_RESULT = System.Int32;
 

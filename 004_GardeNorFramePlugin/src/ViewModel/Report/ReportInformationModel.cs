@@ -1,12 +1,10 @@
 using System;
 using System.ComponentModel;
-using GardeNor.Frame.Plugin.Domain.DevicesPage;
 using GardeNor.Frame.Plugin.CoDeSys.Report;
 using GardeNor.Frame.Plugin.CoDeSys.Commissioning;
 using GardeNor.Frame.Plugin.CoDeSys.Properties;
 using GardeNor.Frame.Plugin.CoDeSys;
 using _3S.CoDeSys.DeviceObject;
-using GardeNor.Frame.Plugin.CoDeSys.BindingFilter;
 using GardeNor.Frame.Plugin.Domain;
 
 namespace GardeNor.Frame.Plugin.ViewModel.Report

@@ -7,7 +7,6 @@ using System.Collections.ObjectModel;
 using System.Windows.Input;
 using GardeNor.Frame.Plugin.Controls.Common.SelectableViewModel;
 using GardeNor.Frame.Plugin.ViewModel.MachineConfiguration;
-using GardeNor.Frame.Plugin.ViewModel.MachineConfiguration.Commands;
 
 
 namespace GardeNor.Frame.Plugin.Controls.Configuration.EditDeviceParameterModels

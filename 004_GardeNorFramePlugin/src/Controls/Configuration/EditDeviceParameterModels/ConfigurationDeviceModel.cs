@@ -15,9 +15,7 @@ using System.Linq;
 using GardeNor.Frame.Plugin.Controls.Common;
 using GardeNor.Frame.Plugin.Controls.Common.SelectableViewModel;
 using GardeNor.Frame.Plugin.Domain.EnumerationsAndConstants;
-using GardeNor.Frame.Plugin.ViewModel.DeviceEditor.ViewModel;
 using GardeNor.Frame.Plugin.ViewModel.MachineConfiguration;
-using GardeNor.Frame.Plugin.Utils.Configuration;
 using System.Windows.Data;
 using System.Windows.Input;
 

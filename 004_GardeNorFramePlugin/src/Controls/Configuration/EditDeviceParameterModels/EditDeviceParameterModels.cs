@@ -3,8 +3,6 @@ using GardeNor.Frame.Plugin.Domain.EnumerationsAndConstants;
 using GardeNor.Frame.Plugin.ViewModel.MachineConfiguration;
 using GardeNor.Frame.Plugin.CoDeSys;
 using System.Windows.Input;
-using GardeNor.Frame.Plugin.Commands;
-using GardeNor.Frame.Plugin.Utility;
 using System;
 using System.Windows;
 using GardeNor.Frame.Plugin.Controls.Common.SelectableViewModel;

@@ -6,22 +6,9 @@
  * expansion modules.
  */
 using GardeNor.Frame.Plugin.Resources;
-using GardeNor.Frame.Plugin.Utilities;
-using ServiceContracts.DeviceManagement;
 using GardeNor.Frame.Plugin.Controls.Common.SelectableViewModel;
 using GardeNor.Frame.Plugin.ViewModel.MachineConfiguration;
 using System.Windows.Input;
-using Zallanex.GardeNor.TargetManagement.Contracts.Devices;
-using GardeNor.Frame.Plugin.ViewModel.MachineConfiguration.ServiceCommands;
-using CoDeSysModel.Areas.DeviceConfiguration.Models;
-using CoDeSysModel.Models;
-using CoDeSysModel.Interfaces;
-using CoDeSysModel.Areas.DeviceConfiguration.Models.Interfaces;
-using GardeNor.Frame.Plugin.ViewModel.TargetManagement;
-using CoDeSysModel.Areas.DeviceUpdate.Models;
-using CoDeSysModel.Areas.DeviceUpdate.Models.Interfaces;
-using CoDeSysModel.Areas.DeviceUpdate.Interfaces;
-using GardeNor.Frame.Plugin.Controls.IOObjectFilter;
 
 namespace GardeNor.Frame.Plugin.Controls.Configuration.EditDeviceParameterModels
 {

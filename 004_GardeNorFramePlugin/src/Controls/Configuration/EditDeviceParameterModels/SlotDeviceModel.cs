@@ -10,9 +10,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using GardeNor.Frame.Plugin.Controls.Common;
 using GardeNor.Frame.Plugin.Controls.Common.SelectableViewModel;
-using GardeNor.Frame.Plugin.ViewModel.DeviceEditor.ViewModel;
 using GardeNor.Frame.Plugin.ViewModel.MachineConfiguration;
-using GardeNor.Frame.Plugin.Utils.Configuration;
 using System.Windows.Input;
 
 namespace GardeNor.Frame.Plugin.Controls.Configuration.EditDeviceParameterModels

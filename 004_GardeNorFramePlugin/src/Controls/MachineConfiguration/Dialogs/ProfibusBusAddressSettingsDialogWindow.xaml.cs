@@ -8,7 +8,6 @@ using GardeNor.Frame.Plugin.ViewModel.MachineConfiguration.Dialogs;
 using GardeNor.Frame.Plugin.ViewModel.MachineConfiguration.NetworkBusInformationModel;
 using GardeNor.Frame.Plugin.CoDeSys;
 using GardeNor.Frame.Plugin.Localisation;
-using GardeNor.Frame.Plugin.Services;
 
 namespace GardeNor.Frame.Plugin.Controls.MachineConfiguration.Dialogs
 {
