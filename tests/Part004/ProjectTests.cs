@@ -1,0 +1,75 @@
+using System;
+using System.IO;
+using System.Linq;
+using _3S.CoDeSys.StandIn;
+using GardeNor.Frame.Plugin;
+using GardeNor.Frame.Plugin.Classic;
+using GardeNor.Frame.Plugin.CoDeSys;
+using GardeNor.Frame.Plugin.Domain.OpenOrCreateProject;
+using GardeNor.Frame.Plugin.Util;
+using GardeNor.Frame.Plugin.ViewModel.OpenOrCreateProject;
+using GardeNor.Frame.Plugin.Workflow;
+using GardeNor.Frame.Plugin.Workflow.OpenOrCreateProject;
+using Xunit;
+
+namespace Tests.Part004
+{
+    /// <summary>F2/F3: opening projects through the project service, as Runner builds it.</summary>
+    public class ProjectTests
+    {
+        /// <summary>The workflow chain, whose screens are WPF: records the workflows switched to.</summary>
+        private class Switches : IWorkflowChain
+        {
+            public readonly System.Collections.Generic.List<AllWorkflows> To = new System.Collections.Generic.List<AllWorkflows>();
+            public bool IsCurrentlySwitchedToAnyWorkflow { get { return To.Count > 0; } }
+            public event Action<AllWorkflows> WorkflowItemChanged;
+            public void SwitchTo(AllWorkflows nextWorkflowItem) { To.Add(nextWorkflowItem); }
+            public void CleanUp() { }
+            public void Add(IWorkflowItem item, IMainFrame frame, AllWorkflows allWorkflows) { }
+        }
+
+        private static ProjectService Service()
+        {
+            UserMessage.SetUserPromptSink(new CoDeSysUserPrompt());
+            return new ProjectService(new SystemEngine(), new LengthyOperationModel(), new SpecialPaths(new PathSettings()));
+        }
+
+        private static FileInfo Conveyor()
+        {
+            string copy = Path.Combine(FrameRoot.TempFolder(), "Conveyor.project");
+            File.Copy(Path.Combine(FrameRoot.NewGUI, "Help", "Examples", "en", "Conveyor", "Conveyor.project"), copy);
+            return new FileInfo(copy);
+        }
+
+        [Fact]
+        public void F2_OpenedProjectIsPrimaryAndListedAsLastUsed()
+        {
+            ProjectService projects = Service();
+            FileInfo conveyor = Conveyor();
+
+            projects.OpenAsPrimaryProject(conveyor);
+
+            Assert.Equal(conveyor.FullName, projects.PrimaryProject.Path);
+            var lastUsed = new WhereAreTheProjects(FrameRoot.NewGUI, new LanguagesService()).GetLastUsed(projects).Single();
+            Assert.Contains(conveyor.FullName, lastUsed.Projects.Select(p => p.Path.FullName));
+        }
+
+        [Fact]
+        public void F2_ReadOnlyProjectIsMadeWriteableAfterThePromptAndOpened()
+        {
+            ProjectService projects = Service();
+            var chain = new Switches();
+            var before = new WorkflowBeforeProjectIsOpen(projects) { WorkflowChain = chain };
+            FileInfo conveyor = Conveyor();
+            conveyor.IsReadOnly = true;
+
+            new OpenReadonlyProject(new OpenProject(before, projects, null), null).HandleProjectSelected(conveyor);
+
+            conveyor.Refresh();
+            Assert.False(conveyor.IsReadOnly);
+            Assert.Contains(((MessageService)Services.Engine.MessageService).Messages, m => m.StartsWith("Prompt: ") && m.Contains("read"));
+            Assert.Equal(conveyor.FullName, projects.PrimaryProject.Path);
+            Assert.Equal(AllWorkflows.WorkOnProject, Assert.Single(chain.To));
+        }
+    }
+}
