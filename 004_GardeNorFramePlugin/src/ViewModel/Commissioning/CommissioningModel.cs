@@ -19,6 +19,7 @@ using GardeNor.Frame.Plugin.Workflow.MachineWorkflows;
 using GardeNor.Frame.Plugin.Localisation;
 using GardeNor.Frame.Plugin.Properties;
 using Settings = GardeNor.Frame.Plugin.Properties.Settings;
+using IProject = GardeNor.Frame.Plugin.Domain.IProject;
 
 namespace GardeNor.Frame.Plugin.ViewModel.Commissioning
 {

@@ -5,7 +5,7 @@ using System.Windows.Controls;
 using GardeNor.Frame.Plugin.ViewModel;
 using GardeNor.Frame.Plugin.ViewModel.MachineConfiguration;
 using GardeNor.Frame.Plugin.ViewModel.MachineConfiguration.Dialogs;
-using GardeNor.Frame.Plugin.ViewModel.MachineConfiguration.NetworkBusInformationModel;
+using static GardeNor.Frame.Plugin.ViewModel.MachineConfiguration.NetworkBusInformationModel;
 using GardeNor.Frame.Plugin.CoDeSys;
 using GardeNor.Frame.Plugin.Localisation;
 

@@ -27,7 +27,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration.Dialogs {
       // An Ethernet Modbus master lists itself among its own connected objects. This changes the
       // caller's collection, and building a second view model over the same collection adds it
       // again.
-      if(networkBus.DeviceType == EnumerationsAndConstants.DeviceTypes.Modbus_Master_Ethernet)
+      if(networkBus.DeviceType == Domain.EnumerationsAndConstants.DeviceTypes.Modbus_Master_Ethernet)
         connectedBusObjects.Add((IBusDeviceModel)networkBus);
     }
 
@@ -78,7 +78,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration.Dialogs {
       // the next line.
       IConnectionPort connectionPort = machineConfigurationModel.GetBaseDeviceConnectorBusDeviceIsChildOf(busDeviceModel, networkBus);
       // A missing node ID is skipped rather than treated as an error.
-      IParameterElement nodeIDParameter = connectionPort.ParameterCollection.Where(param => param.ID == EnumerationsAndConstants.ParameterIDs.Node_ID).FirstOrDefault();
+      IParameterElement nodeIDParameter = connectionPort.ParameterCollection.Where(param => param.ID == Domain.EnumerationsAndConstants.ParameterIDs.Node_ID).FirstOrDefault();
 
       if (nodeIDParameter != null) {
         ParameterElementViewModel parameterDataElementViewModel;
@@ -93,8 +93,8 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration.Dialogs {
       IParameterElement ethernetIPAddress;
       // A Modbus TCP slave takes its IP address from its own address parameters; every other
       // device takes it from the connector port.
-      if (busDeviceModel.DeviceType == EnumerationsAndConstants.DeviceTypes.Modbus_TCP_Slave_For_Master) {
-        ethernetIPAddress = busDeviceModel.AddressParameters.Where(param => param.ID == EnumerationsAndConstants.ParameterIDs.Modbus_TCP_Slave_At_Master_Slave_IP_Address).FirstOrDefault();
+      if (busDeviceModel.DeviceType == Domain.EnumerationsAndConstants.DeviceTypes.Modbus_TCP_Slave_For_Master) {
+        ethernetIPAddress = busDeviceModel.AddressParameters.Where(param => param.ID == Domain.EnumerationsAndConstants.ParameterIDs.Modbus_TCP_Slave_At_Master_Slave_IP_Address).FirstOrDefault();
         if (ethernetIPAddress != null) {
           ParameterElementViewModel parameterDataElementViewModel = new ParameterElementViewModel(busDeviceModel, ethernetIPAddress, coDeSysService, false, true);
           parameterDataElementViewModel.PropertyChanged += parameterDataElementViewModel_PropertyChanged;
@@ -102,7 +102,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration.Dialogs {
         }
       } else {
         
-        ethernetIPAddress = connectionPort.ParameterCollection.Where(param => param.ID == EnumerationsAndConstants.ParameterIDs.Ethernet_IP_Address).FirstOrDefault();
+        ethernetIPAddress = connectionPort.ParameterCollection.Where(param => param.ID == Domain.EnumerationsAndConstants.ParameterIDs.Ethernet_IP_Address).FirstOrDefault();
         if (ethernetIPAddress != null) {
           ParameterElementViewModel ethernetIPDataElementViewModel = new ParameterElementViewModel(busDeviceModel, ethernetIPAddress, coDeSysService, true, true) {
             ConnectionPortWithThisParameter = connectionPort
@@ -113,7 +113,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration.Dialogs {
       }
       
       // The gateway address is looked up for every device type, including Modbus TCP slaves.
-      IParameterElement ethernetGatewayAddress = connectionPort.ParameterCollection.Where(param => param.ID == EnumerationsAndConstants.ParameterIDs.Ethernet_Gateway_Address).FirstOrDefault();
+      IParameterElement ethernetGatewayAddress = connectionPort.ParameterCollection.Where(param => param.ID == Domain.EnumerationsAndConstants.ParameterIDs.Ethernet_Gateway_Address).FirstOrDefault();
       if (ethernetGatewayAddress != null) {
         ParameterElementViewModel ethernetGatewayDataElementViewModel = new ParameterElementViewModel(busDeviceModel, ethernetGatewayAddress, coDeSysService, true, true);
         ethernetGatewayDataElementViewModel.ConnectionPortWithThisParameter = connectionPort;
