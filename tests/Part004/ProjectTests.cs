@@ -5,6 +5,7 @@ using _3S.CoDeSys.StandIn;
 using GardeNor.Frame.Plugin;
 using GardeNor.Frame.Plugin.Classic;
 using GardeNor.Frame.Plugin.CoDeSys;
+using GardeNor.Frame.Plugin.CoDeSys.Properties;
 using GardeNor.Frame.Plugin.Domain.OpenOrCreateProject;
 using GardeNor.Frame.Plugin.Util;
 using GardeNor.Frame.Plugin.ViewModel.OpenOrCreateProject;
@@ -14,7 +15,7 @@ using Xunit;
 
 namespace Tests.Part004
 {
-    /// <summary>F2/F3: opening projects through the project service, as Runner builds it.</summary>
+    /// <summary>F2, F5, F9: opening and creating projects through the project service, as Runner builds it.</summary>
     public class ProjectTests
     {
         /// <summary>The workflow chain, whose screens are WPF: records the workflows switched to.</summary>
@@ -70,6 +71,36 @@ namespace Tests.Part004
             Assert.Contains(((MessageService)Services.Engine.MessageService).Messages, m => m.StartsWith("Prompt: ") && m.Contains("read"));
             Assert.Equal(conveyor.FullName, projects.PrimaryProject.Path);
             Assert.Equal(AllWorkflows.WorkOnProject, Assert.Single(chain.To));
+        }
+        [Fact]
+        public void F5_EmptyProjectIsCreatedAtTheChosenPathAndOpened()
+        {
+            ProjectService projects = Service();
+            var path = new FileInfo(Path.Combine(FrameRoot.TempFolder(), "Packer.project"));
+
+            var created = projects.CreateProject(path);
+
+            Assert.Equal(path.FullName, created.Path);
+            Assert.True(File.Exists(path.FullName));
+            Assert.True(projects.HasPrimaryProject);
+        }
+
+        [Fact]
+        public void F9_NewProjectGetsTheDefaultCustomFields()
+        {
+            ProjectService projects = Service();
+            // Runner's service also keeps the project's pictures, which are WPF images: here it keeps none.
+            var information = new ProjectInformationService(null, null);
+            var project = projects.OpenAsPrimaryProject(Conveyor());
+            // As Runner builds it, with the custom fields file shipped in NewGUI.
+            object customFields = FrameRoot.Create("GardeNor.Frame.Plugin.Domain.Properties.CustomFields", information, new FileInfo(Path.Combine(FrameRoot.NewGUI, "CustomFields.xml")));
+
+            FrameRoot.Call(customFields, "AddDefaultFieldsToProject", project);
+
+            var fields = (System.Collections.Generic.IList<GardeNor.Frame.Plugin.CoDeSys.Properties.CustomInformationField>)FrameRoot.Call(customFields, "GetCustomInformationFields", project);
+            Assert.Equal(new[] { "Customer", "Order number", "Machine serial number" }, fields.Select(f => f.Title));
+            Assert.Equal(new[] { 1, 2, 3 }, fields.Select(f => f.FieldIndex));
+            Assert.False(project.IsDirty);
         }
     }
 }
