@@ -1,10 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
-using _3S.CoDeSys.Core;
 using _3S.CoDeSys.Core.Online;
 using GardeNor.Frame.Plugin.Classic;
+using GardeNor.Frame.Plugin.CoDeSys;
 using GardeNor.Frame.Plugin.CoDeSys.Commissioning;
+using GardeNor.Frame.Plugin.Util;
 using Xunit;
 
 namespace Tests.Part004
@@ -12,31 +13,38 @@ namespace Tests.Part004
     /// <summary>F13: commissioning through the online service on the host's simulated controller.</summary>
     public class CommissioningTests
     {
-        /// <summary>A copy of the shipped help example, opened as the primary project.</summary>
-        private static IProject OpenConveyor()
+        private static IOnlineApplication6 State(OnlineApplication application)
         {
-            string copy = Path.Combine(FrameRoot.TempFolder(), "Conveyor.project");
-            File.Copy(Path.Combine(FrameRoot.NewGUI, "Help", "Examples", "en", "Conveyor", "Conveyor.project"), copy);
-            foreach (IProject open in SystemInstances.Engine.Projects.Projects.ToArray())
-                open.Close();
-            return SystemInstances.Engine.Projects.OpenProject(copy, new[] { ProjectAttributes.Primary });
+            return (IOnlineApplication6)application.GetOnlineApplication();
         }
 
         [Fact]
-        public void F13_ActiveApplicationIsLoggedInAndDownloaded()
+        public void F13_ApplicationIsLoggedInDownloadedStartedAndStopped()
         {
-            OpenConveyor();
-            var online = new OnlineService(null, new LengthyOperationModel());
-
-            online.LoginActiveApplication();
-            online.DownloadAll();
-
+            // As Runner builds them, on a copy of the shipped help example.
+            var projects = new ProjectService(new SystemEngine(), new LengthyOperationModel(), new SpecialPaths(new PathSettings()));
+            var online = new OnlineService(projects, new LengthyOperationModel());
+            string copy = Path.Combine(FrameRoot.TempFolder(), "Conveyor.project");
+            File.Copy(Path.Combine(FrameRoot.NewGUI, "Help", "Examples", "en", "Conveyor", "Conveyor.project"), copy);
+            int handle = projects.OpenAsPrimaryProject(new FileInfo(copy)).Handle;
             OnlineApplication application = online.GetAllOnlineApplications().Single();
+            Guid guid = application.ApplicationGuid;
+            bool toDeviceParameters = false;
+
+            online.LoginApplication(handle, guid, device => toDeviceParameters = true);
+            online.DownloadAll();
+            online.StartApplication(handle, guid);
+            ApplicationState started = State(application).ApplicationState;
+            online.StopApplication(handle, guid);
+
             Assert.Equal("Application", application.Name);
             Assert.True(application.IsLoggedIn());
-            Assert.Equal(ApplicationState.stop, ((IOnlineApplication6)application.GetOnlineApplication()).ApplicationState);
-            Assert.NotEqual(Guid.Empty, ((IOnlineApplication6)application.GetOnlineApplication()).CodeId);
-            Assert.False(OnlineService.CanLogin(application.ApplicationGuid));
+            Assert.NotEqual(Guid.Empty, State(application).CodeId);
+            Assert.Equal(ApplicationState.run, started);
+            Assert.Equal(ApplicationState.stop, State(application).ApplicationState);
+            Assert.False(toDeviceParameters);
+            online.LogoutApplication(handle, guid);
+            Assert.True(OnlineService.CanLogin(guid));
         }
     }
 }

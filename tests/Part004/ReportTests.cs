@@ -3,7 +3,12 @@ using System.Drawing;
 using System.Drawing.Printing;
 using System.Linq;
 using System.Reflection;
+using _3S.CoDeSys.Core;
+using _3S.CoDeSys.StandIn;
+using GardeNor.Frame.Plugin.Classic;
+using GardeNor.Frame.Plugin.CoDeSys;
 using GardeNor.Frame.Plugin.CoDeSys.Report;
+using GardeNor.Frame.Plugin.Util;
 using GardeNor.Frame.Plugin.Domain.Report;
 using Xunit;
 
@@ -61,12 +66,16 @@ namespace Tests.Part004
         [Fact]
         public void F14_ReportItemsOfADeletedObjectAreRemoved()
         {
-            Guid deleted = Guid.NewGuid(), kept = Guid.NewGuid();
+            // As Runner wires it: the project service's AfterObjectDeleted removes the object's report items.
+            var projects = new ProjectService(new SystemEngine(), new LengthyOperationModel(), new SpecialPaths(new PathSettings()));
+            projects.AfterObjectDeleted += ProjectItemReportService.RemoveProjectReportItemsParameters;
+            int project = Services.ObjectManager.CreateProject();
+            Guid deleted = SystemInstances.ObjectMgr.AddObject(project, Guid.Empty, Guid.NewGuid(), new PlcLogic(), "Plc Logic", -1);
+            Guid kept = Guid.NewGuid();
             ProjectItemReportService.SetProjectReportItemsParameters(new ReportItemParameters { Guid = deleted, Position = 2, ToBePrinted = false });
             ProjectItemReportService.SetProjectReportItemsParameters(new ReportItemParameters { Guid = kept, Position = 3 });
 
-            // Runner hands this to the project service's AfterObjectDeleted.
-            ProjectItemReportService.RemoveProjectReportItemsParameters(deleted);
+            SystemInstances.ObjectMgr.RemoveObject(project, deleted);
 
             Assert.Null(ProjectItemReportService.GetProjectReportItemsParameters(deleted));
             Assert.Equal(3, ProjectItemReportService.GetProjectReportItemsParameters(kept).Position);
