@@ -1,7 +1,10 @@
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using _3S.CoDeSys.Core.Online;
+using _3S.CoDeSys.StandIn;
+using GardeNor.Frame.Plugin;
 using GardeNor.Frame.Plugin.Classic;
 using GardeNor.Frame.Plugin.CoDeSys;
 using GardeNor.Frame.Plugin.CoDeSys.Commissioning;
@@ -10,7 +13,7 @@ using Xunit;
 
 namespace Tests.Part004
 {
-    /// <summary>F13: commissioning through the online service on the host's simulated controller.</summary>
+    /// <summary>F13: commissioning through the online service on the host's simulated controller; F7: extracting an archive.</summary>
     public class CommissioningTests
     {
         private static IOnlineApplication6 State(OnlineApplication application)
@@ -45,6 +48,26 @@ namespace Tests.Part004
             Assert.False(toDeviceParameters);
             online.LogoutApplication(handle, guid);
             Assert.True(OnlineService.CanLogin(guid));
+        }
+        [Fact]
+        public void F7_ArchiveIsExtractedAndAnExistingProjectIsKeptWhenTheUserSaysNo()
+        {
+            // An archive of the host stand-in's form: a zip holding the project file.
+            string folder = FrameRoot.TempFolder(), archive = Path.Combine(folder, "Conveyor.projectarchive");
+            using (ZipArchive zip = ZipFile.Open(archive, ZipArchiveMode.Create))
+                zip.CreateEntryFromFile(Path.Combine(FrameRoot.NewGUI, "Help", "Examples", "en", "Conveyor", "Conveyor.project"), "Conveyor.project");
+            var online = new OnlineService(null, new LengthyOperationModel());
+            UserMessage.SetUserPromptSink(new CoDeSysUserPrompt());
+            string extracted, again;
+
+            online.ExtractFromArchive(archive, out extracted);
+            File.WriteAllText(extracted, "changed");
+            ((MessageService)Services.Engine.MessageService).Answers.Enqueue(_3S.CoDeSys.Core.PromptResult.No);
+            online.ExtractFromArchive(archive, out again);
+
+            Assert.Equal(Path.Combine(folder, "Conveyor.project"), extracted);
+            Assert.Equal(extracted, again);
+            Assert.Equal("changed", File.ReadAllText(extracted));
         }
     }
 }
