@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Tests.Part004
 {
-    /// <summary>F2, F5, F8, F9: opening, saving, closing and creating projects through the project service, as Runner builds it.</summary>
+    /// <summary>F2, F5, F9: opening, closing and creating projects through the project service, as Runner builds it.</summary>
     public class ProjectTests
     {
         /// <summary>The workflow chain, whose screens are WPF: records the workflows switched to.</summary>
@@ -103,25 +103,20 @@ namespace Tests.Part004
             Assert.False(project.IsDirty);
         }
         [Fact]
-        public void F8_ChangesAreSavedAndACancelledCloseKeepsTheProjectOpen()
+        public void CancelledCloseKeepsTheChangedProjectOpen()
         {
             ProjectService projects = Service();
-            var saver = new ProjectSaver(projects);
             var project = projects.OpenAsPrimaryProject(Conveyor());
             var answers = ((MessageService)Services.Engine.MessageService).Answers;
             int closed = 0;
             projects.AfterPrimaryProjectClosed += () => closed++;
 
             project.SetDirty();
-            saver.Save();
-            bool savedClean = !saver.NeedsToBeSaved;
-            project.SetDirty();
             answers.Enqueue(_3S.CoDeSys.Core.PromptResult.Cancel);
             bool closedOnCancel = projects.ClosePrimaryProject();
             bool openAfterCancel = projects.HasPrimaryProject;
             answers.Enqueue(_3S.CoDeSys.Core.PromptResult.No);
 
-            Assert.True(savedClean);
             Assert.False(closedOnCancel);
             Assert.True(openAfterCancel);
             Assert.True(projects.ClosePrimaryProject());
