@@ -1,7 +1,9 @@
 using System.Globalization;
 using System.Linq;
 using _3S.CoDeSys.Core.Components;
+using GardeNor.Frame.Plugin.Classic;
 using GardeNor.Frame.Plugin.CoDeSys;
+using GardeNor.Frame.Plugin.ViewModel;
 using GardeNor.Frame.Plugin.Domain;
 using GardeNor.Frame.Plugin.Util;
 using Xunit;
@@ -56,6 +58,23 @@ namespace Tests.Part004
                 settings["OnlinePollingIntervall"] = polling;
                 settings["PreferredPath"] = path;
             }
+        }
+        [Fact]
+        public void F17_LanguageCanBeChosenOnlyWhileNoProjectIsOpen()
+        {
+            // As Runner builds the main window's language selection.
+            var projects = new ProjectService(new SystemEngine(), new LengthyOperationModel(), new SpecialPaths(new PathSettings()));
+            projects.ClosePrimaryProject();
+            var selection = new LanguageSelectionModel(projects);
+            string copy = System.IO.Path.Combine(FrameRoot.TempFolder(), "Conveyor.project");
+            System.IO.File.Copy(System.IO.Path.Combine(FrameRoot.NewGUI, "Help", "Examples", "en", "Conveyor", "Conveyor.project"), copy);
+
+            projects.OpenAsPrimaryProject(new System.IO.FileInfo(copy));
+            bool visibleWithProject = selection.Visible;
+            projects.ClosePrimaryProject();
+
+            Assert.False(visibleWithProject);
+            Assert.True(selection.Visible);
         }
     }
 }
