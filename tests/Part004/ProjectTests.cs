@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Tests.Part004
 {
-    /// <summary>F2, F5, F9: opening, closing and creating projects through the project service, as Runner builds it.</summary>
+    /// <summary>F2, F4, F5, F9: opening, closing and creating projects through the project service, as Runner builds it.</summary>
     public class ProjectTests
     {
         /// <summary>The workflow chain, whose screens are WPF: records the workflows switched to.</summary>
@@ -122,6 +122,22 @@ namespace Tests.Part004
             Assert.True(projects.ClosePrimaryProject());
             Assert.False(projects.HasPrimaryProject);
             Assert.Equal(1, closed);
+        }
+        [Fact]
+        public void F4_HelpExampleIsCopiedAndTheCopyOpenedAsThePrimaryProject()
+        {
+            // The steps of CreateNewProjectFromExisting (whose wait cursor is WPF): copy to the temp folder, open the copy silently updated.
+            ProjectService projects = Service();
+            var duplicator = new ProjectDuplicatorWithDialog(new SpecialPaths(new PathSettings()));
+            string example = Path.Combine(FrameRoot.NewGUI, "Help", "Examples", "en", "Conveyor", "Conveyor.project");
+            FileInfo copy;
+
+            Assert.True(duplicator.CreateCopy(example, FrameRoot.TempFolder(), out copy));
+            var project = projects.OpenAsPrimaryProjectViaCommand(copy, true);
+
+            Assert.Equal(copy.FullName, project.Path);
+            Assert.False(project.IsDirty);
+            Assert.True(File.Exists(example));
         }
     }
 }

@@ -50,20 +50,16 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F4_TemplateIsCopiedForTheNewProjectAndAFailedCopyIsReported()
+        public void FailedTemplateCopyIsReportedToTheUser()
         {
             // As Runner builds it; CreateNewProjectFromExisting copies the chosen template to the temp folder.
             var duplicator = new ProjectDuplicatorWithDialog(new SpecialPaths(new PathSettings()));
             UserMessage.SetUserPromptSink(new CoDeSysUserPrompt());
-            string template = Projects().Applications[0].Projects[0].Path.FullName;
             string target = FrameRoot.TempFolder();
-            FileInfo copy, failed;
+            FileInfo failed;
 
-            Assert.True(duplicator.CreateCopy(template, target, out copy));
             Assert.False(duplicator.CreateCopy(Path.Combine(target, "Missing.project"), target, out failed));
 
-            Assert.Equal(File.ReadAllText(template), File.ReadAllText(copy.FullName));
-            Assert.Equal(target, copy.DirectoryName);
             Assert.Null(failed);
             Assert.Contains(((MessageService)Services.Engine.MessageService).Errors, e => e.Contains("Missing.project"));
         }
