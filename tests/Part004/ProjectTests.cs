@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Tests.Part004
 {
-    /// <summary>F2, F4, F5, F9: opening, closing and creating projects through the project service, as Runner builds it.</summary>
+    /// <summary>F2, F4, F5, F9: opening, closing, project information and creating projects through the project service, as Runner builds it.</summary>
     public class ProjectTests
     {
         /// <summary>The workflow chain, whose screens are WPF: records the workflows switched to.</summary>
@@ -138,6 +138,23 @@ namespace Tests.Part004
             Assert.Equal(copy.FullName, project.Path);
             Assert.False(project.IsDirty);
             Assert.True(File.Exists(example));
+        }
+        [Fact]
+        public void F9_AttachedDocumentIsEmbeddedInTheProjectAndSavedBack()
+        {
+            ProjectService projects = Service();
+            var project = projects.OpenAsPrimaryProject(Conveyor());
+            var information = new ProjectInformationService(null, null);
+            string document = Path.Combine(FrameRoot.TempFolder(), "Wiring.txt"), saved = document + ".saved";
+            File.WriteAllText(document, "X1: 24 V");
+
+            information.GetExternalFileReader(project).AddExternalFileToFolder("Attachments", document);
+            File.Delete(document);
+            var attached = information.GetStructuredView(project).GetFolder("Attachments").Children.Single();
+            information.GetExternalFileReader(project).SaveExternalFile(attached, saved);
+
+            Assert.Equal("Wiring.txt", attached.Name);
+            Assert.Equal("X1: 24 V", File.ReadAllText(saved));
         }
     }
 }
