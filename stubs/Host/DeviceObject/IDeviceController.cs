@@ -6,6 +6,8 @@ namespace _3S.CoDeSys.DeviceObject
     public interface IModuleRuntimeInfo
     {
         bool StatusAvailable { get; }
+        /// <summary>The module's status bits (driver found, present, configured, running, errors).</summary>
+        uint Status { get; }
     }
 
     public interface IDeviceController
