@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Tests.Part004
 {
-    /// <summary>F2, F4, F5, F9: opening, closing, project information and creating projects through the project service, as Runner builds it.</summary>
+    /// <summary>F2 to F6, F9: opening, closing, project information and creating projects through the project service, as Runner builds it.</summary>
     public class ProjectTests
     {
         /// <summary>The workflow chain, whose screens are WPF: records the workflows switched to.</summary>
@@ -73,6 +73,54 @@ namespace Tests.Part004
             Assert.Equal(AllWorkflows.WorkOnProject, Assert.Single(chain.To));
         }
         [Fact]
+        public void F3_FolderChosenInTheTreeIsListedAndListedAgainWhenTheScreenShowsAgain()
+        {
+            // OpenOrCreateFromExistingMachine's folder tree model, as it builds it; the machine list it feeds holds
+            // WPF pictures (Machine.ProjectImage) and does not load under Mono.
+            string folder = Conveyor().DirectoryName;
+            var tree = new BrowseMachineProjectModel(new SpecialPaths(new PathSettings()));
+            var listed = new System.Collections.Generic.List<string>();
+            tree.FolderSelected += directory => listed.Add(directory.FullName);
+
+            tree.SelectedPath = folder;
+            tree.RefreshSelectedFolder();
+            Directory.Delete(folder, true);
+            tree.RefreshSelectedFolder();
+
+            Assert.Equal(new[] { folder, folder, Environment.GetFolderPath(Environment.SpecialFolder.Personal) }, listed.ToArray());
+        }
+
+        private class Picked : IHandleProjectSelection
+        {
+            public readonly System.Collections.Generic.List<FileInfo> Paths = new System.Collections.Generic.List<FileInfo>();
+            public void HandleProjectSelected(FileInfo path) { Paths.Add(path); }
+        }
+
+        [Fact]
+        public void ReadOnlyProjectGoesToSaveAsOrStaysClosedWhenThePromptIsCancelled()
+        {
+            ProjectService projects = Service();
+            var chain = new Switches();
+            // Runner's save-as handler (CreateNewProjectFromExisting) sets a WPF wait cursor: here it records the file.
+            var saveAs = new Picked();
+            var opener = new OpenReadonlyProject(new OpenProject(new WorkflowBeforeProjectIsOpen(projects) { WorkflowChain = chain }, projects, null), saveAs);
+            FileInfo conveyor = Conveyor();
+            conveyor.IsReadOnly = true;
+            var choices = ((MessageService)Services.Engine.MessageService).Choices;
+            choices.Enqueue(1);
+            choices.Enqueue(-1);
+
+            opener.HandleProjectSelected(conveyor);
+            opener.HandleProjectSelected(conveyor);
+
+            Assert.Same(conveyor, Assert.Single(saveAs.Paths));
+            conveyor.Refresh();
+            Assert.True(conveyor.IsReadOnly);
+            Assert.Empty(chain.To);
+            Assert.False(projects.HasPrimaryProject && projects.PrimaryProject.Path == conveyor.FullName);
+        }
+
+        [Fact]
         public void F5_EmptyProjectIsCreatedAtTheChosenPathAndOpened()
         {
             ProjectService projects = Service();
@@ -83,6 +131,33 @@ namespace Tests.Part004
             Assert.Equal(path.FullName, created.Path);
             Assert.True(File.Exists(path.FullName));
             Assert.True(projects.HasPrimaryProject);
+        }
+
+        [Fact]
+        public void F6_StandardProjectGetsTheNewestStandardLibrary()
+        {
+            // CreateStandardProject's last step, on the example's controller (its device and POU steps go through
+            // wrappers that hold WPF images, which do not load under Mono).
+            var installed = new[] { new ManagedLibrary("System", "Standard", new Version(3, 5, 4, 0)),
+                new ManagedLibrary("System", "Standard", new Version(3, 5, 10, 0)), new ManagedLibrary("Zallanex", "Standard", new Version(9, 0)) };
+            LibraryManager.Installed.AddRange(installed);
+            try
+            {
+                FileInfo conveyor = Conveyor();
+                var project = Service().OpenAsPrimaryProject(conveyor);
+                Guid application = Services.ObjectManager.GetAllObjects(project.Handle, "Application").Single();
+
+                Assert.True(project.AddStandardLibrary(application));
+                project.Save();
+
+                var reference = System.Xml.Linq.XDocument.Load(conveyor.FullName).Descendants("LibraryReference").Single();
+                Assert.Equal("Standard, 3.5.10.0 (System)", (string)reference.Attribute("name"));
+                Assert.Equal("Application", (string)reference.Parent.Attribute("name"));
+            }
+            finally
+            {
+                LibraryManager.Installed.RemoveAll(installed.Contains);
+            }
         }
 
         [Fact]

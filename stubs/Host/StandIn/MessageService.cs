@@ -19,6 +19,9 @@ namespace _3S.CoDeSys.StandIn
         /// <summary>Answers the next prompts take, first in first out.</summary>
         public Queue<PromptResult> Answers { get; } = new Queue<PromptResult>();
 
+        /// <summary>Options the next multiple-choice prompts take (an index, or -1 for cancel), first in first out.</summary>
+        public Queue<int> Choices { get; } = new Queue<int>();
+
         private void Show(string kind, string message)
         {
             Messages.Add(kind + ": " + message);
@@ -89,7 +92,7 @@ namespace _3S.CoDeSys.StandIn
         public int MultipleChoicePrompt(string message, string[] options, int nInitialSelection, bool bCancellable, string stMessageKey, params object[] messageArguments)
         {
             Show("Prompt", Format(message, messageArguments) + " [" + string.Join(" | ", options) + "]");
-            return nInitialSelection;
+            return Choices.Count > 0 ? Choices.Dequeue() : nInitialSelection;
         }
 
         private static string Format(string message, object[] messageArguments)
