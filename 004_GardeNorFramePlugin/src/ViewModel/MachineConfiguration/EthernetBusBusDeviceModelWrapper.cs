@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using GardeNor.Frame.Plugin.CoDeSys;
-using GardeNor.Frame.Plugin.Controls.Adorners;
 using GardeNor.Frame.Plugin.Controls.Common;
 using GardeNor.Frame.Plugin.Domain;
 using GardeNor.Frame.Plugin.Domain.Configuration;

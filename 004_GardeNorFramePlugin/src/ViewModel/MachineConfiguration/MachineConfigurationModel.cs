@@ -34,7 +34,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
 		private readonly IDevicesService devicesService;
 		private readonly IFirmwareLoader firmwareLoader;
 		private readonly IMainWindow mainWindow;
-		private readonly RoutingManager routingManager;
+		private readonly IRoutingManager routingManager;
 
 		private readonly ObservableCollection<IMachineConfigurationItem> genericItemsCollection = new ObservableCollection<IMachineConfigurationItem>();
 
@@ -53,7 +53,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
 
 		#region constructors
 
-		public MachineConfigurationModel(IProjectModel projectModel, IOnlineService onlineService, IDevicesService devicesService, IFirmwareLoader firmwareLoader, IMainWindow mainWindow, RoutingManager routingManager)
+		public MachineConfigurationModel(IProjectModel projectModel, IOnlineService onlineService, IDevicesService devicesService, IFirmwareLoader firmwareLoader, IMainWindow mainWindow, IRoutingManager routingManager)
 		{
 			this.projectModel = projectModel;
 			this.onlineService = onlineService;
@@ -66,7 +66,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
 		/// <summary>
 		/// Without a main window, nothing is brought to the front after a firmware update.
 		/// </summary>
-		public MachineConfigurationModel(IProjectModel projectModel, IOnlineService onlineService, IDevicesService devicesService, IFirmwareLoader firmwareLoader, RoutingManager routingManager)
+		public MachineConfigurationModel(IProjectModel projectModel, IOnlineService onlineService, IDevicesService devicesService, IFirmwareLoader firmwareLoader, IRoutingManager routingManager)
 			: this(projectModel, onlineService, devicesService, firmwareLoader, null, routingManager)
 		{
 		}
@@ -184,6 +184,10 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
 			foreach (IConnectionModel connectionModel in projectModel.ConnectionModels)
 			{
 				AddConnectionItem(connectionModel);
+			}
+			foreach (INetworkBus networkBus in Devices.OfType<INetworkBus>().ToList())
+			{
+				JoinNetworkBus(networkBus);
 			}
 
 			DoAllConsistencyChecks();
@@ -311,7 +315,10 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
 			IDeviceModel addedDeviceModel = projectModel.GetDeviceModel(addedDeviceGUID);
 			if (addedDeviceModel != null)
 			{
-				AddExistingDeviceModelToConfiguration(addedDeviceModel, BelowOf(parentDevice), false);
+				// A port manager that is not drawn stands for the device it sits under.
+				IDeviceModel drawnParent = Devices.FirstOrDefault(device => device.ObjectGuid == parentDevice.ObjectGuid)
+					?? Devices.FirstOrDefault(device => device.ObjectGuid == parentDevice.ParentObjectGuid) ?? parentDevice;
+				AddExistingDeviceModelToConfiguration(addedDeviceModel, BelowOf(drawnParent), false);
 				PersistMachineLayout(true);
 			}
 			return addedDeviceModel;
@@ -341,11 +348,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
 			double offset = isBottomConnector ? 60 : -60 - networkBus.Height;
 			AddExistingDeviceModelToConfiguration(networkBus, new Point(connectorPosition.Position.X, connectorPosition.Position.Y + offset), false);
 			AddConnectionItem(new ConnectionModel(connectorPosition, networkBus.ConnectionPortToDevice));
-
-			foreach (IBusDeviceModel busDeviceModel in GetConnectedBusObjects(networkBus).Where(device => genericItemsCollection.Contains(device)))
-			{
-				AddConnectionItem(networkBus.CreateConnectionBetweenBusAndDeviceModel(busDeviceModel));
-			}
+			JoinNetworkBus(networkBus);
 			DoAllNetworkBusConsistencyChecks(networkBus);
 			PersistMachineLayout(true);
 		}
@@ -372,20 +375,16 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
 		}
 
 		/// <summary>
-		/// The device goes with its connections, and an expansion module leaves its base device;
-		/// the canvas is then rebuilt from the project, as devices under the removed one go too.
+		/// The device leaves the project and the canvas with its connections and the devices under
+		/// it; a bus device leaves its buses, an expansion module its base device.
 		/// </summary>
 		public bool RemoveDeviceModelFromProject(IDeviceModel deviceModel)
 		{
-			if (deviceModel == null || deviceModel is INonDeletableDevice || !projectModel.CheckIfObjectCanBeRemoved(deviceModel))
+			if (deviceModel == null || deviceModel is INonDeletableDevice || !projectModel.CheckIfObjectCanBeRemoved(deviceModel) || !projectModel.Remove(deviceModel))
 			{
 				return false;
 			}
 
-			foreach (IConnectionModel connectionModel in ConnectionsOf(deviceModel).ToList())
-			{
-				RemoveConnectionItem(connectionModel);
-			}
 			IBusDeviceModel busDeviceModel = deviceModel as IBusDeviceModel;
 			foreach (INetworkBus networkBus in NetworkBuses.Where(bus => busDeviceModel != null && bus.ConnectedObjectsGuids.Contains(deviceModel.ObjectGuid)).ToList())
 			{
@@ -398,13 +397,9 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
 				projectModel.RemoveExpansionModule(baseDevice, expansionModule);
 			}
 
-			if (!projectModel.Remove(deviceModel))
-			{
-				return false;
-			}
-			genericItemsCollection.Remove(deviceModel);
+			RemoveFromConfiguration(deviceModel);
 			PersistMachineLayout(true);
-			InitConfigurationModel(false);
+			DoAllConsistencyChecks();
 			return true;
 		}
 
@@ -517,6 +512,26 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
 			return new Point(deviceModel.Position.X, deviceModel.Position.Y + deviceModel.Height + 60);
 		}
 
+		/// <summary>
+		/// Its connections go first, then the device and the devices under it.
+		/// </summary>
+		private void RemoveFromConfiguration(IDeviceModel deviceModel)
+		{
+			foreach (IConnectionModel connectionModel in ConnectionsOf(deviceModel).ToList())
+			{
+				RemoveConnectionAndReleaseBusPorts(connectionModel);
+			}
+			genericItemsCollection.Remove(deviceModel);
+			foreach (IDeviceModel childDeviceModel in Devices.Where(device => device.ParentObjectGuid == deviceModel.ObjectGuid).ToList())
+			{
+				RemoveFromConfiguration(childDeviceModel);
+			}
+			if (selectedDeviceModel != null && !genericItemsCollection.Contains(selectedDeviceModel))
+			{
+				UnselectSelectedDeviceModel();
+			}
+		}
+
 		private void AddDeviceItem(IDeviceModel deviceModel)
 		{
 			if (genericItemsCollection.Contains(deviceModel))
@@ -588,29 +603,15 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
 		/// </summary>
 		public void RemoveConnectionModelAndPossibleBusDeviceAndVirtualBusPortsFromConfiguration(IConnectionModel connectionModel)
 		{
-			RemoveConnectionItem(connectionModel);
-			bool removedBusDevice = false;
-			foreach (IConnectionPort port in new[] { connectionModel.StartConnectionPort, connectionModel.EndConnectionPort })
+			foreach (KeyValuePair<INetworkBus, Guid> released in RemoveConnectionAndReleaseBusPorts(connectionModel))
 			{
-				INetworkBus networkBus = NetworkBuses.FirstOrDefault(bus => bus.VirtualConnectionPorts.Contains(port) && port != bus.ConnectionPortToDevice);
-				Guid connectedDeviceGuid;
-				if (networkBus == null || !TryGetConnectedDeviceGuid(port, out connectedDeviceGuid))
+				IDeviceModel busDevice = Devices.FirstOrDefault(device => device.ObjectGuid == released.Value);
+				if (busDevice != null && busDevice.ParentObjectGuid == released.Key.ObjectGuid && projectModel.Remove(busDevice))
 				{
-					continue;
-				}
-				networkBus.RemoveConnectedDeviceModelFromBus(connectedDeviceGuid, port);
-
-				IDeviceModel busDevice = Devices.FirstOrDefault(device => device.ObjectGuid == connectedDeviceGuid);
-				if (busDevice != null && busDevice.ParentObjectGuid == networkBus.ObjectGuid && projectModel.Remove(busDevice))
-				{
-					removedBusDevice = true;
+					RemoveFromConfiguration(busDevice);
 				}
 			}
 			PersistMachineLayout(true);
-			if (removedBusDevice)
-			{
-				InitConfigurationModel(false);
-			}
 		}
 
 		/// <summary>
@@ -663,6 +664,50 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
 				}
 			}
 			return busDeviceModel.VirtualConnectionPort;
+		}
+
+		/// <summary>
+		/// Joins the bus to the port of the device that it manages, and its devices on the canvas
+		/// to the bus, wherever the stored layout had no line for them.
+		/// </summary>
+		private void JoinNetworkBus(INetworkBus networkBus)
+		{
+			IConnectionPort busPort = networkBus.ConnectionPortToDevice;
+			if (busPort != null && !busPort.IsAlreadyConnected)
+			{
+				IConnectionPort devicePort = Devices.SelectMany(device => device.ConnectionPorts).FirstOrDefault(port =>
+					!port.IsAlreadyConnected && port.AllPortManagers().Any(manager => manager != null && manager.ObjectGuid == networkBus.ObjectGuid));
+				if (devicePort != null)
+				{
+					AddConnectionItem(new ConnectionModel(devicePort, busPort));
+				}
+			}
+			foreach (IBusDeviceModel busDeviceModel in GetConnectedBusObjects(networkBus).Where(device =>
+				genericItemsCollection.Contains(device) && device.VirtualConnectionPort != null && !device.VirtualConnectionPort.IsAlreadyConnected))
+			{
+				AddConnectionItem(networkBus.CreateConnectionBetweenBusAndDeviceModel(busDeviceModel));
+			}
+		}
+
+		/// <summary>
+		/// Where an end is a bus's port to a connected device, the bus lets go of that device and
+		/// port; the buses and devices let go are returned.
+		/// </summary>
+		private List<KeyValuePair<INetworkBus, Guid>> RemoveConnectionAndReleaseBusPorts(IConnectionModel connectionModel)
+		{
+			RemoveConnectionItem(connectionModel);
+			var released = new List<KeyValuePair<INetworkBus, Guid>>();
+			foreach (IConnectionPort port in new[] { connectionModel.StartConnectionPort, connectionModel.EndConnectionPort })
+			{
+				INetworkBus networkBus = NetworkBuses.FirstOrDefault(bus => bus.VirtualConnectionPorts.Contains(port) && port != bus.ConnectionPortToDevice);
+				Guid connectedDeviceGuid;
+				if (networkBus != null && TryGetConnectedDeviceGuid(port, out connectedDeviceGuid))
+				{
+					networkBus.RemoveConnectedDeviceModelFromBus(connectedDeviceGuid, port);
+					released.Add(new KeyValuePair<INetworkBus, Guid>(networkBus, connectedDeviceGuid));
+				}
+			}
+			return released;
 		}
 
 		private void AddConnectionItem(IConnectionModel connectionModel)
@@ -791,6 +836,10 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
 				if (busDeviceModel == null && deviceModel != null && networkBus.BusType == DeviceTypes.NonCoDeSys_Profibus_Bus_Device)
 				{
 					busDeviceModel = new ProfibusBusDeviceModelWrapper(deviceModel);
+				}
+				else if (busDeviceModel == null && deviceModel != null && networkBus.BusType == DeviceTypes.NonCoDeSys_EthernetBus_Device)
+				{
+					busDeviceModel = new EthernetBusBusDeviceModelWrapper(deviceModel);
 				}
 				if (busDeviceModel != null)
 				{
