@@ -50,6 +50,22 @@ namespace Tests.Part004
         }
 
         [Fact]
+        public void CopyOfAReadOnlyTemplateIsWriteable()
+        {
+            var duplicator = new ProjectDuplicatorWithDialog(new SpecialPaths(new PathSettings()));
+            var template = new FileInfo(Path.Combine(FrameRoot.TempFolder(), "Conveyor.project"));
+            File.Copy(Path.Combine(FrameRoot.NewGUI, "Help", "Examples", "en", "Conveyor", "Conveyor.project"), template.FullName);
+            template.IsReadOnly = true;
+            FileInfo copy;
+
+            Assert.True(duplicator.CreateCopy(template.FullName, FrameRoot.TempFolder(), out copy));
+
+            copy.Refresh();
+            Assert.False(copy.IsReadOnly);
+            Assert.Equal(File.ReadAllText(template.FullName), File.ReadAllText(copy.FullName));
+        }
+
+        [Fact]
         public void FailedTemplateCopyIsReportedToTheUser()
         {
             // As Runner builds it; CreateNewProjectFromExisting copies the chosen template to the temp folder.
