@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using _3S.CoDeSys.Core;
 using _3S.CoDeSys.Core.Commands;
 using _3S.CoDeSys.Core.Components;
 using GardeNor.Frame.Plugin;
@@ -85,6 +86,20 @@ namespace Tests.Part004
                 mainWindow.Dispose();
                 classic.Dispose();
             }
+        }
+
+        [Fact]
+        public void LeavingTheClassicViewWithNoProjectOpenShowsTheStartPage()
+        {
+            foreach (IProject open in SystemInstances.Engine.Projects.Projects.ToArray())
+                open.Close();
+            var projects = new ProjectService(new SystemEngine(), new LengthyOperationModel(), new SpecialPaths(new PathSettings()));
+            Switches chain = new Switches(), workOnProject = new Switches();
+
+            new ToggleClassic(new WorkflowBeforeProjectIsOpen(projects) { WorkflowChain = chain }, projects, workOnProject).CallWhenSwitchingBackFromClassic(AllWorkflows.Report);
+
+            Assert.Equal(new[] { AllWorkflows.Start }, chain.To.ToArray());
+            Assert.Empty(workOnProject.To);
         }
     }
 }
