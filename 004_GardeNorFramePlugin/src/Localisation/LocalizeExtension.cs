@@ -65,6 +65,18 @@ namespace GardeNor.Frame.Plugin.Localisation
             return FormatOutput(LocalizeDictionary.Instance.GetLocizedObject<object>(Assembly, Dict, Key, GetForcedCultureOrDefault()));
         }
 
+        /// <summary>
+        /// Sets the text on the property of the target in code, and anew when the culture changes,
+        /// as the markup use does.
+        /// </summary>
+        public void SetBinding(DependencyObject target, DependencyProperty property)
+        {
+            targetObject = new WeakReference(target);
+            targetProperty = property;
+            CultureChangedEventManager.AddListener(LocalizeDictionary.Instance, this);
+            HandleNewValue();
+        }
+
         protected virtual object FormatOutput(object input)
         {
             return input;

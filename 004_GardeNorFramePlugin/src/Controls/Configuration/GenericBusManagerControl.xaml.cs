@@ -98,7 +98,7 @@ namespace GardeNor.Frame.Plugin.Controls.Configuration
 
                 // For a Modbus manager, existing bus connection models are removed and the model's
                 // pre-add action runs before the new device is added.
-                if (this.BusMangerDeviceModel.DeviceType == EnumerationsAndConstants.DeviceTypes.Modbus_Manager)
+                if (this.BusMangerDeviceModel.DeviceType == Domain.EnumerationsAndConstants.DeviceTypes.Modbus_Manager)
                 {
                     control.MachineModel.RemoveAllBusConnectionModels(this.BusMangerDeviceModel);
                     this.BusMangerDeviceModel.PerformActionBeforeADeviceWasDirectlyAdded();

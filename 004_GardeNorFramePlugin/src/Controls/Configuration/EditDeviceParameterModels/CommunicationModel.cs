@@ -124,7 +124,7 @@ namespace GardeNor.Frame.Plugin.Controls.Configuration.EditDeviceParameterModels
                                                                var ethernetPort = item as EthernetConnectionPort;
                                                                if (ethernetPort != null)
                                                                {
-                                                                   var model = new EthernetConnectionPortModel(ethernetPort, plcParameterControl);
+                                                                   var model = new GenericConnectionPortModel(ethernetPort, plcParameterControl);
                                                                    if(ethernetPort.PossibleInterfacesForInsert)
                                                                    {
                                                                        model.Protocols = new DoubleManagerProtocolsModel(ethernetPort, model.Id + ".Protocols", plcParameterControl);
