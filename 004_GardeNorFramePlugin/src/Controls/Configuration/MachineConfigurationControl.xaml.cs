@@ -155,17 +155,20 @@ namespace GardeNor.Frame.Plugin.Controls.Configuration
         #region Connections
 
         /// <summary>
-        /// Adds a connection drawn between two ports; with checkConsistency set, the new
-        /// connection is checked at once.
+        /// Adds a connection drawn between two ports; with rerouteAll set, all lines are routed
+        /// again once idle, as the new line may cross them, otherwise only the new line is routed.
         /// </summary>
-        public void AddConnectionModelToConfiguration(IConnectionModel connectionModel, bool checkConsistency)
+        public void AddConnectionModelToConfiguration(IConnectionModel connectionModel, bool rerouteAll)
         {
             machineModel.AddConnectionModel(connectionModel);
-            if (checkConsistency)
+            if (rerouteAll)
             {
-                machineModel.ConsistencyCheckConnectionModel(connectionModel);
+                TriggerSupressRoutingAndRerouteAllWhenIdle();
             }
-            TriggerSupressRoutingAndRerouteAllWhenIdle();
+            else
+            {
+                machineModel.Route(new[] { connectionModel });
+            }
         }
 
         /// <summary>
@@ -395,7 +398,6 @@ namespace GardeNor.Frame.Plugin.Controls.Configuration
         private void OuterCanvas_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             machineModel.UnselectSelectedDeviceModel();
-            OnDeviceInformationSelectionChanged(null);
         }
 
         private void ConnectionModel_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
