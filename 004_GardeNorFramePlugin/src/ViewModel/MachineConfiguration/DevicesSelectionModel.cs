@@ -138,6 +138,14 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
         }
 
         /// <summary>
+        ///   The Ethernet bus entry as a one-item list, for the list that offers it to drag onto the layout.
+        /// </summary>
+        public IEnumerable<IMetaDevice> EthernetBusDevices
+        {
+            get { return new IMetaDevice[] { this.nonCoDeSysEthernetBusMetaDevice }; }
+        }
+
+        /// <summary>
         ///   Controls whether all devices of the same vendor are shown or only the device version matching
         ///   this operating system version as defined with AssemblyVersion.NumberAssemblyVersion.
         /// </summary>
