@@ -49,6 +49,35 @@ namespace Tests.Part004
             online.LogoutApplication(handle, guid);
             Assert.True(OnlineService.CanLogin(guid));
         }
+
+        [Fact]
+        public void RefusedLoginForInvalidCommunicationSettingsLeadsToTheDeviceParameters()
+        {
+            var projects = new ProjectService(new SystemEngine(), new LengthyOperationModel(), new SpecialPaths(new PathSettings()));
+            var online = new OnlineService(projects, new LengthyOperationModel());
+            string copy = Path.Combine(FrameRoot.TempFolder(), "Conveyor.project");
+            File.Copy(Path.Combine(FrameRoot.NewGUI, "Help", "Examples", "en", "Conveyor", "Conveyor.project"), copy);
+            int handle = projects.OpenAsPrimaryProject(new FileInfo(copy)).Handle;
+            OnlineApplication application = online.GetAllOnlineApplications().Single();
+            Guid device = ((_3S.CoDeSys.ApplicationObject.IApplicationObject)Services.ObjectManager.GetObjectToRead(handle, application.ApplicationGuid).Object).DeviceGuid;
+            ((OnlineDevice)Services.OnlineManager.GetOnlineDevice(device)).CommunicationSettingsValid = false;
+            ((MessageService)Services.Engine.MessageService).Answers.Enqueue(_3S.CoDeSys.Core.PromptResult.OK);
+            Guid toDeviceParameters = Guid.Empty;
+
+            try
+            {
+                online.LoginApplication(handle, application.ApplicationGuid, guid => toDeviceParameters = guid);
+            }
+            finally
+            {
+                ((OnlineDevice)Services.OnlineManager.GetOnlineDevice(device)).CommunicationSettingsValid = true;
+            }
+
+            Assert.Equal(device, toDeviceParameters);
+            Assert.False(application.IsLoggedIn());
+            Assert.IsType<MessageService>(Services.Engine.MessageService);
+        }
+
         [Fact]
         public void F7_ArchiveIsExtractedAndAnExistingProjectIsKeptWhenTheUserSaysNo()
         {

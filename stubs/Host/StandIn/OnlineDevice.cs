@@ -17,6 +17,9 @@ namespace _3S.CoDeSys.StandIn
         private bool connected;
 
         public bool IsConnected { get { return connected || sharedUsers.Count > 0; } }
+
+        /// <summary>Whether the device's communication settings reach the controller; a login to it is refused when not.</summary>
+        public bool CommunicationSettingsValid = true;
         public int SessionId { get; private set; }
         public List<string> Applications = new List<string>();
 

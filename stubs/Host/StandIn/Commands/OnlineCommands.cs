@@ -5,6 +5,7 @@ using System;
 using System.IO;
 using System.Linq;
 using _3S.CoDeSys.ApplicationObject;
+using _3S.CoDeSys.Core;
 using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.Core.Objects;
 using _3S.CoDeSys.Core.Online;
@@ -54,6 +55,12 @@ namespace _3S.CoDeSys.StandIn.Commands
 
         public override void ExecuteBatch(string[] arguments)
         {
+            if (!ActiveApplication.OnlineDevice.CommunicationSettingsValid)
+            {
+                // The host asks the user to fix the settings in the device dialog and does not log in.
+                Services.Engine.MessageService.Prompt("Invalid communication parameters for the device.\r\nPlease go to the device dialog and fix the communication settings.", PromptChoice.OKCancel, PromptResult.OK);
+                return;
+            }
             Services.OnlineManager.Login(ActiveApplication.Guid, ActiveApplication.Device);
         }
     }
