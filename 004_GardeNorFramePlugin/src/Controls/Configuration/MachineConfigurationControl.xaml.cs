@@ -10,6 +10,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -79,6 +80,18 @@ namespace GardeNor.Frame.Plugin.Controls.Configuration
 
             InitializeComponent();
             DataContext = model;
+            model.PropertyChanged += MachineModel_PropertyChanged;
+        }
+
+        /// <summary>
+        /// A model initialised with centerOrigin brings the layout's origin back into view.
+        /// </summary>
+        private void MachineModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == "CenterOrigin" && ((MachineConfigurationModel)sender).CenterOrigin)
+            {
+                layoutScrollViewer.ScrollToHome();
+            }
         }
 
         #endregion

@@ -122,7 +122,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
 		}
 
 		/// <summary>
-		/// Set by InitConfigurationModel: whether the view should centre the layout origin.
+		/// Set by InitConfigurationModel: whether the view brings the layout origin back into view.
 		/// </summary>
 		public bool CenterOrigin
 		{
