@@ -15,11 +15,7 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
 
         public int CompareTo(object obj)
         {
-            // The placeholder entry compares equal to everything so sorting doesn't move it.
-            if (_stName == "<unspecified>" || obj.ToString() == "<unspecified>")
-                return 0;
-            else
-                return _stName.CompareTo(obj.ToString());
+            return _stName.CompareTo(((BustTaskItemZallanex)obj)._stName);
         }
 
         public override string ToString()

@@ -32,12 +32,10 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
 
         public int CompareTo(object obj)
         {
-            // The placeholder entry compares equal to everything so sorting doesn't move it; the
-            // lists sort first and insert the placeholder afterwards anyway.
-            if (_stName == "<none>" || obj.ToString() == "<none>")
-                return 0;
-            else
-                return _stName.CompareTo(obj.ToString());
+            // Sorts by name only. Comparing with an object that is not an
+            // IoApplicationItemZallanex throws InvalidCastException, and comparing with null
+            // throws NullReferenceException.
+            return this._stName.CompareTo(((IoApplicationItemZallanex)obj)._stName);
         }
 
         public override string ToString()
