@@ -36,11 +36,6 @@ namespace Zallanex.Automation.OEM.M258Common
             RemoveIOMappingParameter(connectorEditorFrame.GetConnector(connectorId, true), parameterId);
         }
 
-        public static void AddIOMappingParameter(IDeviceObject module, int connectorId, long parameterId)
-        {
-            AddIOMappingParameter(FindConnector(module, connectorId), parameterId);
-        }
-
         public static void AddIOMappingParameter(IConnectorEditorFrame connectorEditorFrame, int connectorId, long parameterId)
         {
             AddIOMappingParameter(connectorEditorFrame.GetConnector(connectorId, true), parameterId);
