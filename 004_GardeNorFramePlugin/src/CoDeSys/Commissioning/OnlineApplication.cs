@@ -100,8 +100,8 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Commissioning
         }
 
         /// <summary>
-        /// Any state not mapped here falls through: logged in gives not_connected and logged out
-        /// gives local_error, so the two fallbacks are not symmetrical with the brush colours.
+        /// Any state not mapped here falls through: logged in gives logged_in and logged out
+        /// gives not_logged_in, as the brush colours tell the two apart.
         /// </summary>
         public OnlineState.RunningStatus RunningState {
             get {
