@@ -165,10 +165,10 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
                     ITaskConfigObject taskConfigObject = metaObj.Object as ITaskConfigObject;
                     foreach (ITaskObject task in taskConfigObject.Tasks)
                     {
-                        // Only external tasks count, since only they are driven by an external
+                        // Only interrupt tasks count, since only they are driven by an external
                         // event; cyclic or freewheeling tasks with the same event name are
                         // skipped.
-                        if (task == null || task.KindOf != KindOfTask.External)
+                        if (task == null || task.KindOf != KindOfTask.Interrupt)
                             continue;
                         switch (task.ExternalEvent)
                         {

@@ -207,7 +207,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
                     {
                         // Only external event tasks whose event name matches a tracked input
                         // count; other tasks are ignored.
-                        if(item != null && item.KindOf == KindOfTask.External && _controllerInputEvents.ContainsKey(item.ExternalEvent))
+                        if(item != null && item.KindOf == KindOfTask.ExternalEvent && _controllerInputEvents.ContainsKey(item.ExternalEvent))
                         {
                             InputCouple ic =_controllerInputEvents[item.ExternalEvent];
                             ic._task = true;

@@ -4,12 +4,15 @@ using _3S.CoDeSys.Core.Objects;
 
 namespace _3S.CoDeSys.TaskConfig
 {
-    /// <summary>How a task is started: each cycle, as often as it can, or by an external event.</summary>
+    /// <summary>How a task is started: each cycle, as often as it can, or by an external event
+    /// (an interrupt; the code names that one kind External, ExternalEvent and Interrupt).</summary>
     public enum KindOfTask
     {
         Cyclic,
         Freewheeling,
-        External
+        External,
+        ExternalEvent = External,
+        Interrupt = External
     }
 
     public interface ITaskConfigObject : IObject
