@@ -505,7 +505,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
         /// <param name="parameterId">id of parameter</param>
         /// <param name="connectorInterfacesInterfaceNames">passed on to the wrapped device model</param>
         /// <returns>parameter</returns>
-        public IParameterElement GetSpecificParameter(ParameterIDs parameterId, params string[] connectorInterfacesInterfaceNames)
+        public IParameterElement GetSpecificParameter(ParameterIDs parameterId, string[] connectorInterfacesInterfaceNames)
         {
             return deviceModelToWrap.GetSpecificParameter(parameterId, connectorInterfacesInterfaceNames);
         }

@@ -148,7 +148,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
 		/// <summary>
 		/// Looks up a parameter by its ID, limited to the named connector interfaces.
 		/// </summary>
-		IParameterElement GetSpecificParameter(ParameterIDs parameterId, params string[] connectorInterfacesInterfaceNames);
+		IParameterElement GetSpecificParameter(ParameterIDs parameterId, string[] connectorInterfacesInterfaceNames);
 
 		void SetCoDeSysDevice(IDevice coDeSysDevice);
 

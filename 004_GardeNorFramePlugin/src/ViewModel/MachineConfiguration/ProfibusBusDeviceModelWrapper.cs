@@ -374,7 +374,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
     /// Pure pass-through. AddressParameters and BaudrateParameter both go through this method, so
     /// they see the same result as the wrapped model.
     /// </summary>
-    public IParameterElement GetSpecificParameter( ParameterIDs parameterId, params string[] connectorInterfacesInterfaceNames )
+    public IParameterElement GetSpecificParameter( ParameterIDs parameterId, string[] connectorInterfacesInterfaceNames )
     {
       return deviceModelToWrap.GetSpecificParameter( parameterId, connectorInterfacesInterfaceNames );
     }
