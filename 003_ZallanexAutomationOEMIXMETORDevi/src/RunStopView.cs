@@ -1002,8 +1002,8 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
                 comboBoxRunStop.DataSource = new BindingSource(source, null);
                 comboBoxRunStop.DisplayMember = "Value";
                 comboBoxRunStop.ValueMember = "Key";
-                // This selection change arrives while the flag is set, so no confirmation is
-                // asked; the save in the change handler still runs unless a reload is active.
+                // The selection changes (setting DataSource selects the first entry) arrive
+                // while the flag is set, so the change handler neither asks nor saves.
                 comboBoxRunStop.SelectedValue = lst.GetValueForEnumeration(parameter.EnumerationValue);
             }
             catch
@@ -1144,8 +1144,8 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
         {
             if (!this._bDuringFillRunStopList)
             {
-                // Fires during FillRunStopList too; only the confirmation is skipped then, so the
-                // SaveSettings call further down still runs unless a reload is active.
+                // Fires during FillRunStopList too; neither the confirmation nor the save runs
+                // then, as the list passes through its first entry before the stored one.
                 switch (this.comboBoxRunStop.SelectedValue.ToString())
                 {
                     case "2":
@@ -1161,7 +1161,7 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
             }
             // After a Cancel the refill has restored the stored value, so this save writes back
             // the unchanged setting rather than the rejected one.
-            if (this._bReloadActive == false)
+            if (this._bReloadActive == false && !this._bDuringFillRunStopList)
                 SaveSettings();
         }
     }

@@ -142,6 +142,8 @@ namespace Tests.Part003
             using (Form window = OpenPlcOptions(project))
             {
                 ComboBox runStop = EditorHost.Find<ComboBox>(window, "comboBoxRunStop");
+                // A stored value other than the list's first entry is kept on Cancel.
+                runStop.SelectedValue = "1";
                 foreach (DialogResult answer in new[] { DialogResult.Cancel, DialogResult.OK })
                 {
                     Timer timer = new Timer { Interval = 100 };
@@ -157,7 +159,7 @@ namespace Tests.Part003
                     timer.Start();
                     runStop.SelectedValue = "2";
                     timer.Dispose();
-                    Assert.Equal(answer == DialogResult.OK ? "2" : "0", device.DeviceParameterSet.GetParameter(1000).Value);
+                    Assert.Equal(answer == DialogResult.OK ? "2" : "1", device.DeviceParameterSet.GetParameter(1000).Value);
                 }
             }
         }
