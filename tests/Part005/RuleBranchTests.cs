@@ -94,7 +94,7 @@ namespace Tests.Part005
         public void CounterFunctionModelRetypesTheCountersAndBoundsThePresets()
         {
             string parameters = P(0x0200005A, "0") + P(50661392, "0") + P(50661904, "0")
-                + "<Parameter id='50333728' type='std:INT' channel='Input'/><Parameter id='50334240' type='std:INT' channel='Input'/>";
+                + "<Parameter id='50333728' type='std:INT' channel='Input' address='%ID20' variable='count0'/><Parameter id='50334240' type='std:INT' channel='Input'/>";
             Device module = Module("TM5SE1IC02505", parameters);
             var rules = new EditedRules("{67FBCECD-4CB5-4a8b-9366-25077605DB56}", module);
 
@@ -106,6 +106,7 @@ namespace Tests.Part005
             Assert.Equal("0", Value(module, 50661392));
             Assert.Equal("std:DINT", module.GetConnector(1).HostParameterSet.GetParameter(50333728).BaseType);
             Assert.Equal("std:DINT", module.GetConnector(1).HostParameterSet.GetParameter(50334240).BaseType);
+            Assert.Equal("count0", module.GetConnector(1).HostParameterSet.GetParameter(50333728).IoMapping.VariableMappings[0].Variable);
             Assert.Equal("DINT(-2147483648...2147483647)", rules.As<IDeviceParameterFilterStrings>().FilterTypeString(50661904, "", "INT"));
         }
 

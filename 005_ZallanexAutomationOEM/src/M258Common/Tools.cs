@@ -64,7 +64,7 @@ namespace Zallanex.Automation.OEM.M258Common
                 return;
             IParameter described = DescribedParameter(connector, parameterId);
             if (described != null)
-                CopyInto(connector.HostParameterSet, described, described.BaseType);
+                connector.HostParameterSet.AddParameter(described, described.BaseType);
         }
 
         private static void ReplaceIOMappingParameter(IConnector connector, long parameterId, string iecType)
@@ -76,13 +76,7 @@ namespace Zallanex.Automation.OEM.M258Common
             if (current == null || current.BaseType == iecType)
                 return;
             connector.HostParameterSet.RemoveParameter(parameterId);
-            CopyInto(connector.HostParameterSet, current, iecType);
-        }
-
-        private static void CopyInto(IParameterSet parameterSet, IParameter from, string iecType)
-        {
-            IParameter added = parameterSet.AddParameter(from.Id, from.VisibleName, from.GetAccessRight(true), from.GetAccessRight(false), from.ChannelType, iecType);
-            added.Value = from.Value;
+            connector.HostParameterSet.AddParameter(current, iecType);
         }
 
         /// <summary>The parameter as the module's device description defines it, or null.</summary>

@@ -15,7 +15,8 @@ namespace _3S.CoDeSys.DeviceObject
 
         void RemoveParameter(long id);
 
-        IParameter AddParameter(long id, string name, AccessRight onlineAccess, AccessRight offlineAccess, ChannelType channelType, string type);
+        /// <summary>Adds a copy of the parameter (value, I/O mapping, description, default, sub-elements) with this IEC type, in place of one with its id.</summary>
+        IParameter AddParameter(IParameter parameter, string type);
     }
 
     public interface IParameterSet4 : IParameterSet

@@ -42,11 +42,12 @@ namespace _3S.CoDeSys.StandIn
             _parameters.RemoveAll(p => p.Id == id);
         }
 
-        public IParameter AddParameter(long id, string name, AccessRight onlineAccess, AccessRight offlineAccess, ChannelType channelType, string type)
+        public IParameter AddParameter(IParameter parameter, string type)
         {
-            var parameter = new Parameter(id, name, type) { OnlineAccess = onlineAccess, OfflineAccess = offlineAccess, ChannelType = channelType };
-            Add(parameter);
-            return parameter;
+            var copy = (Parameter)((Parameter)parameter).Clone();
+            copy.BaseType = type;
+            Add(copy);
+            return copy;
         }
 
         /// <summary>Stand-in's own: adds a parameter; the set is kept ordered by id, so an entry put back lands where it stood.</summary>
