@@ -7,7 +7,8 @@ namespace GardeNor.Frame.Plugin.Controls.Commissioning
 {
     /// <summary>
     /// Lets the user tick the online applications to log in to. The ticks are written straight
-    /// into the given selections; the answer is whether the user confirmed with OK.
+    /// into the given selections and handed to the model's login/logout on OK; the answer is
+    /// whether the user confirmed with OK.
     /// </summary>
     public partial class ConnectApplicationsSelectionDialog : Window
     {
@@ -20,7 +21,13 @@ namespace GardeNor.Frame.Plugin.Controls.Commissioning
         {
             ApplicationsListBox.ItemsSource = applications;
             WindowOwnerHelper.SetMainFormAsWindowOwner(this);
-            return ShowDialog() == true;
+            if (ShowDialog() != true)
+            {
+                return false;
+            }
+            // The ticks are applied on OK: ticked applications are logged in, the others out.
+            model.ApplicationLoginLogout(applications);
+            return true;
         }
 
         private void OkButton_Click(object sender, RoutedEventArgs e)

@@ -1,5 +1,5 @@
 /*
- * Code-behind that builds a user control holding one empty, named TabControl.
+ * Code-behind that builds a user control holding one named TabControl with its one tab.
  */
 using System.Windows.Controls;
 
