@@ -290,9 +290,8 @@ namespace GardeNor.Frame.Plugin.Controls.Configuration
         }
 
         /// <summary>
-        /// Opens the address dialog of the bus type (ASi, CANopen, Modbus, Profibus) for the
-        /// devices on the bus, and checks the bus again once it is closed. Ethernet buses have no
-        /// such dialog.
+        /// Opens the address dialog of the bus type (ASi, CANopen, Modbus, Profibus, Ethernet) for
+        /// the devices on the bus, and checks the bus again once it is closed.
         /// </summary>
         public void AssignNetworkAddresses(INetworkBus networkBus)
         {
@@ -317,6 +316,10 @@ namespace GardeNor.Frame.Plugin.Controls.Configuration
             else if (networkBus is ProfibusManagerDeviceModel || networkBus is ProfibusSlaveManagerDeviceModel)
             {
                 dialog = new ProfibusBusAddressSettingsDialogWindow(projectModel, machineModel) { ProfibusBusModel = new ProfibusBusAddressSettingsViewModel(networkBus, connectedBusObjects, machineModel) };
+            }
+            else if (networkBus is EthernetBusMangerDeviceModel || networkBus is ModbusMasterEthernetBusManagerDeviceModel)
+            {
+                dialog = new EthernetBusAddressSettingsWindow { EthernetBusModel = new EthernetBusAddressSettingsViewModel(networkBus, connectedBusObjects, machineModel) };
             }
             else
             {
