@@ -35,8 +35,6 @@ namespace _3S.CoDeSys.DeviceObject
 
     public interface IConnectorCollection : IEnumerable
     {
-        int Count { get; }
-
         IConnector this[int index] { get; }
     }
 }

@@ -12,8 +12,5 @@ namespace _3S.CoDeSys.DeviceObject
 
     public interface ICustomItemList : IEnumerable
     {
-        int Count { get; }
-
-        ICustomItem this[int index] { get; }
     }
 }

@@ -18,8 +18,6 @@ namespace _3S.CoDeSys.DeviceObject
     {
         string Name { get; }
 
-        string Description { get; }
-
         IParameterSection Section { get; }
     }
 

@@ -5,8 +5,6 @@ namespace _3S.CoDeSys.DeviceObject
 {
     public interface IParameterSet : IEnumerable
     {
-        int Count { get; }
-
         /// <summary>The parameter with this id, or null.</summary>
         IParameter GetParameter(long id);
 

@@ -16,11 +16,5 @@ namespace _3S.CoDeSys.StandIn
                 if (device.AllowTopLevel && !device.HideInCatalogue)
                     Items.Add(device.DeviceInfo);
         }
-
-        /// <summary>The chosen device's description, or null.</summary>
-        public IDeviceInfo SelectedDevice
-        {
-            get { return SelectedItem as IDeviceInfo; }
-        }
     }
 }

@@ -20,7 +20,6 @@ namespace _3S.CoDeSys.StandIn
 
         public class StructuredText : IImplementationObject
         {
-            public string Text { get; set; } = "";
         }
     }
 }

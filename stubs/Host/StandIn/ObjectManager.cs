@@ -16,6 +16,7 @@ namespace _3S.CoDeSys.StandIn
         private readonly Dictionary<int, Dictionary<string, byte[]>> _auxiliaryFiles = new Dictionary<int, Dictionary<string, byte[]>>();
         private int _nextHandle = 1;
 
+        /// <summary>Stand-in's own: an object was added (the stand-in's projects and applications follow it).</summary>
         public event ObjectEventHandler ObjectAdded;
         public event ObjectModifiedEventHandler ObjectModified;
         public event ObjectRemovedEventHandler ObjectRemoved;

@@ -86,8 +86,6 @@ namespace _3S.CoDeSys.StandIn
                 return new Done(state) { Size = data.Length };
             }
 
-            public void EndDownload(IAsyncResult asyncResult) { }
-
             public IAsyncResult BeginUpload(bool bOverwrite, AsyncCallback callback, object state)
             {
                 KeyValuePair<byte[], DateTime> file;

@@ -114,7 +114,6 @@ namespace _3S.CoDeSys.StandIn
 
         private class Gateway : IGateway
         {
-            public string Name { get { return "Gateway-1"; } }
         }
 
         private class OnlineApplication : IOnlineApplication6

@@ -62,8 +62,6 @@ namespace _3S.CoDeSys.StandIn
 
         public string Name { get; private set; }
 
-        public string Description { get; set; }
-
         public IParameterSection Section { get; private set; }
     }
 }

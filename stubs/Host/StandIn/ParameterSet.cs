@@ -22,11 +22,6 @@ namespace _3S.CoDeSys.StandIn
             get { return StringTable; }
         }
 
-        public int Count
-        {
-            get { return _parameters.Count; }
-        }
-
         public IParameter GetParameter(long id)
         {
             return _parameters.FirstOrDefault(p => p.Id == id);

@@ -1,7 +1,6 @@
-// Stand-in for the host's API: finds editor view factories (classes with a [TypeGuid]) and which
-// of them edit an object type; the stand-in learns the latter through Register.
+// Stand-in for the host's API: finds editor view factories (classes with a [TypeGuid]); no plug-in
+// here registers one for an object type, so none is found for a type.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.Core.Views;
@@ -10,14 +9,6 @@ namespace _3S.CoDeSys.StandIn
 {
     public class ViewFactoryManager : IViewFactoryManager
     {
-        private readonly List<KeyValuePair<Type, Guid>> _factories = new List<KeyValuePair<Type, Guid>>();
-
-        /// <summary>Stand-in's own: the factory edits objects of this type (the first one registered is the default).</summary>
-        public void Register(Type objectType, Guid factoryGuid)
-        {
-            _factories.Add(new KeyValuePair<Type, Guid>(objectType, factoryGuid));
-        }
-
         public Guid GetDefaultEditorViewFactory(Type objectType, Type[] embeddedObjectTypes)
         {
             return GetEditorViewFactories(objectType, embeddedObjectTypes).FirstOrDefault();
@@ -25,7 +16,7 @@ namespace _3S.CoDeSys.StandIn
 
         public Guid[] GetEditorViewFactories(Type objectType, Type[] embeddedObjectTypes)
         {
-            return _factories.Where(f => f.Key.IsAssignableFrom(objectType)).Select(f => f.Value).ToArray();
+            return new Guid[0];
         }
 
         public IEditorViewFactory GetEditorViewFactory(Guid factoryGuid)

@@ -9,7 +9,6 @@ namespace _3S.CoDeSys.Compression.Zip
     {
         internal ZipEntry(ZipArchiveEntry entry) { Entry = entry; }
         internal ZipArchiveEntry Entry { get; private set; }
-        public string Name { get { return Entry.FullName; } }
     }
 
     public class ZipFile

@@ -19,11 +19,6 @@ namespace _3S.CoDeSys.Core.Components
             return _systemInstances.TryGetValue(typeFullName, out create) ? create() : null;
         }
 
-        public object CreateInstance(Guid typeGuid)
-        {
-            return ComponentManager.Singleton.CreateInstance(typeGuid);
-        }
-
         public object CreateInstance(Guid typeGuid, NewestVersionConstraint constraint)
         {
             return ComponentManager.Singleton.CreateInstance(typeGuid);

@@ -11,7 +11,6 @@ namespace _3S.CoDeSys.Core.LanguageModel
 
     public interface IVariable
     {
-        string Name { get; }
     }
 
     public interface ICompileContextCommon

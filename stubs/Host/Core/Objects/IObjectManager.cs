@@ -49,8 +49,6 @@ namespace _3S.CoDeSys.Core.Objects
 
         event ProjectClosedEventHandler ProjectClosed;
 
-        event ObjectEventHandler ObjectAdded;
-
         event ObjectModifiedEventHandler ObjectModified;
 
         event ObjectRemovedEventHandler ObjectRemoved;

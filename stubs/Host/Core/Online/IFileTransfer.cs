@@ -8,7 +8,6 @@ namespace _3S.CoDeSys.Core.Online
     public interface IFileDownload
     {
         IAsyncResult BeginDownload(bool bOverwrite, AsyncCallback callback, object state);
-        void EndDownload(IAsyncResult asyncResult);
     }
 
     public interface IFileUpload

@@ -5,7 +5,6 @@ namespace _3S.CoDeSys.Core.Online
 {
     public interface IGateway
     {
-        string Name { get; }
     }
 
     public interface IOnlineManager
