@@ -623,6 +623,8 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
             current.Description = ide.Description;
             current.Unit = ide.Unit;
             current.ModelChecker = _modelChecker;
+            current.InitialOffLineAccess = ide.GetAccessRight(false);
+            current.InitialOnLineAccess = ide.GetAccessRight(true);
 
             // Add the tag and the link
             IDataElement2 tagee = ide as IDataElement2;

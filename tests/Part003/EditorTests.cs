@@ -153,6 +153,9 @@ namespace Tests.Part003
             using (Form window = EditorHost.Show(project, "Fieldbus master", 1))
             {
                 TreeTableView view = EditorHost.Find<TreeTableView>(window);
+                // The read-only slot is grey and locked for good.
+                Assert.Equal(Color.LightGray, TextColor(view, "Slot"));
+                Assert.False(view.EditCell(EditorHost.Row(view, "Slot"), 2, "1"));
                 Assert.Equal(Color.LightGray, TextColor(view, "Watchdog time"));
                 Assert.False(view.EditCell(EditorHost.Row(view, "Watchdog time"), 2, "250"));
 
