@@ -1,8 +1,8 @@
 using System;
+using System.IO;
 using System.Linq;
-using System.Xml.Linq;
-using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.StandIn;
+using Example;
 using Tests.Support;
 using Xunit;
 using Zallanex.Automation.OEM.IXMETORDeviceEditorInterfaces;
@@ -41,16 +41,15 @@ namespace Tests.Part005
         }
 
         [Fact]
-        public void M3_IoMapperDropsTheEntriesOfChannelsThatAreOff()
+        public void M3_APluggedModuleLosesTheMappingEntriesOfItsChannelsThatAreOff()
         {
-            Device module = Module("TM5SDO8TA", P(0x8000001A, "1") + P(0x8000001B, "0")
-                + P(0x03020001, "0", "channel='Output'") + P(0x03020002, "0", "channel='Output'"));
-            var mapper = (IDeviceIOMapping)ComponentManager.Singleton.CreateInstance(new Guid("{01141C36-AC1F-4f7f-8F35-B2AE47FACBAC}"));
+            var output = new StringWriter();
+            string sample = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "example", "sample.project.xml");
 
-            mapper.SetInitialState(module, 1);
+            Assert.Equal(0, PlugCommand.Run(new[] { sample, "PLC2", "TM5SDO8TA" }, output));
 
-            Assert.NotNull(Value(module, 0x03020001));
-            Assert.Null(Value(module, 0x03020002));
+            Assert.Contains("0x03020001", output.ToString());
+            Assert.DoesNotContain("0x03020002", output.ToString());
         }
 
         [Fact]

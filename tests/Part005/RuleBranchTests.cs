@@ -150,5 +150,132 @@ namespace Tests.Part005
 
             Assert.Equal("Channel 1 below range", module.GetConnector(1).HostParameterSet.GetParameter(0x03000831).SubElements[0].VisibleName);
         }
+        [Fact]
+        public void OnOffChoicesAddAndRemoveTheirMappingEntries()
+        {
+            var cases = new (string Rule, string Guid, long Choice, long[] Entries)[]
+            {
+                ("SBE", "{A5DCE1CD-43B9-4594-A58E-572A294B459D}", 0x8000001A, new[] { 0x03020001L }),
+                ("SBE", "{A5DCE1CD-43B9-4594-A58E-572A294B459D}", 0x8000001B, new[] { 0x03020002L, 0x03020003L }),
+                ("SPDGnDnF", "{A65F5395-9723-4673-98AD-430320D710EC}", 0x8000001A, new[] { 0x03020002L }),
+                ("SPS1P", "{8DB3976A-E091-48fd-AAE2-19EA77C351A9}", 0x80000000, new[] { 0x03020000L }),
+                ("SPS", "{F012F5A1-5CF8-4a22-9226-C89D4FA5AFD6}", 0x8000001A, new[] { 0x03020001L }),
+                ("SPS", "{F012F5A1-5CF8-4a22-9226-C89D4FA5AFD6}", 0x8000001B, new[] { 0x03020003L }),
+                ("SEHSC1", "{1BDD5C4B-1D41-49ac-8DDB-CF8EB7B19DE1}", 0x8000001A, new[] { 0x03000014L, 0x0300001CL, 0x03000024L, 0x03000037L }),
+                ("SEHSC1", "{1BDD5C4B-1D41-49ac-8DDB-CF8EB7B19DE1}", 0x8000001B, new[] { 0x0300002FL }),
+                ("SDM12DT", "{40A08076-1EA1-4d75-B752-0BF5F723B5F1}", 0x8000001A, new[] { 0x03020002L }),
+            };
+            foreach (var c in cases)
+            {
+                string name = c.Rule + c.Choice.ToString("X");
+                string parameters = P(c.Choice, "1") + string.Concat(c.Entries.Select(id => P(id, "0", "channel='Input'")));
+                Describe(name, parameters);
+                Device module = Module(name, parameters);
+                var rules = new EditedRules(c.Guid, module);
+
+                rules.Choose(c.Choice, "0");
+                Assert.True(c.Entries.All(id => Value(module, id) == null), name + " off");
+                rules.Choose(c.Choice, "1");
+                Assert.True(c.Entries.All(id => Value(module, id) != null), name + " on");
+            }
+        }
+
+        [Fact]
+        public void ChannelChoicesLandInTheirBitsOfTheConfigurationWord()
+        {
+            // Each word starts with its 16 bits set: the expected word shows the bits the choice wrote.
+            var cases = new (string Rule, string Guid, long Choice, string Value, long Word, int Expected)[]
+            {
+                ("SAInPH", "{CC952076-66FE-46eb-AC74-FC48F6380000}", 0x8000004C, "2", 0x03050012, 0xFF5F),   // channel 1 sensor type: 5 in bits 4-7
+                ("SAInTH", "{5BC858FD-46CA-4f31-9F71-27D2015EDB3A}", 0x8000001C, "4", 0x0305001A, 0xFFF6),   // channel configuration: 6 in bits 0-3
+                ("SAInTH", "{5BC858FD-46CA-4f31-9F71-27D2015EDB3A}", 0x80000020, "0", 0x0305001B, 0xFFF7),   // channel 3 off: bit 3
+                ("SAInL", "{95CCD860-E4BE-4454-ABB5-856551285795}", 2147483749, "1", 50659346, 0xFFBF),     // channel 2 type: bit 2 set, bit 6 clear
+                ("SDI2DF", "{E105F603-1D14-41f9-8E6D-7059559139F3}", 0x80000034, "4", 0x03050014, 0xFFF1),  // counter 0 frequency: 1 in bits 0-3
+                ("TM5SMM6D2L", "{87C6E1B4-BDEA-4256-B3D5-A710BE5BD7C5}", 2147483774, "1", 50659352, 0xFFFD), // analog input type: 01 in bits 0-1
+            };
+            foreach (var c in cases)
+            {
+                Device module = Module(c.Rule, P(c.Choice, "0") + P(c.Word, "65535"));
+                var rules = new EditedRules(c.Guid, module);
+
+                rules.Choose(c.Choice, c.Value);
+
+                Assert.Equal(c.Rule + " " + c.Expected, c.Rule + " " + Value(module, c.Word));
+                Assert.Contains(c.Word, rules.Modified);
+            }
+        }
+
+        [Fact]
+        public void InputFiltersAreCheckedAgainstTheirBounds()
+        {
+            var cases = new (string Rule, string Guid, long Filter)[]
+            {
+                ("SDInx", "{87811D12-A31D-4a26-9B19-9288DF089D27}", 0x03050012),
+                ("SDM12DT", "{40A08076-1EA1-4d75-B752-0BF5F723B5F1}", 0x03050012),
+                ("TM5C12D8T", "{AC35C906-A384-49ec-B1BA-FACD67506DB6}", 0x03050052),
+                ("TM5C24D18T", "{FC4FCF86-1DD5-44d9-9CE1-87195EE7ABD5}", 0x03050032),
+                ("TM5C24D12R", "{CE7BA32C-79CD-4f50-9CE4-606803D5A8B4}", 0x03050032),
+                ("TM5C12D6T6L", "{E9B2ADD9-F773-4490-9596-D5814F747BE7}", 0x03050032),
+            };
+            foreach (var c in cases)
+            {
+                var rules = new EditedRules(c.Guid, Module(c.Rule, P(c.Filter, "5", "min='1' max='250'")));
+
+                var results = new[] { "0", "1", "250", "251" }.Select(v => rules.Rules.CheckRules(c.Filter, "", EditedRules.Number(v)));
+                Assert.Equal(c.Rule + " False True True False", c.Rule + " " + string.Join(" ", results));
+                Assert.False(rules.Rules.CheckRules(c.Filter, "", "5"), c.Rule + ": a value that is no number cell");
+            }
+        }
+
+        [Fact]
+        public void CompactIoStatusSelectorsAddAndRemoveTheirMappingEntriesAndRowsKeepTheirOrder()
+        {
+            // TM5C24D18T takes any choice but "0" as on, the others only "1".
+            var cases = new (string Rule, string Guid, long Selector, long Entry, bool TwoIsOn)[]
+            {
+                ("TM5C12D8T", "{AC35C906-A384-49ec-B1BA-FACD67506DB6}", 0x80000065, 0x0300007E, false),
+                ("TM5C12D8T", "{AC35C906-A384-49ec-B1BA-FACD67506DB6}", 0x8000007E, 0x0300009E, false),
+                ("TM5C24D18T", "{FC4FCF86-1DD5-44d9-9CE1-87195EE7ABD5}", 0x8000004C, 0x0300005E, true),
+                ("TM5C24D18T", "{FC4FCF86-1DD5-44d9-9CE1-87195EE7ABD5}", 0x80000065, 0x0300007E, true),
+                ("TM5C24D18T", "{FC4FCF86-1DD5-44d9-9CE1-87195EE7ABD5}", 0x8000007E, 0x0300009E, true),
+                ("TM5C12D6T6L", "{E9B2ADD9-F773-4490-9596-D5814F747BE7}", 2147483724, 0x0300005E, false),
+            };
+            foreach (var c in cases)
+            {
+                string name = c.Rule + c.Selector.ToString("X");
+                string parameters = P(c.Selector, "1") + P(c.Entry, "0", "channel='Input'") + P(0x03050012, "0") + P(0x90000101, "0");
+                Describe(name, parameters);
+                Device module = Module(name, parameters);
+                var rules = new EditedRules(c.Guid, module);
+
+                rules.Choose(c.Selector, "0");
+                Assert.True(Value(module, c.Entry) == null, name + " 0");
+                rules.Choose(c.Selector, "1");
+                Assert.True(Value(module, c.Entry) != null, name + " 1");
+                rules.Choose(c.Selector, "2");
+                Assert.True(c.TwoIsOn == (Value(module, c.Entry) != null), name + " 2");
+                Assert.Equal(new long[] { 0x03050012, 0x90000101, c.Selector },
+                    rules.As<IDeviceParameterSetSorting>().FilterParameters(module.GetConnector(1).HostParameterSet).Select(p => p.Id));
+            }
+        }
+
+        [Fact]
+        public void CompactIoConfigurationWordsAreTheSumsOfTheirPartsAndTheLimitsStayApart()
+        {
+            Device module = Module("TM5C12D6T6L", P(50659444, "10", "min='0'") + P(50659446, "20", "max='100'") + P(50659440, "0")
+                + P(2147483749, "16#10") + P(2147483750, "16#02") + P(2147483753, "16#01") + P(2147483754, "16#02")
+                + P(2147483755, "16#04") + P(2147483756, "16#08") + P(50659442, "0"));
+            var rules = new EditedRules("{E9B2ADD9-F773-4490-9596-D5814F747BE7}", module);
+
+            Assert.Equal(new[] { true, false, true, false }, new[] { (50659444, "19"), (50659444, "20"), (50659446, "11"), (50659446, "10") }
+                .Select(e => rules.Rules.CheckRules(e.Item1, "", EditedRules.Number(e.Item2))));
+            rules.Choose(2147483756, "16#80");
+            Assert.Equal("135", Value(module, 50659442));
+            rules.Choose(2147483750, "16#04");
+            Assert.Equal("20", Value(module, 50659440));
+            rules.Choose(2147483749, "16#00");
+            Assert.Equal(new[] { "16#00", "0" }, new[] { Value(module, 2147483750), Value(module, 50659440) });
+            Assert.False(rules.Rules.IsEnabled(2147483750, ""));
+        }
     }
 }
