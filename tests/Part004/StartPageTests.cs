@@ -66,6 +66,24 @@ namespace Tests.Part004
         }
 
         [Fact]
+        public void F4_ASecondProjectFromOneTemplateLeavesTheFirstCopyAlone()
+        {
+            // As CreateNewProjectFromExisting does it: each new project is a copy of the template in the temp folder.
+            var duplicator = new ProjectDuplicatorWithDialog(new SpecialPaths(new PathSettings()));
+            string template = Path.Combine(FrameRoot.NewGUI, "Help", "Examples", "en", "Conveyor", "Conveyor.project");
+            string target = FrameRoot.TempFolder();
+            FileInfo first, second;
+
+            Assert.True(duplicator.CreateCopy(template, target, out first));
+            File.WriteAllText(first.FullName, "saved work");
+            Assert.True(duplicator.CreateCopy(template, target, out second));
+
+            Assert.NotEqual(first.FullName, second.FullName);
+            Assert.Equal("saved work", File.ReadAllText(first.FullName));
+            Assert.Equal(File.ReadAllText(template), File.ReadAllText(second.FullName));
+        }
+
+        [Fact]
         public void FailedTemplateCopyIsReportedToTheUser()
         {
             // As Runner builds it; CreateNewProjectFromExisting copies the chosen template to the temp folder.

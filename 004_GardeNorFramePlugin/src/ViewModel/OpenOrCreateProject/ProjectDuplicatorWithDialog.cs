@@ -22,8 +22,9 @@ namespace GardeNor.Frame.Plugin.ViewModel.OpenOrCreateProject
         }
 
         /// <summary>
-        /// Copies the source project into the target folder under its own file name; false when the
-        /// copy failed, and the out parameter is then null.
+        /// Copies the source project into the target folder under a file name no file there has yet,
+        /// so an earlier copy (and the work saved in it) is never overwritten; false when the copy
+        /// failed, and the out parameter is then null.
         /// </summary>
         public bool CreateCopy(string sourcePath, string targetPath, out FileInfo thisIsWhereCopyIsLocated)
         {
@@ -31,7 +32,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.OpenOrCreateProject
             try
             {
                 Directory.CreateDirectory(targetPath);
-                var copy = new FileInfo(Path.Combine(targetPath, Path.GetFileName(sourcePath)));
+                var copy = NewFileIn(targetPath, Path.GetFileName(sourcePath));
                 projectDuplicator.CreateCopy(sourcePath, copy.FullName);
                 thisIsWhereCopyIsLocated = copy;
                 return true;
@@ -42,6 +43,22 @@ namespace GardeNor.Frame.Plugin.ViewModel.OpenOrCreateProject
                 UserMessage.PromptError(e.Message);
                 return false;
             }
+        }
+
+        /// <summary>
+        /// The file name itself while the folder has no such file, else the first free
+        /// "name (2).project", "name (3).project", ...
+        /// </summary>
+        private static FileInfo NewFileIn(string folder, string fileName)
+        {
+            string name = Path.GetFileNameWithoutExtension(fileName);
+            string extension = Path.GetExtension(fileName);
+            var file = new FileInfo(Path.Combine(folder, fileName));
+            for (int number = 2; file.Exists; number++)
+            {
+                file = new FileInfo(Path.Combine(folder, name + " (" + number + ")" + extension));
+            }
+            return file;
         }
 
         /// <summary>
