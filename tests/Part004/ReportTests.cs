@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Drawing.Printing;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using _3S.CoDeSys.Core;
@@ -8,6 +9,7 @@ using _3S.CoDeSys.StandIn;
 using GardeNor.Frame.Plugin.Classic;
 using GardeNor.Frame.Plugin.CoDeSys;
 using GardeNor.Frame.Plugin.CoDeSys.Report;
+using GardeNor.Frame.Plugin.Domain;
 using GardeNor.Frame.Plugin.Util;
 using GardeNor.Frame.Plugin.Domain.Report;
 using Xunit;
@@ -79,6 +81,24 @@ namespace Tests.Part004
 
             Assert.Null(ProjectItemReportService.GetProjectReportItemsParameters(deleted));
             Assert.Equal(3, ProjectItemReportService.GetProjectReportItemsParameters(kept).Position);
+        }
+
+        [Fact]
+        public void F14_TheHMIApplicationOfAnHMIDeviceIsAPageOfTheHMIDesignerInTheReport()
+        {
+            // A project whose HMI device holds an application of the HMI designer, opened as the frame opens it.
+            string path = Path.Combine(FrameRoot.TempFolder(), "Panel.project");
+            File.WriteAllText(path, "<Project><Device name=\"HMI\" type=\"4101\" id=\"1A0 0001\" version=\"1.0.0.0\" deviceName=\"HMI\">"
+                + "<Object type=\"{953adaa8-3801-4787-b981-41f848bbb3b0}\" name=\"Operator_Panel\" /></Device></Project>");
+            var projects = new ProjectService(new SystemEngine(), new LengthyOperationModel(), new SpecialPaths(new PathSettings()));
+            projects.OpenAsPrimaryProject(new FileInfo(path));
+            IProjectItem device = new ReportProject(projects.PrimaryProject).Children.Single();
+            IProjectItem application = device.Children.Single();
+            var hmiPages = new HMIApplicationPrintService();
+
+            Assert.Equal("Operator_Panel", application.Name);
+            Assert.True(hmiPages.IsPrintable(application));
+            Assert.False(hmiPages.IsPrintable(device));
         }
     }
 }

@@ -38,6 +38,8 @@
 //   <Task name="MAST" kind="Cyclic|Freewheeling|External" priority="1" [event="..."]> <Pou name="..."/>... </Task>
 // </TaskConfiguration><POU name="PLC_PRG">body (see ParseTreeReader)</POU></Application></PlcLogic>.
 // Any object: excludeFromBuild="true".
+// An object of a plug-in, created by the class of that [TypeGuid]: <Object type="{...}" name="..."/>
+// (e.g. an HMI application of the HMI designer under an HMI device, type="4101").
 // Ids may be decimal or hex with "0x". A missing value takes the default. Other object kinds
 // (applications, tasks, POUs, ...) are added by putting a reader into Kinds and a writer into
 // ProjectFileWriter.Kinds.
@@ -46,6 +48,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
+using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.Core.Objects;
 using _3S.CoDeSys.DeviceObject;
 using _3S.CoDeSys.TaskConfig;
@@ -67,6 +70,7 @@ namespace _3S.CoDeSys.StandIn
             { "ExternalFile", e => ReadExternalFile(e) },
             { "ProjectInformation", e => ReadProjectInfo(e) },
             { "POU", e => new Pou(e) },
+            { "Object", e => (IObject)ComponentManager.Singleton.CreateInstance(new Guid((string)e.Attribute("type"))) },
         };
 
         public static void Read(string path, int projectHandle)

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
+using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.Core.Objects;
 using _3S.CoDeSys.DeviceObject;
 using _3S.CoDeSys.TaskConfig;
@@ -48,7 +49,7 @@ namespace _3S.CoDeSys.StandIn
         private static void WriteObject(XElement parent, int projectHandle, Guid guid)
         {
             IMetaObject meta = Services.ObjectManager.GetObjectToRead(projectHandle, guid);
-            var writer = Kinds.FirstOrDefault(k => k.Key.IsInstanceOfType(meta.Object)).Value;
+            var writer = Kinds.FirstOrDefault(k => k.Key.IsInstanceOfType(meta.Object)).Value ?? PlugInObjectWriter(meta.Object);
             if (writer == null)
                 return;
             XElement element = writer(meta.Object);
@@ -73,6 +74,15 @@ namespace _3S.CoDeSys.StandIn
                     WriteObject(connectorElement, projectHandle, plugged);
             }
             parent.Add(element);
+        }
+
+        /// <summary>An object of a plug-in's [TypeGuid] class is written by its type guid; other objects are not written.</summary>
+        private static Func<IObject, XElement> PlugInObjectWriter(IObject obj)
+        {
+            var typeGuid = (TypeGuidAttribute)Attribute.GetCustomAttribute(obj.GetType(), typeof(TypeGuidAttribute));
+            if (typeGuid == null)
+                return null;
+            return o => new XElement("Object", new XAttribute("type", typeGuid.Guid.ToString("B")));
         }
 
         private static XElement WriteExternalFile(ExternalFile file)
