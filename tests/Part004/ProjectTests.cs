@@ -18,14 +18,15 @@ namespace Tests.Part004
     /// <summary>F2 to F6, F9: opening, closing, project information and creating projects through the project service, as Runner builds it.</summary>
     public class ProjectTests
     {
-        /// <summary>The workflow chain, whose screens are WPF: records the workflows switched to.</summary>
-        private class Switches : IWorkflowChain
+        /// <summary>The workflow chain, whose screens are WPF: records the workflows switched to and its clean-ups.</summary>
+        internal class Switches : IWorkflowChain
         {
             public readonly System.Collections.Generic.List<AllWorkflows> To = new System.Collections.Generic.List<AllWorkflows>();
+            public int CleanedUp;
             public bool IsCurrentlySwitchedToAnyWorkflow { get { return To.Count > 0; } }
             public event Action<AllWorkflows> WorkflowItemChanged;
             public void SwitchTo(AllWorkflows nextWorkflowItem) { To.Add(nextWorkflowItem); }
-            public void CleanUp() { }
+            public void CleanUp() { CleanedUp++; }
             public void Add(IWorkflowItem item, IMainFrame frame, AllWorkflows allWorkflows) { }
         }
 
@@ -35,7 +36,7 @@ namespace Tests.Part004
             return new ProjectService(new SystemEngine(), new LengthyOperationModel(), new SpecialPaths(new PathSettings()));
         }
 
-        private static FileInfo Conveyor()
+        internal static FileInfo Conveyor()
         {
             string copy = Path.Combine(FrameRoot.TempFolder(), "Conveyor.project");
             File.Copy(Path.Combine(FrameRoot.NewGUI, "Help", "Examples", "en", "Conveyor", "Conveyor.project"), copy);
@@ -176,27 +177,6 @@ namespace Tests.Part004
             Assert.Equal(new[] { "Customer", "Order number", "Machine serial number" }, fields.Select(f => f.Title));
             Assert.Equal(new[] { 1, 2, 3 }, fields.Select(f => f.FieldIndex));
             Assert.False(project.IsDirty);
-        }
-        [Fact]
-        public void CancelledCloseKeepsTheChangedProjectOpen()
-        {
-            ProjectService projects = Service();
-            var project = projects.OpenAsPrimaryProject(Conveyor());
-            var answers = ((MessageService)Services.Engine.MessageService).Answers;
-            int closed = 0;
-            projects.AfterPrimaryProjectClosed += () => closed++;
-
-            project.SetDirty();
-            answers.Enqueue(_3S.CoDeSys.Core.PromptResult.Cancel);
-            bool closedOnCancel = projects.ClosePrimaryProject();
-            bool openAfterCancel = projects.HasPrimaryProject;
-            answers.Enqueue(_3S.CoDeSys.Core.PromptResult.No);
-
-            Assert.False(closedOnCancel);
-            Assert.True(openAfterCancel);
-            Assert.True(projects.ClosePrimaryProject());
-            Assert.False(projects.HasPrimaryProject);
-            Assert.Equal(1, closed);
         }
         [Fact]
         public void F4_HelpExampleIsCopiedAndTheCopyOpenedAsThePrimaryProject()

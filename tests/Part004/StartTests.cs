@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using _3S.CoDeSys.Core;
 using _3S.CoDeSys.Core.Messages;
+using _3S.CoDeSys.StandIn;
 using GardeNor.Frame.Plugin;
 using GardeNor.Frame.Plugin.Classic;
 using GardeNor.Frame.Plugin.CoDeSys;
@@ -58,22 +59,28 @@ namespace Tests.Part004
             Assert.Equal(PromptResult.Cancel, UserMessage.PromptWithCancel("go on?"));
         }
 
+        /// <summary>The main window's model as Runner builds it, its workflows switched through the given chain.</summary>
+        private static MainWindowModel MainWindow(IWorkflowChain chain, out ProjectService projectService, ClassicFrameHost classicFrameHost = null)
+        {
+            foreach (IProject open in SystemInstances.Engine.Projects.Projects.ToArray())
+                open.Close();
+            UserMessage.SetUserPromptSink(new CoDeSysUserPrompt());
+            var systemEngine = new SystemEngine();
+            var lengthyOperation = new LengthyOperationModel();
+            projectService = new ProjectService(systemEngine, lengthyOperation, new SpecialPaths(new PathSettings()));
+            classicFrameHost = classicFrameHost ?? new ClassicFrameHost(new CodeSysFrame(systemEngine, lengthyOperation), systemEngine);
+            return new MainWindowModel(classicFrameHost, new ProjectSaver(projectService), new HelpService(),
+                new WorkflowBeforeProjectIsOpen(projectService) { WorkflowChain = chain }, projectService, systemEngine);
+        }
+
         [Fact]
         public void F8_SaveInTheMainWindowWritesTheChangedPrimaryProject()
         {
-            string copy = Path.Combine(FrameRoot.TempFolder(), "Conveyor.project");
-            File.Copy(Path.Combine(FrameRoot.NewGUI, "Help", "Examples", "en", "Conveyor", "Conveyor.project"), copy);
-            foreach (IProject open in SystemInstances.Engine.Projects.Projects.ToArray())
-                open.Close();
-            // The main window's model as Runner builds it.
-            var systemEngine = new SystemEngine();
-            var lengthyOperation = new LengthyOperationModel();
-            var projectService = new ProjectService(systemEngine, lengthyOperation, new SpecialPaths(new PathSettings()));
-            var classicFrameHost = new ClassicFrameHost(new CodeSysFrame(systemEngine, lengthyOperation), systemEngine);
-            var model = new MainWindowModel(classicFrameHost, new ProjectSaver(projectService), new HelpService(),
-                new WorkflowBeforeProjectIsOpen(projectService), projectService, systemEngine);
+            ProjectService projectService;
+            MainWindowModel model = MainWindow(new ProjectTests.Switches(), out projectService);
+            FileInfo copy = ProjectTests.Conveyor();
 
-            projectService.OpenAsPrimaryProjectViaCommand(new FileInfo(copy), false);
+            projectService.OpenAsPrimaryProjectViaCommand(copy, false);
             Assert.True(model.PrimaryProjectLoaded);
             int handle = SystemInstances.Engine.Projects.PrimaryProject.Handle;
             Guid device = SystemInstances.ObjectMgr.GetAllObjects(handle).First();
@@ -83,7 +90,99 @@ namespace Tests.Part004
             model.SaveCurrentProject();
 
             Assert.False(projectService.PrimaryProject.IsDirty);
-            Assert.Contains("Renamed_in_F8", File.ReadAllText(copy));
+            Assert.Contains("Renamed_in_F8", File.ReadAllText(copy.FullName));
+        }
+
+        [Fact]
+        public void F8_SaveAsAndArchiveWriteThePrimaryProjectWhereTheUserChooses()
+        {
+            ProjectService projectService;
+            MainWindowModel model = MainWindow(new ProjectTests.Switches(), out projectService);
+            FileInfo copy = ProjectTests.Conveyor();
+            string folder = FrameRoot.TempFolder(), saveAs = Path.Combine(folder, "Packer.project"), archive = Path.Combine(folder, "Packer.projectarchive");
+            projectService.OpenAsPrimaryProjectViaCommand(copy, false);
+
+            FileDialogs.Choices.Enqueue(null);
+            model.SaveCurrentProjectAs();
+            string pathAfterCancel = projectService.PrimaryProject.Path;
+            FileDialogs.Choices.Enqueue(saveAs);
+            model.SaveCurrentProjectAs();
+            FileDialogs.Choices.Enqueue(archive);
+            model.SaveSendCurrentProjectAsArchive();
+
+            Assert.Equal(copy.FullName, pathAfterCancel);
+            Assert.Equal(saveAs, projectService.PrimaryProject.Path);
+            using (var zip = System.IO.Compression.ZipFile.OpenRead(archive))
+            using (var entry = new StreamReader(zip.Entries.Single(e => e.Name == "Packer.project").Open()))
+                Assert.Equal(File.ReadAllText(saveAs), entry.ReadToEnd());
+        }
+
+        /// <summary>An open editor of the host: records that it was saved.</summary>
+        private class Editor : _3S.CoDeSys.Core.Objects.IEditor
+        {
+            public int Saved;
+            public int ProjectHandle { get { return -1; } }
+            public Guid ObjectGuid { get { return Guid.Empty; } }
+            public void SetObject(int nProjectHandle, Guid objectGuid) { }
+            public _3S.CoDeSys.Core.Objects.IMetaObject GetObjectToRead() { return null; }
+            public void Reload() { }
+            public void Save(bool commit) { Saved++; }
+        }
+
+        [Fact]
+        public void F8_HomeSavesTheEditorsAndClosesTheProjectForTheStartPageUnlessTheUserCancels()
+        {
+            var chain = new ProjectTests.Switches();
+            ProjectService projectService;
+            MainWindowModel model = MainWindow(chain, out projectService);
+            var editor = new Editor();
+            var editors = (_3S.CoDeSys.StandIn.EditorManager)_3S.CoDeSys.StandIn.Services.Engine.EditorManager;
+            var answers = ((_3S.CoDeSys.StandIn.MessageService)SystemInstances.Engine.MessageService).Answers;
+            projectService.OpenAsPrimaryProjectViaCommand(ProjectTests.Conveyor(), false);
+            projectService.PrimaryProject.SetDirty();
+            editors.AddEditor(editor);
+            try
+            {
+                answers.Enqueue(PromptResult.Cancel);
+                model.ShowHome();
+                bool openAfterCancel = projectService.HasPrimaryProject;
+                AllWorkflows[] afterCancel = chain.To.ToArray();
+                answers.Enqueue(PromptResult.No);
+                model.ShowHome();
+
+                Assert.True(openAfterCancel);
+                Assert.Equal(new[] { AllWorkflows.WorkOnProject }, afterCancel);
+                Assert.False(projectService.HasPrimaryProject);
+                Assert.Equal(new[] { AllWorkflows.WorkOnProject, AllWorkflows.Start }, chain.To.ToArray());
+                Assert.Equal(1, chain.CleanedUp);
+                Assert.Equal(2, editor.Saved);
+            }
+            finally
+            {
+                editors.CloseEditor(editor);
+            }
+        }
+
+        [Fact]
+        public void F8_ExitClosesTheStartedClassicFrame()
+        {
+            var systemEngine = new SystemEngine();
+            var wrapper = new CodeSysFrame(systemEngine, new LengthyOperationModel());
+            var host = new ClassicFrameHost(wrapper, systemEngine);
+            _3S.CoDeSys.Core.Views.IFrame before = SystemInstances.Engine.Frame;
+            ProjectService projectService;
+            MainWindowModel model = MainWindow(new ProjectTests.Switches(), out projectService, host);
+            // As the main window starts it when loaded. (Its shutdown callback comes after the WPF navigation bar is removed, which Mono cannot do.)
+            host.Start();
+            try
+            {
+                Assert.True(model.TryToCloseClassicFrame());
+                Assert.True(wrapper.Form.IsDisposed);
+            }
+            finally
+            {
+                SystemInstances.Engine.Frame = before;
+            }
         }
     }
 }

@@ -20,7 +20,10 @@ namespace _3S.CoDeSys.StandIn.Commands
         {
             string name = Path.ChangeExtension(Path.GetFileName(Primary.Required.Path), "projectarchive");
             using (var dialog = new SaveFileDialog { Filter = "Project archives|*.projectarchive", FileName = name })
-                return dialog.ShowDialog() == DialogResult.OK ? new[] { dialog.FileName } : null;
+            {
+                string file = FileDialogs.Ask(dialog);
+                return file == null ? null : new[] { file };
+            }
         }
 
         public override void ExecuteBatch(string[] arguments)

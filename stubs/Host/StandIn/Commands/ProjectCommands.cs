@@ -108,7 +108,10 @@ namespace _3S.CoDeSys.StandIn.Commands
         public override string[] CreateBatchArguments()
         {
             using (var dialog = new SaveFileDialog { Filter = "Projects|*.project", FileName = Path.GetFileName(Primary.Required.Path) })
-                return dialog.ShowDialog() == DialogResult.OK ? new[] { dialog.FileName } : null;
+            {
+                string file = FileDialogs.Ask(dialog);
+                return file == null ? null : new[] { file };
+            }
         }
 
         public override void ExecuteBatch(string[] arguments)
