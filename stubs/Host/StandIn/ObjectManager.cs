@@ -14,7 +14,11 @@ namespace _3S.CoDeSys.StandIn
         private readonly Dictionary<int, List<Guid>> _topLevel = new Dictionary<int, List<Guid>>();
         private readonly Dictionary<int, UndoManager> _undoManagers = new Dictionary<int, UndoManager>();
         private readonly Dictionary<int, Dictionary<string, byte[]>> _auxiliaryFiles = new Dictionary<int, Dictionary<string, byte[]>>();
+        private readonly Dictionary<int, MetaObject> _workspaces = new Dictionary<int, MetaObject>();
         private int _nextHandle = 1;
+
+        /// <summary>The object guid of each project's workspace object, which keeps the project options outside the object tree.</summary>
+        public static readonly Guid WorkspaceGuid = new Guid("{6470A90F-B7CB-43ac-9AE5-94B2338B4573}");
 
         /// <summary>Stand-in's own: an object was added (the stand-in's projects and applications follow it).</summary>
         public event ObjectEventHandler ObjectAdded;
@@ -31,6 +35,7 @@ namespace _3S.CoDeSys.StandIn
             _projects[handle] = new Dictionary<Guid, MetaObject>();
             _topLevel[handle] = new List<Guid>();
             _auxiliaryFiles[handle] = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
+            _workspaces[handle] = new MetaObject(handle, WorkspaceGuid, Guid.Empty, new Workspace(), "Workspace");
             return handle;
         }
 
@@ -42,6 +47,7 @@ namespace _3S.CoDeSys.StandIn
             _projects.Remove(projectHandle);
             _topLevel.Remove(projectHandle);
             _auxiliaryFiles.Remove(projectHandle);
+            _workspaces.Remove(projectHandle);
             _undoManagers.Remove(projectHandle);
             if (ProjectClosed != null)
                 ProjectClosed(this, new ProjectClosedEventArgs(projectHandle));
@@ -213,6 +219,8 @@ namespace _3S.CoDeSys.StandIn
         {
             var project = Project(projectHandle);
             MetaObject meta;
+            if (objectGuid == WorkspaceGuid && _workspaces.TryGetValue(projectHandle, out meta))
+                return meta;
             return project != null && project.TryGetValue(objectGuid, out meta) ? meta : null;
         }
 

@@ -71,4 +71,10 @@ namespace _3S.CoDeSys.StandIn
             Values[stKey] = value;
         }
     }
+
+    /// <summary>The project's workspace object: the project options as the option storage saved them.</summary>
+    public class Workspace : ProjectObject, _3S.CoDeSys.WorkspaceObject.IWorkspaceObject
+    {
+        public byte[] OptionData { get; set; }
+    }
 }
