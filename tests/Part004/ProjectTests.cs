@@ -74,10 +74,31 @@ namespace Tests.Part004
             Assert.Equal(AllWorkflows.WorkOnProject, Assert.Single(chain.To));
         }
         [Fact]
-        public void F3_FolderChosenInTheTreeIsListedAndListedAgainWhenTheScreenShowsAgain()
+        public void F3_ProjectFoundInTheFolderChosenInTheTreeIsOpenedAndWorkedOn()
         {
-            // OpenOrCreateFromExistingMachine's folder tree model, as it builds it; the machine list it feeds holds
-            // WPF pictures (Machine.ProjectImage) and does not load under Mono.
+            // OpenOrCreateFromExistingMachine as Runner builds it for opening: the folder of its tree model goes to the
+            // machine list (whose machines hold WPF pictures and do not load under Mono), the project chosen there to the opener.
+            ProjectService projects = Service();
+            var chain = new Switches();
+            var opener = new OpenReadonlyProject(new OpenProject(new WorkflowBeforeProjectIsOpen(projects) { WorkflowChain = chain }, projects, null), null);
+            FileInfo conveyor = Conveyor();
+            var tree = new BrowseMachineProjectModel(new SpecialPaths(new PathSettings()));
+            DirectoryInfo listed = null;
+            tree.FolderSelected += directory => listed = directory;
+            int prompts = ((MessageService)Services.Engine.MessageService).Messages.Count;
+
+            tree.SelectedPath = conveyor.DirectoryName;
+            tree.RefreshSelectedFolder();
+            opener.HandleProjectSelected(listed.GetFiles("*.project").Single());
+
+            Assert.Equal(conveyor.FullName, projects.PrimaryProject.Path);
+            Assert.Equal(AllWorkflows.WorkOnProject, Assert.Single(chain.To));
+            Assert.Equal(prompts, ((MessageService)Services.Engine.MessageService).Messages.Count);
+        }
+
+        [Fact]
+        public void FolderChosenInTheTreeIsListedAgainWhenTheScreenShowsAgainOrDocumentsWhenItIsGone()
+        {
             string folder = Conveyor().DirectoryName;
             var tree = new BrowseMachineProjectModel(new SpecialPaths(new PathSettings()));
             var listed = new System.Collections.Generic.List<string>();
@@ -122,16 +143,28 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F5_EmptyProjectIsCreatedAtTheChosenPathAndOpened()
+        public void F5_EmptyProjectIsCreatedAtTheChosenPathWithTheDefaultCustomFieldsAndCompileInformationInTheSourceDownload()
         {
+            // CreateNewProject sets a WPF wait cursor and does not run under Mono: its steps after the path is chosen, as it takes them.
             ProjectService projects = Service();
             var path = new FileInfo(Path.Combine(FrameRoot.TempFolder(), "Packer.project"));
+            // Runner's post-creation step, with the custom fields file shipped in NewGUI; Runner's information service
+            // also keeps the project's pictures, which are WPF images: here it keeps none.
+            object customFields = FrameRoot.Create("GardeNor.Frame.Plugin.Domain.Properties.CustomFields", new ProjectInformationService(null, null),
+                new FileInfo(Path.Combine(FrameRoot.NewGUI, "CustomFields.xml")));
 
             var created = projects.CreateProject(path);
+            projects.ActivateDownloadInformationFilesOption();
+            FrameRoot.Call(customFields, "AddDefaultFieldsToProject", created);
 
-            Assert.Equal(path.FullName, created.Path);
+            Assert.Equal(path.FullName, projects.PrimaryProject.Path);
             Assert.True(File.Exists(path.FullName));
-            Assert.True(projects.HasPrimaryProject);
+            var fields = (System.Collections.Generic.IList<CustomInformationField>)FrameRoot.Call(customFields, "GetCustomInformationFields", created);
+            Assert.Equal(new[] { "Customer", "Order number", "Machine serial number" }, fields.Select(f => f.Title));
+            Assert.Equal(new[] { 1, 2, 3 }, fields.Select(f => f.FieldIndex));
+            Assert.False(created.IsDirty);
+            var sourceDownload = Services.OptionStorage.GetRootKey(_3S.CoDeSys.Core.Options.OptionRoot.Project).CreateSubKey("{FE9F63D4-9E34-43ce-9322-D46747A00F33}");
+            Assert.Contains(new Guid("{B0B53F83-AF78-49aa-8133-0063F476BD7C}"), (Guid[])sourceDownload["SourceDownloadContent2"]);
         }
 
         [Fact]
@@ -162,38 +195,37 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F9_NewProjectGetsTheDefaultCustomFields()
+        public void F4_ChosenProjectIsCopiedToTheTempFolderAndTheCopyOpenedUpdatedSavedAndWorkedOn()
         {
+            // CreateNewProjectFromExisting (behind the help examples, the advisor, the applications and existing projects) sets a
+            // WPF wait cursor and does not run under Mono: its duplicator and project service steps, as it takes them.
             ProjectService projects = Service();
-            // Runner's service also keeps the project's pictures, which are WPF images: here it keeps none.
-            var information = new ProjectInformationService(null, null);
-            var project = projects.OpenAsPrimaryProject(Conveyor());
-            // As Runner builds it, with the custom fields file shipped in NewGUI.
-            object customFields = FrameRoot.Create("GardeNor.Frame.Plugin.Domain.Properties.CustomFields", information, new FileInfo(Path.Combine(FrameRoot.NewGUI, "CustomFields.xml")));
-
-            FrameRoot.Call(customFields, "AddDefaultFieldsToProject", project);
-
-            var fields = (System.Collections.Generic.IList<GardeNor.Frame.Plugin.CoDeSys.Properties.CustomInformationField>)FrameRoot.Call(customFields, "GetCustomInformationFields", project);
-            Assert.Equal(new[] { "Customer", "Order number", "Machine serial number" }, fields.Select(f => f.Title));
-            Assert.Equal(new[] { 1, 2, 3 }, fields.Select(f => f.FieldIndex));
-            Assert.False(project.IsDirty);
-        }
-        [Fact]
-        public void F4_HelpExampleIsCopiedAndTheCopyOpenedAsThePrimaryProject()
-        {
-            // The steps of CreateNewProjectFromExisting (whose wait cursor is WPF): copy to the temp folder, open the copy silently updated.
-            ProjectService projects = Service();
+            var chain = new Switches();
+            var before = new WorkflowBeforeProjectIsOpen(projects) { WorkflowChain = chain };
             var duplicator = new ProjectDuplicatorWithDialog(new SpecialPaths(new PathSettings()));
-            string example = Path.Combine(FrameRoot.NewGUI, "Help", "Examples", "en", "Conveyor", "Conveyor.project");
+            FileInfo chosen = Conveyor();
+            string content = File.ReadAllText(chosen.FullName);
             FileInfo copy;
 
-            Assert.True(duplicator.CreateCopy(example, FrameRoot.TempFolder(), out copy));
-            var project = projects.OpenAsPrimaryProjectViaCommand(copy, true);
+            Assert.True(duplicator.CreateCopy(chosen.FullName, Path.GetTempPath(), out copy));
+            try
+            {
+                var project = projects.OpenAsPrimaryProjectViaCommand(copy, true);
+                before.WorkOnProject();
 
-            Assert.Equal(copy.FullName, project.Path);
-            Assert.False(project.IsDirty);
-            Assert.True(File.Exists(example));
+                Assert.Equal(copy.FullName, project.Path);
+                Assert.Equal(Path.GetFullPath(Path.GetTempPath()), copy.DirectoryName + Path.DirectorySeparatorChar);
+                Assert.False(project.IsDirty);
+                Assert.NotEqual(content, File.ReadAllText(copy.FullName));
+                Assert.Equal(content, File.ReadAllText(chosen.FullName));
+                Assert.Equal(AllWorkflows.WorkOnProject, Assert.Single(chain.To));
+            }
+            finally
+            {
+                copy.Delete();
+            }
         }
+
         [Fact]
         public void F9_AttachedDocumentIsEmbeddedInTheProjectAndSavedBack()
         {
