@@ -51,6 +51,38 @@ namespace Tests.Part004
         }
 
         [Fact]
+        public void F13_SourceIsDownloadedAndUploadedAndThePolledStateFollowsLoginDownloadAndStart()
+        {
+            // CommissioningModel holds WPF brushes (OnlineState) and does not load under Mono: the online service steps its
+            // login, download, source download and source upload commands and its poll take (the upload also F16's).
+            var projects = new ProjectService(new SystemEngine(), new LengthyOperationModel(), new SpecialPaths(new PathSettings()));
+            var online = new OnlineService(projects, new LengthyOperationModel());
+            var project = projects.OpenAsPrimaryProject(ProjectTests.Conveyor());
+            OnlineApplication application = online.GetAllOnlineApplications().Single();
+            Guid device = ((_3S.CoDeSys.ApplicationObject.IApplicationObject)Services.ObjectManager.GetObjectToRead(project.Handle, application.ApplicationGuid).Object).DeviceGuid;
+            var polled = new System.Collections.Generic.List<_3S.CoDeSys.DeviceObject.IModuleRuntimeInfo>();
+
+            polled.Add(online.TryGetOnlineStatus(project, device));
+            bool sourceDownloadBeforeLogin = online.SourceDownloadEnabled();
+            online.LoginActiveApplication();
+            polled.Add(online.TryGetOnlineStatus(project, device));
+            online.MultipleDownload();
+            polled.Add(online.TryGetOnlineStatus(project, device));
+            online.StartApplication(project.Handle, application.ApplicationGuid);
+            polled.Add(online.TryGetOnlineStatus(project, device));
+            bool sourceDownloadAfterLogin = online.SourceDownloadEnabled();
+            online.SourceDownload();
+            online.SourceUpload();
+            online.LogoutApplication(project.Handle, application.ApplicationGuid);
+
+            Assert.Null(polled[0]);
+            Assert.Equal(new uint[] { 16 | 32, 16 | 32 | 64, 16 | 32 | 64 | 128 }, polled.Skip(1).Select(info => info.Status));
+            Assert.False(sourceDownloadBeforeLogin);
+            Assert.True(sourceDownloadAfterLogin);
+            Assert.Equal(File.ReadAllText(project.Path), File.ReadAllText(Path.Combine(Path.GetDirectoryName(project.Path), "Uploaded_Conveyor.project")));
+        }
+
+        [Fact]
         public void RefusedLoginForInvalidCommunicationSettingsLeadsToTheDeviceParameters()
         {
             var projects = new ProjectService(new SystemEngine(), new LengthyOperationModel(), new SpecialPaths(new PathSettings()));

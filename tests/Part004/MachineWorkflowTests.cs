@@ -32,6 +32,34 @@ namespace Tests.Part004
             Assert.Contains("download to machine started", File.ReadAllText(started));
         }
 
+        /// <summary>CommissioningMachine, whose controls are WPF: records that it went on to commissioning.</summary>
+        private class Commissioning : GardeNor.Frame.Plugin.Workflow.MachineWorkflows.ICommissioningMachine
+        {
+            public int Shown;
+            public void ShowCommissioningWorkflow() { Shown++; }
+        }
+
+        [Fact]
+        public void F16_MachineChosenForCommissioningIsOpenedAndCommissionedUnlessItIsNoProject()
+        {
+            // CommissioningMachine's project handler, as it builds it, with Runner's project service.
+            var projects = new GardeNor.Frame.Plugin.CoDeSys.ProjectService(new GardeNor.Frame.Plugin.CoDeSys.SystemEngine(),
+                new GardeNor.Frame.Plugin.Classic.LengthyOperationModel(), new GardeNor.Frame.Plugin.Util.SpecialPaths(new GardeNor.Frame.Plugin.Util.PathSettings()));
+            var commissioning = new Commissioning();
+            var handler = new GardeNor.Frame.Plugin.ViewModel.MachineWorkflows.OpenProjectForCommissioningTask(projects, commissioning);
+            FileInfo machine = ProjectTests.Conveyor();
+            string broken = Path.Combine(FrameRoot.TempFolder(), "Broken.project");
+            File.WriteAllText(broken, "no project");
+
+            handler.HandleProjectSelected(new FileInfo(broken));
+            int shownForBroken = commissioning.Shown;
+            handler.HandleProjectSelected(machine);
+
+            Assert.Equal(0, shownForBroken);
+            Assert.Equal(1, commissioning.Shown);
+            Assert.Equal(machine.FullName, projects.PrimaryProject.Path);
+        }
+
         [Fact]
         public void DownloadToMachineConfigurationWithoutTheProgramIsRefused()
         {
