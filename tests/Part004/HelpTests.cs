@@ -43,15 +43,18 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F15_F1OnAScreenShowsItsOnlineHelpTopic()
+        public void F15_HelpInTheMainWindowShowsTheOnlineHelpAndAboutTheProduct()
         {
-            // The topic a screen names through OnlineHelpLink, shown as OnlineHelpProvider does on F1.
-            string topic = new OnlineHelpLink("OnlineHelpLinkCommissionMachine").Link;
+            ProjectService projectService;
+            GardeNor.Frame.Plugin.MainWindowModel model = StartTests.MainWindow(new ProjectTests.Switches(), out projectService);
+            var messages = ((MessageService)Services.Engine.MessageService).Messages;
+            int shown = OnlineHelpService.Shown.Count, before = messages.Count;
 
-            new HelpService().ShowContextSensitiveHelp(topic);
+            model.ShowIXMETORHelp();
+            model.ShowAbout();
 
-            Assert.Equal(topic, OnlineHelpService.Shown.Last());
-            Assert.Contains("D-SE-0001278", topic);
+            Assert.Equal(new[] { "" }, OnlineHelpService.Shown.Skip(shown));
+            Assert.Contains(messages.Skip(before), m => m.StartsWith("Information: Host "));
         }
 
         [Fact]

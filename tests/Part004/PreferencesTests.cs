@@ -1,6 +1,7 @@
 using System.Globalization;
 using System.Linq;
 using _3S.CoDeSys.Core.Components;
+using GardeNor.Frame.Plugin;
 using GardeNor.Frame.Plugin.Classic;
 using GardeNor.Frame.Plugin.CoDeSys;
 using GardeNor.Frame.Plugin.ViewModel;
@@ -14,17 +15,28 @@ namespace Tests.Part004
     public class PreferencesTests
     {
         [Fact]
-        public void F17_ChosenLanguageBecomesTheHostsStartupCultureAndTheFilesLanguage()
+        public void F17_LanguageChosenInTheMainWindowBecomesTheHostsStartupCultureAfterARestartWarning()
         {
-            var languages = new LanguagesService();
+            // The main window's language box as Runner builds its model: the chosen language goes to the model's
+            // languages service and to SelectLanguage with the one it replaces.
+            var projects = new ProjectService(new SystemEngine(), new LengthyOperationModel(), new SpecialPaths(new PathSettings()));
+            var selection = new LanguageSelectionModel(projects);
+            var messages = ((_3S.CoDeSys.StandIn.MessageService)_3S.CoDeSys.Core.SystemInstances.Engine.MessageService).Messages;
+            UserMessage.SetUserPromptSink(new CoDeSysUserPrompt());
+            LanguagesService languages = selection.LanguagesService;
+            LanguageInfo previous = languages.ApplicationLanguage;
             LanguageInfo english = languages.SupportedLanguages.First(l => l.CultureInfo != null && l.CultureInfo.Name == "en");
+            int before = messages.Count;
             try
             {
                 languages.ApplicationLanguage = english;
+                selection.SelectLanguage(english.CultureInfo, previous.CultureInfo);
+                selection.SelectLanguage(english.CultureInfo, english.CultureInfo);
 
                 Assert.False(ComponentManager.Singleton.SameStartupCultureAsOS);
                 Assert.Equal("en", ComponentManager.Singleton.SpecificStartupCulture.Name);
                 Assert.Equal("en", languages.GetApplicationLanguageNameOrDefaultNameIfNotSupported());
+                Assert.Equal(new[] { "Warning: " + LanguageSelectionModel.CHANGE_LANGUAGE_MESSAGE }, messages.Skip(before));
             }
             finally
             {

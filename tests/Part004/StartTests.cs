@@ -60,7 +60,7 @@ namespace Tests.Part004
         }
 
         /// <summary>The main window's model as Runner builds it, its workflows switched through the given chain.</summary>
-        private static MainWindowModel MainWindow(IWorkflowChain chain, out ProjectService projectService, ClassicFrameHost classicFrameHost = null)
+        internal static MainWindowModel MainWindow(IWorkflowChain chain, out ProjectService projectService, ClassicFrameHost classicFrameHost = null)
         {
             foreach (IProject open in SystemInstances.Engine.Projects.Projects.ToArray())
                 open.Close();
