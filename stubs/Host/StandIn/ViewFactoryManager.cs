@@ -1,5 +1,5 @@
 // Stand-in for the host's API: finds editor view factories (classes with a [TypeGuid]); no plug-in
-// here registers one for an object type, so none is found for a type.
+// here registers one for an object type, so only a device has one: the host's device editor.
 using System;
 using System.Linq;
 using _3S.CoDeSys.Core.Components;
@@ -16,6 +16,8 @@ namespace _3S.CoDeSys.StandIn
 
         public Guid[] GetEditorViewFactories(Type objectType, Type[] embeddedObjectTypes)
         {
+            if (typeof(_3S.CoDeSys.DeviceObject.IDeviceObject).IsAssignableFrom(objectType))
+                return new[] { DeviceEditorViewFactory.TypeGuid };
             return new Guid[0];
         }
 
