@@ -1,14 +1,21 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.IO;
 using System.Windows;
+using System.Windows.Forms;
+using _3S.CoDeSys.Core;
+using _3S.CoDeSys.DeviceObject;
+using GardeNor.Frame.Plugin.Classic;
+using GardeNor.Frame.Plugin.CoDeSys;
+using GardeNor.Frame.Plugin.Util;
 using GardeNor.Frame.Plugin.Domain.Configuration;
 using GardeNor.Frame.Plugin.Domain.Configuration.Routing;
 using Xunit;
 
 namespace Tests.Part004
 {
-    /// <summary>F10: the rules the machine configuration rests on: routing around devices, bus addresses.</summary>
+    /// <summary>F10: the rules the machine configuration rests on: routing around devices, bus addresses; F11: device parameters.</summary>
     public class MachineConfigurationTests
     {
         /// <summary>The canvas's hit test as the routing grid answers it: devices are rectangles a line may not cross.</summary>
@@ -69,6 +76,33 @@ namespace Tests.Part004
             Assert.Equal("37", ASIAddressConversion.ConvertFromASIAddressFormat(" 5b "));
             Assert.Equal("5", ASIAddressConversion.ConvertFromASIAddressFormat("5A"));
             Assert.Equal("0", ASIAddressConversion.ConvertFromASIAddressFormat("B5"));
+        }
+
+        [Fact]
+        public void F11_DeviceParameterIsWrittenOnThePageTheDevicesServiceOpensForTheDevice()
+        {
+            // As the device parameter screen (PLCParameterControl, WPF) asks Runner's devices service for the device's editor and hosts it.
+            var projects = new ProjectService(new SystemEngine(), new LengthyOperationModel(), new SpecialPaths(new PathSettings()));
+            var devices = new DevicesService(projects, new LengthyOperationModel());
+            string sample = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(sample, "example", "editors.project.xml")))
+                sample = Path.GetDirectoryName(sample);
+            string copy = Path.Combine(FrameRoot.TempFolder(), "editors.project.xml");
+            File.Copy(Path.Combine(sample, "example", "editors.project.xml"), copy);
+            var project = projects.OpenAsPrimaryProject(new FileInfo(copy));
+            Guid controller = SystemInstances.ObjectMgr.GetAllObjects(project.Handle, "Controller").Single();
+
+            using (var window = new Form())
+            {
+                UserControl editor = devices.GetDeviceEditorUserControl(project.Handle, controller);
+                window.Controls.Add(editor);
+                window.Show();
+                Part003.EditorHost.Find<ComboBox>(editor, "comboBoxRunStop").SelectedValue = "1";
+            }
+
+            var device = (IDeviceObject)SystemInstances.ObjectMgr.GetObjectToRead(project.Handle, controller).Object;
+            Assert.Equal("1", device.DeviceParameterSet.GetParameter(1000).Value);
+            Assert.Null(devices.GetDeviceEditorUserControl(project.Handle, Guid.Empty));
         }
     }
 }
