@@ -53,8 +53,7 @@ namespace Tests.Part004
         [Fact]
         public void F13_SourceIsDownloadedAndUploadedAndThePolledStateFollowsLoginDownloadAndStart()
         {
-            // CommissioningModel holds WPF brushes (OnlineState) and does not load under Mono: the online service steps its
-            // login, download, source download and source upload commands and its poll take (the upload also F16's).
+            // CommissioningModel holds WPF brushes and does not load under Mono: the online service steps its commands and poll take (the upload also F16's).
             var projects = new ProjectService(new SystemEngine(), new LengthyOperationModel(), new SpecialPaths(new PathSettings()));
             var online = new OnlineService(projects, new LengthyOperationModel());
             var project = projects.OpenAsPrimaryProject(ProjectTests.Conveyor());
@@ -113,6 +112,7 @@ namespace Tests.Part004
         [Fact]
         public void F7_ArchiveIsExtractedAndAnExistingProjectIsKeptWhenTheUserSaysNo()
         {
+            // ProjectService.CallExtractArchiveCmd (the start page's) opens a WPF file dialog, which Mono lacks: the frame's extraction the commissioning upload takes.
             // An archive of the host stand-in's form: a zip holding the project file.
             string folder = FrameRoot.TempFolder(), archive = Path.Combine(folder, "Conveyor.projectarchive");
             using (ZipArchive zip = ZipFile.Open(archive, ZipArchiveMode.Create))

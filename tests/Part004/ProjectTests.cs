@@ -148,8 +148,7 @@ namespace Tests.Part004
             // CreateNewProject sets a WPF wait cursor and does not run under Mono: its steps after the path is chosen, as it takes them.
             ProjectService projects = Service();
             var path = new FileInfo(Path.Combine(FrameRoot.TempFolder(), "Packer.project"));
-            // Runner's post-creation step, with the custom fields file shipped in NewGUI; Runner's information service
-            // also keeps the project's pictures, which are WPF images: here it keeps none.
+            // Runner's post-creation step with the shipped CustomFields.xml (its information service's pictures are WPF: none here).
             object customFields = FrameRoot.Create("GardeNor.Frame.Plugin.Domain.Properties.CustomFields", new ProjectInformationService(null, null),
                 new FileInfo(Path.Combine(FrameRoot.NewGUI, "CustomFields.xml")));
 
@@ -197,8 +196,7 @@ namespace Tests.Part004
         [Fact]
         public void F4_ChosenProjectIsCopiedToTheTempFolderAndTheCopyOpenedUpdatedSavedAndWorkedOn()
         {
-            // CreateNewProjectFromExisting (behind the help examples, the advisor, the applications and existing projects) sets a
-            // WPF wait cursor and does not run under Mono: its duplicator and project service steps, as it takes them.
+            // CreateNewProjectFromExisting sets a WPF wait cursor and does not run under Mono: its duplicator and project service steps, as it takes them.
             ProjectService projects = Service();
             var chain = new Switches();
             var before = new WorkflowBeforeProjectIsOpen(projects) { WorkflowChain = chain };
