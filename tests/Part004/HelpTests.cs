@@ -9,7 +9,7 @@ namespace Tests.Part004
 {
     /// <summary>
     /// F15: the help categories' folders per language and the help links, read from the shipped
-    /// NewGUI files (the list of help files holds WPF images and does not run here).
+    /// NewGUI files (the list of help files holds WPF images and does not run here), and the main window's help.
     /// </summary>
     public class HelpTests
     {

@@ -15,8 +15,8 @@ using Xunit;
 namespace Tests.Part004
 {
     /// <summary>
-    /// The parts of the start that run without WPF: the classic frame and the message sinks. The
-    /// classic view's navigation bar is WPF, so showing and hiding the classic view does not run here.
+    /// F1 and F8: the parts of the start that run without WPF (the classic frame and the message sinks) and the
+    /// main window's model. The classic view's navigation bar is WPF, so showing and hiding the classic view does not run here.
     /// </summary>
     public class StartTests
     {
