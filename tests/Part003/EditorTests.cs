@@ -90,6 +90,11 @@ namespace Tests.Part003
                 Assert.False(view.EditCell(EditorHost.Row(view, "Cycle time"), 2, "21"));
                 Assert.True(view.EditCell(EditorHost.Row(view, "Cycle time"), 2, "20"));
                 Assert.Equal("20", Cell(view, "Cycle time", 2));
+                // The controller's rules refuse a value past the parameter's limits; the accepted one is saved with the project.
+                view.GetModelNode(EditorHost.Row(view, "Cycle time")).SetValue(2, new Range32CellTreeTableViewCellData("25", 0, 1000, false, null));
+                project.Save();
+                IProject saved = SystemInstances.Engine.Projects.OpenProject(project.Path, null);
+                Assert.Equal("20", EditorHost.Device(saved, "Logic controller").DeviceParameterSet.GetParameter(2001).Value);
             }
         }
 

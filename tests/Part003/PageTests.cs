@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using _3S.CoDeSys.Controls.Controls;
@@ -15,54 +16,44 @@ namespace Tests.Part003
     [Collection("WinForms")]
     public class PageTests
     {
-        private static Form Host(MotionEditorPage page)
+        private static HardwareVariable Counter(IProject project, int index)
         {
-            Form window = new Form();
-            page.Dock = DockStyle.Fill;
-            window.Controls.Add(page);
-            window.Show();
-            page.Reload();
-            return window;
-        }
-
-        private static MotionFrame Frame()
-        {
-            return new MotionFrame(EditorHost.Device(EditorHost.OpenSample(), "Logic controller").MetaObject);
+            Guid guid = SystemInstances.ObjectMgr.GetAllObjects(project.Handle, "Counters")[0];
+            return ((HardwareObject)SystemInstances.ObjectMgr.GetObjectToRead(project.Handle, guid).Object).Variables[index];
         }
 
         [Fact]
         public void MotionPageChecksTheVariableNameBeforeSavingIt()
         {
-            MotionFrame frame = Frame();
-            MotionEditorPage page = new MotionEditorPage(frame, 0);
-            using (Form window = Host(page))
+            IProject project = EditorHost.OpenSample();
+            using (Form window = EditorHost.Show(project, "Counters", null))
             {
-                TextBox name = EditorHost.Find<TextBox>(page, "textBoxVariable");
-                Assert.Equal("Axis1", name.Text);
-                Assert.Equal("Counter 0", page.PageName);
+                Assert.Equal(new[] { "Counter 0", "Counter 1" }, EditorHost.Find<TabControl>(window).TabPages.Cast<TabPage>().Select(t => t.Text).ToArray());
+                TextBox name = EditorHost.Find<TextBox>(window, "textBoxVariable");
+                Assert.Equal("count0", name.Text);
                 foreach (string refused in new[] { "1Axis", "Axis-1", "A__B" })
                 {
                     name.Text = refused;
                     window.ValidateChildren();
-                    Assert.Equal("Axis1", name.Text);
+                    Assert.Equal("count0", name.Text);
                 }
-                Assert.Empty(frame.Calls);
+                Assert.Equal("'count0'", Counter(project, 0).NameParameter.Value);
                 name.Text = "Axis_2";
                 window.ValidateChildren();
-                Assert.Equal(new[] { "name 0 Axis_2", "save 0" }, frame.Calls.ToArray());
+                Assert.Equal("'Axis_2'", Counter(project, 0).NameParameter.Value);
             }
         }
 
         [Fact]
         public void MotionPageLocksWhenTheNameCannotBeRead()
         {
-            MotionFrame frame = Frame();
-            frame.NameParameter = null;
+            IProject project = EditorHost.OpenSample();
+            Counter(project, 0).NameParameter = null;
             MessageService messages = (MessageService)SystemInstances.Engine.MessageService;
             int errors = messages.Errors.Count;
-            MotionEditorPage page = new MotionEditorPage(frame, 0);
-            using (Form window = Host(page))
+            using (Form window = EditorHost.Show(project, "Counters", null))
             {
+                MotionEditorPage page = EditorHost.Find<MotionEditorPage>(window);
                 Assert.Equal(errors + 1, messages.Errors.Count);
                 Assert.False(EditorHost.Find<TextBox>(page, "textBoxVariable").Enabled);
                 TreeTableView view = EditorHost.Find<TreeTableView>(page);
@@ -73,9 +64,16 @@ namespace Tests.Part003
         [Fact]
         public void PrintingListsEachGroupBeforeItsElements()
         {
-            MotionEditorPage page = new MotionEditorPage(Frame(), 0);
-            var printer = (Zallanex.Automation.OEM.IXMETORDeviceEditor.MXXXPrint.Printer)page.CreatePrintPainter(0, 0);
-            Assert.Equal(new[] { "Limits", "    Min = 0", "    Max = 100 mm", "Mode", "    Mode = 1" }, printer.Lines.ToArray());
+            IProject project = EditorHost.OpenSample();
+            using (Form window = EditorHost.Show(project, "Counters", null))
+            {
+                MotionEditorPage page = EditorHost.Find<MotionEditorPage>(window);
+                var printer = (Zallanex.Automation.OEM.IXMETORDeviceEditor.MXXXPrint.Printer)page.CreatePrintPainter(0, 0);
+                // The counter rules put the limits before the mode.
+                Assert.Equal(new[] { "Limits", "    Min = 0", "    Max = 100 mm", "Mode", "    Mode = 1" }, printer.Lines.ToArray());
+                EditorHost.Find<Button>(window, "print").PerformClick();
+                Assert.True(File.Exists(Path.ChangeExtension(project.Path, null) + " - Counter 0 - 1.png"));
+            }
         }
 
         private static Form OpenPlcOptions(IProject project)

@@ -37,6 +37,7 @@
 // The PLC logic of a device: <PlcLogic><Application name="Application"><TaskConfiguration>
 //   <Task name="MAST" kind="Cyclic|Freewheeling|External" priority="1" [event="..."]> <Pou name="..."/>... </Task>
 // </TaskConfiguration><POU name="PLC_PRG">body (see ParseTreeReader)</POU></Application></PlcLogic>.
+// A <HardwareObject> of variables (another plug-in's counters or axes): see HardwareObject.cs.
 // Any object: excludeFromBuild="true".
 // An object of a plug-in, created by the class of that [TypeGuid]: <Object type="{...}" name="..."/>
 // (e.g. an HMI application of the HMI designer under an HMI device, type="4101").
@@ -71,6 +72,7 @@ namespace _3S.CoDeSys.StandIn
             { "ProjectInformation", e => ReadProjectInfo(e) },
             { "POU", e => new Pou(e) },
             { "Object", e => (IObject)ComponentManager.Singleton.CreateInstance(new Guid((string)e.Attribute("type"))) },
+            { "HardwareObject", e => ReadHardwareObject(e) },
         };
 
         public static void Read(string path, int projectHandle)
@@ -141,6 +143,19 @@ namespace _3S.CoDeSys.StandIn
             foreach (XElement value in e.Elements("Value"))
                 info.Values[(string)value.Attribute("key")] = value.Value;
             return info;
+        }
+
+        private static HardwareObject ReadHardwareObject(XElement e)
+        {
+            var hardwareObject = new HardwareObject();
+            foreach (XElement v in e.Elements("Variable"))
+                hardwareObject.Variables.Add(new HardwareVariable
+                {
+                    Name = (string)v.Attribute("name") ?? "",
+                    NameParameter = v.Element("Name") == null ? null : ReadParameter(v.Element("Name")),
+                    Parameter = ReadParameter(v.Element("Parameter")),
+                });
+            return hardwareObject;
         }
 
         private static PlcTask ReadTask(XElement e)

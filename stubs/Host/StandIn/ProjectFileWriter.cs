@@ -27,6 +27,8 @@ namespace _3S.CoDeSys.StandIn
                 ((ProjectInfo)o).Values.Select(v => new XElement("Value", new XAttribute("key", v.Key), Convert.ToString(v.Value))))),
             new KeyValuePair<Type, Func<IObject, XElement>>(typeof(PlcTask), o => new XElement("Task", new XAttribute("kind", ((PlcTask)o).KindOf), new XAttribute("priority", ((PlcTask)o).Priority), ((PlcTask)o).ExternalEvent == "" ? null : new XAttribute("event", ((PlcTask)o).ExternalEvent), ((PlcTask)o).POUs.Cast<IPou>().Select(p => new XElement("Pou", new XAttribute("name", p.Name))))),
             new KeyValuePair<Type, Func<IObject, XElement>>(typeof(Pou), o => new XElement("POU", ((Pou)o).Body.Elements())),
+            new KeyValuePair<Type, Func<IObject, XElement>>(typeof(HardwareObject), o => new XElement("HardwareObject", ((HardwareObject)o).Variables.Select(v =>
+                new XElement("Variable", new XAttribute("name", v.Name), v.NameParameter == null ? null : new XElement("Name", WriteParameter(v.NameParameter).Attributes()), WriteParameter(v.Parameter))))),
         };
 
         public static void Write(int projectHandle, string path)
