@@ -53,9 +53,7 @@ namespace Tests.Part004
         public void F12_EachCustomCommandLeavesTheClassicViewForItsWorkflow()
         {
             var projects = new ProjectService(new SystemEngine(), new LengthyOperationModel(), new SpecialPaths(new PathSettings()));
-            string copy = Path.Combine(FrameRoot.TempFolder(), "Conveyor.project");
-            File.Copy(Path.Combine(FrameRoot.NewGUI, "Help", "Examples", "en", "Conveyor", "Conveyor.project"), copy);
-            projects.OpenAsPrimaryProject(new FileInfo(copy));
+            projects.OpenAsPrimaryProject(ProjectTests.Conveyor());
             // As Runner joins them; the main window is a plain form here (MainWindowForm hosts the WPF main control).
             Switches chain = new Switches(), workOnProject = new Switches();
             var before = new WorkflowBeforeProjectIsOpen(projects) { WorkflowChain = chain };

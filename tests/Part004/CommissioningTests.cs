@@ -27,9 +27,7 @@ namespace Tests.Part004
             // As Runner builds them, on a copy of the shipped help example.
             var projects = new ProjectService(new SystemEngine(), new LengthyOperationModel(), new SpecialPaths(new PathSettings()));
             var online = new OnlineService(projects, new LengthyOperationModel());
-            string copy = Path.Combine(FrameRoot.TempFolder(), "Conveyor.project");
-            File.Copy(Path.Combine(FrameRoot.NewGUI, "Help", "Examples", "en", "Conveyor", "Conveyor.project"), copy);
-            int handle = projects.OpenAsPrimaryProject(new FileInfo(copy)).Handle;
+            int handle = projects.OpenAsPrimaryProject(ProjectTests.Conveyor()).Handle;
             OnlineApplication application = online.GetAllOnlineApplications().Single();
             Guid guid = application.ApplicationGuid;
             bool toDeviceParameters = false;
@@ -86,9 +84,7 @@ namespace Tests.Part004
         {
             var projects = new ProjectService(new SystemEngine(), new LengthyOperationModel(), new SpecialPaths(new PathSettings()));
             var online = new OnlineService(projects, new LengthyOperationModel());
-            string copy = Path.Combine(FrameRoot.TempFolder(), "Conveyor.project");
-            File.Copy(Path.Combine(FrameRoot.NewGUI, "Help", "Examples", "en", "Conveyor", "Conveyor.project"), copy);
-            int handle = projects.OpenAsPrimaryProject(new FileInfo(copy)).Handle;
+            int handle = projects.OpenAsPrimaryProject(ProjectTests.Conveyor()).Handle;
             OnlineApplication application = online.GetAllOnlineApplications().Single();
             Guid device = ((_3S.CoDeSys.ApplicationObject.IApplicationObject)Services.ObjectManager.GetObjectToRead(handle, application.ApplicationGuid).Object).DeviceGuid;
             ((OnlineDevice)Services.OnlineManager.GetOnlineDevice(device)).CommunicationSettingsValid = false;

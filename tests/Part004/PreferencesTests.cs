@@ -78,10 +78,8 @@ namespace Tests.Part004
             var projects = new ProjectService(new SystemEngine(), new LengthyOperationModel(), new SpecialPaths(new PathSettings()));
             projects.ClosePrimaryProject();
             var selection = new LanguageSelectionModel(projects);
-            string copy = System.IO.Path.Combine(FrameRoot.TempFolder(), "Conveyor.project");
-            System.IO.File.Copy(System.IO.Path.Combine(FrameRoot.NewGUI, "Help", "Examples", "en", "Conveyor", "Conveyor.project"), copy);
 
-            projects.OpenAsPrimaryProject(new System.IO.FileInfo(copy));
+            projects.OpenAsPrimaryProject(ProjectTests.Conveyor());
             bool visibleWithProject = selection.Visible;
             projects.ClosePrimaryProject();
 
