@@ -76,7 +76,7 @@ namespace Example
             }
             else if (connectorId == null)
             {
-                IDeviceEditorFactory factory = Best<IDeviceEditorFactory>(f => f.GetMatch(device));
+                IDeviceEditorFactory factory = EditorFactories.Best<IDeviceEditorFactory>(f => f.GetMatch(device));
                 IDeviceEditor deviceEditor = factory == null ? null : factory.Create(device, null);
                 if (deviceEditor == null)
                 {
@@ -91,7 +91,7 @@ namespace Example
             else
             {
                 IConnector connector = device.GetConnector(connectorId.Value);
-                IConnectorEditorFactory factory = connector == null ? null : Best<IConnectorEditorFactory>(f => f.GetMatch(device, connector));
+                IConnectorEditorFactory factory = connector == null ? null : EditorFactories.Best<IConnectorEditorFactory>(f => f.GetMatch(device, connector));
                 IConnectorEditor connectorEditor = factory == null ? null : factory.Create(device, connector, null);
                 if (connectorEditor == null)
                 {
@@ -183,24 +183,6 @@ namespace Example
                 consumedHeight = 0;
                 return true;
             }
-        }
-
-        /// <summary>Asks every loaded factory of this kind for its match; the highest non-negative one wins.</summary>
-        private static T Best<T>(Func<T, int> match) where T : class
-        {
-            T best = null;
-            int bestMatch = -1;
-            foreach (Guid typeGuid in ComponentManager.Singleton.FindTypeGuids(typeof(T)))
-            {
-                T factory = (T)ComponentManager.Singleton.CreateInstance(typeGuid);
-                int value = match(factory);
-                if (value > bestMatch)
-                {
-                    best = factory;
-                    bestMatch = value;
-                }
-            }
-            return best;
         }
     }
 }

@@ -54,18 +54,7 @@ namespace _3S.CoDeSys.StandIn
             ProjectHandle = nProjectHandle;
             ObjectGuid = objectGuid;
             var device = (Device)GetObjectToRead().Object;
-            IDeviceEditorFactory best = null;
-            int bestMatch = -1;
-            foreach (Guid typeGuid in ComponentManager.Singleton.FindTypeGuids(typeof(IDeviceEditorFactory)))
-            {
-                var factory = (IDeviceEditorFactory)ComponentManager.Singleton.CreateInstance(typeGuid);
-                int match = factory.GetMatch(device);
-                if (match > bestMatch)
-                {
-                    best = factory;
-                    bestMatch = match;
-                }
-            }
+            IDeviceEditorFactory best = EditorFactories.Best<IDeviceEditorFactory>(f => f.GetMatch(device));
             if (best == null)
                 return;
             editor = best.Create(device, null);
@@ -106,6 +95,28 @@ namespace _3S.CoDeSys.StandIn
             if (disposing && editor != null)
                 editor.Dispose();
             base.Dispose(disposing);
+        }
+    }
+
+    /// <summary>How the host picks an editor: the loaded factory of a kind that answers the highest match.</summary>
+    public static class EditorFactories
+    {
+        /// <summary>Asks every loaded factory of this kind for its match; the highest non-negative one wins.</summary>
+        public static T Best<T>(Func<T, int> match) where T : class
+        {
+            T best = null;
+            int bestMatch = -1;
+            foreach (Guid typeGuid in ComponentManager.Singleton.FindTypeGuids(typeof(T)))
+            {
+                T factory = (T)ComponentManager.Singleton.CreateInstance(typeGuid);
+                int value = match(factory);
+                if (value > bestMatch)
+                {
+                    best = factory;
+                    bestMatch = value;
+                }
+            }
+            return best;
         }
     }
 }
