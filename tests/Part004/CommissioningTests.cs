@@ -69,14 +69,47 @@ namespace Tests.Part004
             polled.Add(online.TryGetOnlineStatus(project, device));
             bool sourceDownloadAfterLogin = online.SourceDownloadEnabled();
             online.SourceDownload();
-            online.SourceUpload();
             online.LogoutApplication(project.Handle, application.ApplicationGuid);
+            string uploaded = Path.Combine(Path.GetDirectoryName(project.Path), "Uploaded.project");
+            FileDialogs.Choices.Enqueue(uploaded);
+            online.SourceUpload();
 
             Assert.Null(polled[0]);
             Assert.Equal(new uint[] { 16 | 32, 16 | 32 | 64, 16 | 32 | 64 | 128 }, polled.Skip(1).Select(info => info.Status));
             Assert.False(sourceDownloadBeforeLogin);
             Assert.True(sourceDownloadAfterLogin);
-            Assert.Equal(File.ReadAllText(project.Path), File.ReadAllText(Path.Combine(Path.GetDirectoryName(project.Path), "Uploaded_Conveyor.project")));
+            Assert.Equal(File.ReadAllText(project.Path), File.ReadAllText(uploaded));
+            Assert.Equal(uploaded, projects.PrimaryProject.Path);
+        }
+
+        [Fact]
+        public void F16_ProjectUploadedWithNoneOpenIsOpenedAndWithoutAnArchiveTheErrorIsReported()
+        {
+            // The start page's Upload Project (CommissioningUploadProject, whose model holds WPF brushes) goes on only when the upload leaves a project open.
+            var projects = new ProjectService(new SystemEngine(), new LengthyOperationModel(), new SpecialPaths(new PathSettings()));
+            var online = new OnlineService(projects, new LengthyOperationModel());
+            UserMessage.SetUserPromptSink(new CoDeSysUserPrompt());
+            var messages = (MessageService)Services.Engine.MessageService;
+            projects.ClosePrimaryProject();
+            foreach (var controller in Services.OnlineManager.Controllers)
+                controller.Value.SourceArchive = null;
+
+            online.SourceUpload();
+            bool openedWithoutArchive = projects.HasPrimaryProject;
+            string error = messages.Errors.LastOrDefault();
+            var project = projects.OpenAsPrimaryProject(ProjectTests.Conveyor());
+            online.SourceDownload();
+            string downloaded = File.ReadAllText(project.Path);
+            projects.ClosePrimaryProject();
+            string uploaded = Path.Combine(FrameRoot.TempFolder(), "Machine.project");
+            FileDialogs.Choices.Enqueue(uploaded);
+            online.SourceUpload();
+
+            Assert.False(openedWithoutArchive);
+            Assert.Equal("No controller holds a source archive.", error);
+            Assert.Equal(uploaded, projects.PrimaryProject.Path);
+            Assert.Equal(downloaded, File.ReadAllText(uploaded));
+            Assert.Equal("Application", online.GetAllOnlineApplications().Single().Name);
         }
 
         [Fact]

@@ -20,6 +20,8 @@ namespace _3S.CoDeSys.StandIn
 
         /// <summary>Whether the device's communication settings reach the controller; a login to it is refused when not.</summary>
         public bool CommunicationSettingsValid = true;
+        /// <summary>The file of the controller that holds the project's source, left by a source download; null when none.</summary>
+        public string SourceArchive;
         public int SessionId { get; private set; }
         public List<string> Applications = new List<string>();
 

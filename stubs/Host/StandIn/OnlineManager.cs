@@ -37,6 +37,12 @@ namespace _3S.CoDeSys.StandIn
             return device;
         }
 
+        /// <summary>The controllers met so far, by device guid.</summary>
+        public IEnumerable<KeyValuePair<Guid, OnlineDevice>> Controllers
+        {
+            get { return _devices; }
+        }
+
         public IGateway[] GetGateways()
         {
             return new IGateway[] { new Gateway() };

@@ -1,9 +1,12 @@
 // Stand-in for the host's API: the host's online commands, working on the simulated controllers of
 // the online manager. They act on the primary project's active application (its first application
-// when none is active) and the device it runs on.
+// when none is active) and the device it runs on; a source upload with no project open takes a
+// controller the user picks.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using _3S.CoDeSys.ApplicationObject;
 using _3S.CoDeSys.Core;
 using _3S.CoDeSys.Core.Components;
@@ -153,12 +156,19 @@ namespace _3S.CoDeSys.StandIn.Commands
         public override void ExecuteBatch(string[] arguments)
         {
             Project project = Primary.Required;
+            OnlineDevice device = ActiveApplication.OnlineDevice;
             using (Stream source = File.OpenRead(project.Path))
-                ActiveApplication.OnlineDevice.CreateFileDownload(source, Path.GetFileName(project.Path)).BeginDownload(true, null, null);
+                device.CreateFileDownload(source, Path.GetFileName(project.Path)).BeginDownload(true, null, null);
+            device.SourceArchive = Path.GetFileName(project.Path);
         }
     }
 
-    /// <summary>Copies the project file back from the controller beside the open project (argument: target path).</summary>
+    /// <summary>
+    /// Copies the source archive back from a controller to where the user chooses and opens it as the
+    /// primary project (arguments: target path, device guid). With a project open the controller is
+    /// that of the active application; with none, the user picks one of the controllers that hold an
+    /// archive (the first by default).
+    /// </summary>
     [TypeGuid("{5637cd44-cb3d-4f7c-ba9a-80e81482cd7b}")]
     public class SourceUploadCommand : StandardCommand
     {
@@ -166,14 +176,29 @@ namespace _3S.CoDeSys.StandIn.Commands
 
         public override string[] CreateBatchArguments()
         {
-            string path = Primary.Required.Path;
-            return new[] { Path.Combine(Path.GetDirectoryName(path), "Uploaded_" + Path.GetFileName(path)) };
+            IEnumerable<KeyValuePair<Guid, OnlineDevice>> controllers = Primary.Project != null
+                ? new[] { new KeyValuePair<Guid, OnlineDevice>(ActiveApplication.Device, ActiveApplication.OnlineDevice) }
+                : Services.OnlineManager.Controllers;
+            KeyValuePair<Guid, OnlineDevice>[] holders = controllers.Where(controller => controller.Value.SourceArchive != null).ToArray();
+            if (holders.Length == 0)
+                throw new OnlineManagerException("No controller holds a source archive.");
+            int chosen = Primary.Project != null ? 0 : ((IMessageService4)Services.Engine.MessageService).MultipleChoicePrompt(
+                "Upload the source archive of which controller?", holders.Select(holder => holder.Value.SourceArchive).ToArray(), 0, true, null);
+            if (chosen < 0)
+                return null;
+            using (var dialog = new SaveFileDialog { Filter = "Projects|*.project", FileName = holders[chosen].Value.SourceArchive })
+            {
+                string file = FileDialogs.Ask(dialog);
+                return file == null ? null : new[] { file, holders[chosen].Key.ToString() };
+            }
         }
 
         public override void ExecuteBatch(string[] arguments)
         {
+            var device = (OnlineDevice)Services.OnlineManager.GetOnlineDevice(new Guid(arguments[1]));
             using (Stream target = File.Create(arguments[0]))
-                ActiveApplication.OnlineDevice.CreateFileUpload(target, Path.GetFileName(Primary.Required.Path)).BeginUpload(true, null, null);
+                device.CreateFileUpload(target, device.SourceArchive).BeginUpload(true, null, null);
+            new OpenProjectCommand().ExecuteBatch(new[] { arguments[0] });
         }
     }
 
