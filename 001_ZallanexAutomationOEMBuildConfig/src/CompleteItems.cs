@@ -74,8 +74,8 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
         }
 
         /// <summary>
-        /// Depth guard for the recursion into called POUs. It is never reset, so it counts across
-        /// all calls on this instance and scanning stops once it passes 50.
+        /// Depth guard for the recursion into called POUs. It is decremented on the way back up,
+        /// so it tracks the current call depth and scanning stops once it passes 50.
         /// </summary>
         private int _level;
         private void AcceptPou(string pouName, IPreCompileContext preCompileContext, Entries entries)
@@ -99,6 +99,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
                     {
                         _level++;
                         AcceptPou(pou, preCompileContext, entries);
+                        _level--;
                         break;
                     }
                 }
