@@ -63,10 +63,10 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
                         IConnector expCon = metaObjDevChild.Object as IConnector;
                         if (expCon != null)
                         {
-                            // An excluded connector stops the scan, so connectors listed after it
-                            // are not analysed.
+                            // An excluded connector is skipped, and the scan goes on with the
+                            // connectors listed after it.
                             if (M258Common.Tools.IsExcludeFromBuild(metaObjDevChild))
-                                break;
+                                continue;
                             // Both the parameter checks and the overlap check run only on the
                             // expert IO connector.
                             if (expCon.Interface == "Zallanex.M258.ExpertIO")
