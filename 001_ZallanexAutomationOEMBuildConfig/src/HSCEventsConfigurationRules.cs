@@ -263,6 +263,10 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
                                 case "ENCODER_TH3":
                                     DisplayError(analyser, taskObj, connectorObj.ObjectGuid, _encoderTHOnEncoder, 3);
                                     break;
+
+                                case "ENCODER_HSCSTOP":
+                                    DisplayError(analyser, taskObj, connectorObj.ObjectGuid, _encoderTHOnEncoder, 4);
+                                    break;
                             }
                         }
                     }
@@ -590,7 +594,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
             // Climbs past ancestors that pass the PLC logic object test, so the exclusion check
             // applies to the first one that does not; a null ancestor ends the climb and skips the
             // check.
-            while ((null != iter) && (iter is _3S.CoDeSys.PlcLogicObject.IPlcLogicObject))
+            while ((null != iter) && (iter.Object is _3S.CoDeSys.PlcLogicObject.IPlcLogicObject))
             {
                 iter = objMgr.GetObjectToRead(analyser.ProjectHandle, iter.ParentObjectGuid);
             }
