@@ -47,10 +47,10 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
                         IExplicitConnector expCon = metaObjDevChild.Object as IExplicitConnector;
                         if (expCon != null)
                         {
-                            // An excluded connector ends the whole scan, so connectors listed
-                            // after it are not checked either.
+                            // An excluded connector is skipped; connectors listed after it are
+                            // still checked.
                             if (SkipBuildAnalysis(metaObjDevChild))
-                                break;
+                                continue;
                             if (expCon.Interface == "Zallanex.Mxxx.PCI")
                             {
                                 AnalyzePCISlots(expCon, analyser);
