@@ -113,7 +113,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
                         {
                             //ExcludeBuild ?
                             if (SkipBuildAnalysis(connectorMetaObject))
-                                break;
+                                continue;
 
                             //Embedded Serial Line ?
                             if (explicitConnector.Interface == "Zallanex.Mxxx.Serial1")
