@@ -30,7 +30,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
 			IMetaObject metaObj = obmgr.GetObjectToRead(analyser.ProjectHandle, metaApplication.ParentObjectGuid);
 			// Climbs to the first ancestor that is not a PLC logic object, so the check is skipped
 			// when that device is excluded from build.
-			while (metaObj != null && metaObj is IPlcLogicObject)
+			while (metaObj != null && metaObj.Object is IPlcLogicObject)
 			{
 				metaObj = obmgr.GetObjectToRead(analyser.ProjectHandle, metaObj.ParentObjectGuid);
 			}
