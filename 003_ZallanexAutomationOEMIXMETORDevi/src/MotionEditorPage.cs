@@ -59,6 +59,10 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
             {
                 components.Dispose();
             }
+            if (disposing && this._editorFrame != null)
+            {
+                this._editorFrame.ModeChanged -= new EventHandler<ModeChangedEventArgs>(editorFrame_ModeChanged);
+            }
             base.Dispose(disposing);
         }
 
@@ -443,6 +447,7 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
 
                 if (this._editorFrame != null)
                 {
+                    this._editorFrame.ModeChanged -= new EventHandler<ModeChangedEventArgs>(editorFrame_ModeChanged);
                     this._editorFrame.ModeChanged += new EventHandler<ModeChangedEventArgs>(editorFrame_ModeChanged);
                 }
 
@@ -468,10 +473,13 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
             {
                 IHardwareObjectEditorFrame editorFrame = this._editorFrame;
                 IHardwareObject hardwareObject = editorFrame.GetHardwareObject(false);
+                if (hardwareObject == null)
+                    return;
                 IParameter rootElement = hardwareObject.GetParameterToRead(this._variableIdx);
 
                 ParamTreeTableModel Model = treeTableView.Model as ParamTreeTableModel;
-                Model.RefreshData(Model.FindNode(rootElement, fieldName), rootElement, fieldName);
+                if (Model != null)
+                    Model.RefreshData(Model.FindNode(rootElement, fieldName), rootElement, fieldName);
             }
         }
         #endregion
@@ -489,7 +497,7 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
 
         /// <summary>
         /// Setter only. It applies the value to every node of the current model, then updates the
-        /// name box and repaints. The tree must hold a ParamTreeTableModel, as Reload sets up.
+        /// name box and repaints. When the tree holds no ParamTreeTableModel, no nodes are changed.
         /// </summary>
         public bool Editable
         {
@@ -497,9 +505,9 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
             {
                 if (!_unsupportedDevice)
                 {
-                    ParamTreeTableModel Model = (ParamTreeTableModel)treeTableView.Model;
+                    ParamTreeTableModel Model = treeTableView.Model as ParamTreeTableModel;
 
-                    List<ParamTreeTableNode> aList = Model.GetNodes();
+                    List<ParamTreeTableNode> aList = Model != null ? Model.GetNodes() : new List<ParamTreeTableNode>();
 
                     foreach (ParamTreeTableNode node in aList)
                     {
