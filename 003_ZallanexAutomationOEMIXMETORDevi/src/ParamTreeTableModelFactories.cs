@@ -318,39 +318,11 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
 
                             if (section != null)
                             {
-                                string sectionFullName = GetSectionFullName(section);
-                                // Sections are matched by full path, not by short name. Two
-                                // sections both named "General" under different parents get
-                                // separate nodes, while the node text shows only the short name.
-                                SectionZallanex ssection = new SectionZallanex(sectionFullName, section.Name);
-                                if (!rootNodes.ContainsKey(ssection))
-                                {
-                                    // ToString returns the short section name, so the node label
-                                    // is "Inputs" even when the key is "Module.Inputs".
-                                    ParamTreeTableNode current = new ParamTreeTableNode(ttm, ssection.ToString(), null);
-                                    current.NodeType = ParamTreeTableNode.IconNodeType.Section;
-                                    rootNodes.Add(ssection, current);
-
-                                    if (section.Section == null)
-                                    {
-                                        ttm.AddRootNode(current);
-                                    }
-                                    else
-                                    {
-                                        string parentfullName = GetSectionFullName(section.Section);
-                                        SectionZallanex parentSection = new SectionZallanex(parentfullName, section.Section.Name);
-                                        // The parent section's node must already be in the
-                                        // dictionary. That only holds if a parameter of the parent
-                                        // section was handled earlier in the list; otherwise the
-                                        // indexer throws KeyNotFoundException.
-                                        rootNodes[parentSection].addChild(current);
-                                    }
-                                }
-                                // A section node is only ever reached through this dictionary, so
+                                // A section node is only ever reached through the dictionary, so
                                 // every child of the same section, named by its full dotted path,
                                 // lands under one node, even when the parameters are not listed
                                 // together.
-                                rootNodes[ssection].addChild(treeTableNode);
+                                GetSectionNode(ttm, rootNodes, section).addChild(treeTableNode);
                             }
                             else
                             {
@@ -382,6 +354,33 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
             {
                 return GetSectionFullName(parameterSection.Section) + "." + parameterSection.Name;
             }
+        }
+
+        /// <summary>
+        /// Returns the node of a section, creating it and its missing parent sections if needed.
+        /// Sections are matched by full path, not by short name: two sections both named
+        /// "General" under different parents get separate nodes, while the node text shows only
+        /// the short name ("Inputs" even when the key is "Module.Inputs").
+        /// </summary>
+        private static ParamTreeTableNode GetSectionNode(ParamTreeTableModel ttm, Dictionary<SectionZallanex, ParamTreeTableNode> rootNodes, IParameterSection section)
+        {
+            SectionZallanex ssection = new SectionZallanex(GetSectionFullName(section), section.Name);
+            ParamTreeTableNode current;
+            if (!rootNodes.TryGetValue(ssection, out current))
+            {
+                current = new ParamTreeTableNode(ttm, ssection.ToString(), null);
+                current.NodeType = ParamTreeTableNode.IconNodeType.Section;
+                rootNodes.Add(ssection, current);
+                if (section.Section == null)
+                {
+                    ttm.AddRootNode(current);
+                }
+                else
+                {
+                    GetSectionNode(ttm, rootNodes, section.Section).addChild(current);
+                }
+            }
+            return current;
         }
 
         /// <summary>
