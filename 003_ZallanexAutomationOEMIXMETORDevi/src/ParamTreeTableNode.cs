@@ -335,6 +335,11 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
                 }
             }
 
+            if (state == TYPEPART)
+            {
+                lType = _type;
+            }
+
             // BYTE, WORD, DWORD, LWORD, USINT, UINT, UDINT, ULINT => unsigned
 
             if ((lType == "BYTE")
