@@ -1112,7 +1112,8 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
                             // Parameter 1000 stores the enumeration's value string (the combo's
                             // Key), not the visible name, matching how FillRunStopList binds the
                             // combo.
-                            lst.Value = comboBoxRunStop.SelectedValue.ToString();
+                            if (lst != null)
+                                lst.Value = comboBoxRunStop.SelectedValue.ToString();
                             ((IEditorView)DeviceEditorFrame).Editor.Save(true);
 
                             // The task configuration is looked up again after the save because the
@@ -1153,9 +1154,11 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
                         // Only the value "2" asks for confirmation. On Cancel the list is refilled
                         // from the stored parameter, which puts the previous selection back before
                         // SaveSettings runs.
-                        SafetyForm sf = new SafetyForm(Resources.IXMETORDeviceEditor.RunModeWarningTitle, Resources.IXMETORDeviceEditor.RunModeWarningHeader, Resources.IXMETORDeviceEditor.RunModeWarningText);
-                        if (sf.ShowDialog() == DialogResult.Cancel)
-                            FillRunStopList();
+                        using (SafetyForm sf = new SafetyForm(Resources.IXMETORDeviceEditor.RunModeWarningTitle, Resources.IXMETORDeviceEditor.RunModeWarningHeader, Resources.IXMETORDeviceEditor.RunModeWarningText))
+                        {
+                            if (sf.ShowDialog() == DialogResult.Cancel)
+                                FillRunStopList();
+                        }
                         break;
                 }
             }
