@@ -229,12 +229,12 @@ namespace GardeNor.Frame.Plugin.Classic
 
             set
             {
-                // Setting true always adds a new bar without removing the one already there.
+                // Setting true adds a bar only when none is there yet.
                 if (navigationView != null && !value)
                 {
                     RemoveViewsForProgramming();
                 }
-                else if (value)
+                else if (value && navigationView == null)
                 {
                     AddNavigationViewBar();
                 }
