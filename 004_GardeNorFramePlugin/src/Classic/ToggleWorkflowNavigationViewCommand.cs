@@ -138,14 +138,15 @@ namespace GardeNor.Frame.Plugin.Classic
         }
 
         /// <summary>
-        /// Reads the host without a null check, so it throws if the classic frame host is not set,
-        /// unlike ExecuteBatch.
+        /// Reports unchecked when the classic frame host is not set,
+        /// like ExecuteBatch.
         /// </summary>
         public bool Checked
         {
             get
             {
-                return DoNotUseOnlyNeededForClassicView.ClassicFrameHost.IsWorkflowNavigationViewVisible;
+                var host = DoNotUseOnlyNeededForClassicView.ClassicFrameHost;
+                return host != null && host.IsWorkflowNavigationViewVisible;
             }
         }
     }
