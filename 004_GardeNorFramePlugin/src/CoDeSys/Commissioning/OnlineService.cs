@@ -1272,6 +1272,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Commissioning
                 return;
 
             Stream inputStream = null;
+            bool closeInCallback = false;
 
             try
             {
@@ -1281,7 +1282,18 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Commissioning
 
                 // The callback is invoked directly only when the download completed synchronously.
                 // Otherwise the download raises it itself.
-                IAsyncResult result = fileDownload.BeginDownload(true, callback, null);
+                IAsyncResult result = fileDownload.BeginDownload(true, ar =>
+                {
+                    if (!ar.CompletedSynchronously)
+                    {
+                        inputStream.Close();
+                    }
+                    if (callback != null)
+                    {
+                        callback(ar);
+                    }
+                }, null);
+                closeInCallback = !result.CompletedSynchronously;
 
                 if (result.CompletedSynchronously)
                 {
@@ -1297,9 +1309,9 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Commissioning
             }
             finally
             {
-                // The input stream is closed in finally, even when the download was started
-                // asynchronously and may still be reading from it.
-                if (inputStream != null)
+                // The input stream is closed in finally, unless the download was started
+                // asynchronously, in which case the download callback closes it.
+                if (inputStream != null && !closeInCallback)
                 {
                     inputStream.Close();
                 }
@@ -1314,7 +1326,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Commissioning
                 return;
 
             // The client file is created, or truncated, before the device is asked for anything.
-            // So a failed or missing upload still leaves an empty or partial file behind.
+            // So a missing upload still leaves an empty file behind.
             Stream outputStream = new FileStream(filenameClient, FileMode.Create);
 
             // The operation is made abortable before it is marked active, so the Aborting flag
@@ -1372,9 +1384,11 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Commissioning
                 catch (Exception ex)
                 {
                     Log.Error(ex);
-                    // Every failure during the transfer is reported to the user as "no upload file
-                    // found", whatever the real cause was.
-                    UserMessage.Info("No upload file found on device.");
+                    // A failure during the transfer removes the client file and is reported
+                    // with its own message; the caller then finds no archive to extract.
+                    outputStream.Close();
+                    File.Delete(filenameClient);
+                    UserMessage.Error(ex.Message);
                 }
             }
             finally
@@ -1434,6 +1448,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Commissioning
             catch (Exception ex)
             {
                 Log.Error(ex);
+                stProjectFilePath = string.Empty;
             }
             finally
             {
@@ -1586,9 +1601,9 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Commissioning
             List<string> sbWarning = new List<string>();
 
             List<OnlineApplication> onlineApplications = GetAllOnlineApplications();
-            // GetAllOnlineApplications returns null when any object lookup throws, so this loop
-            // would then fail with a NullReferenceException.
-            foreach (OnlineApplication app in onlineApplications)
+            // GetAllOnlineApplications returns null when any object lookup throws, so an empty
+            // list is used then.
+            foreach (OnlineApplication app in onlineApplications ?? new List<OnlineApplication>())
             {
                 // Applications that are on the device but not in the project get their own hint,
                 // and no version comparison is done for them.
