@@ -273,6 +273,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys
             {
                 Stream stream = new MemoryStream();
                 codesysDeviceImage.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+                stream.Position = 0;
                 // With BitmapCacheOption.Default the stream stays referenced for lazy decoding, so
                 // it is not disposed here.
                 BitmapDecoder pngDecoder = new PngBitmapDecoder(stream, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
@@ -483,10 +484,9 @@ namespace GardeNor.Frame.Plugin.CoDeSys
                         applicationGuid = GetApplicationObjectGuid(plcLogicGuid);
                     }
 
-                    if (applicationGuid == Guid.Empty)
+                    if (applicationGuid == Guid.Empty && plcLogicGuid != Guid.Empty)
                     {
-                        // Also runs when no PLC logic node was found. In that case plcLogicGuid is
-                        // Guid.Empty, and that value is passed on as the parent.
+                        // Only runs when a PLC logic node was found; that node becomes the parent.
                         applicationGuid = CreateApplicationObject(plcLogicGuid);
                     }
 
