@@ -55,7 +55,10 @@ namespace GardeNor.Frame.Plugin.CoDeSys
             {
                 foreach (IDeviceDescription deviceDescription in this.deviceRepository.GetAllDevices())
                 {
-                    metaDevices.Add(new MetaDevice(deviceDescription));
+                    if (!deviceDescription.HideInCatalogue)
+                    {
+                        metaDevices.Add(new MetaDevice(deviceDescription));
+                    }
                 }
             }
 
