@@ -822,13 +822,18 @@ namespace GardeNor.Frame.Plugin.CoDeSys
                     (IStandardCommand) ComponentManager.Singleton.CreateInstance(EDIT_DELETE_CMD_GUID);
 
                 // The customized delete command reads this static flag while the batch runs, so it
-                // is set just before execution and cleared after; an exception from
-                // CreateBatchArguments or ExecuteBatch skips the reset and leaves the flag true
-                // for later deletes.
+                // is set just before execution and cleared after, also when
+                // CreateBatchArguments or ExecuteBatch throws.
                 CustomizedDeleteEditDeviceCommand.Active = true;
-                string[] args = cmdDelete.CreateBatchArguments();
-                cmdDelete.ExecuteBatch(args);
-                CustomizedDeleteEditDeviceCommand.Active = false;
+                try
+                {
+                    string[] args = cmdDelete.CreateBatchArguments();
+                    cmdDelete.ExecuteBatch(args);
+                }
+                finally
+                {
+                    CustomizedDeleteEditDeviceCommand.Active = false;
+                }
             }
         }
 
