@@ -121,7 +121,15 @@ namespace GardeNor.Frame.Plugin.CoDeSys
         public void SetParameterValue(IParameterElement parameterToSet, String newParameterValue) {
             IDeviceObject parentDevice = coDeSysConnector.GetDeviceObject();
             IMetaObject deviceMeta = SystemInstances.ObjectMgr.GetObjectToModify(parentDevice.MetaObject.ProjectHandle, parentDevice.MetaObject.ObjectGuid);
-            IParameterSet parameterSet = coDeSysConnector.HostParameterSet;
+            IParameterSet parameterSet = null;
+            foreach (_3S.CoDeSys.DeviceObject.IConnector connector in ((IDeviceObject)deviceMeta.Object).Connectors)
+            {
+                if (connector.ConnectorId == coDeSysConnector.ConnectorId)
+                {
+                    parameterSet = connector.HostParameterSet;
+                    break;
+                }
+            }
             IParameter parameter = parameterSet.GetParameter(Convert.ToInt64(parameterToSet.Identifier));
             parameter.Value = newParameterValue;
             // Stores the modified device; skipping this would leave the change unsaved in the
