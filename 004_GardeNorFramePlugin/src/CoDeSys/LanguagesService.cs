@@ -116,7 +116,13 @@ namespace GardeNor.Frame.Plugin.CoDeSys
         {
             string languageName = null;
 
-            if(ApplicationLanguage.CultureInfo != null)
+            if(!ComponentManager.Singleton.SameStartupCultureAsOS &&
+               !CultureSupported(ComponentManager.Singleton.SpecificStartupCulture.TwoLetterISOLanguageName))
+            {
+                // Falls back to "en" when the chosen language is not among the plug-in's cultures.
+                languageName = DefaultLanguage;
+            }
+            else if(ApplicationLanguage.CultureInfo != null)
             {
                 languageName = ApplicationLanguage.CultureInfo.Name;
             }
