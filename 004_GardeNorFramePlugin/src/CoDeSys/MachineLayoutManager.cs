@@ -189,9 +189,8 @@ namespace GardeNor.Frame.Plugin.CoDeSys
                             writer.WriteElementString("Y", device.Position.Y.ToString(this.commonCulture));
                             writer.WriteEndElement();
 
-                            // Only position and the expander flag are cached; the two
-                            // consistency-check flags are written to XML but not copied to the
-                            // cache. Stored positions are the exact values, so reloading
+                            // Position, the expander flag and the two consistency-check flags
+                            // are cached. Stored positions are the exact values, so reloading
                             // reproduces them.
                             tempDeviceLayoutObject = new DeviceLayoutObject();
                             writer.WriteElementString("ExpansionModulesExpanded", device.ExpansionModulesExpanderExpanded.ToString(this.commonCulture));
@@ -201,6 +200,8 @@ namespace GardeNor.Frame.Plugin.CoDeSys
 
                             tempDeviceLayoutObject.DeviceGuid = device.ObjectGuid;
                             tempDeviceLayoutObject.ExpansionModulesExpanded = device.ExpansionModulesExpanderExpanded;
+                            tempDeviceLayoutObject.PhysicalConsistencyChecksDisabled = device.PhysicalConsistencyChecksDisabled;
+                            tempDeviceLayoutObject.ProtocolConsistencyChecksDisabled = device.ProtocolConsistencyChecksDisabled;
                             tempDeviceLayoutObject.Position = new Point(device.Position.X, device.Position.Y);
                             // Duplicate device Guids keep the first cached entry and are logged,
                             // yet both are still written to the XML.
@@ -337,7 +338,14 @@ namespace GardeNor.Frame.Plugin.CoDeSys
                 this.temporaryDeviceDictonary.Clear();
                 foreach (IDeviceModel deviceModel in deviceModels)
                 {
-                    this.temporaryDeviceDictonary.Add(deviceModel.ObjectGuid, deviceModel);
+                    try
+                    {
+                        this.temporaryDeviceDictonary.Add(deviceModel.ObjectGuid, deviceModel);
+                    }
+                    catch (ArgumentException ex)
+                    {
+                        Log.Error(ex);
+                    }
                 }
             }
         }
