@@ -225,9 +225,10 @@ namespace GardeNor.Frame.Plugin.CoDeSys
             if (deviceImage != null)
             {
                 Stream imageStream = new MemoryStream();
-                // The stream is left at its end after Save. The PNG decoder then reads from it, so
-                // the save must happen before the decoder is created.
+                // Save leaves the stream at its end, so it is rewound before the PNG decoder reads
+                // from it. The save must happen before the decoder is created.
                 deviceImage.Save(imageStream, System.Drawing.Imaging.ImageFormat.Png);
+                imageStream.Position = 0;
                 
                 PngBitmapDecoder pngBitmapDecoder = new PngBitmapDecoder(imageStream,	BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
                 BitmapSource bitmapSource  = pngBitmapDecoder.Frames[0];
