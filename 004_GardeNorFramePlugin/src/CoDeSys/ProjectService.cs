@@ -250,9 +250,9 @@ namespace GardeNor.Frame.Plugin.CoDeSys
             }
 
             // For a .library target the engine writes the file with a .project extension, so it is
-            // closed, renamed back and opened again; a failed rename is ignored and the open goes
-            // ahead.
-            if (HasPrimaryProject && path.Extension == ".library")
+            // closed, renamed back and opened again; a failed rename is reported as an invalid
+            // project.
+            if (HasPrimaryProject && path.Extension.Equals(".library", StringComparison.OrdinalIgnoreCase))
             {
                 ClosePrimaryProject();
                 var project = Path.ChangeExtension(path.FullName, "project");
@@ -260,8 +260,10 @@ namespace GardeNor.Frame.Plugin.CoDeSys
                 {
                     File.Move(project, path.FullName);
                 }
-                catch
+                catch (Exception exc)
                 {
+                    Log.Error(exc);
+                    throw new InvalidProjectException(exc.Message);
                 }
 
                 return OpenAsPrimaryProjectViaCommand(path, false);
@@ -278,13 +280,13 @@ namespace GardeNor.Frame.Plugin.CoDeSys
             lengthyOperationModel.IsActive = true;
             try
             {
-                // Extension checks are case-sensitive, so ".PRO" or ".LIB" skips the converter and
-                // is opened as a normal project.
-                if (path.Extension.Equals(".pro"))
+                // Extension checks ignore case, so ".PRO" or ".LIB" also goes through the
+                // converter.
+                if (path.Extension.Equals(".pro", StringComparison.OrdinalIgnoreCase))
                 {
                     openProjectCmd.ExecuteBatch(new string[] { path.FullName, CDS_PROJECT_CONVERTER_GUID.ToString() });
                 }
-                else if (path.Extension.Equals(".lib"))
+                else if (path.Extension.Equals(".lib", StringComparison.OrdinalIgnoreCase))
                 {
                     openProjectCmd.ExecuteBatch(new string[] { path.FullName, CDS_LIBRARY_CONVERTER_GUID.ToString() });
                 }
@@ -529,10 +531,15 @@ namespace GardeNor.Frame.Plugin.CoDeSys
                 try
                 {
                     var project = OpenAsSecondaryProject(path);
-                    projectInformation = project.GetProjectInformation();
-                    // Not reached if reading the information throws, and then the secondary
-                    // project stays open.
-                    CloseSecondaryProject(project);
+                    try
+                    {
+                        projectInformation = project.GetProjectInformation();
+                    }
+                    finally
+                    {
+                        // Closed even if reading the information throws.
+                        CloseSecondaryProject(project);
+                    }
                 }
                 catch (InvalidProjectException e)
                 {
