@@ -514,6 +514,9 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Properties
         {
             // Re-reads the picture after the service's dialog, so ProjectPicture and
             // HasProjectImage reflect whatever the user chose.
+            if (this.projectInformationService == null)
+                return;
+
             this.projectInformationService.LetUserSelectNewProjectPicture(this.project, dialogTitle, fileFilter, initialDirectory);
             ResetProjectPicture();
         }
