@@ -191,17 +191,18 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Properties
         {
             try
             {
+                var metaObject = externalFileNode.GetObjectToRead();
+                var extFileMetaObject = metaObject.Object as IExternalFileObject;
+                if (extFileMetaObject == null)
+                {
+                    return;
+                }
+                byte[] externalFileData = extFileMetaObject.FileReference.GetPhysicalData();
                 using (var destinationFile = new FileStream(filename, FileMode.Create, FileAccess.ReadWrite))
                 {
                     try
                     {
-                        var metaObject = externalFileNode.GetObjectToRead();
-                        var extFileMetaObject = metaObject.Object as IExternalFileObject;
-                        if (extFileMetaObject != null)
-                        {
-                            byte[] externalFileData = extFileMetaObject.FileReference.GetPhysicalData();
-                            destinationFile.Write(externalFileData, 0, externalFileData.Length);
-                        }
+                        destinationFile.Write(externalFileData, 0, externalFileData.Length);
                     }
                     finally
                     {
