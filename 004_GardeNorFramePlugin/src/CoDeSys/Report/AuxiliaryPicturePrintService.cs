@@ -42,7 +42,20 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Report
                 }
                 try
                 {
-                    return new List<Image> { Image.FromStream(imageStream) };
+                    using (var loadedImage = Image.FromStream(imageStream))
+                    {
+                        var copy = new Bitmap(loadedImage);
+                        copy.SetResolution(loadedImage.HorizontalResolution, loadedImage.VerticalResolution);
+                        return new List<Image> { copy };
+                    }
+                }
+                catch (System.ArgumentException argumentException)
+                {
+                   Log.Error(argumentException);
+                   return new List<Image>
+                   {
+                       StandardPrintService.GetErrorMessageMetafile(argumentException.Message)
+                   };
                 }
                 catch (System.OutOfMemoryException oomException )
                 {
