@@ -40,7 +40,10 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Report
 
         public bool IsImage(IProjectItem projectItem)
         {
-            return TryGetImage(projectItem) != null;
+            using (Image image = TryGetImage(projectItem))
+            {
+                return image != null;
+            }
         }
 
         public Image TryGetImage(IProjectItem projectItem)
@@ -54,7 +57,12 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Report
                 {
                     try
                     {
-                        return Image.FromStream(memoryStream);
+                        using (Image loaded = Image.FromStream(memoryStream))
+                        {
+                            var copy = new Bitmap(loaded);
+                            copy.SetResolution(loaded.HorizontalResolution, loaded.VerticalResolution);
+                            return copy;
+                        }
                     }
                     catch (ArgumentException ex)
                     {
