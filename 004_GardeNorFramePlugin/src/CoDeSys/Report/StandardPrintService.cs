@@ -366,6 +366,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Report
             if (viewFactory is IModelessEditorViewFactory)
             {
                 IEditorView view = ((IModelessEditorViewFactory)viewFactory).Create();
+                view.Control.Dispose();
                 if (view is IDisposable)
                 {
                     (view as IDisposable).Dispose();
@@ -378,6 +379,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Report
             if (viewFactory is IModalEditorViewFactory)
             {
                 IModalEditorView view = ((IModalEditorViewFactory)viewFactory).Create();
+                view.Form.Dispose();
                 if (view is IDisposable)
                 {
                     (view as IDisposable).Dispose();
