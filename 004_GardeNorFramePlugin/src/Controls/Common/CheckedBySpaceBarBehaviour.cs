@@ -33,7 +33,7 @@ namespace GardeNor.Frame.Plugin.Controls.Common
 
         /// <summary>
         /// Runs whenever the attached value changes, including a change back to false, and each run
-        /// adds another KeyUp handler.
+        /// removes the KeyUp handler and attaches it again only when the new value is true.
         /// </summary>
         private static void RegisterWithSpaceBarChanged(DependencyObject d,
             DependencyPropertyChangedEventArgs e)
@@ -41,7 +41,11 @@ namespace GardeNor.Frame.Plugin.Controls.Common
             var element = d as IInputElement;
             if (element != null)
             {
-                element.KeyUp += element_KeyUp;
+                element.KeyUp -= element_KeyUp;
+                if ((bool)e.NewValue)
+                {
+                    element.KeyUp += element_KeyUp;
+                }
             }
         }
 
