@@ -19,7 +19,7 @@ namespace GardeNor.Frame.Plugin.Controls.Common
             (new UIPropertyMetadata(false, RegisterCopyCommandChanged)));
 
         /// <summary>
-        /// Runs on any change of the property, so setting it to false also installs the menu;
+        /// Runs on any change of the property; setting it to false removes the menu it installed;
         /// non-TextBlock targets are ignored.
         /// </summary>
         private static void RegisterCopyCommandChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -27,6 +27,13 @@ namespace GardeNor.Frame.Plugin.Controls.Common
             var textBlock = d as TextBlock;
             if (textBlock == null)
                 return;
+
+            if (!(bool)e.NewValue)
+            {
+                if ((bool)e.OldValue)
+                    textBlock.ContextMenu = null;
+                return;
+            }
 
             var cm = new ContextMenu();
             var mi = new MenuItem
@@ -75,7 +82,7 @@ namespace GardeNor.Frame.Plugin.Controls.Common
                 if (inlineUIContainer != null)
                 {
                     var hyperlink = inlineUIContainer.Parent as Hyperlink;
-                    if (hyperlink != null)
+                    if (hyperlink != null && hyperlink.NavigateUri != null)
                         Clipboard.SetText(hyperlink.NavigateUri.ToString());
                 }
                 else
