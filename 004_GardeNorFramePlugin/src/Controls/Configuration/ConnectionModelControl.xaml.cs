@@ -39,6 +39,7 @@ namespace GardeNor.Frame.Plugin.Controls.Configuration
         public ConnectionModelControl()
         {
             this.InitializeComponent();
+            this.Unloaded += this.UserControl_Unloaded;
         }
 
         #endregion
@@ -85,14 +86,21 @@ namespace GardeNor.Frame.Plugin.Controls.Configuration
 			this.DataContext = model;
         }
 
+        private void UnregisterForEvents(ConnectionModel model)
+        {
+            model.StartConnectionPort.PropertyChanged -= this.ConnectionPort_PropertyChanged;
+            model.EndConnectionPort.PropertyChanged -= this.ConnectionPort_PropertyChanged;
+        }
+
         private static void OnModelPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ConnectionModelControl control = d as ConnectionModelControl;
 
             if (control != null)
             {
-                // A null new value, such as clearing Model, leaves the existing subscriptions and
-                // DataContext as they are.
+                if (e.OldValue != null)
+                    control.UnregisterForEvents(e.OldValue as ConnectionModel);
+                // A null new value, such as clearing Model, leaves the DataContext as it is.
                 if (e.NewValue != null)
                     control.RegisterForEvents(e.NewValue as ConnectionModel);
             }
@@ -129,7 +137,18 @@ namespace GardeNor.Frame.Plugin.Controls.Configuration
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
+            if (this.Model != null)
+            {
+                this.UnregisterForEvents(this.Model);
+                this.RegisterForEvents(this.Model);
+            }
             this.InvalidateRouting();
+        }
+
+        private void UserControl_Unloaded(object sender, RoutedEventArgs e)
+        {
+            if (this.Model != null)
+                this.UnregisterForEvents(this.Model);
         }
 
         private void ConnectionPath_LayoutUpdated(object sender, System.EventArgs e)
