@@ -225,7 +225,7 @@ namespace GardeNor.Frame.Plugin.Controls.Configuration
             // port is still free; the flag is cleared after any move with the left button held, so
             // one press yields at most one adorner and the later button-up does not also open the
             // add-device dialog.
-            if (!this.Connector.IsAlreadyConnected && this.isLeftClicked)
+            if (this.Connector != null && !this.Connector.IsAlreadyConnected && this.isLeftClicked)
             {
                 CustomCanvas canvas = this.GetMachineConfigurationControl(this).ItemsCanvas;
                 if (canvas != null)
