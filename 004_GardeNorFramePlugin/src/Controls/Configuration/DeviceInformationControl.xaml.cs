@@ -50,8 +50,14 @@ namespace GardeNor.Frame.Plugin.Controls.Configuration
         private static void OnControlProvidingDeviceInformationPropertyChanged(DependencyObject d,
             DependencyPropertyChangedEventArgs e)
         {
-            // Clearing the property to null returns early and leaves any earlier subscriptions in
-            // place.
+            var oldProvider = e.OldValue as IProvidingDeviceInformation;
+            var owner = d as DeviceInformationControl;
+            if (oldProvider != null && owner != null)
+            {
+                oldProvider.DeviceInformationSelectionChanged -= owner.InformationModelSelectionChanged;
+            }
+
+            // Clearing the property to null returns early once the previous provider is released.
             if (e.NewValue == null)
             {
                 return;
