@@ -68,6 +68,11 @@ namespace GardeNor.Frame.Plugin.Controls.Configuration
             get { return plcParameterControl; }
             set
             {
+                if (plcParameterControl != null)
+                {
+                    plcParameterControl.DeviceModelWillBeUpdated -= PlcParameterControl_DeviceModelWillBeUpdated;
+                    plcParameterControl.DeviceModelHasBeenUpdated -= PlcParameterControl_DeviceModelHasBeenUpdated;
+                }
                 plcParameterControl = value;
                 model = new EditDeviceParameterModels.ConfigurationDeviceModel(plcParameterControl.DeviceModelToConfigure, plcParameterControl);
                 // The image sits inside MainGrid, so this local DataContext keeps it bound to the
@@ -210,7 +215,7 @@ namespace GardeNor.Frame.Plugin.Controls.Configuration
         {
             var expander = (Expander)sender;
             var configurationModel = expander.DataContext as EditDeviceParameterModels.ConfigurationDeviceModel;
-            if (configurationModel != null)
+            if (configurationModel != null && sender == e.OriginalSource)
             {
                 //the command notifies the vm (and sets the selected tree item)
                 configurationModel.Command.Execute(null);
