@@ -37,7 +37,7 @@ namespace GardeNor.Frame.Plugin.Controls.Configuration.EditDeviceParameterModels
             // Both lookups run the same port search, so either both find a port or both return
             // null.
             physicalSettingsModel = CreatePhysicalSettingsModel(deviceModel, parentDeviceModel);
-            protocols = CreateProtocolsModel(deviceModel, parentDeviceModel);
+            Protocols = CreateProtocolsModel(deviceModel, parentDeviceModel);
         }
 
         public ProtocolsModel Protocols
