@@ -525,10 +525,13 @@ namespace GardeNor.Frame.Plugin.Controls.Configuration
                 var objectGuid = (Guid)button.DataContext;
                 if (objectGuid != Guid.Empty)
                 {
+                    // Detaching first saves and disposes the device editor before its object is
+                    // removed from the project.
+                    this.CloseCurrentEditor();
                     var removeResult = this.ProjectService.PrimaryProject.RemoveDeviceFromProject(objectGuid);
                     if(removeResult)
                     { 
-                        // The model is rebuilt before the editor of the removed device is closed,
+                        // The model is rebuilt after the editor of the removed device is closed,
                         // and rerouting is deferred until the UI is idle.
                         this.ReinitializeThisControl();
                         this.CloseCurrentEditor();
