@@ -15,8 +15,7 @@ namespace GardeNor.Frame.Plugin.Controls.Configuration
     public partial class VirtualConnectorControl : IConnectorControl
     {
         /// <summary>
-        /// The change callback only subscribes to the new port; the old port keeps its subscription
-        /// to this control.
+        /// The change callback unsubscribes from the old port and subscribes to the new port.
         /// </summary>
         public static readonly DependencyProperty VirtualConnectorProperty =
         DependencyProperty.Register("VirtualConnector", typeof(IConnectionPort), typeof(VirtualConnectorControl),
@@ -32,6 +31,8 @@ namespace GardeNor.Frame.Plugin.Controls.Configuration
             if (virtualConnectorControl != null)
             {
                 // A null value is skipped, so clearing the property adds no handler.
+                if( e.OldValue != null )
+                    (e.OldValue as IConnectionPort).ControlPositionChanging -= virtualConnectorControl.value_PositionChanged;
                 if( e.NewValue != null )
                     (e.NewValue as IConnectionPort).ControlPositionChanging += virtualConnectorControl.value_PositionChanged;
             }
@@ -174,10 +175,13 @@ namespace GardeNor.Frame.Plugin.Controls.Configuration
             base.OnMouseMove(e);
 
             if (e.LeftButton != MouseButtonState.Pressed)
+            {
+                isLeftClicked = false;
                 return;
+            }
 
-            // Connector is not checked for null here, unlike in OnMouseLeftButtonDown.
-            if (!Connector.IsAlreadyConnected && isLeftClicked)
+            // Connector is checked for null here, as in OnMouseLeftButtonDown.
+            if (Connector != null && !Connector.IsAlreadyConnected && isLeftClicked)
             {
                 //start dragging
                 var canvas = GetMachineConfigurationControl(this).ItemsCanvas;
