@@ -31,13 +31,13 @@ namespace GardeNor.Frame.Plugin.Controls.Help
         }
 
 		/// <summary>
-		/// Opening happens only while something is subscribed to HelpFileSelected; the up button
+		/// Opening happens only while a help file is selected; the up button
 		/// state is refreshed in either case.
 		/// </summary>
 		private void OpenSelectedItem()
 		{
 			IHelpFile selected = helpFileListBox.SelectedItem as IHelpFile;
-			if(HelpFileSelected != null)
+			if(selected != null)
 			{
 			    helpModel.ShowDocument(selected);
 			}
