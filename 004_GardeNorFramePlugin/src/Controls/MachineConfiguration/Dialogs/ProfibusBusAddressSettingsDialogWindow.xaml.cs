@@ -91,7 +91,7 @@ namespace GardeNor.Frame.Plugin.Controls.MachineConfiguration.Dialogs
         
         /// <summary>
         /// The binding writes on LostFocus, and the LostFocus handler may rewrite the text
-        /// afterwards. That means a clamped value can differ from what was just stored.
+        /// afterwards. A rewritten value is then pushed back through the binding and stored again.
         /// </summary>
         public string StationAddressValueOfSelectedItem
         {
@@ -243,8 +243,8 @@ namespace GardeNor.Frame.Plugin.Controls.MachineConfiguration.Dialogs
             TextBox stationAddressTextBox = sender as TextBox;
             if (this.CurrentSelectedRemoteDevice == null || stationAddressTextBox == null)
                 return;
-            else
-                CheckProfibusStationAddressParameter(stationAddressTextBox);
+            string enteredText = stationAddressTextBox.Text;
+            CheckProfibusStationAddressParameter(stationAddressTextBox);
 
             int result;
             bool isValid = int.TryParse(stationAddressTextBox.Text, out result);
@@ -253,6 +253,10 @@ namespace GardeNor.Frame.Plugin.Controls.MachineConfiguration.Dialogs
                 return;
 
             stationAddressTextBox.Text = result.ToString();
+
+            System.Windows.Data.BindingExpression binding = stationAddressTextBox.GetBindingExpression(TextBox.TextProperty);
+            if (binding != null && stationAddressTextBox.Text != enteredText)
+                binding.UpdateSource();
         }
 
         /// <summary>
