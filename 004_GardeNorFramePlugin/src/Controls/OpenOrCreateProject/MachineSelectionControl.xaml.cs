@@ -90,9 +90,9 @@ namespace GardeNor.Frame.Plugin.Controls.OpenOrCreateProject
 
         private void OpenSelectedProject()
         {
-            // Only the thumbnail ListBox selection is read, so a double-click or Enter in the list
-            // view opens nothing unless the same machine is also selected in the tiles.
-            Machine item = this.Buttons.SelectedItem as Machine;
+            // The selection of whichever view is visible is read, so a double-click or Enter opens
+            // the chosen machine in both views.
+            Machine item = this.selectedItem;
             if (item != null)
             {
                 this.model.MachineSelectionModel.HandleProjectSelected(item.ProjectPath);
@@ -308,10 +308,10 @@ namespace GardeNor.Frame.Plugin.Controls.OpenOrCreateProject
                     // GetPath must have a subscriber; the target is that folder plus the project's
                     // display text.
                     selectedMachine.ProjectPath.CopyTo(this.GetPath().FullName + "\\" + selectedMachine.Text);
-                    this.UpdateMachines();
-                    // For a cut, the source is deleted only after the copy and the refresh, so the
-                    // refreshed list can still contain it.
+                    // For a cut, the source is deleted after the copy and before the refresh, so the
+                    // refreshed list no longer contains it.
                     if (this.isCut) selectedMachine.ProjectPath.Delete();
+                    this.UpdateMachines();
                     // Clearing the clipboard stops a second paste of the same item.
                     Clipboard.Clear();
                 }
