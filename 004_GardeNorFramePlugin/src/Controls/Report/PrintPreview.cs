@@ -158,7 +158,7 @@ namespace GardeNor.Frame.Plugin.Controls.Report
                         _SetPositionMethod.Invoke(printPreviewControl, new object[] { new Point(position.X, 0) });
                     }
                 }
-                else
+                else if (amount < 0 && printPreviewControl.StartPage > 0)
                 {
                     printPreviewControl.StartPage -= 1;
                     // Moving back starts the previous page at its bottom, using the client height
