@@ -23,6 +23,8 @@ namespace GardeNor.Frame.Plugin.Controls.Report
 
             // The DataContext must already be a ReportCustomizationModel when loading, or the cast
             // fails.
+            if (model != null)
+                model.PropertyChanged -= model_PropertyChanged;
             model = (ReportCustomizationModel) DataContext;
             model.PropertyChanged += model_PropertyChanged;
             SetPrintDocument();
@@ -54,6 +56,9 @@ namespace GardeNor.Frame.Plugin.Controls.Report
 
         public void Dispose()
         {
+            Loaded -= ReportCustomizationControl_Loaded;
+            if (model != null)
+                model.PropertyChanged -= model_PropertyChanged;
             // Focusing each text box in turn moves focus off the other, which can push pending
             // text into the bindings before the DataContext is cleared.
             Text1Textbox.Focus();
