@@ -18,7 +18,21 @@ namespace GardeNor.Frame.Plugin.Controls.ValidationRules
             bool isValid = int.TryParse( stringPollingInterval, out result );
 
             if( !isValid )
+            {
+                try
+                {
+                    // Distinguishes an out of range integer from a non-numeric value
+                    int.Parse( stringPollingInterval );
+                }
+                catch( System.OverflowException )
+                {
+                    return new ValidationResult( false, string.Format( new Localisation.Loc( WrongValueGreaterThanMaxIntKey ).Text, int.MaxValue ) );
+                }
+                catch( System.FormatException )
+                {
+                }
                 return new ValidationResult( false, new Localisation.Loc( WrongValueKey ).Text );
+            }
             else
             {
                 try
