@@ -18,9 +18,10 @@ namespace GardeNor.Frame.Plugin.Controls.ValueConversions
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // The cast throws on a non-string value, and Replace is then called on null if the
-            // value is null.
+            // The cast throws on a non-string value, and a null value is returned as null.
             string returnText = (string)value;
+            if (returnText == null)
+                return null;
             returnText = returnText.Replace("_", "__");
             return returnText;
         }
