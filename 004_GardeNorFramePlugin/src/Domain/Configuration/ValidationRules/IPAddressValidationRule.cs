@@ -1,6 +1,7 @@
 using System.Globalization;
 
 using System.Net;
+using System.Net.Sockets;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -39,7 +40,8 @@ namespace GardeNor.Frame.Plugin.Domain.Configuration.ValidationRules
                     IPAddress ipAddress;
 
                     bool ipAddressIsValid =
-                        IPAddress.TryParse(value.ToString(), out ipAddress);
+                        IPAddress.TryParse(value.ToString(), out ipAddress)
+                        && (ipAddress.AddressFamily != AddressFamily.InterNetwork || value.ToString().Split('.').Length == 4);
 
                     if (ipAddressIsValid)
                         return ValidationResult.ValidResult;
