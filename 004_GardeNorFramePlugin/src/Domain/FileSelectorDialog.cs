@@ -6,7 +6,7 @@ namespace GardeNor.Frame.Plugin.Domain
     {
         public string Select(string fileSelectionTitle, string fileSelectionFilter, string initialDirectory)
         {
-            var openFileDialog = new OpenFileDialog
+            using (var openFileDialog = new OpenFileDialog
             {
                 Title = fileSelectionTitle,
                 Filter = fileSelectionFilter,
@@ -14,9 +14,10 @@ namespace GardeNor.Frame.Plugin.Domain
                 CheckFileExists = true,
                 ShowHelp = false,
                 Multiselect = false
-            };
-            
-            return openFileDialog.ShowDialog() == DialogResult.OK ? openFileDialog.FileName : string.Empty;
+            })
+            {
+                return openFileDialog.ShowDialog() == DialogResult.OK ? openFileDialog.FileName : string.Empty;
+            }
         }
     }
 }
