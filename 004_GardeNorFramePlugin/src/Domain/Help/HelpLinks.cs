@@ -101,6 +101,7 @@ namespace GardeNor.Frame.Plugin.Domain.Help
                     else
                     {
                         Log.Error(String.Format("Failed to parse (Title missing) {0}", HELP_LINKS_FILE));
+                        reader.Skip();
                     }
 
                     // Skips ahead to the next HelpLink start or to the end of the file, so a
