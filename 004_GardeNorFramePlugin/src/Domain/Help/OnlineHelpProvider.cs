@@ -90,7 +90,9 @@ namespace GardeNor.Frame.Plugin.Domain.Help
                 {
                     while (helpKey == null && currentHelpProvider != null)
                     {
-                        currentHelpProvider = VisualTreeHelper.GetParent(currentHelpProvider);
+                        currentHelpProvider = (currentHelpProvider is Visual || currentHelpProvider is System.Windows.Media.Media3D.Visual3D)
+                            ? VisualTreeHelper.GetParent(currentHelpProvider)
+                            : LogicalTreeHelper.GetParent(currentHelpProvider);
 
                         if (currentHelpProvider != null)
                         {
