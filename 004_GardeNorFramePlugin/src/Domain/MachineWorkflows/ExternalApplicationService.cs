@@ -54,12 +54,23 @@ namespace GardeNor.Frame.Plugin.Domain.MachineWorkflows
                 }
                 else
                 {
-                    process.WaitForInputIdle();
+                    try
+                    {
+                        process.WaitForInputIdle();
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        // The program has started but has no graphical message loop to wait for.
+                    }
                 }
             }
             catch (Exception e)
             {
                 Log.Error(string.Format("Start of application <{0}> failed.", path), e);
+            }
+            finally
+            {
+                process.Dispose();
             }
         }
 
