@@ -63,7 +63,14 @@ namespace GardeNor.Frame.Plugin.Domain.MachineWorkflows
             if (_initialized)
                 return;
 
-            ReadMapping(_rootPath);
+            try
+            {
+                ReadMapping(_rootPath);
+            }
+            catch (Exception exception)
+            {
+                Log.Error(exception);
+            }
             _initialized = true;
         }
 
@@ -514,12 +521,13 @@ namespace GardeNor.Frame.Plugin.Domain.MachineWorkflows
                 {
                     try
                     {
-                        Stream fileStream = new FileStream(imagePath, FileMode.Open, FileAccess.Read, FileShare.Read);
-
-                        var imageDecoder = new GifBitmapDecoder(fileStream, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
-                        BitmapSource bitmapSource = imageDecoder.Frames[0];
-                        image = new Image();
-                        image.Source = bitmapSource;
+                        using (Stream fileStream = new FileStream(imagePath, FileMode.Open, FileAccess.Read, FileShare.Read))
+                        {
+                            var imageDecoder = new GifBitmapDecoder(fileStream, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.OnLoad);
+                            BitmapSource bitmapSource = imageDecoder.Frames[0];
+                            image = new Image();
+                            image.Source = bitmapSource;
+                        }
                     }
                     catch (Exception)
                     {
