@@ -88,9 +88,11 @@ namespace GardeNor.Frame.Plugin.Domain.OpenOrCreateProject
             // The expected shape is a ProjectDetailInformations root holding
             // ProjectDetailInformation elements. Each one has ProjectFile followed by
             // DetailInformationFile, and ReadElementString enforces that order.
+            xmlFene.MoveToContent();
+            bool isEmptyRoot = xmlFene.IsEmptyElement;
             xmlFene.ReadStartElement("ProjectDetailInformations");
 
-            if (!xmlFene.IsEmptyElement)
+            if (!isEmptyRoot)
             {
                 while (xmlFene.IsStartElement("ProjectDetailInformation"))
                 {
@@ -111,7 +113,8 @@ namespace GardeNor.Frame.Plugin.Domain.OpenOrCreateProject
                 }
             }
 
-            xmlFene.ReadEndElement();
+            if (!isEmptyRoot)
+                xmlFene.ReadEndElement();
             
         }
 
