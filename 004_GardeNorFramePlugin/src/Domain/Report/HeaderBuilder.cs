@@ -48,8 +48,9 @@ namespace GardeNor.Frame.Plugin.Domain.Report
         {
             var image = customizationModel.GetImageAsByteArray();
             using (var ms = new MemoryStream(image))
+            using (var source = new Bitmap(ms))
             {
-                var bitmap = new Bitmap(ms);
+                var bitmap = new Bitmap(source);
                 return bitmap;
             }
         }
