@@ -39,9 +39,10 @@ namespace GardeNor.Frame.Plugin.Domain.Report
             this.DrawLeft(graphics, startHeight, left);
             DrawCenter(graphics, startHeight, middle);
             DrawRight(graphics, startHeight, right);
-            // The rule is drawn at the logo height whatever the start height, so in a footer it
-            // stays at the top of the page.
-            graphics.DrawLine(Pens.Black, 0, logoHeight, this.pageWidth, logoHeight);
+            // A header's rule is drawn at the logo height; a footer's sits half a padding above
+            // its text.
+            var lineHeight = startHeight > 0 ? startHeight - padding/2f : logoHeight;
+            graphics.DrawLine(Pens.Black, 0, lineHeight, this.pageWidth, lineHeight);
         }
 
         private void DrawRight(Graphics graphics, float startHeight, object right)
@@ -85,7 +86,7 @@ namespace GardeNor.Frame.Plugin.Domain.Report
             // Integer division: the footer starts half a footer height above the page bottom.
             var startHeight = pageHeight - GetFooterHeight()/2;
             // This overload's BuildLine takes the strings and image in a different parameter
-            // order; its rule is likewise drawn at the logo height.
+            // order; its rule is drawn half a padding above the footer text.
             this.BuildLine(graphics, left, startHeight, middle, right);
         }
 
@@ -106,7 +107,7 @@ namespace GardeNor.Frame.Plugin.Domain.Report
             this.DrawLeft(graphics, startHeight, left);
             DrawCenter(graphics, startHeight, middle);
             DrawRight(graphics, startHeight, right);
-            graphics.DrawLine(Pens.Black, 0, logoHeight, this.pageWidth, logoHeight);
+            graphics.DrawLine(Pens.Black, 0, startHeight - padding/2f, this.pageWidth, startHeight - padding/2f);
         }
 
         public void BuildFooter(Graphics graphics, string left, string middle, string right)
