@@ -71,10 +71,9 @@ namespace GardeNor.Frame.Plugin.Domain.Report
             if (includeAsHeader)
             {
                 this.graphics.DrawString(this.tableofContentsTitleText, titleFont, this.brush, new RectangleF(0.0F, this.consumedHeight, this.pageWidth, this.pageHeight), this.centreFontFormat);
-                // The title is drawn in the title font but its height is measured with the body
-                // font across the chapter column. The space consumed may therefore differ from the
-                // drawn height.
-                this.consumedHeight += this.GetStringHeight(this.tableofContentsTitleText, bodyFont, this.chapterTitleWidth) + Page.padding;
+                // The title height is measured in the title font across the full page width, as it
+                // is drawn.
+                this.consumedHeight += this.GetStringHeight(this.tableofContentsTitleText, titleFont, this.pageWidth) + Page.padding;
             }
         }
 
@@ -139,11 +138,13 @@ namespace GardeNor.Frame.Plugin.Domain.Report
             this.graphics.DrawString(pageNumber.ToString(), bodyFont, this.brush, new RectangleF(this.chapterTitleWidth, Top, this.pageNumberAreaWidth, this.pageHeight), this.rightFontFormat);
             this.graphics.SmoothingMode = SmoothingMode.HighQuality;
 
-            // The pen is created on every call and never disposed.
-            Pen drawingPen = new Pen(Color.Black, 1.0f);
-            float[] dashValues = new float[2] { 1, 5 };
-            drawingPen.DashPattern = dashValues;
-            this.graphics.DrawLine(drawingPen, new PointF(leftStart, height), new PointF(rightEnd, height));
+            // The pen is created on every call and disposed after drawing.
+            using (Pen drawingPen = new Pen(Color.Black, 1.0f))
+            {
+                float[] dashValues = new float[2] { 1, 5 };
+                drawingPen.DashPattern = dashValues;
+                this.graphics.DrawLine(drawingPen, new PointF(leftStart, height), new PointF(rightEnd, height));
+            }
         }
     }
 }
