@@ -30,7 +30,7 @@ namespace GardeNor.Frame.Plugin.Domain.Report
 		{
 			// The widest key sets the value column, for example key width 80 and padding 5 gives
 			// column 90. An empty dictionary throws from First.
-			string longestKey = metaData.Keys.OrderByDescending(key => key.Length).First();
+			string longestKey = metaData.Keys.OrderByDescending(key => GetStringWidth(key, Page.bodyFont, pageWidth)).First();
 			float columnWidth = padding*2 + GetStringWidth(longestKey, Page.bodyFont, pageWidth);
 			float valueWidth = pageWidth-columnWidth;
 			
