@@ -40,14 +40,16 @@ namespace GardeNor.Frame.Plugin.Util
 		public static Metafile CreateMetafileWithPrinterResolution()
 		{
 			PrinterSettings printerSettings = new PrinterSettings();
-			return CreateMetafile(printerSettings.CreateMeasurementGraphics());
+			using (Graphics graphics = printerSettings.CreateMeasurementGraphics())
+				return CreateMetafile(graphics);
 		}
 
 		public static Metafile CreateMetafileWithScreenResolution()
 		{
 			// A 1x1 bitmap gives screen-resolution Graphics to use as the reference device.
-			Graphics graphics = Graphics.FromImage(new Bitmap(1, 1));
-			return CreateMetafile(graphics);
+			using (Bitmap bitmap = new Bitmap(1, 1))
+			using (Graphics graphics = Graphics.FromImage(bitmap))
+				return CreateMetafile(graphics);
 		}
 
         public static IList<Metafile> CreateMetafilePagesFromWebpage(string url, int pageWidth, int pageHeight, float firstPageOffset, int pageBreakThreshold)
@@ -127,6 +129,7 @@ namespace GardeNor.Frame.Plugin.Util
                 }
             }
 
+            measurementGraphics.Dispose();
             return metafiles;
 		}
 
