@@ -62,8 +62,12 @@ namespace GardeNor.Frame.Plugin.Util
                             while (i < pathComponentsToAnalyzeArray.Length)
                             {
                                 IntPtr accumulatedPidlPtr;
+                                // Cleared so that a failed lookup falls back to the
+                                // raw component instead of reusing the previous
+                                // component's name.
+                                displayName.Length = 0;
                                 result = ParseDisplayName(desktopShellFolder, accumulatedPath, out accumulatedPidlPtr);
-                                if (accumulatedPidlPtr != IntPtr.Zero || result == 0)
+                                if (accumulatedPidlPtr != IntPtr.Zero && result == 0)
                                 {
                                     IntPtr shellFolderPtrOfAccumulatedPath;
                                     result = desktopShellFolder.BindToObject(accumulatedPidlPtr, IntPtr.Zero, ref ShellAPIDefinitions.IID_IShellFolder, out shellFolderPtrOfAccumulatedPath);
@@ -71,25 +75,29 @@ namespace GardeNor.Frame.Plugin.Util
                                     {
                                         using (System.IO.ShellFolder shellFolderOfAccumulatedPath = new System.IO.ShellFolder(shellFolderPtrOfAccumulatedPath))
                                         {
-                                            // Cleared so that a failed lookup falls back to the
-                                            // raw component instead of reusing the previous
-                                            // component's name.
-                                            displayName.Length = 0;
                                             IntPtr pidlPtr;
                                             if (ParseDisplayName(shellFolderOfAccumulatedPath, pathComponentsToAnalyzeArray[i], out pidlPtr) == 0)
                                             {
                                                 GetDisplayNameOf(shellFolderOfAccumulatedPath, SHGNO.INFOLDER, pidlPtr, displayName);
                                             }
-                                            if (displayName.Length > 0)
+                                            if (pidlPtr != IntPtr.Zero)
                                             {
-                                                transformedLocatedPath = transformedLocatedPath + System.IO.Path.DirectorySeparatorChar + displayName.ToString();
-                                            }
-                                            else
-                                            {
-                                                transformedLocatedPath = transformedLocatedPath + System.IO.Path.DirectorySeparatorChar + pathComponentsToAnalyzeArray[i];
+                                                Marshal.FreeCoTaskMem(pidlPtr);
                                             }
                                         }
                                     }
+                                }
+                                if (accumulatedPidlPtr != IntPtr.Zero)
+                                {
+                                    Marshal.FreeCoTaskMem(accumulatedPidlPtr);
+                                }
+                                if (displayName.Length > 0)
+                                {
+                                    transformedLocatedPath = transformedLocatedPath + System.IO.Path.DirectorySeparatorChar + displayName.ToString();
+                                }
+                                else
+                                {
+                                    transformedLocatedPath = transformedLocatedPath + System.IO.Path.DirectorySeparatorChar + pathComponentsToAnalyzeArray[i];
                                 }
                                 // The accumulated path always grows with the raw component rather
                                 // than the display name, because the next parse needs a
@@ -182,6 +190,10 @@ namespace GardeNor.Frame.Plugin.Util
                                                 }
                                             }
                                         }
+                                    }
+                                    if (pidlPtr != IntPtr.Zero)
+                                    {
+                                        Marshal.FreeCoTaskMem(pidlPtr);
                                     }
                                     if (!found)
                                     {
@@ -316,6 +328,7 @@ namespace GardeNor.Frame.Plugin.Util
                                 }
                             }
                         }
+                        Marshal.FreeCoTaskMem(nextItemPtr);
                     }
                     try
                     {
