@@ -56,7 +56,7 @@ namespace GardeNor.Frame.Plugin.Util.Win32Shell
         int CompareIDs(IntPtr lParam, IntPtr pidl1, IntPtr pidl2);
 
         [PreserveSig]
-        int CreateViewObject(IntPtr hwndOwner, Guid riid, out IntPtr ppv);
+        int CreateViewObject(IntPtr hwndOwner, [MarshalAs(UnmanagedType.LPStruct)] Guid riid, out IntPtr ppv);
 
         [PreserveSig]
         int GetAttributesOf(uint cidl, [MarshalAs(UnmanagedType.LPArray)] IntPtr[] apidl, ref ShellAPIDefinitions.SFGAO rgfInOut);
