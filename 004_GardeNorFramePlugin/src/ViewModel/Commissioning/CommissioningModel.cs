@@ -146,8 +146,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.Commissioning
 		}
 		
 		/// <summary>
-		/// Polling stops for the whole upload. It resumes only when the user keeps the current
-		/// project, and it does not resume on the early return when nothing was extracted.
+		/// Polling stops for the whole upload. It resumes unless the uploaded project is opened.
 		/// </summary>
 		private void SourceUploadAsTask()
 		{
@@ -168,6 +167,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.Commissioning
 				if(string.IsNullOrEmpty(pathToExtractedProject) || !File.Exists(pathToExtractedProject))
 				{
 					UserMessage.PromptInfo(new Loc("Commissioning:CommissioningModel_No_Project_Extracted_From_Archive_msg").Text);
+					StartPolling(refreshOnlineStateDelegate);
 					return;
 				}
 				
@@ -195,6 +195,9 @@ namespace GardeNor.Frame.Plugin.ViewModel.Commissioning
 				}else{ // offline only return to polling
 					StartPolling(refreshOnlineStateDelegate);
 				}
+			} catch {
+				StartPolling(refreshOnlineStateDelegate);
+				throw;
 			} finally {
 				// remove the upload location
 				if(uploadTempDir.Exists){
@@ -363,10 +366,10 @@ namespace GardeNor.Frame.Plugin.ViewModel.Commissioning
 							onlineService.LogoutApplication(project.Handle, applicationSelection.onlineApplication.ApplicationGuid);
 							
 							// Logging out of the active application withdraws source upload and
-							// drops the remote file system. RemoteFileSystemChanged then returns
-							// early because the field is null.
+							// drops the remote file system together with its change handler.
 							if(ActiveAppObjectGuid() == applicationSelection.onlineApplication.ApplicationGuid){
 								CanSourceUpload = false;
+								if(remoteFileSystem != null) remoteFileSystem.PropertyChanged -= RemoteFileSystemChanged;
 								remoteFileSystem = null;
 							}
 						}
@@ -957,6 +960,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.Commissioning
 		public void RequestRemoteFileSytem(string pathOnFileSystem)
 		{
 			// Each call adds a new PropertyChanged handler to the returned file system.
+			if(remoteFileSystem != null) remoteFileSystem.PropertyChanged -= RemoteFileSystemChanged;
 			remoteFileSystem = onlineService.GetRemoteFileSystem(project, pathOnFileSystem);
 			
 			remoteFileSystem.PropertyChanged += RemoteFileSystemChanged;
