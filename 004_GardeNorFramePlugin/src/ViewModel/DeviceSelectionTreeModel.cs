@@ -151,8 +151,8 @@ namespace GardeNor.Frame.Plugin.ViewModel
             {
                 DeviceSelectionTreeGroupeNode newFamilyNode = new DeviceSelectionTreeGroupeNode(familyName);
                 // The node is registered before recursing so later devices of this family find it.
-                // On a false return, nodes already registered stay in the cache even if they are
-                // not attached to the tree.
+                // If an ancestor name cannot be resolved, this node becomes a top-level family so
+                // every cached node stays attached to the tree.
                 createdFamilyNodes.Add(familyKey, newFamilyNode);
                 newFamilyNode.AddChild(childNode);
                 if (parentKey != null)
@@ -160,7 +160,10 @@ namespace GardeNor.Frame.Plugin.ViewModel
                     IDeviceSelectionTreeGroupeNode parentFamilyNode;
                     if (!createdFamilyNodes.TryGetValue(parentKey, out parentFamilyNode))
                     {
-                        res = CreateParentNodesInDeviceSelectionTreeStructure(createdFamilyNodes, parentKey, newFamilyNode, deviceListWrapper, out newTopLevelFamilyNode);
+                        if (!CreateParentNodesInDeviceSelectionTreeStructure(createdFamilyNodes, parentKey, newFamilyNode, deviceListWrapper, out newTopLevelFamilyNode))
+                        {
+                            newTopLevelFamilyNode = newFamilyNode;
+                        }
                     }
                     else
                     {
