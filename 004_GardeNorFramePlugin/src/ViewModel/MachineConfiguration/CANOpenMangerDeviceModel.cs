@@ -24,7 +24,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
             : base(device)
         {
             // Connector index 1 is the port toward the device and index 2 is the free port. Ports
-            // for connected devices are numbered from the port count plus one.
+            // for connected devices are numbered after the highest index in use.
             var connector = new VirtualConnector(this, 1) { Name = PORT_TO_DEVICE_NAME };
             connectionPortToDevice = new CanBusConnectionPort(connector) { TooltipText = PORT_TO_DEVICE_NAME };
             VirtualConnectionPorts.Add(connectionPortToDevice);
@@ -125,9 +125,8 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
             // The GUID is recorded before the port is created, and each port's name embeds the
             // GUID, so later lookups find a device's port by name.
             ConnectedObjectsGuids.Add(objectToAdd.ObjectGuid);
-            // Numbering with Count + 1 can repeat an index once a port has been removed, because
-            // removal lowers the count.
-            var connector = new VirtualConnector(this, VirtualConnectionPorts.Count + 1) { 
+            // The new port takes the index after the highest one in use.
+            var connector = new VirtualConnector(this, VirtualConnectionPorts.Max(port => port.ConnectorID) + 1) { 
                 Name = String.Format("{0}{1}", PORT_TO_CONNECTEDDEVICE_NAME, objectToAdd.ObjectGuid) };
 
             var connectionPort = new CanBusConnectionPort(connector) { TooltipText = PORT_TO_CONNECTEDDEVICE_NAME };
@@ -158,7 +157,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
             {
                 ConnectedObjectsGuids.Add(deviceModelGuid);
 
-                var connector = new VirtualConnector(this, VirtualConnectionPorts.Count + 1) { 
+                var connector = new VirtualConnector(this, VirtualConnectionPorts.Max(port => port.ConnectorID) + 1) { 
                     Name = String.Format("{0}{1}", PORT_TO_CONNECTEDDEVICE_NAME, deviceModelGuid) };
 
                 var connectionPort = new CanBusConnectionPort(connector) { TooltipText = PORT_TO_CONNECTEDDEVICE_NAME };
