@@ -234,6 +234,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
                                                                         conflictingParameter
                                                                     });
             }
+            this.NotifyPropertyChanged("ConflictDetailsMessages");
         }
 
         /// <summary>
