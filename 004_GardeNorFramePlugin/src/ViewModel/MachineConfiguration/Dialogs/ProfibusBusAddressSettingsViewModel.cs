@@ -191,6 +191,12 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration.Dialogs
                 {
                     foreach (IParameterDataElement parameterDataElement in parameterElement.SubElements)
                     {
+                        // The address sub-element is device specific and is not copied.
+                        if (parameterDataElement.Identifier.Equals("Address"))
+                        {
+                            continue;
+                        }
+
                         allCopiableParams.Add(parameterDataElement);
                     }
                 }
