@@ -134,7 +134,10 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
         {
             // "this" don't have the port, also there's no connection associated with "port",
             // -> create port for bus and connecion and return them.
-            if (!devicePortToConnectWithBus.IsAlreadyConnected && !ConnectedObjectsGuids.Contains(deviceModelGuid))
+            Guid busObjectGuid = devicePortToConnectWithBus.PortManager != null
+                ? devicePortToConnectWithBus.PortManager.ObjectGuid
+                : deviceModelGuid;
+            if (!devicePortToConnectWithBus.IsAlreadyConnected && !ConnectedObjectsGuids.Contains(busObjectGuid))
             {
                 Guid objectGuidToAdd;
 
@@ -186,14 +189,14 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
                 // This Bus don't have free port -> Return "null"
                 // If the device was already added, then Connect with first free Device Port
                 if (!devicePortToConnectWithBus.IsAlreadyConnected
-                    && ConnectedObjectsGuids.Contains(deviceModelGuid))
+                    && ConnectedObjectsGuids.Contains(busObjectGuid))
                 {
                     // Reconnect path: reuses the port already created for this GUID if it is not
-                    // in use. It is looked up by deviceModelGuid, so ports stored under a
-                    // manager's GUID are not found here.
+                    // in use. It is looked up by the stored GUID, which is the manager's GUID for
+                    // a port with a built-in port manager.
                     IConnectionPort freeDeviceConnectionPort
                         = VirtualConnectionPorts.Where(
-                            port => port.Name.Equals(PORT_TO_CONNECTEDDEVICE_NAME + deviceModelGuid))
+                            port => port.Name.Equals(PORT_TO_CONNECTEDDEVICE_NAME + busObjectGuid))
                             .FirstOrDefault();
                     if ((freeDeviceConnectionPort != null)
                         && !freeDeviceConnectionPort.IsAlreadyConnected)
