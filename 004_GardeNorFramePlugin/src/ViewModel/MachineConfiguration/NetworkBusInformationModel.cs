@@ -214,9 +214,8 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
             /// <returns></returns>
             public static String GetNameAtRootName(IBusDeviceModel busDeviceModel, IProjectModel projectModel)
             {
-                // Reads ConnectionModels before the null check on projectModel below, so a null
-                // projectModel throws here.
-                IList<IConnectionModel> connectionModels = projectModel.ConnectionModels;
+                // A null projectModel gives no connection models, so the plain name is returned.
+                IList<IConnectionModel> connectionModels = projectModel != null ? projectModel.ConnectionModels : new List<IConnectionModel>();
                 Guid rootGuid = Guid.Empty;
 
                 // Finds the root device of the connection port that belongs to this device; when
