@@ -158,18 +158,19 @@ namespace GardeNor.Frame.Plugin.ViewModel.OpenOrCreateProject
                             // "\\server\share" becomes "##server#share", matching the subkey name
                             // under MountPoints2.
                             registerString = registerString.Replace('\\', '#');
-                            // CreateSubKey opens the key, or creates it under HKCU when it is
-                            // missing, so a key is normally returned.
-                            RegistryKey registryKey = Registry.CurrentUser.CreateSubKey(REGISTER_PATH_FOR_MAPPED_DRIVES + registerString);
+                            // OpenSubKey only opens the key and returns null when it is missing.
                             string _LabelFromReg = string.Empty;
-                            if (registryKey != null)
+                            using (RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(REGISTER_PATH_FOR_MAPPED_DRIVES + registerString))
                             {
-                                object value = registryKey.GetValue(LABEL_FROM_REGISTER);
-                                if (value != null)
+                                if (registryKey != null)
                                 {
-                                    _LabelFromReg = value.ToString();
-                                    if (!_LabelFromReg.Equals(string.Empty))
-                                        name = _LabelFromReg + DriveNameInParenthesis(drive);
+                                    object value = registryKey.GetValue(LABEL_FROM_REGISTER);
+                                    if (value != null)
+                                    {
+                                        _LabelFromReg = value.ToString();
+                                        if (!_LabelFromReg.Equals(string.Empty))
+                                            name = _LabelFromReg + DriveNameInParenthesis(drive);
+                                    }
                                 }
                             }
 
