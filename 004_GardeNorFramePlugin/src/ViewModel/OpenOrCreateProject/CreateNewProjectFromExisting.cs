@@ -50,7 +50,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.OpenOrCreateProject
                 }
                 finally
                 {
-                    Mouse.OverrideCursor = Cursors.Arrow;
+                    Mouse.OverrideCursor = null;
                 }
                 // A null project means the open did not happen, so neither the post-creation step
                 // nor the workflow switch runs.
