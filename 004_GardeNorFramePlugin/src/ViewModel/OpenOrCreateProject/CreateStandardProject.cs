@@ -120,8 +120,8 @@ namespace GardeNor.Frame.Plugin.ViewModel.OpenOrCreateProject
 
             if (newProjectPath != null)
             {
-                // The wait cursor covers project creation and device setup; the finally block sets
-                // Arrow again even if creation throws.
+                // The wait cursor covers project creation and device setup; the finally block clears
+                // the override again even if creation throws.
                 Mouse.OverrideCursor = Cursors.Wait;
 
                 IProject project;
@@ -175,7 +175,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.OpenOrCreateProject
                 }
                 finally
                 {
-                    Mouse.OverrideCursor = Cursors.Arrow;
+                    Mouse.OverrideCursor = null;
                 }
 
                 // Runs after the finally block, so the normal cursor is back before the callback
@@ -214,6 +214,10 @@ namespace GardeNor.Frame.Plugin.ViewModel.OpenOrCreateProject
             {
                 // Names are trimmed before the identifier check, matching how
                 // HandleProjectSelected uses them; for example " Ctrl " is checked as "Ctrl".
+                if (DeviceName == null)
+                {
+                    return false;
+                }
                 string userDeviceName = DeviceName.Trim();
                 if (!DeviceObjectHelper.IsIdentifier(userDeviceName))
                 {
