@@ -57,8 +57,8 @@ namespace GardeNor.Frame.Plugin.ViewModel.OpenOrCreateProject
             var newProjectPath = projectDuplicator.GetNewProjectPath(false);
             if (newProjectPath != null)
             {
-                // The wait cursor is shown only while the project is created; finally puts the
-                // arrow back even if creation throws.
+                // The wait cursor is shown only while the project is created; finally clears the
+                // override even if creation throws.
                 Mouse.OverrideCursor = Cursors.Wait;
                 Domain.IProject newProject;
                 try
@@ -68,7 +68,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.OpenOrCreateProject
                 }
                 finally
                 {
-                    Mouse.OverrideCursor = Cursors.Arrow;
+                    Mouse.OverrideCursor = null;
                 }
 
                 // A null project means creation did not complete; the post-creation step and the
