@@ -139,10 +139,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.OpenOrCreateProject
             _answerTexts.Clear();
             foreach(TVDAAnswer answer in _possibleAnswers)
             {
-                if (null != answer && null != answer.AnswerText)
-                {
-                    _answerTexts.Add(answer.AnswerText);
-                }
+                _answerTexts.Add(null != answer ? answer.AnswerText : null);
             }
         }
 
