@@ -90,13 +90,14 @@ namespace GardeNor.Frame.Plugin.ViewModel
         }
 
         /// <summary>
-        /// Custom devices are not part of the controller project, so removing one always reports
-        /// success without touching the project or the lookup.
+        /// Custom devices are not part of the controller project, so removing one only drops it
+        /// from the lookup and always reports success without touching the project.
         /// </summary>
         public bool Remove(IDeviceModel model)
         {
 			if (model is INonCoDeSysDeviceModel)
 			{
+				customNonCoDeSysDevicesRepository.Remove(model.ObjectGuid);
 				return true;
 			}
             return project.RemoveDeviceFromProject(model.ObjectGuid);
