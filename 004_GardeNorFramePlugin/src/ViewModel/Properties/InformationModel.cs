@@ -423,6 +423,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.Properties
             this.OnPropertyChanged("InfoCustomFields");
             this.OnPropertyChanged("CanOpenProject");
             this.OnPropertyChanged("CanCreateProject");
+            this.OnPropertyChanged("CanSaveProject");
             this.OnPropertyChanged("HasDetailInformation");
             this.OnPropertyChanged("LastChanged");
             this.OnPropertyChanged("CustomInformation");
