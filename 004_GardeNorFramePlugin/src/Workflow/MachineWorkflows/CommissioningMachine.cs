@@ -62,6 +62,9 @@ namespace GardeNor.Frame.Plugin.Workflow.MachineWorkflows {
 
     public void Show() {
       this.InititializeControls();
+      if (information == null) {
+        information = new Information(mainFrame, machineSelectionControl, projectService, openProjectForCommissioningTask);
+      }
       // The last path is restored before the refresh so that the refresh reads the restored
       // folder.
       browseMachineProjectControl.StartWithLastSelectedPath();
@@ -82,10 +85,13 @@ namespace GardeNor.Frame.Plugin.Workflow.MachineWorkflows {
     }
 
     /// <summary>
-    /// Assumes Show ran at least once; otherwise information is null and this throws.
+    /// Does nothing when Show has not run or the panel is already disposed; the next Show builds it again.
     /// </summary>
     public void Cleanup() {
-      information.Dispose();
+      if (information != null) {
+        information.Dispose();
+        information = null;
+      }
     }
   }
 }
