@@ -35,6 +35,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
                 case 0x90000004:
                 case 0x90000005:
                 case 0x90000006:
+                case 0x90000200:
                 case 0x90000201:
                 case 0x90000202:
                 case 0x90000203:
