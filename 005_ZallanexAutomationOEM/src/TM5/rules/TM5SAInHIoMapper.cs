@@ -160,8 +160,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
             {
                 if (EnableStatus0.Value == "0")
                 {
-                    Tools.RemoveIOMappingParameter(module, connectorId, Status01MappingId);
-                    Tools.RemoveIOMappingParameter(module, connectorId, Status02MappingId);
+                    Tools.RemoveIOMappingParameter(module, connectorId, Status00MappingId);
                 }
                 else
                 {
