@@ -60,8 +60,8 @@ namespace Zallanex.Automation.OEM.TM5.rules
             switch (param.Id)
             {
                 // Plain range check against the limits the parameter declares. A value that is not
-                // range cell data is rejected. A value that cannot be parsed as an integer throws
-                // instead of returning false.
+                // range cell data is rejected, and so is a value that cannot be parsed as an
+                // integer.
                 case 50659587L:
                 case 50659590L:
                 case 50659604L:
@@ -82,7 +82,9 @@ namespace Zallanex.Automation.OEM.TM5.rules
                     Range32CellTreeTableViewCellData v = value as Range32CellTreeTableViewCellData;
                     if (v == null)
                         return false;
-                    long vValue = Int64.Parse(v.Value);
+                    long vValue;
+                    if (!Int64.TryParse(v.Value, out vValue))
+                        return false;
                     if ((vValue >= Int64.Parse(param.MinValue)) && (vValue <= Int64.Parse(param.MaxValue)))
                         return true;
                     else
@@ -125,9 +127,9 @@ namespace Zallanex.Automation.OEM.TM5.rules
             IParameterSet parameterSet = _connectorEditorFrame.GetConnector(_connectorId, false).HostParameterSet;
             Range32CellTreeTableViewCellData data = value as Range32CellTreeTableViewCellData;
             long userValue;
-            // If the text does not parse, userValue becomes 0 and is checked as 0, so it is not
-            // rejected on that ground.
-            long.TryParse(data.Value, out userValue);
+            // Text that does not parse as an integer is rejected.
+            if (!long.TryParse(data.Value, out userValue))
+                return false;
 
             IParameter maxParameter = parameterSet.GetParameter(paramMaxId);
             IParameter channelTypeParameter = parameterSet.GetParameter(paramChannelTypeId);
@@ -151,13 +153,14 @@ namespace Zallanex.Automation.OEM.TM5.rules
 
         /// <summary>
         /// Accepts a new maximum when it lies between the current value of the minimum parameter
-        /// and the declared MaxValue passed in. Unparsable text is checked as 0, as in CheckMin.
+        /// and the declared MaxValue passed in. Unparsable text is rejected, as in CheckMin.
         /// </summary>
         private bool CheckMax(object value, long paramMinId, string maxValue)
         {
             Range32CellTreeTableViewCellData data = value as Range32CellTreeTableViewCellData;
             long userValue;
-            long.TryParse(data.Value, out userValue);
+            if (!long.TryParse(data.Value, out userValue))
+                return false;
 
             IParameter minParameter = _connectorEditorFrame.GetConnector(_connectorId, false).HostParameterSet.GetParameter(paramMinId);
 
@@ -429,7 +432,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
         /// <summary>
         /// Turns a channel on or off. Turning it off removes its three I/O entries and writes the
         /// disable pattern into the channel's configuration word: bit 7 set and bits 0..6 cleared.
-        /// It then resets every dependent setting to its default and clears bits 4..7 of both
+        /// It then resets every dependent setting to its default and clears the channel's bit in both
         /// shared words. Turning it on maps only the value entry. The two min/max entries are added
         /// later by SaveValueForMinMaxValueString. An id outside the four cases leaves p_tbm null.
         /// </summary>
@@ -440,6 +443,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
             long p_filterValue1ID = 0, p_filterValue2ID = 0, p_filterID = 0, p_minID = 0, p_maxID = 0, p_limit1ID = 0, p_limit2ID = 0;
             long p_typeID = 0, p_errorCheckID = 0, p_minMaxStrID = 0;
             long p_ioValueID = 0, p_minEn = 0, p_minDis = 0;
+            ushort p_bitNum = 0;
 
             switch (param.Id)
             {
@@ -458,6 +462,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
                     p_ioValueID = 50331648L;
                     p_minEn = 50332178L;
                     p_minDis = 50332182L;
+                    p_bitNum = 4;
                     break;
 
                 case 2147483774L:
@@ -475,6 +480,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
                     p_ioValueID = 50331652L;
                     p_minEn = 50332210L;
                     p_minDis = 50332214L;
+                    p_bitNum = 5;
                     break;
 
                 case 2147483849L:
@@ -492,6 +498,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
                     p_ioValueID = 50331656L;
                     p_minEn = 50332242L;
                     p_minDis = 50332246L;
+                    p_bitNum = 6;
                     break;
 
                 case 2147483924L:
@@ -509,6 +516,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
                     p_ioValueID = 50331660L;
                     p_minEn = 50332274L;
                     p_minDis = 50332278L;
+                    p_bitNum = 7;
                     break;
             }
 
@@ -539,11 +547,10 @@ namespace Zallanex.Automation.OEM.TM5.rules
 
                     IParameter p_tb3 = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(50659461L);
                     // Bits 4..7 of both shared words hold one min/max flag per channel (channel n
-                    // uses bit n+4). This clears the flags of all four channels, not only the
-                    // channel being turned off.
-                    Tools.WriteConfigurationOutputValue(p_tb3, 4, 7, 0);
+                    // uses bit n+4). Only the flag of the channel being turned off is cleared.
+                    Tools.WriteConfigurationOutputValue(p_tb3, p_bitNum, p_bitNum, 0);
                     IParameter p_tb10 = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(50659463L);
-                    Tools.WriteConfigurationOutputValue(p_tb10, 4, 7, 0);
+                    Tools.WriteConfigurationOutputValue(p_tb10, p_bitNum, p_bitNum, 0);
 
                     parameterModified.Invoke(p_tb3, "");
                     parameterModified.Invoke(p_tb10, "");
@@ -709,7 +716,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
         /// selects the channel's bit in the two shared words: "1" sets the bit in the second word,
         /// "2" sets it in the first, and "3" sets it in both. Example: channel 2 uses bit 6. "0"
         /// clears the bit in both words and removes the min/max I/O entries. Options "1".."3" add
-        /// those entries and never clear a bit already set in the other word.
+        /// those entries, and "1" or "2" clears the bit in the other word.
         /// </summary>
         private void SaveValueForMinMaxValueString(IParameter param, object value)
         {
@@ -735,7 +742,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
                 {
                     case 2147483726L:
                         channelTM = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(50659585L);
-                        // Bit positions 4..7 map to channels 0..3, the same range cleared when a
+                        // Bit positions 4..7 map to channels 0..3, the same bit cleared when this
                         // channel is turned off.
                         channelNum = 4;
                         p_minEn = 50332178L;
@@ -774,11 +781,13 @@ namespace Zallanex.Automation.OEM.TM5.rules
                         break;
                     case "2":
                         Tools.WriteConfigurationOutputValue(p_tb3, channelNum, channelNum, type: 1);
+                        Tools.WriteConfigurationOutputValue(p_tb10, channelNum, channelNum, type: 0);
                         Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, p_minEn);
                         Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, p_minDis);
                         break;
                     case "1":
                         Tools.WriteConfigurationOutputValue(p_tb10, channelNum, channelNum, type: 1);
+                        Tools.WriteConfigurationOutputValue(p_tb3, channelNum, channelNum, type: 0);
                         Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, p_minEn);
                         Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, p_minDis);
                         break;
