@@ -63,9 +63,13 @@ namespace Zallanex.Automation.OEM.TM5.rules
                         return false;
                     }
 
-                    // Int64.Parse throws on a non-numeric cell text, so a bad entry raises an
-                    // exception here instead of returning false.
-                    long lowLimitValue = Int64.Parse(updatedLowLimitValue.Value);
+                    // A non-numeric cell text is rejected with false.
+                    long lowLimitValue;
+                    if (!Int64.TryParse(updatedLowLimitValue.Value, out lowLimitValue))
+                    {
+                        return false;
+                    }
+
                     if (lowLimitValue < Int64.Parse(parameter.MinValue) || lowLimitValue > Int64.Parse(parameter.MaxValue))
                     {
                         return false;
@@ -89,7 +93,12 @@ namespace Zallanex.Automation.OEM.TM5.rules
                         return false;
                     }
 
-                    long highLimit = Int64.Parse(valueChanged.Value);
+                    long highLimit;
+                    if (!Int64.TryParse(valueChanged.Value, out highLimit))
+                    {
+                        return false;
+                    }
+
                     if (highLimit < Int64.Parse(parameter.MinValue) || highLimit > Int64.Parse(parameter.MaxValue))
                     {
                         return false;
