@@ -3,6 +3,9 @@ namespace Tests.Part001
     /// <summary>Pieces of stand-in project files for the build rules.</summary>
     public static class Fragments
     {
+        /// <summary>An unused CAN port, excluded from build, that comes before the device's other connectors.</summary>
+        public const string Excluded = "<Connector id='12' interface='Common.CANbus.Zallanex' role='Parent' explicit='true' excludeFromBuild='true' visibleName='CAN1'/>";
+
         public static string Task(string name, string kind, int priority, string externalEvent = null)
         {
             return "<Task name='" + name + "' kind='" + kind + "' priority='" + priority + "'" + (externalEvent == null ? "" : " event='" + externalEvent + "'") + "/>";

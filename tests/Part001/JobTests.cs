@@ -107,6 +107,7 @@ namespace Tests.Part001
                 "error: HSC0: The value 65536 of 'HSC.Preset' of 'HSC0' is out of its range 0..65535.",
                 "error: Expert: \"Location ‘Terminal%'I0.0'' already in use by \"Expert____%'Counter, Event''\"",
             }, Run(ExpertIO, ExpertIO(Hsc(E("Preset", "65536", "min='0' max='65535'")) + IoGroup(Function("Counter", "I0") + Function("Event", "I0")))));
+            Assert.Equal(2, Run(ExpertIO, Excluded + ExpertIO(Hsc(E("Preset", "65536", "min='0' max='65535'")) + IoGroup(Function("Counter", "I0") + Function("Event", "I0")))).Count);
         }
 
         [Fact]
@@ -141,6 +142,9 @@ namespace Tests.Part001
                 "warning: PLC_PRG: The address defines in 'Count' is reserved by the M258 hardware platform.\\nThis address can't be configured in the 'I/O Plan'.",
                 "error: PLC_PRG: The address defines in 'Count' is reserved by the M258 hardware platform.\\nThis address can't be configured in the 'I/O Plan'.",
             }, Run(IOUsed, device, pous: code));
+            // a POU that calls itself comes first; the POU after it is still scanned
+            string loopFirst = "<Task name='MAST' kind='Cyclic' priority='1'><Pou name='Loop'/><Pou name='PLC_PRG'/></Task>";
+            Assert.Equal(2, Run(IOUsed, device, loopFirst, "<POU name='Loop'><Call pou='Loop'/></POU>" + code).Count);
         }
 
         [Fact]
@@ -159,6 +163,7 @@ namespace Tests.Part001
             Assert.Empty(Run(ProfibusDP, Pci(string.Format(master, string.Format(slave, 1) + string.Format(slave, 2) + string.Format(slave, 3)))));
             Assert.Equal(new[] { "error: S4: On the '244' PCI module, up to 8 Profibus nodes are authorized." },
                 Run(ProfibusDP, Pci(string.Format(master, string.Format(slave, 1) + string.Format(slave, 2) + string.Format(slave, 3) + string.Format(slave, 4)))));
+            Assert.Single(Run(ProfibusDP, Excluded + Pci(string.Format(master, string.Format(slave, 1) + string.Format(slave, 2) + string.Format(slave, 3) + string.Format(slave, 4)))));
         }
 
         [Fact]
@@ -178,6 +183,7 @@ namespace Tests.Part001
             Assert.Empty(Run(SerialLine, Serial1("38400", "8", 41100, ascii)));
             Assert.Equal(new[] { "error: Serial_Line_1: On a Serial line interface, the maximum baudrate is limited to 38400 bauds!" },
                 Run(SerialLine, Serial1("57600", "8", 41100, ascii)));
+            Assert.Single(Run(SerialLine, Excluded + Serial1("57600", "8", 41100, ascii)));
         }
     }
 }
