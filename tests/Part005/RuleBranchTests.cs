@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Xml.Linq;
+using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.DeviceObject;
 using _3S.CoDeSys.StandIn;
 using Tests.Support;
@@ -18,10 +19,11 @@ namespace Tests.Part005
         [Fact]
         public void SlotValuesAreCheckedAgainstTheirBounds()
         {
-            var rules = new EditedRules(Generic, Module("TM5SDI4D", P(0x90000003, "100", "min='0' max='500'")));
+            var rules = new EditedRules(Generic, Module("TM5SDI4D", P(0x90000003, "100", "min='0' max='500'") + P(0x90000200, "0", "min='0' max='500'")));
 
             Assert.True(rules.Rules.CheckRules(0x90000003, "", EditedRules.Number("500")));
             Assert.False(rules.Rules.CheckRules(0x90000003, "", EditedRules.Number("501")));
+            Assert.False(rules.Rules.CheckRules(0x90000200, "", EditedRules.Number("501")));
         }
 
         [Fact]
@@ -131,6 +133,24 @@ namespace Tests.Part005
             new EditedRules("{39DE9E48-E7CD-4bcb-8903-93FA40CBF173}", module);
 
             Assert.Equal("localTypes:TM5SAInH.BitfieldStatus01v85", module.GetConnector(1).HostParameterSet.GetParameter(50333745).BaseType);
+            // the status 0 choice off leaves the status 1 entry of the plugged module mapped
+            ((IDeviceIOMapping)ComponentManager.Singleton.CreateInstance(new Guid("{9BEE79D2-307D-4e3b-8251-02CCF22DE5F2}"))).SetInitialState(module, 1);
+            Assert.NotNull(module.GetConnector(1).HostParameterSet.GetParameter(50333745));
+        }
+
+        [Fact]
+        public void AnalogInputChannelTurnedOffClearsOnlyItsOwnMinMaxFlags()
+        {
+            // the other channels' and status choices, then channel 1's configuration word and settings
+            long[] settings = { 2147483674, 2147483675, 2147483774, 2147483849, 2147483924,
+                50659585, 50659587, 50659590, 2147483731, 50659594, 50659598, 50659604, 50659612, 2147483724, 2147483725, 2147483726 };
+            Device module = Module("TM5SAI4H", P(2147483699, "1") + string.Concat(settings.Select(id => P(id, "0")))
+                + P(50659461, "240") + P(50659463, "240"));
+            var rules = new EditedRules("{39DE9E48-E7CD-4bcb-8903-93FA40CBF173}", module);
+
+            rules.Choose(2147483699, "0");
+
+            Assert.Equal(new[] { "224", "224" }, new[] { Value(module, 50659461), Value(module, 50659463) });
         }
 
         [Fact]
