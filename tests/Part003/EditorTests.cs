@@ -70,6 +70,11 @@ namespace Tests.Part003
                 list.Items[1].Selected = true;
                 Assert.Equal("", description.Text);
             }
+            // A nested section whose parent holds no parameter of its own still gets the parent's node.
+            foreach (long id in new long[] { 2000, 2002, 2004 })
+                EditorHost.Device(project, "Logic controller").DeviceParameterSet.RemoveParameter(id);
+            using (Form window = EditorHost.Show(project, "Logic controller", null))
+                Assert.Equal(new[] { "Axes", "Timing", "Cycle time" }, EditorHost.Find<TreeTableView>(window).Nodes.Select(n => n.CellValues[0].ToString()).ToArray());
         }
 
         [Fact]

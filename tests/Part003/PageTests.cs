@@ -133,6 +133,20 @@ namespace Tests.Part003
         }
 
         [Fact]
+        public void PlcOptionsPageSavesAControllerWithoutRunStopInput()
+        {
+            IProject project = EditorHost.OpenSample();
+            EditorHost.Device(project, "Controller").DeviceParameterSet.RemoveParameter(1000);
+            Guid tasks = new Guid("{5A000000-0000-0000-0000-000000000004}");
+            using (Form window = OpenPlcOptions(project))
+            {
+                Services.LanguageModelManager.RemoveLanguageModelOfObject(project.Handle, tasks);
+                EditorHost.Find<CheckBox>(window, "_ckbUpdateIO").Checked = true;
+                Assert.True(Services.LanguageModelManager.HasLanguageModel(tasks));
+            }
+        }
+
+        [Fact]
         public void RunStopValueTwoIsKeptOnlyWhenConfirmed()
         {
             IProject project = EditorHost.OpenSample();
