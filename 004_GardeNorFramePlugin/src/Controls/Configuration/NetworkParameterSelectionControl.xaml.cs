@@ -38,9 +38,10 @@ namespace GardeNor.Frame.Plugin.Controls.Configuration
             }
             set
             {
+                if (plcParameterControl != null)
+                    plcParameterControl.SwitchingBackToConfiguration -= plcParameterControl_SwitchingBackToConfiguration;
                 plcParameterControl = value;
-                // Each assignment adds a handler, so setting the same control twice subscribes it
-                // twice. The value must not be null.
+                // The value must not be null.
                 plcParameterControl.SwitchingBackToConfiguration += plcParameterControl_SwitchingBackToConfiguration;
                 MachineConfigurationImage.DataContext = plcParameterControl;
             }
