@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using _3S.CoDeSys.StandIn;
 using GardeNor.Frame.Plugin.CoDeSys;
 using GardeNor.Frame.Plugin.Domain.Help;
@@ -40,6 +41,13 @@ namespace Tests.Part004
             foreach (string title in new[] { "Examples", "E-Learning", "Quick Overview", "Training Manual", "Documentation" })
                 Assert.True(Directory.Exists(links.GetLink(title)), title);
             Assert.Null(links.GetLink("No such link"));
+
+            // A link without a title is skipped, and the links after it are still read.
+            string folder = FrameRoot.TempFolder();
+            Directory.CreateDirectory(Path.Combine(folder, "Docs"));
+            File.WriteAllText(Path.Combine(folder, "HelpLinks.xml"), "<HelpLinks><HelpLink>Docs</HelpLink><HelpLink Title='Docs'>Docs</HelpLink></HelpLinks>");
+            Assert.True(Task.Run(() => links.ReadLinks(folder)).Wait(5000));
+            Assert.True(Directory.Exists(links.GetLink("Docs")));
         }
 
         [Fact]

@@ -63,6 +63,17 @@ namespace Tests.Part004
             Assert.Equal(3, document.ContentPages.Count);
             Assert.Equal(new object[] { document.TitlePage, document.TableOfContentsPages.Single() }.Concat(document.ContentPages), document.Pages);
             Assert.Equal(5, printed);
+
+            // The footer's rule lies above the footer text, at the bottom of the page.
+            using (var page = new Bitmap(700, 1000))
+            using (Graphics g = Graphics.FromImage(page))
+            {
+                g.Clear(Color.White);
+                new HeaderPrinter(700, 1000, null).BuildFooter(g, (object)"", (object)"", (object)"");
+                int[] rule = Enumerable.Range(0, 1000).Where(y => page.GetPixel(350, y).R < 128).ToArray();
+                Assert.NotEmpty(rule);
+                Assert.All(rule, y => Assert.True(y > 900, y.ToString()));
+            }
         }
 
         [Fact]
