@@ -326,8 +326,10 @@ namespace GardeNor.Frame.Plugin.Domain.MachineWorkflows
             XmlReader xmlReader = XmlReader.Create(stream);
             string path = null;
             
+            xmlReader.MoveToContent();
+            bool isEmptyRoot = xmlReader.IsEmptyElement;
             xmlReader.ReadStartElement("DevicesFirmwareSources");
-            if (!xmlReader.IsEmptyElement)
+            if (!isEmptyRoot)
             {
                 while (xmlReader.IsStartElement("DevicesFirmwareSource"))
                 {
@@ -351,7 +353,8 @@ namespace GardeNor.Frame.Plugin.Domain.MachineWorkflows
                 }
             }
             // read end of DevicesFirmwareSources
-            xmlReader.ReadEndElement();
+            if (!isEmptyRoot)
+                xmlReader.ReadEndElement();
             
             return path;
         }
@@ -395,8 +398,10 @@ namespace GardeNor.Frame.Plugin.Domain.MachineWorkflows
         public void ParseXmlFile(Stream stream)
         {
             XmlReader xmlReader = XmlReader.Create (stream);
+            xmlReader.MoveToContent();
+            bool isEmptyRoot = xmlReader.IsEmptyElement;
             xmlReader.ReadStartElement("DeviceFirmwareLoaderMappings");
-            if (!xmlReader.IsEmptyElement)
+            if (!isEmptyRoot)
             {
                 // A single download link is read once and shared by every loader in the file.
                 string link = xmlReader.ReadElementString("LinkToDownloadArea");
@@ -479,7 +484,8 @@ namespace GardeNor.Frame.Plugin.Domain.MachineWorkflows
                     xmlReader.ReadEndElement();
                 }
             }
-            xmlReader.ReadEndElement();
+            if (!isEmptyRoot)
+                xmlReader.ReadEndElement();
         }
         
         /// <summary>
