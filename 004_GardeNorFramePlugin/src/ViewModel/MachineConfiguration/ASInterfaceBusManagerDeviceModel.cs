@@ -137,7 +137,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
         {
             ConnectedObjectsGuids.Add(objectToAdd.ObjectGuid);
 
-            VirtualConnector virtualConnector = new VirtualConnector(this, VirtualConnectionPorts.Count + 1) { Name = PORT_TO_CONNECTEDDEVICE_NAME + objectToAdd.ObjectGuid };
+            VirtualConnector virtualConnector = new VirtualConnector(this, VirtualConnectionPorts.Max(existing => existing.ConnectorID) + 1) { Name = PORT_TO_CONNECTEDDEVICE_NAME + objectToAdd.ObjectGuid };
 
             var port = new ASIConnectionPort(virtualConnector) { TooltipText = PORT_TO_CONNECTEDDEVICE_NAME };
             this.VirtualConnectionPorts.Add(port);
@@ -165,7 +165,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
                 // Get new port name and add port
                 this.ConnectedObjectsGuids.Add(deviceModelGuid);
 
-                VirtualConnector virtualConnector = new VirtualConnector(this, VirtualConnectionPorts.Count + 1) { Name = PORT_TO_CONNECTEDDEVICE_NAME + deviceModelGuid };
+                VirtualConnector virtualConnector = new VirtualConnector(this, VirtualConnectionPorts.Max(existing => existing.ConnectorID) + 1) { Name = PORT_TO_CONNECTEDDEVICE_NAME + deviceModelGuid };
 
                 ASIConnectionPort port = new ASIConnectionPort(virtualConnector) { TooltipText = PORT_TO_CONNECTEDDEVICE_NAME };
                 this.VirtualConnectionPorts.Add(port);

@@ -184,8 +184,8 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
             ConnectedObjectsGuids.Add(objectToAdd.ObjectGuid);
 
             // With the two fixed ports present the first added device gets index 3, the next 4;
-            // indices can repeat once ports have been removed.
-            int count = VirtualConnectionPorts.Count + 1;
+            // a new port takes the index after the highest one in use.
+            int count = VirtualConnectionPorts.Max(port => port.ConnectorID) + 1;
             IExplicitAndImplicitConnector connector = new VirtualConnector(this, count)
             {
                 Name = PORT_TO_CONNECTEDDEVICE_NAME + objectToAdd.ObjectGuid
@@ -225,7 +225,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
                     joinedDeviceOrChildGuid = deviceModelGuid;
                 }
 
-                int count = VirtualConnectionPorts.Count + 1;
+                int count = VirtualConnectionPorts.Max(port => port.ConnectorID) + 1;
                 IExplicitAndImplicitConnector connector = new VirtualConnector(this, count)
                 {
                     Name = PORT_TO_CONNECTEDDEVICE_NAME + joinedDeviceOrChildGuid

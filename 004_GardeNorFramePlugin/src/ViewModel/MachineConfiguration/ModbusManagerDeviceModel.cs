@@ -176,7 +176,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
 
         private IConnectionPort AddPortToConnectedDevice(Guid deviceGuid)
         {
-            var connector = new VirtualConnector(this, VirtualConnectionPorts.Count + 1) { Name = PortName(deviceGuid) };
+            var connector = new VirtualConnector(this, VirtualConnectionPorts.Max(port => port.ConnectorID) + 1) { Name = PortName(deviceGuid) };
             var connectionPort = new SerialConnectionPort(connector) { TooltipText = PORT_TO_CONNECTEDDEVICE_NAME };
             VirtualConnectionPorts.Add(connectionPort);
 

@@ -99,10 +99,10 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
         {
             // Adds the GUID without checking whether it is already present.
             ConnectedObjectsGuids.Add(objectToAdd.ObjectGuid);
-            // Count + 1 gives the new port the next index, e.g. 3 right after construction. After
-            // a removal this index can repeat one that is already in use.
+            // The new port takes the index after the highest one in use, e.g. 3 right after
+            // construction.
             VirtualConnector toConnectedDevicePort
-                = new VirtualConnector(this, VirtualConnectionPorts.Count + 1)
+                = new VirtualConnector(this, VirtualConnectionPorts.Max(port => port.ConnectorID) + 1)
                   {
                       Name = PORT_TO_CONNECTEDDEVICE_NAME + objectToAdd.ObjectGuid
                   };
@@ -161,7 +161,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
                 }
 
                 VirtualConnector toConnectedDevicePort
-                    = new VirtualConnector(this, VirtualConnectionPorts.Count + 1)
+                    = new VirtualConnector(this, VirtualConnectionPorts.Max(port => port.ConnectorID) + 1)
                       {
                           Name = PORT_TO_CONNECTEDDEVICE_NAME
                             + objectGuidToAdd

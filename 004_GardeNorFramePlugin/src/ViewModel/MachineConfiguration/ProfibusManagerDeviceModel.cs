@@ -115,7 +115,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
         private IConnectionPort AddPortToConnectedDevice(Guid deviceGuid)
         {
             ConnectedObjectsGuids.Add(deviceGuid);
-            IExplicitAndImplicitConnector connector = new VirtualConnector(this, VirtualConnectionPorts.Count + 1)
+            IExplicitAndImplicitConnector connector = new VirtualConnector(this, VirtualConnectionPorts.Max(port => port.ConnectorID) + 1)
             {
                 Name = PORT_TO_CONNECTEDDEVICE_NAME + deviceGuid
             };
