@@ -392,7 +392,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.Commissioning
 		
 		public List<OnlineApplication> OnlineApplications {
 			get {
-				return onlineService.GetAllOnlineApplications();
+				return onlineService.GetAllOnlineApplications() ?? new List<OnlineApplication>();
 			}
 		}
 		
