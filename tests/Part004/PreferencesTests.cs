@@ -37,6 +37,10 @@ namespace Tests.Part004
                 Assert.Equal("en", ComponentManager.Singleton.SpecificStartupCulture.Name);
                 Assert.Equal("en", languages.GetApplicationLanguageNameOrDefaultNameIfNotSupported());
                 Assert.Equal(new[] { "Warning: " + LanguageSelectionModel.CHANGE_LANGUAGE_MESSAGE }, messages.Skip(before));
+                // A startup language the plug-in has no texts for falls back to the default one.
+                ComponentManager.Singleton.SpecificStartupCulture = CultureInfo.GetCultureInfo("nl");
+                Assert.Equal("en", languages.GetApplicationLanguageNameOrDefaultNameIfNotSupported());
+                ComponentManager.Singleton.SpecificStartupCulture = english.CultureInfo;
             }
             finally
             {

@@ -54,6 +54,11 @@ namespace Tests.Part004
             Assert.Equal(conveyor.FullName, projects.PrimaryProject.Path);
             var lastUsed = new WhereAreTheProjects(FrameRoot.NewGUI, new LanguagesService()).GetLastUsed(projects).Single();
             Assert.Contains(conveyor.FullName, lastUsed.Projects.Select(p => p.Path.FullName));
+
+            // A project of the older format goes to the converter whatever the case of its extension.
+            string legacy = Path.ChangeExtension(conveyor.FullName, ".PRO");
+            File.Copy(conveyor.FullName, legacy);
+            Assert.Throws<InvalidProjectException>(() => projects.OpenAsPrimaryProjectViaCommand(new FileInfo(legacy), false));
         }
 
         [Fact]
