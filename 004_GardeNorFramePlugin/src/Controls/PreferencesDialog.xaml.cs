@@ -70,17 +70,19 @@ namespace GardeNor.Frame.Plugin.Controls
 
         private static string SelectFolder(string initialDirectory)
         {
-            var folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog
+            using (var folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog
                                           {
                                               Description = new Loc("Default:Preferences_Select_Folder_Dialog_txt").Text,
                                               SelectedPath = initialDirectory,
                                               ShowNewFolderButton = true
-                                          };
-            if (folderBrowserDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                                          })
             {
-                // The picked folder is converted by PathTransformer before it is shown; on Cancel
-                // the old text is returned unchanged.
-                return PathTransformer.SystemPathToLocatedPath(folderBrowserDialog.SelectedPath);
+                if (folderBrowserDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                {
+                    // The picked folder is converted by PathTransformer before it is shown; on Cancel
+                    // the old text is returned unchanged.
+                    return PathTransformer.SystemPathToLocatedPath(folderBrowserDialog.SelectedPath);
+                }
             }
 
             return initialDirectory;

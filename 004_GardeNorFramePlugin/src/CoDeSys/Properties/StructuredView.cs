@@ -26,7 +26,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Properties
 
         public StructuredView(IProject project) :this(project, (fileSelectionTitle, fileSelectionFilter, initialDirectory) =>
         {
-            var openFileDialog = new OpenFileDialog
+            using (var openFileDialog = new OpenFileDialog
             {
                 Title = fileSelectionTitle,
                 Filter = fileSelectionFilter,
@@ -34,12 +34,13 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Properties
                 CheckFileExists = true,
                 ShowHelp = false,
                 Multiselect = false
-            };
+            })
+            {
+                if (openFileDialog.ShowDialog() != DialogResult.OK) 
+                    return string.Empty;
 
-            if (openFileDialog.ShowDialog() != DialogResult.OK) 
-                return string.Empty;
-
-            return openFileDialog.FileName;
+                return openFileDialog.FileName;
+            }
         })
         {
             this.project = project;

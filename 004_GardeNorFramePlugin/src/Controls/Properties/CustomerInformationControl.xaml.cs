@@ -101,16 +101,16 @@ namespace GardeNor.Frame.Plugin.Controls.Properties
 
         private string SelectTextFile(string initialDirectory, string filename)
         {
-            SaveFileDialog dialog = new SaveFileDialog
+            using (SaveFileDialog dialog = new SaveFileDialog
             {
                 Filter = string.Format("{0} (*.*)|*.*", new Loc("Properties:CustomerInformation_AddAttachedDocument_AllFiles_txt").Text),
                 InitialDirectory = initialDirectory,
                 Title = new Loc("Properties:CustomerInformation_AddAttachedDocument_SaveFile_title").Text,
                 FileName = filename
-            };
-            // Returns an empty string on cancel, and that empty string is still passed to
-            // SaveAsAttachedDocument.
-            return (dialog.ShowDialog() == DialogResult.OK) ? dialog.FileName : string.Empty;
+            })
+                // Returns an empty string on cancel, and that empty string is still passed to
+                // SaveAsAttachedDocument.
+                return (dialog.ShowDialog() == DialogResult.OK) ? dialog.FileName : string.Empty;
         }
     }
 }
