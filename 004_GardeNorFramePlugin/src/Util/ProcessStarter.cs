@@ -12,7 +12,7 @@ namespace GardeNor.Frame.Plugin.Util
         {
             if(processPath != null)
             {
-                Process.Start(new ProcessStartInfo(processPath) { UseShellExecute = true, Verb = "open" });
+                Process.Start(new ProcessStartInfo(processPath) { UseShellExecute = true, Verb = "open" })?.Dispose();
             }        
         }
     }

@@ -183,7 +183,7 @@ namespace GardeNor.Frame.Plugin.Controls.Configuration
             {
                 // Process.Start with a URL string opens it with the shell's default handler,
                 // usually the browser.
-                Process.Start(((Hyperlink)sender).NavigateUri.ToString());
+                Process.Start(((Hyperlink)sender).NavigateUri.ToString())?.Dispose();
             }
             catch (Exception ex)
             {

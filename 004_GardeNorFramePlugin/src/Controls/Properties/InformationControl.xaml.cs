@@ -47,9 +47,11 @@ namespace GardeNor.Frame.Plugin.Controls.Properties
                     // Only the file name is set, so the shell opens the file with its associated
                     // application. If the path does not exist, nothing happens and no message
                     // appears.
-                    Process p = new Process();
-                    p.StartInfo.FileName = model.ProjectDetailInformationPath.ToString();
-                    p.Start();
+                    using (Process p = new Process())
+                    {
+                        p.StartInfo.FileName = model.ProjectDetailInformationPath.ToString();
+                        p.Start();
+                    }
                 }
             }
             catch (Exception ex)
