@@ -3,7 +3,7 @@ using System.IO;
 using Xunit;
 using static Tests.Part001.BuildRun;
 using static Tests.Part001.Fragments;
-using static Tests.Part001.JobTests;
+using static Tests.Part001.BuildRuleTests;
 
 namespace Tests.Part001
 {

@@ -11,7 +11,7 @@ using Zallanex.Automation.OEM.IXMETORDeviceEditor;
 
 namespace Tests.Part003
 {
-    /// <summary>E1-E4, E7, E8: the editors the example's edit command opens on the sample project.</summary>
+    /// <summary>The editors the example's edit command opens on the sample project.</summary>
     [Collection("WinForms")]
     public class EditorTests
     {

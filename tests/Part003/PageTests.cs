@@ -12,7 +12,7 @@ using Zallanex.Automation.OEM.IXMETORDeviceEditor;
 
 namespace Tests.Part003
 {
-    /// <summary>E5-E7: the motion variable page, its printing, and the PLC options page.</summary>
+    /// <summary>The motion variable page, its printing, and the PLC options page.</summary>
     [Collection("WinForms")]
     public class PageTests
     {

@@ -18,7 +18,7 @@ using Xunit;
 namespace Tests.Part004
 {
     /// <summary>
-    /// F12: leaving the classic view through the host's custom commands. ClassicFrameHost's navigation bar
+    /// Leaving the classic view through the host's custom commands. ClassicFrameHost's navigation bar
     /// is WPF (its Show adds it and its Hide disposes of it), so the host is replaced by one that starts
     /// hiding as ClassicFrameHost.Hide starts: with the hide callback Runner gives it.
     /// </summary>
@@ -50,7 +50,7 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F12_EachCustomCommandLeavesTheClassicViewForItsWorkflow()
+        public void EachCustomCommandLeavesTheClassicViewForItsWorkflow()
         {
             var projects = new ProjectService(new SystemEngine(), new LengthyOperationModel(), new SpecialPaths(new PathSettings()));
             projects.OpenAsPrimaryProject(ProjectTests.Conveyor());

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Tests.Part004
 {
-    /// <summary>F13: commissioning through the online service on the host's simulated controller; F7: extracting an archive.</summary>
+    /// <summary>Commissioning through the online service on the host's simulated controller, and extracting an archive.</summary>
     public class CommissioningTests
     {
         private static IOnlineApplication6 State(OnlineApplication application)
@@ -22,7 +22,7 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F13_ApplicationIsLoggedInDownloadedStartedAndStopped()
+        public void ApplicationIsLoggedInDownloadedStartedAndStopped()
         {
             // As Runner builds them, on a copy of the shipped help example.
             var projects = new ProjectService(new SystemEngine(), new LengthyOperationModel(), new SpecialPaths(new PathSettings()));
@@ -49,9 +49,9 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F13_SourceIsDownloadedAndUploadedAndThePolledStateFollowsLoginDownloadAndStart()
+        public void SourceIsDownloadedAndUploadedAndThePolledStateFollowsLoginDownloadAndStart()
         {
-            // CommissioningModel holds WPF brushes and does not load under Mono: the online service steps its commands and poll take (the upload also F16's).
+            // CommissioningModel holds WPF brushes and does not load under Mono: the online service steps its commands and poll take.
             var projects = new ProjectService(new SystemEngine(), new LengthyOperationModel(), new SpecialPaths(new PathSettings()));
             var online = new OnlineService(projects, new LengthyOperationModel());
             var project = projects.OpenAsPrimaryProject(ProjectTests.Conveyor());
@@ -83,7 +83,7 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F16_ProjectUploadedWithNoneOpenIsOpenedAndWithoutAnArchiveTheErrorIsReported()
+        public void ProjectUploadedWithNoneOpenIsOpenedAndWithoutAnArchiveTheErrorIsReported()
         {
             // The start page's Upload Project (CommissioningUploadProject, whose model holds WPF brushes) goes on only when the upload leaves a project open.
             var projects = new ProjectService(new SystemEngine(), new LengthyOperationModel(), new SpecialPaths(new PathSettings()));
@@ -139,7 +139,7 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F7_ArchiveIsExtractedAndAnExistingProjectIsKeptWhenTheUserSaysNo()
+        public void ArchiveIsExtractedAndAnExistingProjectIsKeptWhenTheUserSaysNo()
         {
             // ProjectService.CallExtractArchiveCmd (the start page's) opens a WPF file dialog, which Mono lacks: the frame's extraction the commissioning upload takes.
             // An archive of the host stand-in's form: a zip holding the project file.

@@ -9,7 +9,7 @@ using Xunit;
 namespace Tests.Part004
 {
     /// <summary>
-    /// F15: the help categories' folders per language and the help links, read from the shipped
+    /// The help categories' folders per language and the help links, read from the shipped
     /// NewGUI files (the list of help files holds WPF images and does not run here), and the main window's help.
     /// </summary>
     public class HelpTests
@@ -20,7 +20,7 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F15_EachHelpCategoryHasItsFolderForTheLanguage()
+        public void EachHelpCategoryHasItsFolderForTheLanguage()
         {
             // As the help model finds a category: NewGUI, the help folder, the category; HelpSource names the language's folder.
             foreach (string category in new[] { "HelpQuickOverviewFolder", "HelpExamplesFolder", "HelpELearningFolder", "HelpTrainingManual" })
@@ -33,7 +33,7 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F15_HelpLinksOfTheMainWindowLeadToExistingFolders()
+        public void HelpLinksOfTheMainWindowLeadToExistingFolders()
         {
             var links = new HelpLinks();
             links.ReadLinks(FrameRoot.NewGUI);
@@ -51,7 +51,7 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F15_HelpInTheMainWindowShowsTheOnlineHelpAndAboutTheProduct()
+        public void HelpInTheMainWindowShowsTheOnlineHelpAndAboutTheProduct()
         {
             ProjectService projectService;
             GardeNor.Frame.Plugin.MainWindowModel model = StartTests.MainWindow(new ProjectTests.Switches(), out projectService);

@@ -4,11 +4,11 @@ using Xunit;
 
 namespace Tests.Part004
 {
-    /// <summary>F1: logging to the file the configuration names (messages and prompts: StartTests).</summary>
+    /// <summary>Logging to the file the configuration names (messages and prompts: StartTests).</summary>
     public class LoggingTests
     {
         [Fact]
-        public void F1_ErrorsAreLoggedToTheFileTheLog4netConfigurationNames()
+        public void ErrorsAreLoggedToTheFileTheLog4netConfigurationNames()
         {
             string logFile = FrameRoot.Path + "IXMETORNewGui.log";
             // The configuration Runner looks for in the NewGUI folder, read by the frame's log4net logger.

@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Tests.Part004
 {
-    /// <summary>F10: the rules the machine configuration rests on: routing around devices, bus addresses; F11: device parameters.</summary>
+    /// <summary>The rules the machine configuration rests on: routing around devices, bus addresses, and device parameters.</summary>
     public class MachineConfigurationTests
     {
         /// <summary>The canvas's hit test as the routing grid answers it: devices are rectangles a line may not cross.</summary>
@@ -43,7 +43,7 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F10_ConnectionLineIsRoutedAroundADeviceBetweenItsPorts()
+        public void ConnectionLineIsRoutedAroundADeviceBetweenItsPorts()
         {
             var devices = new Devices();
             var device = new Rect(80, 0, 40, 100);
@@ -79,7 +79,7 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F11_DeviceParameterIsWrittenOnThePageTheDevicesServiceOpensForTheDevice()
+        public void DeviceParameterIsWrittenOnThePageTheDevicesServiceOpensForTheDevice()
         {
             // As the device parameter screen (PLCParameterControl, WPF) asks Runner's devices service for the device's editor and hosts it.
             var projects = new ProjectService(new SystemEngine(), new LengthyOperationModel(), new SpecialPaths(new PathSettings()));

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.Part004
 {
-    /// <summary>F16: the machine workflows that start the maker's programs (stand-ins shipped in FirmwareLoaders).</summary>
+    /// <summary>The machine workflows that start the maker's programs (stand-ins shipped in FirmwareLoaders).</summary>
     public class MachineWorkflowTests
     {
         private static object DownloadToMachine()
@@ -16,7 +16,7 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F16_DownloadToMachineStartsTheProgramItsConfigurationNames()
+        public void DownloadToMachineStartsTheProgramItsConfigurationNames()
         {
             string loaders = FrameRoot.Path + "FirmwareLoaders";
             string started = Path.Combine(loaders, "started.log");
@@ -40,7 +40,7 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F16_MachineChosenForCommissioningIsOpenedAndCommissionedUnlessItIsNoProject()
+        public void MachineChosenForCommissioningIsOpenedAndCommissionedUnlessItIsNoProject()
         {
             // CommissioningMachine's project handler, as it builds it, with Runner's project service.
             var projects = new GardeNor.Frame.Plugin.CoDeSys.ProjectService(new GardeNor.Frame.Plugin.CoDeSys.SystemEngine(),

@@ -11,11 +11,11 @@ using Xunit;
 
 namespace Tests.Part004
 {
-    /// <summary>F17: preferences and language.</summary>
+    /// <summary>Preferences and language.</summary>
     public class PreferencesTests
     {
         [Fact]
-        public void F17_LanguageChosenInTheMainWindowBecomesTheHostsStartupCultureAfterARestartWarning()
+        public void LanguageChosenInTheMainWindowBecomesTheHostsStartupCultureAfterARestartWarning()
         {
             // The main window's language box as Runner builds its model: the chosen language goes to the model's
             // languages service and to SelectLanguage with the one it replaces.
@@ -50,7 +50,7 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F17_SavedPreferencesReachTheSettingsAndTheExtractLocation()
+        public void SavedPreferencesReachTheSettingsAndTheExtractLocation()
         {
             var model = new PreferencesModel(new SpecialPaths(new PathSettings()), null);
             var settings = FrameRoot.Settings;
@@ -76,7 +76,7 @@ namespace Tests.Part004
             }
         }
         [Fact]
-        public void F17_LanguageCanBeChosenOnlyWhileNoProjectIsOpen()
+        public void LanguageCanBeChosenOnlyWhileNoProjectIsOpen()
         {
             // As Runner builds the main window's language selection.
             var projects = new ProjectService(new SystemEngine(), new LengthyOperationModel(), new SpecialPaths(new PathSettings()));

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using _3S.CoDeSys.Core;
 using _3S.CoDeSys.StandIn;
 using GardeNor.Frame.Plugin;
 using GardeNor.Frame.Plugin.Classic;
@@ -15,7 +16,7 @@ using Xunit;
 
 namespace Tests.Part004
 {
-    /// <summary>F2 to F6, F9: opening, closing, project information and creating projects through the project service, as Runner builds it.</summary>
+    /// <summary>Opening, closing, project information and creating projects through the project service, as Runner builds it.</summary>
     public class ProjectTests
     {
         /// <summary>The workflow chain, whose screens are WPF: records the workflows switched to and its clean-ups.</summary>
@@ -32,6 +33,9 @@ namespace Tests.Part004
 
         private static ProjectService Service()
         {
+            // A project an earlier test left open would otherwise ask to be saved.
+            foreach (IProject open in SystemInstances.Engine.Projects.Projects.ToArray())
+                open.Close();
             UserMessage.SetUserPromptSink(new CoDeSysUserPrompt());
             return new ProjectService(new SystemEngine(), new LengthyOperationModel(), new SpecialPaths(new PathSettings()));
         }
@@ -44,7 +48,7 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F2_OpenedProjectIsPrimaryAndListedAsLastUsed()
+        public void OpenedProjectIsPrimaryAndListedAsLastUsed()
         {
             ProjectService projects = Service();
             FileInfo conveyor = Conveyor();
@@ -62,7 +66,7 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F2_ReadOnlyProjectIsMadeWriteableAfterThePromptAndOpened()
+        public void ReadOnlyProjectIsMadeWriteableAfterThePromptAndOpened()
         {
             ProjectService projects = Service();
             var chain = new Switches();
@@ -79,7 +83,7 @@ namespace Tests.Part004
             Assert.Equal(AllWorkflows.WorkOnProject, Assert.Single(chain.To));
         }
         [Fact]
-        public void F3_ProjectFoundInTheFolderChosenInTheTreeIsOpenedAndWorkedOn()
+        public void ProjectFoundInTheFolderChosenInTheTreeIsOpenedAndWorkedOn()
         {
             // OpenOrCreateFromExistingMachine as Runner builds it for opening: the folder of its tree model goes to the
             // machine list (whose machines hold WPF pictures and do not load under Mono), the project chosen there to the opener.
@@ -148,7 +152,7 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F5_EmptyProjectIsCreatedAtTheChosenPathWithTheDefaultCustomFieldsAndCompileInformationInTheSourceDownload()
+        public void EmptyProjectIsCreatedAtTheChosenPathWithTheDefaultCustomFieldsAndCompileInformationInTheSourceDownload()
         {
             // CreateNewProject sets a WPF wait cursor and does not run under Mono: its steps after the path is chosen, as it takes them.
             ProjectService projects = Service();
@@ -172,7 +176,7 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F6_StandardProjectGetsTheNewestStandardLibrary()
+        public void StandardProjectGetsTheNewestStandardLibrary()
         {
             // CreateStandardProject's last step, on the example's controller (its device and POU steps go through
             // wrappers that hold WPF images, which do not load under Mono).
@@ -199,7 +203,7 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F4_ChosenProjectIsCopiedToTheTempFolderAndTheCopyOpenedUpdatedSavedAndWorkedOn()
+        public void ChosenProjectIsCopiedToTheTempFolderAndTheCopyOpenedUpdatedSavedAndWorkedOn()
         {
             // CreateNewProjectFromExisting sets a WPF wait cursor and does not run under Mono: its duplicator and project service steps, as it takes them.
             ProjectService projects = Service();
@@ -230,7 +234,7 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F9_AttachedDocumentIsEmbeddedInTheProjectAndSavedBack()
+        public void AttachedDocumentIsEmbeddedInTheProjectAndSavedBack()
         {
             ProjectService projects = Service();
             var project = projects.OpenAsPrimaryProject(Conveyor());

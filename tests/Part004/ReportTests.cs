@@ -16,7 +16,7 @@ using Xunit;
 
 namespace Tests.Part004
 {
-    /// <summary>F14: the report document, its pages printed as the preview shows them, report items removed with their objects.</summary>
+    /// <summary>The report document, its pages printed as the preview shows them, report items removed with their objects.</summary>
     public class ReportTests
     {
         private static Image Printout(int height)
@@ -48,7 +48,7 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F14_ReportDocumentPrintsItsTitleContentsAndChapterPages()
+        public void ReportDocumentPrintsItsTitleContentsAndChapterPages()
         {
             var measurement = Graphics.FromImage(new Bitmap(10, 10));
             var document = new Document(measurement, 700, 1000, new EmptyHeaderPrinter());
@@ -77,7 +77,7 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F14_ReportItemsOfADeletedObjectAreRemoved()
+        public void ReportItemsOfADeletedObjectAreRemoved()
         {
             // As Runner wires it: the project service's AfterObjectDeleted removes the object's report items.
             var projects = new ProjectService(new SystemEngine(), new LengthyOperationModel(), new SpecialPaths(new PathSettings()));
@@ -95,7 +95,7 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F14_TheHMIApplicationOfAnHMIDeviceIsAPageOfTheHMIDesignerInTheReport()
+        public void TheHMIApplicationOfAnHMIDeviceIsAPageOfTheHMIDesignerInTheReport()
         {
             // A project whose HMI device holds an application of the HMI designer, opened as the frame opens it.
             string path = Path.Combine(FrameRoot.TempFolder(), "Panel.project");

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests.Part004
 {
-    /// <summary>F4: the start page's project lists and the preferred-implementation advisor, read from the shipped NewGUI files.</summary>
+    /// <summary>The start page's project lists and the preferred-implementation advisor, read from the shipped NewGUI files.</summary>
     public class StartPageTests
     {
         private static WhereAreTheProjects Projects()
@@ -21,7 +21,7 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F4_ApplicationsAndPreferredImplementationsAreListedWithTheirDetails()
+        public void ApplicationsAndPreferredImplementationsAreListedWithTheirDetails()
         {
             var applications = Projects().Applications;
             var templates = Projects().PreferredImplementations;
@@ -35,7 +35,7 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F4_AdvisorQuestionsAreLocalisedAndANestedQuestionShowsOnlyAfterItsAnswer()
+        public void AdvisorQuestionsAreLocalisedAndANestedQuestionShowsOnlyAfterItsAnswer()
         {
             string folder = new TVDASource(FrameRoot.NewGUI + Path.DirectorySeparatorChar + "TVDA").GetTVDADirectory("en");
             var questions = new TVDAInformation().ReadTVDAMatrix(folder, "en");
@@ -66,7 +66,7 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F4_ASecondProjectFromOneTemplateLeavesTheFirstCopyAlone()
+        public void ASecondProjectFromOneTemplateLeavesTheFirstCopyAlone()
         {
             // As CreateNewProjectFromExisting does it: each new project is a copy of the template in the temp folder.
             var duplicator = new ProjectDuplicatorWithDialog(new SpecialPaths(new PathSettings()));

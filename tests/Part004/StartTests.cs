@@ -15,7 +15,7 @@ using Xunit;
 namespace Tests.Part004
 {
     /// <summary>
-    /// F1 and F8: the parts of the start that run without WPF (the classic frame and the message sinks) and the
+    /// The parts of the start that run without WPF (the classic frame and the message sinks) and the
     /// main window's model. The classic view's navigation bar is WPF, so showing and hiding the classic view does not run here.
     /// </summary>
     public class StartTests
@@ -74,7 +74,7 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F8_SaveInTheMainWindowWritesTheChangedPrimaryProject()
+        public void SaveInTheMainWindowWritesTheChangedPrimaryProject()
         {
             ProjectService projectService;
             MainWindowModel model = MainWindow(new ProjectTests.Switches(), out projectService);
@@ -84,17 +84,17 @@ namespace Tests.Part004
             Assert.True(model.PrimaryProjectLoaded);
             int handle = SystemInstances.Engine.Projects.PrimaryProject.Handle;
             Guid device = SystemInstances.ObjectMgr.GetAllObjects(handle).First();
-            SystemInstances.ObjectMgr.RenameObject(handle, device, "Renamed_in_F8");
+            SystemInstances.ObjectMgr.RenameObject(handle, device, "Renamed_on_save");
             Assert.True(projectService.PrimaryProject.IsDirty);
 
             model.SaveCurrentProject();
 
             Assert.False(projectService.PrimaryProject.IsDirty);
-            Assert.Contains("Renamed_in_F8", File.ReadAllText(copy.FullName));
+            Assert.Contains("Renamed_on_save", File.ReadAllText(copy.FullName));
         }
 
         [Fact]
-        public void F8_SaveAsAndArchiveWriteThePrimaryProjectWhereTheUserChooses()
+        public void SaveAsAndArchiveWriteThePrimaryProjectWhereTheUserChooses()
         {
             ProjectService projectService;
             MainWindowModel model = MainWindow(new ProjectTests.Switches(), out projectService);
@@ -130,7 +130,7 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F8_HomeSavesTheEditorsAndClosesTheProjectForTheStartPageUnlessTheUserCancels()
+        public void HomeSavesTheEditorsAndClosesTheProjectForTheStartPageUnlessTheUserCancels()
         {
             var chain = new ProjectTests.Switches();
             ProjectService projectService;
@@ -164,7 +164,7 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void F8_ExitClosesTheStartedClassicFrame()
+        public void ExitClosesTheStartedClassicFrame()
         {
             var systemEngine = new SystemEngine();
             var wrapper = new CodeSysFrame(systemEngine, new LengthyOperationModel());

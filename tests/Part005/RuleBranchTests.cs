@@ -11,7 +11,7 @@ using static Tests.Support.StandInModules;
 
 namespace Tests.Part005
 {
-    /// <summary>The rules, branches and error paths the jobs M1–M8 rest on.</summary>
+    /// <summary>The rules, branches and error paths the module rules rest on.</summary>
     public class RuleBranchTests
     {
         private const string Generic = "{C070CE14-256D-4cde-9326-CE8E084A25E0}";

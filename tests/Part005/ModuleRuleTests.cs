@@ -10,11 +10,11 @@ using static Tests.Support.StandInModules;
 
 namespace Tests.Part005
 {
-    /// <summary>One test per job M1–M8, through the classes created by their type GUID.</summary>
-    public class JobTests
+    /// <summary>One test per module rule, through the classes created by their type GUID.</summary>
+    public class ModuleRuleTests
     {
         [Fact]
-        public void M1_SlotConsumptionsAddUpToThePowerBudget()
+        public void SlotConsumptionsAddUpToThePowerBudget()
         {
             Device module = Module("TM5SDI4D", P(0x90000002, "0") + P(0x90000200, "1") + P(0x90000201, "0")
                 + P(0x90000202, "2") + P(0x90000203, "0") + P(0x90000204, "0"));
@@ -27,7 +27,7 @@ namespace Tests.Part005
         }
 
         [Fact]
-        public void M2_MappingEntryFollowsTheOnOffChoice()
+        public void MappingEntryFollowsTheOnOffChoice()
         {
             string parameters = P(0x8000001A, "1") + P(0x03020001, "0", "channel='Output'");
             Describe("TM5SDO4T", parameters);
@@ -41,7 +41,7 @@ namespace Tests.Part005
         }
 
         [Fact]
-        public void M3_APluggedModuleLosesTheMappingEntriesOfItsChannelsThatAreOff()
+        public void APluggedModuleLosesTheMappingEntriesOfItsChannelsThatAreOff()
         {
             var output = new StringWriter();
             string sample = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "example", "sample.project.xml");
@@ -53,7 +53,7 @@ namespace Tests.Part005
         }
 
         [Fact]
-        public void M4_ChannelTypesArePackedIntoTheConfigurationWord()
+        public void ChannelTypesArePackedIntoTheConfigurationWord()
         {
             Device module = Module("TM5SAO4L", P(0x8000001A, "0") + P(0x8000004C, "0") + P(0x03050012, "0"));
             var rules = new EditedRules("{DBBDE66A-8D37-4554-B96A-E5EB81AB3CB0}", module);
@@ -67,7 +67,7 @@ namespace Tests.Part005
         }
 
         [Fact]
-        public void M5_AnalogInputFilterSetsBit4AndOffResetsTheFilterValues()
+        public void AnalogInputFilterSetsBit4AndOffResetsTheFilterValues()
         {
             Device module = Module("TM5SAI4H", P(2147483674, "0") + P(2147483675, "0") + P(2147483731, "0") + P(50659585, "3")
                 + "<Parameter id='50659587' value='7' default='1'/><Parameter id='50659590' value='8' default='2'/>");
@@ -82,7 +82,7 @@ namespace Tests.Part005
         }
 
         [Fact]
-        public void M6_SsiLengthsAndChoicesMakeTheAdvancedConfigurationWord()
+        public void SsiLengthsAndChoicesMakeTheAdvancedConfigurationWord()
         {
             Device module = Module("TM5SE1SC10005", P(2147483674, "1") + P(2147483675, "1") + P(2147483676, "0")
                 + P(2147483677, "0") + P(2147483678, "1") + P(50666500, "0"));
@@ -95,7 +95,7 @@ namespace Tests.Part005
         }
 
         [Fact]
-        public void M7_CompactIoFilterWordIsTheSumOfItsChannelChoices()
+        public void CompactIoFilterWordIsTheSumOfItsChannelChoices()
         {
             Device module = Module("TM5CAI8O8VL", P(2147483674, "0") + P(2147483675, "0") + P(2147483676, "0")
                 + P(2147483677, "0") + P(50659346, "0") + P(33554522, "0"));
@@ -110,7 +110,7 @@ namespace Tests.Part005
         }
 
         [Fact]
-        public void M8_CompactIoUpdateAddsOnlyTheNewStatusEntry()
+        public void CompactIoUpdateAddsOnlyTheNewStatusEntry()
         {
             string old = P(0x02FF0001, "3");
             Describe("TM5C12D8T", old + P(0x03000802, "0") + P(0x03000803, "0"), "3.1.1.7");

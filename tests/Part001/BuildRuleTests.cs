@@ -5,8 +5,8 @@ using static Tests.Part001.Fragments;
 
 namespace Tests.Part001
 {
-    /// <summary>One test per build check B1–B17, through the rule created by its type GUID.</summary>
-    public class JobTests
+    /// <summary>One test per build check, through the rule created by its type GUID.</summary>
+    public class BuildRuleTests
     {
         public const string ApplicationName = "{6F5FCA54-952B-426a-803B-544BDCB6AF72}";
         public const string ApplicationUniqueness = "{BC4C5077-C08E-4144-8C92-A6980FFCB03F}";
@@ -27,14 +27,14 @@ namespace Tests.Part001
         public const string SerialLine = "{874BFAE3-2615-40f1-B9E9-25290E772659}";
 
         [Fact]
-        public void B1_ApplicationMustBeNamedApplication()
+        public void ApplicationMustBeNamedApplication()
         {
             Assert.Empty(Run(ApplicationName, ""));
             Assert.Equal(new[] { "error: App: The application must have a name!" }, Run(ApplicationName, "", application: "App"));
         }
 
         [Fact]
-        public void B2_NestedApplicationIsRefused()
+        public void NestedApplicationIsRefused()
         {
             Assert.Empty(Run(ApplicationUniqueness, ""));
             Assert.Equal(new[] { "error: Application: The 'Application' IEC Application name is already used!" },
@@ -42,21 +42,21 @@ namespace Tests.Part001
         }
 
         [Fact]
-        public void B3_TaskConfigurationNeedsACyclicMastTask()
+        public void TaskConfigurationNeedsACyclicMastTask()
         {
             Assert.Empty(Run(TaskName, ""));
             Assert.Equal(new[] { "error: Tasks: The task 'MAST' must have a name!" }, Run(TaskName, "", Task("MAIN", "Cyclic", 1)));
         }
 
         [Fact]
-        public void B4_TwoTasksWithOnePriorityAreRefused()
+        public void TwoTasksWithOnePriorityAreRefused()
         {
             Assert.Equal(new[] { "error: Second: Only one Task with the same priority is authorised!\nTask 'MAST' and Task 'Second' have the same priority : 1." },
                 Run(TaskPriority, "", Mast + Task("Second", "Cyclic", 1)));
         }
 
         [Fact]
-        public void B5_BusCycleTimeMustCoverTheModules()
+        public void BusCycleTimeMustCoverTheModules()
         {
             Assert.Empty(Run(BusCycleTime, Tm5("1000", 4, 100)));
             Assert.Equal(new[] { "error: Application: The bus cycle time of 'TM5_Manager' (150 µs) is shorter than its 3 modules and 2 m of bus need (177 µs)." },
@@ -64,7 +64,7 @@ namespace Tests.Part001
         }
 
         [Fact]
-        public void B6_ModuleCountLimit()
+        public void ModuleCountLimit()
         {
             Assert.Empty(Run(MaxNumberModules, Tm5("1000", 2, 100, 100)));
             List<string> messages = Run(MaxNumberModules, Tm5("1000", 2, 100, 100, 100));
@@ -72,14 +72,14 @@ namespace Tests.Part001
         }
 
         [Fact]
-        public void B7_CanMotionCycleLimit()
+        public void CanMotionCycleLimit()
         {
             Assert.Empty(Run(MotionTask, Can0(CanMotion("20000", "FALSE"))));
             Assert.Equal(new[] { "error: Axis: 'Axis' is configured with a cycle period greater than 20ms." }, Run(MotionTask, Can0(CanMotion("20001", "FALSE"))));
         }
 
         [Fact]
-        public void B8_CanSyncNeedsItsTask()
+        public void CanSyncNeedsItsTask()
         {
             Assert.Empty(Run(CanSyncEvents, Can0(CanMotion("4000", "TRUE")), Mast + Task("Sync", "External", 0, "CAN0_SYNC")));
             List<string> messages = Run(CanSyncEvents, Can0(CanMotion("4000", "TRUE")));
@@ -88,7 +88,7 @@ namespace Tests.Part001
         }
 
         [Fact]
-        public void B9_EthernetIPSizesInRange()
+        public void EthernetIPSizesInRange()
         {
             string scanner = "<Connector id='12' interface='Common.Ethernet' role='Parent' explicit='true' visibleName='Ethernet'>"
                 + "<Device name='EIP' type='120' id='0000 0002' deviceName='EIP'><Connector id='1' interface='Common.Ethernet' role='Child'>"
@@ -99,7 +99,7 @@ namespace Tests.Part001
         }
 
         [Fact]
-        public void B10_ExpertIOValuesAndConflicts()
+        public void ExpertIOValuesAndConflicts()
         {
             Assert.Empty(Run(ExpertIO, ExpertIO(Hsc(E("Preset", "65535", "min='0' max='65535'")) + IoGroup(Function("Counter", "I0")))));
             Assert.Equal(new[]
@@ -111,7 +111,7 @@ namespace Tests.Part001
         }
 
         [Fact]
-        public void B11_InputEventNeedsItsTask()
+        public void InputEventNeedsItsTask()
         {
             string device = ExpertIO(IoGroup(Function("Event_I2", "I2", "0")));
             Assert.Empty(Run(IOEvents, device, Mast + Task("OnInput", "External", 2, "BLOCK0_I2")));
@@ -120,7 +120,7 @@ namespace Tests.Part001
         }
 
         [Fact]
-        public void B12_HscThresholdsAndTasksMatch()
+        public void HscThresholdsAndTasksMatch()
         {
             string device = ExpertIO(Hsc(Thresholds("1", "0")));
             Assert.Empty(Run(HscEvents, device, Mast + Task("Th0", "External", 2, "BLOCK0_TH0")));
@@ -132,7 +132,7 @@ namespace Tests.Part001
         }
 
         [Fact]
-        public void B13_CodeOnReservedIO()
+        public void CodeOnReservedIO()
         {
             string device = ExpertIO(IoGroup(Function("Counter", "I0"), Channel(1, "%IX0.0", "Count") + Channel(2, "%IX0.1", "Free")));
             string code = "<POU name='PLC_PRG'><Assign><Variable name='x'/><Variable name='Count'/></Assign>"
@@ -148,7 +148,7 @@ namespace Tests.Part001
         }
 
         [Fact]
-        public void B14_PowerBudgetOfTheIOBus()
+        public void PowerBudgetOfTheIOBus()
         {
             Assert.Empty(Run(PowerConsumption, Tm5("1000", 4, 500, 500)));
             Assert.Equal(new[] { "error: Module1: The modules fed by 'TM5_Bus' draw 1100 mA on the TM5 bus, more than its 1000 mA, from 'Module1' on." },
@@ -156,7 +156,7 @@ namespace Tests.Part001
         }
 
         [Fact]
-        public void B15_FieldbusMasterDataSize()
+        public void FieldbusMasterDataSize()
         {
             string slave = "<Device name='S{0}' type='71' id='PB' moduleId='70' deviceName='S'/>";
             string master = "<Device name='DP' type='70' id='101a 0034' deviceName='DP'>{0}</Device>";
@@ -167,7 +167,7 @@ namespace Tests.Part001
         }
 
         [Fact]
-        public void B16_RunStopInputOnABlockOfTheModule()
+        public void RunStopInputOnABlockOfTheModule()
         {
             Assert.Empty(Run(RunStopAlarm, ExpertIO("")));
             List<string> messages = Run(RunStopAlarm, ExpertIO("", "1"));
@@ -176,7 +176,7 @@ namespace Tests.Part001
         }
 
         [Fact]
-        public void B17_SerialLineBaudRate()
+        public void SerialLineBaudRate()
         {
             string ascii = "<Parameter id='10010' name='ASCII' type='CFG'>" + E("CharFrameStart", "0") + E("CharFrameEnd1", "13") + E("CharFrameEnd2", "0")
                 + E("FrameLengthReceived", "0") + E("FrameReceivedTimeout", "0") + "</Parameter>";

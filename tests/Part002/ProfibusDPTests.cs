@@ -10,8 +10,8 @@ using static Tests.Support.StandInModules;
 
 namespace Tests.Part002
 {
-    /// <summary>Jobs P1–P4 of the fieldbus master, and the branches they rest on.</summary>
-    public class FieldbusJobTests
+    /// <summary>The fieldbus master's rules, and the branches they rest on.</summary>
+    public class ProfibusDPTests
     {
         private const string Pci = "Zallanex.Mxxx.PCI";
         private const string Master = "101a 0034";
@@ -24,7 +24,7 @@ namespace Tests.Part002
         }
 
         [Fact]
-        public void P1_WatchdogTimeIsEditableOnlyWhileTheWatchdogIsOn()
+        public void WatchdogTimeIsEditableOnlyWhileTheWatchdogIsOn()
         {
             Device master = Module(Master, MasterParameters, "1.0.0.0", Pci);
             var rules = new EditedRules("{B903047F-E1CF-4d96-8BB7-FCD37F7D0A94}", master);
@@ -38,7 +38,7 @@ namespace Tests.Part002
         }
 
         [Fact]
-        public void P2_ASecondMasterUnderOneParentIsRefused()
+        public void ASecondMasterUnderOneParentIsRefused()
         {
             var output = new StringWriter();
 
@@ -47,7 +47,7 @@ namespace Tests.Part002
         }
 
         [Fact]
-        public void P3_ThePluggedMasterGetsTheSlotOfItsPlace()
+        public void ThePluggedMasterGetsTheSlotOfItsPlace()
         {
             ServiceLoader.Start();
             int project = Services.ObjectManager.CreateProject();
@@ -65,7 +65,7 @@ namespace Tests.Part002
         }
 
         [Fact]
-        public void P4_TheSlotIsKeptAcrossADeviceUpdate()
+        public void TheSlotIsKeptAcrossADeviceUpdate()
         {
             Services.DeviceRepository.Install(XElement.Parse(Xml(Master, "1.0.1.0", Pci, MasterParameters)));
             int project = Services.ObjectManager.CreateProject();
