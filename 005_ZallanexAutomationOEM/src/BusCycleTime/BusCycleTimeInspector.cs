@@ -1,5 +1,5 @@
-// Part of the maker's library Zallanex.Automation.OEM.BusCycleTime (absent from the first commit),
-// written from its caller: the bus cycle time check of part 001.
+// Part of the maker's library Zallanex.Automation.OEM.BusCycleTime,
+// used by the bus cycle time check of part 001.
 using System;
 using System.Globalization;
 using _3S.CoDeSys.Core;

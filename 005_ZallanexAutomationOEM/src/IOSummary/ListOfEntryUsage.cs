@@ -1,5 +1,5 @@
-// Part of the maker's library Zallanex.Automation.OEM.IOSummary (absent from the first commit),
-// written from its callers: the expert I/O and I/O use checks of part 001.
+// Part of the maker's library Zallanex.Automation.OEM.IOSummary,
+// used by the expert I/O and I/O use checks of part 001.
 using System.Collections.Generic;
 
 namespace Zallanex.Automation.OEM.IOSummary

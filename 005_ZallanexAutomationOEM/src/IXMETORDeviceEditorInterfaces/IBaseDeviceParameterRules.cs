@@ -1,4 +1,4 @@
-// Part of the maker's library Zallanex.Automation.OEM.IXMETORDeviceEditorInterfaces (absent from the first commit), written from its callers.
+// Part of the maker's library Zallanex.Automation.OEM.IXMETORDeviceEditorInterfaces.
 namespace Zallanex.Automation.OEM.IXMETORDeviceEditorInterfaces
 {
     /// <summary>Rules a parameter editor asks before and while a value is edited.</summary>

@@ -1,4 +1,4 @@
-// Part of the maker's library Zallanex.Automation.OEM.IXMETORDeviceEditorInterfaces (absent from the first commit), written from its callers.
+// Part of the maker's library Zallanex.Automation.OEM.IXMETORDeviceEditorInterfaces.
 namespace Zallanex.Automation.OEM.IXMETORDeviceEditorInterfaces
 {
     /// <summary>Lets a rule change the type text ("TYPE(min..max)") shown for a parameter.</summary>

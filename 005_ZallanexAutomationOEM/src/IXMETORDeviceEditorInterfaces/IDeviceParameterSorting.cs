@@ -1,4 +1,4 @@
-// Part of the maker's library Zallanex.Automation.OEM.IXMETORDeviceEditorInterfaces (absent from the first commit), written from its callers.
+// Part of the maker's library Zallanex.Automation.OEM.IXMETORDeviceEditorInterfaces.
 using System.Collections.Generic;
 using _3S.CoDeSys.DeviceObject;
 

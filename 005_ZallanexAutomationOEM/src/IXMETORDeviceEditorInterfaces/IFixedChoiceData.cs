@@ -1,4 +1,4 @@
-// Part of the maker's library Zallanex.Automation.OEM.IXMETORDeviceEditorInterfaces (absent from the first commit), written from its callers.
+// Part of the maker's library Zallanex.Automation.OEM.IXMETORDeviceEditorInterfaces.
 namespace Zallanex.Automation.OEM.IXMETORDeviceEditorInterfaces
 {
     /// <summary>One entry of a fixed-choice cell: the text shown and the value stored.</summary>

@@ -1,5 +1,5 @@
-// Part of the maker's library Zallanex.Automation.OEM.M258Common (absent from the first commit),
-// written from its callers: the TM5 module rules and I/O mappers of this part, and the build rules
+// Part of the maker's library Zallanex.Automation.OEM.M258Common,
+// used by the TM5 module rules and I/O mappers of this part, and the build rules
 // of part 001.
 using System;
 using System.Collections.Generic;

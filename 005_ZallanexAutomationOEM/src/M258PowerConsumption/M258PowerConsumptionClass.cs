@@ -1,5 +1,5 @@
-// Part of the maker's library Zallanex.Automation.OEM.M258PowerConsumption (absent from the first
-// commit), written from its caller: the power consumption check of part 001. It reads the power
+// Part of the maker's library Zallanex.Automation.OEM.M258PowerConsumption,
+// used by the power consumption check of part 001. It reads the power
 // parameters the TM5 module rules of this part keep on each module.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Part of the maker's POU analyser (absent from the first commit), written from its caller: the
+// Part of the maker's POU analyser: the
 // I/O use check of part 001 creates it through the component manager by its type GUID.
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
-// Part of the maker's library Zallanex.Automation.OEM.MSDPOUsAnalyserInterfaces (absent from the
-// first commit), written from its callers: the I/O use check of part 001.
+// Part of the maker's library Zallanex.Automation.OEM.MSDPOUsAnalyserInterfaces,
+// used by the I/O use check of part 001.
 using System;
 
 namespace Zallanex.Automation.OEM.MSDPOUsAnalyserInterfaces

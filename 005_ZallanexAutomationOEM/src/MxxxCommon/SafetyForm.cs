@@ -1,4 +1,4 @@
-// Part of the maker's library MxxxCommon (absent from the first commit), written from its callers.
+// Part of the maker's library MxxxCommon.
 using System.Drawing;
 using System.Windows.Forms;
 

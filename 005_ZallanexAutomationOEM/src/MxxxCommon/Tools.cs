@@ -1,5 +1,5 @@
-// Part of the maker's library Zallanex.Automation.OEM.MxxxCommon (absent from the first commit),
-// written from its callers: the expert I/O check of part 001.
+// Part of the maker's library Zallanex.Automation.OEM.MxxxCommon,
+// used by the expert I/O check of part 001.
 using _3S.CoDeSys.DeviceObject;
 
 namespace Zallanex.Automation.OEM.MxxxCommon

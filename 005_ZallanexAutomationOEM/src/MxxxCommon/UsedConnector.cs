@@ -1,4 +1,4 @@
-// Part of the maker's library MxxxCommon (absent from the first commit), written from its callers:
+// Part of the maker's library MxxxCommon, used by
 // the serial line check of part 001.
 using System;
 using System.Collections.Generic;

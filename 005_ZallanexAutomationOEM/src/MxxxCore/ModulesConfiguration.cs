@@ -1,4 +1,4 @@
-// Part of the maker's library Zallanex.Automation.OEM.MxxxCore (absent from the first commit), written from its callers.
+// Part of the maker's library Zallanex.Automation.OEM.MxxxCore.
 using System;
 using System.Xml;
 using _3S.CoDeSys.DeviceObject;

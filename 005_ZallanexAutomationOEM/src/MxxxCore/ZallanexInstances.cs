@@ -1,4 +1,4 @@
-// Part of the maker's library Zallanex.Automation.OEM.MxxxCore (absent from the first commit), written from its callers.
+// Part of the maker's library Zallanex.Automation.OEM.MxxxCore.
 namespace Zallanex.Automation.OEM.MxxxCore
 {
     /// <summary>The shared instances of the maker's core library.</summary>

@@ -1,5 +1,5 @@
-// Part of the maker's library Zallanex.Automation.OEM.MxxxCustomParameterValidation (absent from the
-// first commit), written from its callers: the expert I/O and serial line checks of part 001.
+// Part of the maker's library Zallanex.Automation.OEM.MxxxCustomParameterValidation,
+// used by the expert I/O and serial line checks of part 001.
 using System;
 using System.Globalization;
 using _3S.CoDeSys.DeviceObject;

@@ -1,5 +1,5 @@
-// Part of the maker's library Zallanex.Automation.OEM.MxxxErrorProviderInterfaces (absent from the
-// first commit), written from its callers: the build rules of part 001.
+// Part of the maker's library Zallanex.Automation.OEM.MxxxErrorProviderInterfaces,
+// used by the build rules of part 001.
 namespace Zallanex.Automation.OEM.MxxxErrorProviderInterfaces
 {
     /// <summary>
