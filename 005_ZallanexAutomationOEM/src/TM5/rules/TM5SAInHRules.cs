@@ -62,23 +62,23 @@ namespace Zallanex.Automation.OEM.TM5.rules
                 // Plain range check against the limits the parameter declares. A value that is not
                 // range cell data is rejected, and so is a value that cannot be parsed as an
                 // integer.
-                case 50659587L:
-                case 50659590L:
-                case 50659604L:
-                case 50659612L:
-                case 50659619L:
-                case 50659622L:
-                case 50659636L:
-                case 50659644L:
-                case 50659651L:
-                case 50659654L:
-                case 50659668L:
-                case 50659676L:
-                case 50659683L:
-                case 50659686L:
-                case 50659700L:
-                case 50659708L:
-                case 50659718L:
+                case TM5SAInHConstants.FilterOrder00Id:
+                case TM5SAInHConstants.FilterConstant00Id:
+                case TM5SAInHConstants.Gain00Id:
+                case TM5SAInHConstants.Offset00Id:
+                case TM5SAInHConstants.FilterOrder01Id:
+                case TM5SAInHConstants.FilterConstant01Id:
+                case TM5SAInHConstants.Gain01Id:
+                case TM5SAInHConstants.Offset01Id:
+                case TM5SAInHConstants.FilterOrder02Id:
+                case TM5SAInHConstants.FilterConstant02Id:
+                case TM5SAInHConstants.Gain02Id:
+                case TM5SAInHConstants.Offset02Id:
+                case TM5SAInHConstants.FilterOrder03Id:
+                case TM5SAInHConstants.FilterConstant03Id:
+                case TM5SAInHConstants.Gain03Id:
+                case TM5SAInHConstants.Offset03Id:
+                case TM5SAInHConstants.SampleTimeId:
                     Range32CellTreeTableViewCellData v = value as Range32CellTreeTableViewCellData;
                     if (v == null)
                         return false;
@@ -92,22 +92,22 @@ namespace Zallanex.Automation.OEM.TM5.rules
                 // The minimum of each channel is checked against that channel's current maximum
                 // and its channel type parameter. The maximum is checked against the current
                 // minimum.
-                case 50659594L:
-                    return CheckMin(value, 50659598L, 2147483724L);
-                case 50659626L:
-                    return CheckMin(value, 50659630L, 2147483799L);
-                case 50659658L:
-                    return CheckMin(value, 50659662L, 2147483874L);
-                case 50659690L:
-                    return CheckMin(value, 50659694L, 2147483949L);
-                case 50659598L:
-                    return CheckMax(value, 50659594L, param.MaxValue);
-                case 50659630L:
-                    return CheckMax(value, 50659626L, param.MaxValue);
-                case 50659662L:
-                    return CheckMax(value, 50659658L, param.MaxValue);
-                case 50659694L:
-                    return CheckMax(value, 50659690L, param.MaxValue);
+                case TM5SAInHConstants.MinValue00Id:
+                    return CheckMin(value, TM5SAInHConstants.MaxValue00Id, TM5SAInHConstants.ChannelType00Id);
+                case TM5SAInHConstants.MinValue01Id:
+                    return CheckMin(value, TM5SAInHConstants.MaxValue01Id, TM5SAInHConstants.ChannelType01Id);
+                case TM5SAInHConstants.MinValue02Id:
+                    return CheckMin(value, TM5SAInHConstants.MaxValue02Id, TM5SAInHConstants.ChannelType02Id);
+                case TM5SAInHConstants.MinValue03Id:
+                    return CheckMin(value, TM5SAInHConstants.MaxValue03Id, TM5SAInHConstants.ChannelType03Id);
+                case TM5SAInHConstants.MaxValue00Id:
+                    return CheckMax(value, TM5SAInHConstants.MinValue00Id, param.MaxValue);
+                case TM5SAInHConstants.MaxValue01Id:
+                    return CheckMax(value, TM5SAInHConstants.MinValue01Id, param.MaxValue);
+                case TM5SAInHConstants.MaxValue02Id:
+                    return CheckMax(value, TM5SAInHConstants.MinValue02Id, param.MaxValue);
+                case TM5SAInHConstants.MaxValue03Id:
+                    return CheckMax(value, TM5SAInHConstants.MinValue03Id, param.MaxValue);
                 default:
                     break;
             }
@@ -188,97 +188,97 @@ namespace Zallanex.Automation.OEM.TM5.rules
             switch (param.Id)
             {
                 // channel 0, depending on filter
-                case 50659587L:
-                case 50659590L:
+                case TM5SAInHConstants.FilterOrder00Id:
+                case TM5SAInHConstants.FilterConstant00Id:
                     {
-                        IParameter filterPam = _connectorEditorFrame.GetConnector(_connectorId, false).HostParameterSet.GetParameter(2147483731L);
+                        IParameter filterPam = _connectorEditorFrame.GetConnector(_connectorId, false).HostParameterSet.GetParameter(TM5SAInHConstants.Filter00Id);
                         if (filterPam.Value.Equals("0"))
                             return false;
                     }
                     break;
                 // channel 0, depending on channel
-                case 50659594L:
-                case 50659598L:
-                case 50659604L:
-                case 50659612L:
-                case 2147483724L:
-                case 2147483725L:
-                case 2147483726L:
-                case 2147483731L:
+                case TM5SAInHConstants.MinValue00Id:
+                case TM5SAInHConstants.MaxValue00Id:
+                case TM5SAInHConstants.Gain00Id:
+                case TM5SAInHConstants.Offset00Id:
+                case TM5SAInHConstants.ChannelType00Id:
+                case TM5SAInHConstants.ErrorCheck00Id:
+                case TM5SAInHConstants.MinMaxValueString00Id:
+                case TM5SAInHConstants.Filter00Id:
                     {
-                        IParameter channelPam = _connectorEditorFrame.GetConnector(_connectorId, false).HostParameterSet.GetParameter(2147483699L);
+                        IParameter channelPam = _connectorEditorFrame.GetConnector(_connectorId, false).HostParameterSet.GetParameter(TM5SAInHConstants.Channel00OnOffId);
                         if (channelPam.Value.Equals("0"))
                             return false;
                     }
                     break;
                 // channel 1, depending on filter
-                case 50659619L:
-                case 50659622L:
+                case TM5SAInHConstants.FilterOrder01Id:
+                case TM5SAInHConstants.FilterConstant01Id:
                     {
-                        IParameter filterPam = _connectorEditorFrame.GetConnector(_connectorId, false).HostParameterSet.GetParameter(2147483806L);
+                        IParameter filterPam = _connectorEditorFrame.GetConnector(_connectorId, false).HostParameterSet.GetParameter(TM5SAInHConstants.Filter01Id);
                         if (filterPam.Value.Equals("0"))
                             return false;
                     }
                     break;
                 // channel 1, depending on channel
-                case 50659626L:
-                case 50659630L:
-                case 50659636L:
-                case 50659644L:
-                case 2147483799L:
-                case 2147483800L:
-                case 2147483801L:
-                case 2147483806L:
+                case TM5SAInHConstants.MinValue01Id:
+                case TM5SAInHConstants.MaxValue01Id:
+                case TM5SAInHConstants.Gain01Id:
+                case TM5SAInHConstants.Offset01Id:
+                case TM5SAInHConstants.ChannelType01Id:
+                case TM5SAInHConstants.ErrorCheck01Id:
+                case TM5SAInHConstants.MinMaxValueString01Id:
+                case TM5SAInHConstants.Filter01Id:
                     {
-                        IParameter channelPam = _connectorEditorFrame.GetConnector(_connectorId, false).HostParameterSet.GetParameter(2147483774L);
+                        IParameter channelPam = _connectorEditorFrame.GetConnector(_connectorId, false).HostParameterSet.GetParameter(TM5SAInHConstants.Channel01OnOffId);
                         if (channelPam.Value.Equals("0"))
                             return false;
                     }
                     break;
                 // channel 2, depending on filter
-                case 50659651L:
-                case 50659654L:
+                case TM5SAInHConstants.FilterOrder02Id:
+                case TM5SAInHConstants.FilterConstant02Id:
                     {
-                        IParameter filterPam = _connectorEditorFrame.GetConnector(_connectorId, false).HostParameterSet.GetParameter(2147483881L);
+                        IParameter filterPam = _connectorEditorFrame.GetConnector(_connectorId, false).HostParameterSet.GetParameter(TM5SAInHConstants.Filter02Id);
                         if (filterPam.Value.Equals("0"))
                             return false;
                     }
                     break;
                 // channel 2, depending on channel
-                case 50659658L:
-                case 50659662L:
-                case 50659668L:
-                case 50659676L:
-                case 2147483874L:
-                case 2147483875L:
-                case 2147483876L:
-                case 2147483881L:
+                case TM5SAInHConstants.MinValue02Id:
+                case TM5SAInHConstants.MaxValue02Id:
+                case TM5SAInHConstants.Gain02Id:
+                case TM5SAInHConstants.Offset02Id:
+                case TM5SAInHConstants.ChannelType02Id:
+                case TM5SAInHConstants.ErrorCheck02Id:
+                case TM5SAInHConstants.MinMaxValueString02Id:
+                case TM5SAInHConstants.Filter02Id:
                     {
-                        IParameter channelPam = _connectorEditorFrame.GetConnector(_connectorId, false).HostParameterSet.GetParameter(2147483849L);
+                        IParameter channelPam = _connectorEditorFrame.GetConnector(_connectorId, false).HostParameterSet.GetParameter(TM5SAInHConstants.Channel02OnOffId);
                         if (channelPam.Value.Equals("0"))
                             return false;
                     }
                     break;
                 // channel 3, depending on filter
-                case 50659683L:
-                case 50659686L:
+                case TM5SAInHConstants.FilterOrder03Id:
+                case TM5SAInHConstants.FilterConstant03Id:
                     {
-                        IParameter filterPam = _connectorEditorFrame.GetConnector(_connectorId, false).HostParameterSet.GetParameter(2147483956L);
+                        IParameter filterPam = _connectorEditorFrame.GetConnector(_connectorId, false).HostParameterSet.GetParameter(TM5SAInHConstants.Filter03Id);
                         if (filterPam.Value.Equals("0"))
                             return false;
                     }
                     break;
                 // channel 3, depending on channel
-                case 50659690L:
-                case 50659694L:
-                case 50659700L:
-                case 50659708L:
-                case 2147483949L:
-                case 2147483950L:
-                case 2147483951L:
-                case 2147483956L:
+                case TM5SAInHConstants.MinValue03Id:
+                case TM5SAInHConstants.MaxValue03Id:
+                case TM5SAInHConstants.Gain03Id:
+                case TM5SAInHConstants.Offset03Id:
+                case TM5SAInHConstants.ChannelType03Id:
+                case TM5SAInHConstants.ErrorCheck03Id:
+                case TM5SAInHConstants.MinMaxValueString03Id:
+                case TM5SAInHConstants.Filter03Id:
                     {
-                        IParameter channelPam = _connectorEditorFrame.GetConnector(_connectorId, false).HostParameterSet.GetParameter(2147483924L);
+                        IParameter channelPam = _connectorEditorFrame.GetConnector(_connectorId, false).HostParameterSet.GetParameter(TM5SAInHConstants.Channel03OnOffId);
                         if (channelPam.Value.Equals("0"))
                             return false;
                     }
@@ -310,31 +310,31 @@ namespace Zallanex.Automation.OEM.TM5.rules
             {
                 // A plain numeric value is stored as it is. The range check is left to CheckRules,
                 // and a value of any other kind is ignored.
-                case 50659587L:
-                case 50659590L:
-                case 50659594L:
-                case 50659598L:
-                case 50659604L:
-                case 50659612L:
-                case 50659619L:
-                case 50659622L:
-                case 50659626L:
-                case 50659630L:
-                case 50659636L:
-                case 50659644L:
-                case 50659651L:
-                case 50659654L:
-                case 50659658L:
-                case 50659662L:
-                case 50659668L:
-                case 50659676L:
-                case 50659683L:
-                case 50659686L:
-                case 50659690L:
-                case 50659694L:
-                case 50659700L:
-                case 50659708L:
-                case 50659718L:
+                case TM5SAInHConstants.FilterOrder00Id:
+                case TM5SAInHConstants.FilterConstant00Id:
+                case TM5SAInHConstants.MinValue00Id:
+                case TM5SAInHConstants.MaxValue00Id:
+                case TM5SAInHConstants.Gain00Id:
+                case TM5SAInHConstants.Offset00Id:
+                case TM5SAInHConstants.FilterOrder01Id:
+                case TM5SAInHConstants.FilterConstant01Id:
+                case TM5SAInHConstants.MinValue01Id:
+                case TM5SAInHConstants.MaxValue01Id:
+                case TM5SAInHConstants.Gain01Id:
+                case TM5SAInHConstants.Offset01Id:
+                case TM5SAInHConstants.FilterOrder02Id:
+                case TM5SAInHConstants.FilterConstant02Id:
+                case TM5SAInHConstants.MinValue02Id:
+                case TM5SAInHConstants.MaxValue02Id:
+                case TM5SAInHConstants.Gain02Id:
+                case TM5SAInHConstants.Offset02Id:
+                case TM5SAInHConstants.FilterOrder03Id:
+                case TM5SAInHConstants.FilterConstant03Id:
+                case TM5SAInHConstants.MinValue03Id:
+                case TM5SAInHConstants.MaxValue03Id:
+                case TM5SAInHConstants.Gain03Id:
+                case TM5SAInHConstants.Offset03Id:
+                case TM5SAInHConstants.SampleTimeId:
                     Range32CellTreeTableViewCellData v = value as Range32CellTreeTableViewCellData;
                     if (v == null)
                         return;
@@ -343,7 +343,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
                 // After this choice changes, status bitfield type 00 is rebuilt. The next choice
                 // rebuilds types 01 and 02. These rebuilds run even when the value is not a fixed
                 // choice.
-                case 2147483674L:
+                case TM5SAInHConstants.StatusInformationId:
                     Zallanex.Automation.OEM.IXMETORDeviceEditorInterfaces.IFixedChoiceData fcd = value as IFixedChoiceData;
                     if (fcd != null)
                     {
@@ -351,7 +351,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
                     }
                     TM5SAInHIoMapper.BitfieldTypeForStatus00(_connectorEditorFrame, _connectorId);
                     break;
-                case 2147483675L:
+                case TM5SAInHConstants.ExtStatusInformationId:
                     IFixedChoiceData fcd1 = value as IFixedChoiceData;
                     if (fcd1 != null)
                     {
@@ -362,30 +362,30 @@ namespace Zallanex.Automation.OEM.TM5.rules
                     break;
 
                 // Save ChannelType
-                case 2147483724L:
-                case 2147483799L:
-                case 2147483874L:
-                case 2147483949L:
+                case TM5SAInHConstants.ChannelType00Id:
+                case TM5SAInHConstants.ChannelType01Id:
+                case TM5SAInHConstants.ChannelType02Id:
+                case TM5SAInHConstants.ChannelType03Id:
                     {
                         SaveValueForChannelType(param, value);
                     }
                     break;
 
                 // Save Filter
-                case 2147483731L:
-                case 2147483806L:
-                case 2147483881L:
-                case 2147483956L:
+                case TM5SAInHConstants.Filter00Id:
+                case TM5SAInHConstants.Filter01Id:
+                case TM5SAInHConstants.Filter02Id:
+                case TM5SAInHConstants.Filter03Id:
                     {
                         SaveValueForFilter(param, value);
                     }
                     break;
 
                 // Save Channel
-                case 2147483699L:
-                case 2147483774L:
-                case 2147483849L:
-                case 2147483924L:
+                case TM5SAInHConstants.Channel00OnOffId:
+                case TM5SAInHConstants.Channel01OnOffId:
+                case TM5SAInHConstants.Channel02OnOffId:
+                case TM5SAInHConstants.Channel03OnOffId:
                     {
                         // The channel's I/O entries are changed before the status bitfield types
                         // are rebuilt, so the rebuild sees the final set of channels.
@@ -400,20 +400,20 @@ namespace Zallanex.Automation.OEM.TM5.rules
                     break;
 
                 // Save ErrorCheck
-                case 2147483725L:
-                case 2147483800L:
-                case 2147483875L:
-                case 2147483950L:
+                case TM5SAInHConstants.ErrorCheck00Id:
+                case TM5SAInHConstants.ErrorCheck01Id:
+                case TM5SAInHConstants.ErrorCheck02Id:
+                case TM5SAInHConstants.ErrorCheck03Id:
                     {
                         SaveValueForErrorCheck(param, value);
                     }
                     break;
 
                 // Save MinMaxValueString
-                case 2147483726L:
-                case 2147483801L:
-                case 2147483876L:
-                case 2147483951L:
+                case TM5SAInHConstants.MinMaxValueString00Id:
+                case TM5SAInHConstants.MinMaxValueString01Id:
+                case TM5SAInHConstants.MinMaxValueString02Id:
+                case TM5SAInHConstants.MinMaxValueString03Id:
                     {
                         SaveValueForMinMaxValueString(param, value);
 
@@ -447,75 +447,75 @@ namespace Zallanex.Automation.OEM.TM5.rules
 
             switch (param.Id)
             {
-                case 2147483699L:
-                    p_tbm = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(50659585L);
-                    p_filterValue1ID = 50659587L;
-                    p_filterValue2ID = 50659590L;
-                    p_filterID = 2147483731L;
-                    p_minID = 50659594L;
-                    p_maxID = 50659598L;
-                    p_limit1ID = 50659604L;
-                    p_limit2ID = 50659612L;
-                    p_typeID = 2147483724L;
-                    p_errorCheckID = 2147483725L;
-                    p_minMaxStrID = 2147483726L;
-                    p_ioValueID = 50331648L;
-                    p_minEn = 50332178L;
-                    p_minDis = 50332182L;
+                case TM5SAInHConstants.Channel00OnOffId:
+                    p_tbm = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(TM5SAInHConstants.ConfigOutput00Id);
+                    p_filterValue1ID = TM5SAInHConstants.FilterOrder00Id;
+                    p_filterValue2ID = TM5SAInHConstants.FilterConstant00Id;
+                    p_filterID = TM5SAInHConstants.Filter00Id;
+                    p_minID = TM5SAInHConstants.MinValue00Id;
+                    p_maxID = TM5SAInHConstants.MaxValue00Id;
+                    p_limit1ID = TM5SAInHConstants.Gain00Id;
+                    p_limit2ID = TM5SAInHConstants.Offset00Id;
+                    p_typeID = TM5SAInHConstants.ChannelType00Id;
+                    p_errorCheckID = TM5SAInHConstants.ErrorCheck00Id;
+                    p_minMaxStrID = TM5SAInHConstants.MinMaxValueString00Id;
+                    p_ioValueID = TM5SAInHConstants.AnalogInput00Id;
+                    p_minEn = TM5SAInHConstants.MinInput00Id;
+                    p_minDis = TM5SAInHConstants.MaxInput00Id;
                     p_bitNum = 4;
                     break;
 
-                case 2147483774L:
-                    p_tbm = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(50659617L);
-                    p_filterValue1ID = 50659619L;
-                    p_filterValue2ID = 50659622L;
-                    p_filterID = 2147483806L;
-                    p_minID = 50659626L;
-                    p_maxID = 50659630L;
-                    p_limit1ID = 50659636L;
-                    p_limit2ID = 50659644L;
-                    p_typeID = 2147483799L;
-                    p_errorCheckID = 2147483800L;
-                    p_minMaxStrID = 2147483801L;
-                    p_ioValueID = 50331652L;
-                    p_minEn = 50332210L;
-                    p_minDis = 50332214L;
+                case TM5SAInHConstants.Channel01OnOffId:
+                    p_tbm = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(TM5SAInHConstants.ConfigOutput01Id);
+                    p_filterValue1ID = TM5SAInHConstants.FilterOrder01Id;
+                    p_filterValue2ID = TM5SAInHConstants.FilterConstant01Id;
+                    p_filterID = TM5SAInHConstants.Filter01Id;
+                    p_minID = TM5SAInHConstants.MinValue01Id;
+                    p_maxID = TM5SAInHConstants.MaxValue01Id;
+                    p_limit1ID = TM5SAInHConstants.Gain01Id;
+                    p_limit2ID = TM5SAInHConstants.Offset01Id;
+                    p_typeID = TM5SAInHConstants.ChannelType01Id;
+                    p_errorCheckID = TM5SAInHConstants.ErrorCheck01Id;
+                    p_minMaxStrID = TM5SAInHConstants.MinMaxValueString01Id;
+                    p_ioValueID = TM5SAInHConstants.AnalogInput01Id;
+                    p_minEn = TM5SAInHConstants.MinInput01Id;
+                    p_minDis = TM5SAInHConstants.MaxInput01Id;
                     p_bitNum = 5;
                     break;
 
-                case 2147483849L:
-                    p_tbm = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(50659649L);
-                    p_filterValue1ID = 50659651L;
-                    p_filterValue2ID = 50659654L;
-                    p_filterID = 2147483881L;
-                    p_minID = 50659658L;
-                    p_maxID = 50659662L;
-                    p_limit1ID = 50659668L;
-                    p_limit2ID = 50659676L;
-                    p_typeID = 2147483874L;
-                    p_errorCheckID = 2147483875L;
-                    p_minMaxStrID = 2147483876L;
-                    p_ioValueID = 50331656L;
-                    p_minEn = 50332242L;
-                    p_minDis = 50332246L;
+                case TM5SAInHConstants.Channel02OnOffId:
+                    p_tbm = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(TM5SAInHConstants.ConfigOutput02Id);
+                    p_filterValue1ID = TM5SAInHConstants.FilterOrder02Id;
+                    p_filterValue2ID = TM5SAInHConstants.FilterConstant02Id;
+                    p_filterID = TM5SAInHConstants.Filter02Id;
+                    p_minID = TM5SAInHConstants.MinValue02Id;
+                    p_maxID = TM5SAInHConstants.MaxValue02Id;
+                    p_limit1ID = TM5SAInHConstants.Gain02Id;
+                    p_limit2ID = TM5SAInHConstants.Offset02Id;
+                    p_typeID = TM5SAInHConstants.ChannelType02Id;
+                    p_errorCheckID = TM5SAInHConstants.ErrorCheck02Id;
+                    p_minMaxStrID = TM5SAInHConstants.MinMaxValueString02Id;
+                    p_ioValueID = TM5SAInHConstants.AnalogInput02Id;
+                    p_minEn = TM5SAInHConstants.MinInput02Id;
+                    p_minDis = TM5SAInHConstants.MaxInput02Id;
                     p_bitNum = 6;
                     break;
 
-                case 2147483924L:
-                    p_tbm = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(50659681L);
-                    p_filterValue1ID = 50659683L;
-                    p_filterValue2ID = 50659686L;
-                    p_filterID = 2147483956L;
-                    p_minID = 50659690L;
-                    p_maxID = 50659694L;
-                    p_limit1ID = 50659700L;
-                    p_limit2ID = 50659708L;
-                    p_typeID = 2147483949L;
-                    p_errorCheckID = 2147483950L;
-                    p_minMaxStrID = 2147483951L;
-                    p_ioValueID = 50331660L;
-                    p_minEn = 50332274L;
-                    p_minDis = 50332278L;
+                case TM5SAInHConstants.Channel03OnOffId:
+                    p_tbm = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(TM5SAInHConstants.ConfigOutput03Id);
+                    p_filterValue1ID = TM5SAInHConstants.FilterOrder03Id;
+                    p_filterValue2ID = TM5SAInHConstants.FilterConstant03Id;
+                    p_filterID = TM5SAInHConstants.Filter03Id;
+                    p_minID = TM5SAInHConstants.MinValue03Id;
+                    p_maxID = TM5SAInHConstants.MaxValue03Id;
+                    p_limit1ID = TM5SAInHConstants.Gain03Id;
+                    p_limit2ID = TM5SAInHConstants.Offset03Id;
+                    p_typeID = TM5SAInHConstants.ChannelType03Id;
+                    p_errorCheckID = TM5SAInHConstants.ErrorCheck03Id;
+                    p_minMaxStrID = TM5SAInHConstants.MinMaxValueString03Id;
+                    p_ioValueID = TM5SAInHConstants.AnalogInput03Id;
+                    p_minEn = TM5SAInHConstants.MinInput03Id;
+                    p_minDis = TM5SAInHConstants.MaxInput03Id;
                     p_bitNum = 7;
                     break;
             }
@@ -545,11 +545,11 @@ namespace Zallanex.Automation.OEM.TM5.rules
                         ChangeValue(resetParam, resetParam.DefaultValue);
                     }
 
-                    IParameter p_tb3 = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(50659461L);
+                    IParameter p_tb3 = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(TM5SAInHConstants.ConfigOutput04Id);
                     // Bits 4..7 of both shared words hold one min/max flag per channel (channel n
                     // uses bit n+4). Only the flag of the channel being turned off is cleared.
                     Tools.WriteConfigurationOutputValue(p_tb3, p_bitNum, p_bitNum, 0);
-                    IParameter p_tb10 = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(50659463L);
+                    IParameter p_tb10 = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(TM5SAInHConstants.ConfigOutput05Id);
                     Tools.WriteConfigurationOutputValue(p_tb10, p_bitNum, p_bitNum, 0);
 
                     parameterModified.Invoke(p_tb3, "");
@@ -587,25 +587,25 @@ namespace Zallanex.Automation.OEM.TM5.rules
                 // Convert value for bit mask
                 switch (param.Id)
                 {
-                    case 2147483731L:
-                        p_tbm = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(50659585L);
-                        channelSVId = 50659587L;
-                        channelSAId = 50659590L;
+                    case TM5SAInHConstants.Filter00Id:
+                        p_tbm = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(TM5SAInHConstants.ConfigOutput00Id);
+                        channelSVId = TM5SAInHConstants.FilterOrder00Id;
+                        channelSAId = TM5SAInHConstants.FilterConstant00Id;
                         break;
-                    case 2147483806L:
-                        p_tbm = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(50659617L);
-                        channelSVId = 50659619L;
-                        channelSAId = 50659622L;
+                    case TM5SAInHConstants.Filter01Id:
+                        p_tbm = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(TM5SAInHConstants.ConfigOutput01Id);
+                        channelSVId = TM5SAInHConstants.FilterOrder01Id;
+                        channelSAId = TM5SAInHConstants.FilterConstant01Id;
                         break;
-                    case 2147483881L:
-                        p_tbm = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(50659649L);
-                        channelSVId = 50659651L;
-                        channelSAId = 50659654L;
+                    case TM5SAInHConstants.Filter02Id:
+                        p_tbm = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(TM5SAInHConstants.ConfigOutput02Id);
+                        channelSVId = TM5SAInHConstants.FilterOrder02Id;
+                        channelSAId = TM5SAInHConstants.FilterConstant02Id;
                         break;
-                    case 2147483956L:
-                        p_tbm = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(50659681L);
-                        channelSVId = 50659683L;
-                        channelSAId = 50659686L;
+                    case TM5SAInHConstants.Filter03Id:
+                        p_tbm = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(TM5SAInHConstants.ConfigOutput03Id);
+                        channelSVId = TM5SAInHConstants.FilterOrder03Id;
+                        channelSAId = TM5SAInHConstants.FilterConstant03Id;
                         break;
                 }
 
@@ -651,17 +651,17 @@ namespace Zallanex.Automation.OEM.TM5.rules
             IParameter p5 = null;
             switch (param.Id)
             {
-                case 2147483724L:
-                    p5 = parameterSet.GetParameter(50659585L);
+                case TM5SAInHConstants.ChannelType00Id:
+                    p5 = parameterSet.GetParameter(TM5SAInHConstants.ConfigOutput00Id);
                     break;
-                case 2147483799L:
-                    p5 = parameterSet.GetParameter(50659617L);
+                case TM5SAInHConstants.ChannelType01Id:
+                    p5 = parameterSet.GetParameter(TM5SAInHConstants.ConfigOutput01Id);
                     break;
-                case 2147483874L:
-                    p5 = parameterSet.GetParameter(50659649L);
+                case TM5SAInHConstants.ChannelType02Id:
+                    p5 = parameterSet.GetParameter(TM5SAInHConstants.ConfigOutput02Id);
                     break;
-                case 2147483949L:
-                    p5 = parameterSet.GetParameter(50659681L);
+                case TM5SAInHConstants.ChannelType03Id:
+                    p5 = parameterSet.GetParameter(TM5SAInHConstants.ConfigOutput03Id);
                     break;
             }
             Tools.WriteConfigurationOutputValue(p5, 0, 1, value0Or3);
@@ -674,21 +674,21 @@ namespace Zallanex.Automation.OEM.TM5.rules
 
                 switch (param.Id)
                 {
-                    case 2147483724L:
-                        min = parameterSet.GetParameter(50659594L);
-                        maxValue = parameterSet.GetParameter(50659598L);
+                    case TM5SAInHConstants.ChannelType00Id:
+                        min = parameterSet.GetParameter(TM5SAInHConstants.MinValue00Id);
+                        maxValue = parameterSet.GetParameter(TM5SAInHConstants.MaxValue00Id);
                         break;
-                    case 2147483799L:
-                        min = parameterSet.GetParameter(50659626L);
-                        maxValue = parameterSet.GetParameter(50659630L);
+                    case TM5SAInHConstants.ChannelType01Id:
+                        min = parameterSet.GetParameter(TM5SAInHConstants.MinValue01Id);
+                        maxValue = parameterSet.GetParameter(TM5SAInHConstants.MaxValue01Id);
                         break;
-                    case 2147483874L:
-                        min = parameterSet.GetParameter(50659658L);
-                        maxValue = parameterSet.GetParameter(50659662L);
+                    case TM5SAInHConstants.ChannelType02Id:
+                        min = parameterSet.GetParameter(TM5SAInHConstants.MinValue02Id);
+                        maxValue = parameterSet.GetParameter(TM5SAInHConstants.MaxValue02Id);
                         break;
-                    case 2147483949L:
-                        min = parameterSet.GetParameter(50659690L);
-                        maxValue = parameterSet.GetParameter(50659694L);
+                    case TM5SAInHConstants.ChannelType03Id:
+                        min = parameterSet.GetParameter(TM5SAInHConstants.MinValue03Id);
+                        maxValue = parameterSet.GetParameter(TM5SAInHConstants.MaxValue03Id);
                         break;
                 }
 
@@ -740,37 +740,37 @@ namespace Zallanex.Automation.OEM.TM5.rules
 
                 switch (param.Id)
                 {
-                    case 2147483726L:
-                        channelTM = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(50659585L);
+                    case TM5SAInHConstants.MinMaxValueString00Id:
+                        channelTM = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(TM5SAInHConstants.ConfigOutput00Id);
                         // Bit positions 4..7 map to channels 0..3, the same bit cleared when this
                         // channel is turned off.
                         channelNum = 4;
-                        p_minEn = 50332178L;
-                        p_minDis = 50332182L;
+                        p_minEn = TM5SAInHConstants.MinInput00Id;
+                        p_minDis = TM5SAInHConstants.MaxInput00Id;
                         break;
-                    case 2147483801L:
-                        channelTM = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(50659617L);
+                    case TM5SAInHConstants.MinMaxValueString01Id:
+                        channelTM = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(TM5SAInHConstants.ConfigOutput01Id);
                         channelNum = 5;
-                        p_minEn = 50332210L;
-                        p_minDis = 50332214L;
+                        p_minEn = TM5SAInHConstants.MinInput01Id;
+                        p_minDis = TM5SAInHConstants.MaxInput01Id;
                         break;
-                    case 2147483876L:
-                        channelTM = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(50659649L);
+                    case TM5SAInHConstants.MinMaxValueString02Id:
+                        channelTM = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(TM5SAInHConstants.ConfigOutput02Id);
                         channelNum = 6;
-                        p_minEn = 50332242L;
-                        p_minDis = 50332246L;
+                        p_minEn = TM5SAInHConstants.MinInput02Id;
+                        p_minDis = TM5SAInHConstants.MaxInput02Id;
                         break;
-                    case 2147483951L:
-                        channelTM = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(50659681L);
+                    case TM5SAInHConstants.MinMaxValueString03Id:
+                        channelTM = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(TM5SAInHConstants.ConfigOutput03Id);
                         channelNum = 7;
-                        p_minEn = 50332274L;
-                        p_minDis = 50332278L;
+                        p_minEn = TM5SAInHConstants.MinInput03Id;
+                        p_minDis = TM5SAInHConstants.MaxInput03Id;
                         break;
                 }
                 Tools.WriteConfigurationOutputValue(channelTM, 5, 5, value0_3Ed1);
 
-                IParameter p_tb3 = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(50659461L);
-                IParameter p_tb10 = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(50659463L);
+                IParameter p_tb3 = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(TM5SAInHConstants.ConfigOutput04Id);
+                IParameter p_tb10 = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(TM5SAInHConstants.ConfigOutput05Id);
                 switch (fcd.Value)
                 {
                     case "0":
@@ -830,17 +830,17 @@ namespace Zallanex.Automation.OEM.TM5.rules
                 }
                 switch (param.Id)
                 {
-                    case 2147483725L:
-                        channelTM = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(50659585L);
+                    case TM5SAInHConstants.ErrorCheck00Id:
+                        channelTM = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(TM5SAInHConstants.ConfigOutput00Id);
                         break;
-                    case 2147483800L:
-                        channelTM = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(50659617L);
+                    case TM5SAInHConstants.ErrorCheck01Id:
+                        channelTM = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(TM5SAInHConstants.ConfigOutput01Id);
                         break;
-                    case 2147483875L:
-                        channelTM = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(50659649L);
+                    case TM5SAInHConstants.ErrorCheck02Id:
+                        channelTM = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(TM5SAInHConstants.ConfigOutput02Id);
                         break;
-                    case 2147483950L:
-                        channelTM = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(50659681L);
+                    case TM5SAInHConstants.ErrorCheck03Id:
+                        channelTM = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(TM5SAInHConstants.ConfigOutput03Id);
                         break;
                 }
                 Tools.WriteConfigurationOutputValue(channelTM, 6, 6, type: p_type);
@@ -878,76 +878,76 @@ namespace Zallanex.Automation.OEM.TM5.rules
             {
                 var i = 0;
 
-                ParameterDisplayOrder.Add(i++, 33554522L);
-                ParameterDisplayOrder.Add(i++, 50266113L);
-                ParameterDisplayOrder.Add(i++, 50659718L);
-                ParameterDisplayOrder.Add(i++, 2147483674L);
-                ParameterDisplayOrder.Add(i++, 2147483675L);
-                ParameterDisplayOrder.Add(i++, 2415919104L);
-                ParameterDisplayOrder.Add(i++, 2415919105L);
-                ParameterDisplayOrder.Add(i++, 2415919106L);
+                ParameterDisplayOrder.Add(i++, Constants.FunctionModelId);
+                ParameterDisplayOrder.Add(i++, Constants.NodeNumberId);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.SampleTimeId);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.StatusInformationId);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.ExtStatusInformationId);
+                ParameterDisplayOrder.Add(i++, Constants.BusModuleId);
+                ParameterDisplayOrder.Add(i++, Constants.TerminalBlockId);
+                ParameterDisplayOrder.Add(i++, Constants.SensorActuatorConsumptionId);
 
                 // channel 0
-                ParameterDisplayOrder.Add(i++, 2147483699L);
-                ParameterDisplayOrder.Add(i++, 50659594L);
-                ParameterDisplayOrder.Add(i++, 50659598L);
-                ParameterDisplayOrder.Add(i++, 50659604L);
-                ParameterDisplayOrder.Add(i++, 50659612L);
-                ParameterDisplayOrder.Add(i++, 2147483724L);
-                ParameterDisplayOrder.Add(i++, 2147483725L);
-                ParameterDisplayOrder.Add(i++, 2147483726L);
-                ParameterDisplayOrder.Add(i++, 2147483731L);
-                ParameterDisplayOrder.Add(i++, 50659587L);
-                ParameterDisplayOrder.Add(i++, 50659590L);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.Channel00OnOffId);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.MinValue00Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.MaxValue00Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.Gain00Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.Offset00Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.ChannelType00Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.ErrorCheck00Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.MinMaxValueString00Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.Filter00Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.FilterOrder00Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.FilterConstant00Id);
 
                 // channel 1
-                ParameterDisplayOrder.Add(i++, 2147483774L);
-                ParameterDisplayOrder.Add(i++, 50659626L);
-                ParameterDisplayOrder.Add(i++, 50659630L);
-                ParameterDisplayOrder.Add(i++, 50659636L);
-                ParameterDisplayOrder.Add(i++, 50659644L);
-                ParameterDisplayOrder.Add(i++, 2147483799L);
-                ParameterDisplayOrder.Add(i++, 2147483800L);
-                ParameterDisplayOrder.Add(i++, 2147483801L);
-                ParameterDisplayOrder.Add(i++, 2147483806L);
-                ParameterDisplayOrder.Add(i++, 50659619L);
-                ParameterDisplayOrder.Add(i++, 50659622L);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.Channel01OnOffId);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.MinValue01Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.MaxValue01Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.Gain01Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.Offset01Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.ChannelType01Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.ErrorCheck01Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.MinMaxValueString01Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.Filter01Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.FilterOrder01Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.FilterConstant01Id);
 
                 // channel 2
-                ParameterDisplayOrder.Add(i++, 2147483849L);
-                ParameterDisplayOrder.Add(i++, 50659658L);
-                ParameterDisplayOrder.Add(i++, 50659662L);
-                ParameterDisplayOrder.Add(i++, 50659668L);
-                ParameterDisplayOrder.Add(i++, 50659676L);
-                ParameterDisplayOrder.Add(i++, 2147483874L);
-                ParameterDisplayOrder.Add(i++, 2147483875L);
-                ParameterDisplayOrder.Add(i++, 2147483876L);
-                ParameterDisplayOrder.Add(i++, 2147483881L);
-                ParameterDisplayOrder.Add(i++, 50659651L);
-                ParameterDisplayOrder.Add(i++, 50659654L);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.Channel02OnOffId);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.MinValue02Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.MaxValue02Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.Gain02Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.Offset02Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.ChannelType02Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.ErrorCheck02Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.MinMaxValueString02Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.Filter02Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.FilterOrder02Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.FilterConstant02Id);
 
                 // channel 3
-                ParameterDisplayOrder.Add(i++, 2147483924L);
-                ParameterDisplayOrder.Add(i++, 50659690L);
-                ParameterDisplayOrder.Add(i++, 50659694L);
-                ParameterDisplayOrder.Add(i++, 50659700L);
-                ParameterDisplayOrder.Add(i++, 50659708L);
-                ParameterDisplayOrder.Add(i++, 2147483949L);
-                ParameterDisplayOrder.Add(i++, 2147483950L);
-                ParameterDisplayOrder.Add(i++, 2147483951L);
-                ParameterDisplayOrder.Add(i++, 2147483956L);
-                ParameterDisplayOrder.Add(i++, 50659683L);
-                ParameterDisplayOrder.Add(i++, 50659686L);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.Channel03OnOffId);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.MinValue03Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.MaxValue03Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.Gain03Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.Offset03Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.ChannelType03Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.ErrorCheck03Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.MinMaxValueString03Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.Filter03Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.FilterOrder03Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.FilterConstant03Id);
 
-                ParameterDisplayOrder.Add(i++, 33554436L);
-                ParameterDisplayOrder.Add(i++, 33554437L);
-                ParameterDisplayOrder.Add(i++, 33554438L);
-                ParameterDisplayOrder.Add(i++, 50659585L);
-                ParameterDisplayOrder.Add(i++, 50659617L);
-                ParameterDisplayOrder.Add(i++, 50659649L);
-                ParameterDisplayOrder.Add(i++, 50659681L);
-                ParameterDisplayOrder.Add(i++, 50659461L);
-                ParameterDisplayOrder.Add(i++, 50659463L);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.ConfigurationMode);
+                ParameterDisplayOrder.Add(i++, Constants.DeviceID);
+                ParameterDisplayOrder.Add(i++, Constants.VendorID);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.ConfigOutput00Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.ConfigOutput01Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.ConfigOutput02Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.ConfigOutput03Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.ConfigOutput04Id);
+                ParameterDisplayOrder.Add(i++, TM5SAInHConstants.ConfigOutput05Id);
             }
         }
 
@@ -996,44 +996,44 @@ namespace Zallanex.Automation.OEM.TM5.rules
         {
             switch (parameterId)
             {
-                case 50659594L:
-                case 50659598L:
+                case TM5SAInHConstants.MinValue00Id:
+                case TM5SAInHConstants.MaxValue00Id:
                     {
                         var tm = _connectorEditorFrame.GetConnector(_connectorId, false);
-                        var p = tm.HostParameterSet.GetParameter(2147483724L);
+                        var p = tm.HostParameterSet.GetParameter(TM5SAInHConstants.ChannelType00Id);
                         if (p.Value == "1")
                         {
                             ReplaceMinValue(ref type);
                         }
                     }
                     break;
-                case 50659626L:
-                case 50659630L:
+                case TM5SAInHConstants.MinValue01Id:
+                case TM5SAInHConstants.MaxValue01Id:
                     {
                         var tm = _connectorEditorFrame.GetConnector(_connectorId, false);
-                        var p = tm.HostParameterSet.GetParameter(2147483799L);
+                        var p = tm.HostParameterSet.GetParameter(TM5SAInHConstants.ChannelType01Id);
                         if (p.Value == "1")
                         {
                             ReplaceMinValue(ref type);
                         }
                     }
                     break;
-                case 50659658L:
-                case 50659662L:
+                case TM5SAInHConstants.MinValue02Id:
+                case TM5SAInHConstants.MaxValue02Id:
                     {
                         var tm = _connectorEditorFrame.GetConnector(_connectorId, false);
-                        var p = tm.HostParameterSet.GetParameter(2147483874L);
+                        var p = tm.HostParameterSet.GetParameter(TM5SAInHConstants.ChannelType02Id);
                         if (p.Value == "1")
                         {
                             ReplaceMinValue(ref type);
                         }
                     }
                     break;
-                case 50659690L:
-                case 50659694L:
+                case TM5SAInHConstants.MinValue03Id:
+                case TM5SAInHConstants.MaxValue03Id:
                     {
                         var tm = _connectorEditorFrame.GetConnector(_connectorId, false);
-                        var p = tm.HostParameterSet.GetParameter(2147483949L);
+                        var p = tm.HostParameterSet.GetParameter(TM5SAInHConstants.ChannelType03Id);
                         if (p.Value == "1")
                         {
                             ReplaceMinValue(ref type);
