@@ -75,15 +75,15 @@ namespace Zallanex.Automation.OEM.TM5.rules
          {
             // 0x0200005A is saved by the helper, and its new value then decides whether mapping
             // entry 0x0301000C exists: "0" removes it, anything else adds it.
-            if (currentParameter.Id == 0x0200005A)
+            if (currentParameter.Id == TM5SAInTHConstants.FunctionModelId)
             {
                if (currentParameter.Value != "0")  // Disable
                {
-                  Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, 0x0301000C);
+                  Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SAInTHConstants.ExternalCompensationTemperatureId);
                }
                else
                {
-                  Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, 0x0301000C);
+                  Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SAInTHConstants.ExternalCompensationTemperatureId);
                }
             }
             return;
@@ -91,7 +91,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
 
          switch (currentParameter.Id)
          {
-            case 0x8000001A:
+            case TM5SAInTHConstants.IoCycleCounterId:
                IFixedChoiceData valueUChannelConfiguration = value as IFixedChoiceData;
                if (valueUChannelConfiguration != null)
                {
@@ -99,25 +99,25 @@ namespace Zallanex.Automation.OEM.TM5.rules
                   // Choice "0" removes mapping entry 0x0300001C and any other choice adds it.
                   if (currentParameter.Value != "0")  // Disable
                   {
-                     Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, 0x0300001C);
+                     Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SAInTHConstants.MappingIOCycleCounterId);
                   }
                   else
                   {
-                     Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, 0x0300001C);
+                     Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SAInTHConstants.MappingIOCycleCounterId);
                   }
                }
                break;
             // Each of these ids is stored on its own parameter and also packed into bytes of a
             // configuration parameter through GetInfosToWrite.
-            case 0x8000001B:
-            case 0x8000001C:
-            case 0x8000001D:
-            case 0x8000001E:
-            case 0x8000001F:
-            case 0x80000020:
-            case 0x80000021:
-            case 0x80000022:
-            case 0x80000023:
+            case TM5SAInTHConstants.InputFilterId:
+            case TM5SAInTHConstants.SensorTypeId:
+            case TM5SAInTHConstants.EnableChannel00Id:
+            case TM5SAInTHConstants.EnableChannel01Id:
+            case TM5SAInTHConstants.EnableChannel02Id:
+            case TM5SAInTHConstants.EnableChannel03Id:
+            case TM5SAInTHConstants.EnableChannel04Id:
+            case TM5SAInTHConstants.EnableChannel05Id:
+            case TM5SAInTHConstants.InputEnvironmentId:
                IFixedChoiceData valueDInputFilterEn = value as IFixedChoiceData;
                if (valueDInputFilterEn != null)
                {
@@ -216,88 +216,88 @@ namespace Zallanex.Automation.OEM.TM5.rules
 
          switch (parameterID)
          {
-            case 0x8000001B:   // Input Filter
+            case TM5SAInTHConstants.InputFilterId:   // Input Filter
                {
                   // 0x03050018 is shared: the input filter takes bytes 0..3 and 0x80000023 takes
                   // bytes 4..7.
-                  configID = 0x03050018;
+                  configID = TM5SAInTHConstants.ConfigOutput00Id;
                   byteBegin = 0;
                   byteEnd = 3;
                   valueWrite = GetInputFilterValue(value);
                   break;
                }
-            case 0x80000023:
+            case TM5SAInTHConstants.InputEnvironmentId:
                {
-                  configID = 0x03050018;
+                  configID = TM5SAInTHConstants.ConfigOutput00Id;
                   byteBegin = 4;
                   byteEnd = 7;
                   // ushort.Parse throws on text that is not numeric or lies outside 0..65535.
                   valueWrite = ushort.Parse(value);
                   break;
                }
-            case 0x8000001C:   // Channel Configuration
+            case TM5SAInTHConstants.SensorTypeId:   // Channel Configuration
                {
-                  configID = 0x0305001A;
+                  configID = TM5SAInTHConstants.ConfigOutput01Id;
                   byteBegin = 0;
                   byteEnd = 3;
                   valueWrite = GetChannelConfigValue(value);
                   break;
                }
-            case 0x8000001D:
+            case TM5SAInTHConstants.EnableChannel00Id:
                {
                   // 0x0305001B holds one byte per switch. Ids 0x8000001D..0x80000022 go to bytes
                   // 0..5, each paired with mapping entry 0x03000000 + 2 × byte, so byte 3 pairs
                   // with 0x03000006.
-                  configID = 0x0305001B;
+                  configID = TM5SAInTHConstants.ConfigOutput02Id;
                   byteBegin = 0;
                   byteEnd = 0;
                   valueWrite = GetOffOnValue(value);
-                  paramMapID = 0x03000000;
+                  paramMapID = TM5SAInTHConstants.Temperature00Id;
                   break;
                }
-            case 0x8000001E:
+            case TM5SAInTHConstants.EnableChannel01Id:
                {
-                  configID = 0x0305001B;
+                  configID = TM5SAInTHConstants.ConfigOutput02Id;
                   byteBegin = 1;
                   byteEnd = 1;
                   valueWrite = GetOffOnValue(value);
-                  paramMapID = 0x03000002;
+                  paramMapID = TM5SAInTHConstants.Temperature01Id;
                   break;
                }
-            case 0x8000001F:
+            case TM5SAInTHConstants.EnableChannel02Id:
                {
-                  configID = 0x0305001B;
+                  configID = TM5SAInTHConstants.ConfigOutput02Id;
                   byteBegin = 2;
                   byteEnd = 2;
                   valueWrite = GetOffOnValue(value);
-                  paramMapID = 0x03000004;
+                  paramMapID = TM5SAInTHConstants.Temperature02Id;
                   break;
                }
-            case 0x80000020:
+            case TM5SAInTHConstants.EnableChannel03Id:
                {
-                  configID = 0x0305001B;
+                  configID = TM5SAInTHConstants.ConfigOutput02Id;
                   byteBegin = 3;
                   byteEnd = 3;
                   valueWrite = GetOffOnValue(value);
-                  paramMapID = 0x03000006;
+                  paramMapID = TM5SAInTHConstants.Temperature03Id;
                   break;
                }
-            case 0x80000021:
+            case TM5SAInTHConstants.EnableChannel04Id:
                {
-                  configID = 0x0305001B;
+                  configID = TM5SAInTHConstants.ConfigOutput02Id;
                   byteBegin = 4;
                   byteEnd = 4;
                   valueWrite = GetOffOnValue(value);
-                  paramMapID = 0x03000008;
+                  paramMapID = TM5SAInTHConstants.Temperature04Id;
                   break;
                }
-            case 0x80000022:
+            case TM5SAInTHConstants.EnableChannel05Id:
                {
-                  configID = 0x0305001B;
+                  configID = TM5SAInTHConstants.ConfigOutput02Id;
                   byteBegin = 5;
                   byteEnd = 5;
                   valueWrite = GetOffOnValue(value);
-                  paramMapID = 0x0300000A;
+                  paramMapID = TM5SAInTHConstants.Temperature05Id;
                   break;
                }
             default:
