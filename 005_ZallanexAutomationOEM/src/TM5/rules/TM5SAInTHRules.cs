@@ -148,21 +148,21 @@ namespace Zallanex.Automation.OEM.TM5.rules
          switch (inputFilterEnum)
          {
             case "0":
-               return 0;
+               return TM5SAInTHConstants.ConfInputFilter66ms;
             case "1":
-               return 1;
+               return TM5SAInTHConstants.ConfInputFilter40ms;
             case "2":
-               return 2;
+               return TM5SAInTHConstants.ConfInputFilter33ms;
             case "3":
-               return 3;
+               return TM5SAInTHConstants.ConfInputFilter20ms;
             case "4":
-               return 4;
+               return TM5SAInTHConstants.ConfInputFilter16ms;
             case "5":
-               return 5;
+               return TM5SAInTHConstants.ConfInputFilter10ms;
             case "6":
-               return 6;
+               return TM5SAInTHConstants.ConfInputFilter02ms;
             case "7":
-               return 7;
+               return TM5SAInTHConstants.ConfInputFilter01ms;
          }
          throw new Exception(string.Format("Wrong value {0} found in Input Filter Parameter.", inputFilterEnum));
       }
@@ -176,17 +176,17 @@ namespace Zallanex.Automation.OEM.TM5.rules
          switch (channelConfigEnum)
          {
             case "0":
-               return 1;
+               return TM5SAInTHConstants.ConfChannelConfigJ;
             case "1":
-               return 2;
+               return TM5SAInTHConstants.ConfChannelConfigK;
             case "2":
-               return 3;
+               return TM5SAInTHConstants.ConfChannelConfigN;
             case "3":
-               return 4;
+               return TM5SAInTHConstants.ConfChannelConfigS;
             case "4":
-               return 6;
+               return TM5SAInTHConstants.ConfChannelConfig32k;
             case "5":
-               return 7;
+               return TM5SAInTHConstants.ConfChannelConfig64k;
          }
          throw new Exception(string.Format("Wrong value {0} found in Channel Configuration Parameter.", channelConfigEnum));
       }
@@ -199,9 +199,9 @@ namespace Zallanex.Automation.OEM.TM5.rules
          switch (offOnEnum)
          {
             case "0":   // Off
-               return 0;
+               return TM5SAInTHConstants.ConfOff;
             case "1":   // On
-               return 1;
+               return TM5SAInTHConstants.ConfOn;
          }
          throw new Exception(string.Format("Wrong value {0} found in Off / On Parameter.", offOnEnum));
       }
