@@ -48,7 +48,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
       IParameter parameter = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(parameterId);
       switch (parameter.Id)
       {
-          case 0x8000001A: // Filtering
+          case TM5SAInPHConstants.IoCycleCounterId: // Filtering
               {
                   IFixedChoiceData choiseData = value as IFixedChoiceData;
                   if (choiseData != null)
@@ -59,20 +59,20 @@ namespace Zallanex.Automation.OEM.TM5.rules
                       // The IoMapper applies the same rule on load.
                       if (parameter.Value != "0")
                       {
-                          Zallanex.Automation.OEM.M258Common.Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, 0x0300001C);
+                          Zallanex.Automation.OEM.M258Common.Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SAInPHConstants.MappingIOCycleCounterId);
                       }
                       else
                       {
-                          Zallanex.Automation.OEM.M258Common.Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, 0x0300001C);
+                          Zallanex.Automation.OEM.M258Common.Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SAInPHConstants.MappingIOCycleCounterId);
                       }
                   }
               }
               break;
-          case 0x8000001B: // Input filter
-          case 0x80000033: // Sensor Type Channel0
-          case 0x8000004C: // Sensor Type Channel1
-          case 0x80000065: // Sensor Type Channel2
-          case 0x8000007E: // Sensor Type Channel3
+          case TM5SAInPHConstants.InputFilterId: // Input filter
+          case TM5SAInPHConstants.SensorType00Id: // Sensor Type Channel0
+          case TM5SAInPHConstants.SensorType01Id: // Sensor Type Channel1
+          case TM5SAInPHConstants.SensorType02Id: // Sensor Type Channel2
+          case TM5SAInPHConstants.SensorType03Id: // Sensor Type Channel3
               {
                   IFixedChoiceData choiseData = value as IFixedChoiceData;
                   if (choiseData != null)
@@ -160,43 +160,43 @@ namespace Zallanex.Automation.OEM.TM5.rules
         long typeParamID = 0;
         switch (parameterID)
         {
-            case 0x8000001B: // Input filter
-                configID = 0x03050010;
+            case TM5SAInPHConstants.InputFilterId: // Input filter
+                configID = TM5SAInPHConstants.ConfigOutput00Id;
                 byteBegin = 0;
                 byteEnd = 3;
                 valueWrite = GetInputFilterValue(value);
                 break;
 
-            case 0x80000033: // Sensor Type Channel0
-                configID = 0x03050012;
+            case TM5SAInPHConstants.SensorType00Id: // Sensor Type Channel0
+                configID = TM5SAInPHConstants.ConfigOutput01Id;
                 byteBegin = 0;
                 byteEnd = 3;
                 valueWrite = GetSensorTypeValue(value);
-                typeParamID = 0x03000000;
+                typeParamID = TM5SAInPHConstants.Temperature00Id;
                 break;
 
-            case 0x8000004C: // Sensor Type Channel1
-                configID = 0x03050012;
+            case TM5SAInPHConstants.SensorType01Id: // Sensor Type Channel1
+                configID = TM5SAInPHConstants.ConfigOutput01Id;
                 byteBegin = 4;
                 byteEnd = 7;
                 valueWrite = GetSensorTypeValue(value);
-                typeParamID = 0x03000002;
+                typeParamID = TM5SAInPHConstants.Temperature01Id;
                 break;
 
-            case 0x80000065: // Sensor Type Channel2
-                configID = 0x03050012;
+            case TM5SAInPHConstants.SensorType02Id: // Sensor Type Channel2
+                configID = TM5SAInPHConstants.ConfigOutput01Id;
                 byteBegin = 8;
                 byteEnd = 11;
                 valueWrite = GetSensorTypeValue(value);
-                typeParamID = 0x03000004;
+                typeParamID = TM5SAInPHConstants.Temperature02Id;
                 break;
 
-            case 0x8000007E: // Sensor Type Channel3
-                configID = 0x03050012;
+            case TM5SAInPHConstants.SensorType03Id: // Sensor Type Channel3
+                configID = TM5SAInPHConstants.ConfigOutput01Id;
                 byteBegin = 12;
                 byteEnd = 15;
                 valueWrite = GetSensorTypeValue(value);
-                typeParamID = 0x03000006;
+                typeParamID = TM5SAInPHConstants.Temperature03Id;
                 break;
 
             default:
