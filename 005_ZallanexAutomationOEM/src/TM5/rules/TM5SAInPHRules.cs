@@ -108,15 +108,15 @@ namespace Zallanex.Automation.OEM.TM5.rules
         switch (sensorTypeEnum)
         {
             case "0":
-                return 2;
+                return TM5SAInPHConstants.ConfSensorTypePT100;
             case "1":
-                return 3;
+                return TM5SAInPHConstants.ConfSensorTypePT1000;
             case "2":
-                return 5;
+                return TM5SAInPHConstants.ConfSensorType4500;
             case "3":
-                return 6;
+                return TM5SAInPHConstants.ConfSensorType2250;
             case "4":
-                return 7;
+                return TM5SAInPHConstants.ConfSensorTypeOff;
             default:
                 throw new Exception(string.Format("Wrong value {0} found in Sensor Type Parameter.", sensorTypeEnum));
         }
@@ -130,21 +130,21 @@ namespace Zallanex.Automation.OEM.TM5.rules
         switch (inputFilterEnum)
         {
             case "0":
-                return 0;
+                return TM5SAInPHConstants.ConfInputFilter66ms;
             case "1":
-                return 1;
+                return TM5SAInPHConstants.ConfInputFilter40ms;
             case "2":
-                return 2;
+                return TM5SAInPHConstants.ConfInputFilter33ms;
             case "3":
-                return 3;
+                return TM5SAInPHConstants.ConfInputFilter20ms;
             case "4":
-                return 4;
+                return TM5SAInPHConstants.ConfInputFilter16ms;
             case "5":
-                return 5;
+                return TM5SAInPHConstants.ConfInputFilter10ms;
             case "6":
-                return 6;
+                return TM5SAInPHConstants.ConfInputFilter02ms;
             case "7":
-                return 7;
+                return TM5SAInPHConstants.ConfInputFilter01ms;
             default:
                 throw new Exception(string.Format("Wrong value {0} found in Input Filter Parameter.", inputFilterEnum));
         }
