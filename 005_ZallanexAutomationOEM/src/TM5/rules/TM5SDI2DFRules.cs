@@ -47,7 +47,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
             IParameter param = _connectorEditorFrame.GetConnector(_connectorId, false).HostParameterSet.GetParameter(id);
             switch (param.Id)
             {
-                case 0x3050012:
+                case TM5SDI2DFConstants.InputFilterId:
                     Range32CellTreeTableViewCellData newValueInt32 = value as Range32CellTreeTableViewCellData;
                     if (newValueInt32 == null)
                         return false;
@@ -75,11 +75,11 @@ namespace Zallanex.Automation.OEM.TM5.rules
             {
                 // Each filter choice can be edited only while the scaling choice of the same input
                 // is not "0".
-                case 0x80000034:
-                    return !IsParamEqualsValue(0x80000033, "0");
+                case TM5SDI2DFConstants.Counter00FrequencyId:
+                    return !IsParamEqualsValue(TM5SDI2DFConstants.Counter00ModeId, "0");
 
-                case 0x8000004D:
-                    return !IsParamEqualsValue(0x8000004C, "0");
+                case TM5SDI2DFConstants.Counter01FrequencyId:
+                    return !IsParamEqualsValue(TM5SDI2DFConstants.Counter01ModeId, "0");
             }
             return true;
         }
@@ -105,24 +105,24 @@ namespace Zallanex.Automation.OEM.TM5.rules
             // value the helper has just stored.
             if (TM5Helper.SaveValue(_connectorEditorFrame, _connectorId, parameterId, value,parameterModified))
             {
-                if (param.Id==0x200005A)
+                if (param.Id==Constants.FunctionModelId)
                 {
                     // When this parameter reads "0", the four linked I/O mapping entries are
                     // removed together; any other value adds all four back.
                     if (param.Value=="0")
                     {
-                        Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, 0x300001A);
-                        Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, 0x301001C);
-                        Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, 0x3010014);
-                        Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, 0x3010016);
+                        Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SDI2DFConstants.Status02Id);
+                        Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SDI2DFConstants.Status03Id);
+                        Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SDI2DFConstants.Status00Id);
+                        Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SDI2DFConstants.Status01Id);
 
                     }
                     else
                     {
-                        Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, 0x300001A);
-                        Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, 0x301001C);
-                        Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, 0x3010014);
-                        Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, 0x3010016);
+                        Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SDI2DFConstants.Status02Id);
+                        Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SDI2DFConstants.Status03Id);
+                        Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SDI2DFConstants.Status00Id);
+                        Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SDI2DFConstants.Status01Id);
                     }
                 }
                 return;
@@ -133,14 +133,14 @@ namespace Zallanex.Automation.OEM.TM5.rules
             IFixedChoiceData fixedChoiceData = null;
             switch (param.Id)
             {
-                case 0x3050012:
+                case TM5SDI2DFConstants.InputFilterId:
                     Range32CellTreeTableViewCellData newValueInt32 = value as Range32CellTreeTableViewCellData;
                     if (newValueInt32 == null)
                         return;
                     param.Value = newValueInt32.Value;
                     break;
-                case 0x80000033:
-                case 0x8000004C:
+                case TM5SDI2DFConstants.Counter00ModeId:
+                case TM5SDI2DFConstants.Counter01ModeId:
                     fixedChoiceData = value as IFixedChoiceData;
                     // fixedChoiceData is not null-checked, so a value of another type throws here
                     // instead of being skipped.
@@ -154,9 +154,9 @@ namespace Zallanex.Automation.OEM.TM5.rules
                             scalingValue = 0;
                         else
                             scalingValue = 1;
-                        if (param.Id == 0x80000033)
+                        if (param.Id == TM5SDI2DFConstants.Counter00ModeId)
                         {
-                            IParameter Input0_scaling = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(0x3050014);
+                            IParameter Input0_scaling = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(TM5SDI2DFConstants.ConfigOutput00Id);
                             Tools.WriteConfigurationOutputValue(Input0_scaling, 6, 6, scalingValue);
                             // Switching scaling off also clears filter bits 0..3 and resets the
                             // matching filter choice to "0", so no filter setting is left behind
@@ -164,7 +164,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
                             if (selectedValue == "0")
                             {
                                 Tools.WriteConfigurationOutputValue(Input0_scaling, 0, 3, 00);
-                                IParameter param1 = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(0x80000034);
+                                IParameter param1 = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(TM5SDI2DFConstants.Counter00FrequencyId);
                                 ChangeValue(param1, "0");
                             }
                             // parameterModified is invoked without a null check, so at least one
@@ -173,12 +173,12 @@ namespace Zallanex.Automation.OEM.TM5.rules
                         }
                         else
                         {
-                            IParameter Input1_scaling = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(0x3050016);
+                            IParameter Input1_scaling = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(TM5SDI2DFConstants.ConfigOutput01Id);
                             Tools.WriteConfigurationOutputValue(Input1_scaling, 6, 6, scalingValue);
                             if (selectedValue == "0")
                             {
                                 Tools.WriteConfigurationOutputValue(Input1_scaling, 0, 3, 00);
-                                IParameter param1 = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(0x8000004D);
+                                IParameter param1 = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(TM5SDI2DFConstants.Counter01FrequencyId);
                                 ChangeValue(param1, "0");
                             }
                             parameterModified.Invoke(Input1_scaling, "");
@@ -191,13 +191,13 @@ namespace Zallanex.Automation.OEM.TM5.rules
                         //Refresh the filtered list of filtering scale combo 
                         if (parameterModified != null)
                         {
-                            var refreshParam = _connectorEditorFrame.GetConnector(_connectorId, false).HostParameterSet.GetParameter(param.Id == 0x80000033 ? 0x8000004C : 0x80000033);
+                            var refreshParam = _connectorEditorFrame.GetConnector(_connectorId, false).HostParameterSet.GetParameter(param.Id == TM5SDI2DFConstants.Counter00ModeId ? TM5SDI2DFConstants.Counter01ModeId : TM5SDI2DFConstants.Counter00ModeId);
                             parameterModified(refreshParam, String.Empty);
                         }
                     }
                     break;
-                case 0x80000034:
-                case 0x8000004D:
+                case TM5SDI2DFConstants.Counter00FrequencyId:
+                case TM5SDI2DFConstants.Counter01FrequencyId:
                     fixedChoiceData = value as IFixedChoiceData;
                     if (fixedChoiceData != null)
                     {
@@ -236,15 +236,15 @@ namespace Zallanex.Automation.OEM.TM5.rules
                                 scalingFilter = 2;
                                 break;
                         }
-                        if (param.Id == 0x80000034)
+                        if (param.Id == TM5SDI2DFConstants.Counter00FrequencyId)
                         {
-                            IParameter InputFilter = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(0x3050014);
+                            IParameter InputFilter = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(TM5SDI2DFConstants.ConfigOutput00Id);
                             Tools.WriteConfigurationOutputValue(InputFilter, 0, 3, scalingFilter);
                             parameterModified.Invoke(InputFilter, String.Empty);
                         }
                         else
                         {
-                            IParameter InputFilter = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(0x3050016);
+                            IParameter InputFilter = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(TM5SDI2DFConstants.ConfigOutput01Id);
                             Tools.WriteConfigurationOutputValue(InputFilter, 0, 3, scalingFilter);
                             parameterModified.Invoke(InputFilter, String.Empty);
                         }
@@ -285,12 +285,12 @@ namespace Zallanex.Automation.OEM.TM5.rules
             // throw.
             switch (parameterId)
             {
-                case 0x80000033:
-                    if (IsParamEqualsValue(0x8000004C, "1"))
+                case TM5SDI2DFConstants.Counter00ModeId:
+                    if (IsParamEqualsValue(TM5SDI2DFConstants.Counter01ModeId, "1"))
                         initialList.RemoveAt(initialList.Count - 1);
                     break;
-                case 0x8000004C:
-                    if (IsParamEqualsValue(0x80000033, "1"))
+                case TM5SDI2DFConstants.Counter01ModeId:
+                    if (IsParamEqualsValue(TM5SDI2DFConstants.Counter00ModeId, "1"))
                         initialList.RemoveAt(initialList.Count - 1);
 
 
