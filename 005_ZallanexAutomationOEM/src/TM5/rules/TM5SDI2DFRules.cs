@@ -209,31 +209,31 @@ namespace Zallanex.Automation.OEM.TM5.rules
                         switch (fixedChoiceData.Value)
                         {
                             case "0":
-                                scalingFilter = 0;
+                                scalingFilter = TM5SDI2DFConstants.ConfCounterFreq48_MHz;
                                 break;
                             case "1":
-                                scalingFilter = 3;
+                                scalingFilter = TM5SDI2DFConstants.ConfCounterFreq24_MHz;
                                 break;
                             case "2":
-                                scalingFilter = 4;
+                                scalingFilter = TM5SDI2DFConstants.ConfCounterFreq12_MHz;
                                 break;
                             case "3":
-                                scalingFilter = 5;
+                                scalingFilter = TM5SDI2DFConstants.ConfCounterFreq6_MHz;
                                 break;
                             case "4":
-                                scalingFilter = 1;
+                                scalingFilter = TM5SDI2DFConstants.ConfCounterFreq3_MHz;
                                 break;
                             case "5":
-                                scalingFilter = 6;
+                                scalingFilter = TM5SDI2DFConstants.ConfCounterFreq1_5_MHz;
                                 break;
                             case "6":
-                                scalingFilter = 7;
+                                scalingFilter = TM5SDI2DFConstants.ConfCounterFreq750_kHz;
                                 break;
                             case "7":
-                                scalingFilter = 8;
+                                scalingFilter = TM5SDI2DFConstants.ConfCounterFreq375_kHz;
                                 break;
                             case "8":
-                                scalingFilter = 2;
+                                scalingFilter = TM5SDI2DFConstants.ConfCounterFreq187_5_kHz;
                                 break;
                         }
                         if (param.Id == TM5SDI2DFConstants.Counter00FrequencyId)
