@@ -119,7 +119,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Configuration
             IDeviceObject deviceObject = (IDeviceObject)factory.Create(deviceTypeString);
             // get undo manager
             IUndoManager undoManager = SystemInstances.ObjectMgr.GetUndoManager(handle);
-            // we will make one single device creation compound action (needed for URD-49)
+            // we will make one single device creation compound action
             bool actionExecuted = false;
             // The compound action is always closed in the finally block, so a partly added device
             // never leaves an open action on the undo stack; when actionExecuted is still false
@@ -339,12 +339,12 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Configuration
 
             switch (device.Type)
             {
-                    // URD-430 : CANmaster is also a port manager, but it takes his bus manager child inside
+                    // CANmaster is also a port manager, but it takes his bus manager child inside
                 case CAN_OPEN_MANAGER:
                     portManager = new CANOpenMangerDeviceModel(device,connectionPort);
                     break;
 
-                // URD-431 : Modbus SL bus is also a port manager, but it takes his bus manager child inside
+                // Modbus SL bus is also a port manager, but it takes his bus manager child inside
                 // TRADOC : ID 14355
                 case MODBUS_SL_MANAGER:
                     portManager = new ModbusManagerDeviceModel(device,connectionPort);
@@ -533,7 +533,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Configuration
         }
 
         /// <summary>
-        /// URD-690 the AS-i part
+        /// The AS-i part
         /// If the device model is an Expansion module TWDNOI10M3 we have to add automatically the AS-i Master
         /// </summary>
         /// <param name="expansionModuleDeviceModel"></param>
@@ -680,7 +680,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Configuration
             IMetaObject firstChild = TryGetFirstChild(childMetaObject);
             if (firstChild != null)
             {
-                // URD-5506: the model is required to be drawn
+                // the model is required to be drawn
                 if (deviceModel.TM5.Count == 0)
                 {
                     deviceModel.TM5.Add(new DeviceModel(MakeDevice(firstChild)));
@@ -762,7 +762,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Configuration
         /// </summary>
         private void AddExpansionModulesConnectors(IDeviceModel deviceModel, IDevice expansionModule)
         {
-            // URD-586 update the guid also here (because of the ASI case different to the other ports added by the insertion notification)
+            // update the guid also here (because of the ASI case different to the other ports added by the insertion notification)
             var expansionModuleDeviceModel = (ExpansionModuleDeviceModel)GetDeviceModel(expansionModule);
             expansionModuleDeviceModel.GuidOfDeviceThisIsAnExpansionTo = deviceModel.ObjectGuid;
             deviceModel.ExpansionModuleDevices.Add(expansionModuleDeviceModel);
@@ -1048,12 +1048,12 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Configuration
             IDeviceModel deviceModel;
             switch (device.Type)
             {
-                // URD-430 : CANmaster is also a port manager, but it takes his bus manager child inside
+                // CANmaster is also a port manager, but it takes his bus manager child inside
                 case CAN_OPEN_MANAGER:
                     deviceModel = new CANOpenMangerDeviceModel(device, null);
                     InitializeBusDeviceModelObjects(deviceModel as INetworkBus);
                     break;
-                // URD-431 : Modbus SL bus is also a port manager, but it takes his bus manager child inside
+                // Modbus SL bus is also a port manager, but it takes his bus manager child inside
                 // TRADOC : ID 14355
                 case MODBUS_SL_MANAGER:
                     // Only devices in family "4122:1050" get the manager model with bus children;
@@ -1073,7 +1073,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Configuration
                         deviceModel = new GenericSerialBusDeviceModel(device);
                     }
                     break;
-                // URD-496 : Aecc bus is also a port manager, but it takes his bus manager child inside
+                // Aecc bus is also a port manager, but it takes his bus manager child inside
                 case AECC_MANAGER:
                     if (device.DeviceFamilies.Contains("4122:1050"))
                     {

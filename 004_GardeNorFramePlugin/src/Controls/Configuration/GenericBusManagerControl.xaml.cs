@@ -125,7 +125,7 @@ namespace GardeNor.Frame.Plugin.Controls.Configuration
         {
             if (this.BusMangerDeviceModel != null)
             {
-                //BUG SOMOC-2013 Need to trigger the DeviceModel.Position property when the control is loaded
+                // Need to trigger the DeviceModel.Position property when the control is loaded
                 //to reroute all ConnectionModels (e.g. after Project-Save And Re-Open Project).
                 this.BusMangerDeviceModel.Position = this.BusMangerDeviceModel.Position;
             }

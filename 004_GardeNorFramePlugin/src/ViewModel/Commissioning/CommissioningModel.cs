@@ -642,7 +642,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.Commissioning
 			// When source download is not enabled, the device must be in stop. Even if it is, the
 			// final return still gives false, so this branch can only show a message.
 			if( !onlineService.SourceDownloadEnabled() ) {
-				// when active device is NOT in status stop, disable source download [CDS-79463]
+				// when active device is NOT in status stop, disable source download
 				var deviceState = GetDeviceOnlineState(connectionDevice);
 				if( deviceState.State != OnlineState.RunningStatus.stop ) {
 					UserMessage.PromptInfo(new Loc(
