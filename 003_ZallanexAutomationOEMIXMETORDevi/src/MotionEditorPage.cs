@@ -430,7 +430,7 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
                     if (Model != null)
                     {
 
-                        treeTableView.Model = Model as ITreeTableModel;
+                        treeTableView.Model = Model;
 
                         // 디바이스 단독의 버튼처리가 필요한 경우.
                         _customButton = Model.ModelChecker as IDeviceCustomButton; 
@@ -586,7 +586,7 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
                             IHardwareObjectEditorFrame editorFrame = this._editorFrame;
                             IHardwareObject hardwareObject = editorFrame.GetHardwareObject(false);
                             if (hardwareObject == null)
-                                return printer as IPrintPainterEx;
+                                return printer;
                             IParameter rootElement = hardwareObject.GetParameterToRead(this._variableIdx);
 
                             // The checker filters the root's sub-elements, and the loop then
@@ -615,7 +615,7 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
                 }
             }
 
-            return printer as IPrintPainterEx;
+            return printer;
         }
 
         #endregion

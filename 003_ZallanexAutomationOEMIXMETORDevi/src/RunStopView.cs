@@ -832,7 +832,7 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
         {
             if (deviceObject != null)
             {
-                IDriverInfo5 driverInfo = (IDriverInfo5)(deviceObject as IDeviceObject2).DriverInfo;
+                IDriverInfo5 driverInfo = (IDriverInfo5)deviceObject.DriverInfo;
                 IoApplicationItemZallanex selectedApplication = (IoApplicationItemZallanex)_comboIoApp.SelectedItem;
                 IMetaObject plcLogic = GetPlcLogic();
                 if (plcLogic == null)
@@ -944,7 +944,7 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
                         IMetaObject plcLogic = GetPlcLogic();
                         if (plcLogic != null)
                         {
-                            IDriverInfo5 driverInfo = (IDriverInfo5)(deviceObject as IDeviceObject2).DriverInfo;
+                            IDriverInfo5 driverInfo = (IDriverInfo5)deviceObject.DriverInfo;
                             ArrayList list = new ArrayList();
                             BustTaskItemZallanex selectedItem = null;
                             // Without a task configuration only the unspecified entry is offered.
@@ -1099,8 +1099,8 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
                             driverInfo.BusCycleTaskGuid = ((BustTaskItemZallanex)_cbBusCycle.SelectedItem).ObjectGuid;
                             driverInfo.BusCycleTask = ((BustTaskItemZallanex)_cbBusCycle.SelectedItem).ToString();
 
-                            int projHandle = ((IObject)deviceObject).MetaObject.ProjectHandle;
-                            IMetaObject deviceStub = ((IObject)deviceObject).MetaObject;
+                            int projHandle = deviceObject.MetaObject.ProjectHandle;
+                            IMetaObject deviceStub = deviceObject.MetaObject;
                             // The language model of the device is dropped before the save, and the
                             // task configuration's model is put back after it, so both are rebuilt
                             // from the new settings.
