@@ -108,9 +108,7 @@ namespace GardeNor.Frame.Plugin.Classic
         {
             if (frame is IFrame4)
             {
-                // The cast to IFrame2 assumes any IFrame4 frame also implements IFrame2; if it
-                // does not, this throws InvalidCastException.
-                return ((IFrame2)(frame as IFrame4)).GetComplexIconForObject(mos, bLargeIcon);
+                return (frame as IFrame4).GetComplexIconForObject(mos, bLargeIcon);
             }
             return null;
         }

@@ -33,7 +33,7 @@ namespace GardeNor.Frame.Plugin.Controls
         
         public void InitProgress(int itemsTotal)
         {
-            progressBar.Value = (double)0.00;           
+            progressBar.Value = 0.00;           
             // A negative total, such as -1, collapses the bar and leaves Maximum as it was.
             if (itemsTotal < 0)
             {

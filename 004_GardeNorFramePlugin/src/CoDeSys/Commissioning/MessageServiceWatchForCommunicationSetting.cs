@@ -49,17 +49,17 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Commissioning
 
         public void Error(string stMessage)
         {
-            ((IMessageService)this.mesageService).Error(stMessage);
+            this.mesageService.Error(stMessage);
         }
 
         public void Warning(string stMessage)
         {
-            ((IMessageService)this.mesageService).Warning(stMessage);
+            this.mesageService.Warning(stMessage);
         }
 
         public void Information(string stMessage)
         {
-            ((IMessageService)this.mesageService).Information(stMessage);
+            this.mesageService.Information(stMessage);
         }
 
         public PromptResult Prompt(string stMessage, PromptChoice choice, PromptResult defaultResult)
@@ -70,7 +70,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Commissioning
             {
                 // The user still sees the original prompt; only choosing OK runs the action, which
                 // opens the device settings.
-                if (((IMessageService)this.mesageService).Prompt(stMessage, choice, defaultResult) == PromptResult.OK)
+                if (this.mesageService.Prompt(stMessage, choice, defaultResult) == PromptResult.OK)
                 {
                     this.invalidCommunicationSettingsDelegate.Invoke();
                 }
@@ -79,14 +79,12 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Commissioning
                 return PromptResult.Cancel;
             }
 
-            return ((IMessageService)this.mesageService).Prompt(stMessage, choice, defaultResult);
+            return this.mesageService.Prompt(stMessage, choice, defaultResult);
         }
 
         public PromptResult Prompt(string stMessage, object[] items, PromptChoice choice, PromptResult defaultResult, out bool[] selection)
         {
-            // The remaining members only cast to the interface level that declares them, relying
-            // on the wrapped service being an IMessageService4.
-            return ((IMessageService)this.mesageService).Prompt(stMessage, items, choice, defaultResult, out selection);
+            return this.mesageService.Prompt(stMessage, items, choice, defaultResult, out selection);
         }
 
         public PromptResult Prompt(string stMessage, PromptChoice choice, PromptResult defaultResult, string stStoreResultText, string stStoredResultKey)
@@ -96,37 +94,37 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Commissioning
 
         public void ResetStoredResult(string stStoredResultKey)
         {
-            ((IMessageService2)this.mesageService).ResetStoredResult(stStoredResultKey);
+            this.mesageService.ResetStoredResult(stStoredResultKey);
         }
 
         public void Error(string stMessage, string stMessageKey, params object[] messageArguments)
         {
-            ((IMessageService3)this.mesageService).Error(stMessage, stMessageKey, messageArguments);
+            this.mesageService.Error(stMessage, stMessageKey, messageArguments);
         }
 
         public void Warning(string stMessage, string stMessageKey, params object[] messageArguments)
         {
-            ((IMessageService3)this.mesageService).Warning(stMessage, stMessageKey, messageArguments);
+            this.mesageService.Warning(stMessage, stMessageKey, messageArguments);
         }
 
         public void Information(string stMessage, string stMessageKey, params object[] messageArguments)
         {
-            ((IMessageService3)this.mesageService).Information(stMessage, stMessageKey, messageArguments);
+            this.mesageService.Information(stMessage, stMessageKey, messageArguments);
         }
 
         public PromptResult Prompt(string stMessage, PromptChoice choice, PromptResult defaultResult, string stMessageKey, params object[] messageArguments)
         {
-            return ((IMessageService3)this.mesageService).Prompt(stMessage, choice, defaultResult, stMessageKey, messageArguments);
+            return this.mesageService.Prompt(stMessage, choice, defaultResult, stMessageKey, messageArguments);
         }
 
         public PromptResult Prompt(string stMessage, object[] items, PromptChoice choice, PromptResult defaultResult, out bool[] selection, string stMessageKey, params object[] messageArguments)
         {
-            return ((IMessageService3)this.mesageService).Prompt(stMessage, items, choice, defaultResult, out selection, stMessageKey, messageArguments);
+            return this.mesageService.Prompt(stMessage, items, choice, defaultResult, out selection, stMessageKey, messageArguments);
         }
 
         public PromptResult Prompt(string stMessage, PromptChoice choice, PromptResult defaultResult, string stStoreResultText, string stStoredResultKey, string stMessageKey, params object[] messageArguments)
         {
-            return ((IMessageService3)this.mesageService).Prompt(stMessage, choice, defaultResult, stStoreResultText, stStoredResultKey, stMessageKey, messageArguments);
+            return this.mesageService.Prompt(stMessage, choice, defaultResult, stStoreResultText, stStoredResultKey, stMessageKey, messageArguments);
         }
 
         // The rest is for IMessageService4 support for better help for selection lists.

@@ -484,7 +484,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Configuration
                 else if (childMetaObject.Object is IDeviceObject)
                 {
                     var device = MakeDevice(childMetaObject);
-                    var childDeviceModel = GetDeviceModel((IDevice)device);
+                    var childDeviceModel = GetDeviceModel(device);
                     // Only child models that come out as expansion modules are attached, and their
                     // ports are copied up into this device.
                     if (childDeviceModel is IExpansionModuleDeviceModel)

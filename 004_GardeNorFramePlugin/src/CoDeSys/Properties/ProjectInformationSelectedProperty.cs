@@ -121,7 +121,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Properties
 			if (property != null && property.GetType().Name.Equals("ProjectInformationSelectedProperty"))
 			{
 				// this nasty less convenient double converting because of backwards compatibility
-				return Boolean.TrueString.Equals(((IArchivable)property).GetSerializableValue(SELECTED_PROPERTY));
+				return Boolean.TrueString.Equals(property.GetSerializableValue(SELECTED_PROPERTY));
 			}
 			return false;
 		}

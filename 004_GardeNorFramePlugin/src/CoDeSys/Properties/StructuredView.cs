@@ -151,7 +151,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Properties
             var sv = getRootPOU();
             IObjectFactory factory1 = (IObjectFactory)ComponentManager.Singleton.CreateInstance(FOLDER_OBJECT_FACTORY_GUID);
             IFolderObject folder = (IFolderObject)factory1.Create();
-            sv.AddObject(Guid.NewGuid(), (IObject)folder, folderName);
+            sv.AddObject(Guid.NewGuid(), folder, folderName);
             return folder;
         }
 

@@ -11,7 +11,7 @@ namespace GardeNor.Frame.Plugin.Controls.Common
             // host with no site is skipped, which also makes a second call harmless.
             if (host != null && host is IKeyboardInputSink)
             {
-                IKeyboardInputSink keyboardInToDispose = (IKeyboardInputSink)host;
+                IKeyboardInputSink keyboardInToDispose = host;
                 if (keyboardInToDispose.KeyboardInputSite != null)
                 {
                     keyboardInToDispose.KeyboardInputSite.Unregister();

@@ -185,7 +185,7 @@ namespace GardeNor.Frame.Plugin.Controls.OpenOrCreateProject
                     // The sort property is read from the column's DisplayMemberBinding path, so
                     // every sortable column needs a plain Binding there; the only column gives
                     // "Text".
-                    string header= ((System.Windows.Data.Binding)(nextHeader as System.Windows.Controls.GridViewColumn).DisplayMemberBinding).Path.Path;
+                    string header= ((System.Windows.Data.Binding)nextHeader.DisplayMemberBinding).Path.Path;
                     Sort(header, direction);
 
                     if (direction == ListSortDirection.Ascending)

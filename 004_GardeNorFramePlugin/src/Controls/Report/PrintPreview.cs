@@ -125,10 +125,10 @@ namespace GardeNor.Frame.Plugin.Controls.Report
             // Converts wheel delta to pixels: notches times lines per notch times line height
             // times zoom. With delta 120, a 120 notch, 3 lines, 18.4 px lines and zoom 1.0, that
             // gives 55 px.
-            float delt = (float)(System.Math.Abs(delta) / (float)SystemInformation.MouseWheelScrollDelta);
-            delt = (float)((float)delt * (float)SystemInformation.MouseWheelScrollLines);
-            delt = (float)((float)delt * _LineHeight);
-            delt = (float)((float)delt * (float)printPreviewControl.Zoom);
+            float delt = System.Math.Abs(delta) / (float)SystemInformation.MouseWheelScrollDelta;
+            delt = delt * SystemInformation.MouseWheelScrollLines;
+            delt = delt * _LineHeight;
+            delt = delt * (float)printPreviewControl.Zoom;
             // Wheel up (positive delta) gives a negative amount, scrolling toward the top.
             return ((delta < 0) ? (int)delt : -(int)delt);
         }

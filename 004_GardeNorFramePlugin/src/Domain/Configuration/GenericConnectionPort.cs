@@ -493,9 +493,7 @@ namespace GardeNor.Frame.Plugin.Domain.Configuration
 
         public void SetParametersFromPort(IConnectionPort connectionPortToSetParametersFrom)
         {
-            var thisPort = (IConnectionPort)this;
-
-            ICollection<IParameterElement> parameterCollection = thisPort.ParameterCollection;
+            ICollection<IParameterElement> parameterCollection = ParameterCollection;
             foreach (var startPortParameter in connectionPortToSetParametersFrom.ParameterCollection)
             {
                 var matchingParametersInPortToSetParametersFrom =
@@ -505,7 +503,7 @@ namespace GardeNor.Frame.Plugin.Domain.Configuration
                 {
                     var matchingParameterInPortToSetParametersFrom = matchingParametersInPortToSetParametersFrom.First();
 
-                    thisPort.CopyParameterValue(matchingParameterInPortToSetParametersFrom, startPortParameter);
+                    CopyParameterValue(matchingParameterInPortToSetParametersFrom, startPortParameter);
                 }
             }
         }

@@ -52,7 +52,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
                 // be null.
                 IParameterElement defaultAdressParameter = AddressParameters.First();
                 if (defaultAdressParameter != null && defaultAdressParameter.SubElements.Count > 0)
-                    return defaultAdressParameter.SubElements.First() as IParameterValueObject;
+                    return defaultAdressParameter.SubElements.First();
 
                 return null;
             }

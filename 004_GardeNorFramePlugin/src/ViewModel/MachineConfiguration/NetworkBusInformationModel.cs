@@ -129,7 +129,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
                 // model refresh.
                 if (busDeviceModel != null && busDeviceModel is System.ComponentModel.INotifyPropertyChanged)
                 {
-                    (busDeviceModel as System.ComponentModel.INotifyPropertyChanged).PropertyChanged += this.BusObjectViewModel_PropertyChanged;
+                    busDeviceModel.PropertyChanged += this.BusObjectViewModel_PropertyChanged;
                 }
             }
 
@@ -290,7 +290,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration
                 // this view model.
                 if (busDeviceModel != null && busDeviceModel is System.ComponentModel.INotifyPropertyChanged)
                 {
-                    (busDeviceModel as System.ComponentModel.INotifyPropertyChanged).PropertyChanged -= this.BusObjectViewModel_PropertyChanged;
+                    busDeviceModel.PropertyChanged -= this.BusObjectViewModel_PropertyChanged;
                 }
             }
 

@@ -32,17 +32,17 @@ namespace GardeNor.Frame.Plugin.Controls.Configuration.EditDeviceParameterModels
         {
             this.plcParameterControl = plcParameterControl;
             model = deviceModel;
-            var notifyChange = deviceModel as INotifyPropertyChanged;
+            INotifyPropertyChanged notifyChange = deviceModel;
             if (notifyChange != null)
             {
-                // Forwarding happens only when the device model implements INotifyPropertyChanged;
+                // Forwarding happens only when there is a device model;
                 // names pass through unchanged, so a device change to Index reaches bindings on
                 // this object's Index.
                 notifyChange.PropertyChanged += (sender, args) => NotifyPropertyChanged(args.PropertyName);
             }
 
-            connectionPorts = MakeFrom(model.ConnectionPorts, model.VirtualConnectionPorts, this.plcParameterControl, (ISelectable)this);
-            interfaceBusConnectors = MakeFrom(model.InterfaceBusConnectors, this.plcParameterControl, deviceModel, (ISelectable)this);
+            connectionPorts = MakeFrom(model.ConnectionPorts, model.VirtualConnectionPorts, this.plcParameterControl, this);
+            interfaceBusConnectors = MakeFrom(model.InterfaceBusConnectors, this.plcParameterControl, deviceModel, this);
 
             var sortDescription1 = new SortDescription("Name", ListSortDirection.Ascending);
             // GetDefaultView returns the single default view WPF keeps for each collection

@@ -65,10 +65,10 @@ namespace GardeNor.Frame.Plugin.Controls.Configuration.EditDeviceParameterModels
             this.plcParameterControl = plcParameterControl;
             this.parent = parent;
             model = deviceModel;
-            // Changes are forwarded only when the model implements INotifyPropertyChanged; each
+            // Changes are forwarded only when there is a model; each
             // one is re-raised under the same property name, so bindings to CustomName, Index or
             // DeviceType refresh.
-            INotifyPropertyChanged propertyChangedModel = deviceModel as INotifyPropertyChanged;
+            INotifyPropertyChanged propertyChangedModel = deviceModel;
             if (propertyChangedModel != null)
             {
                 propertyChangedModel.PropertyChanged += (sender, args) => NotifyPropertyChanged(args.PropertyName);

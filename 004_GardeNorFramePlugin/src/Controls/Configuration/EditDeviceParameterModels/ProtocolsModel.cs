@@ -48,7 +48,7 @@ namespace GardeNor.Frame.Plugin.Controls.Configuration.EditDeviceParameterModels
 	    {
 	        // A new collection is built on every call, so the subclass can append to the result
 	        // without changing shared state.
-	        return new System.Collections.ObjectModel.Collection<ISelectable> {(ISelectable) portManagerModel};
+	        return new System.Collections.ObjectModel.Collection<ISelectable> {portManagerModel};
 	    }
 
 	    public sealed override String Id

@@ -34,7 +34,7 @@ namespace GardeNor.Frame.Plugin.Controls.Configuration.EditDeviceParameterModels
         {
             if (this.children.Count == 0)
             {
-                this.children.Add((ISelectable)child);
+                this.children.Add(child);
                 return;
             }
 
@@ -51,7 +51,7 @@ namespace GardeNor.Frame.Plugin.Controls.Configuration.EditDeviceParameterModels
                 ++i;
             }
             
-            this.children.Insert(i, (ISelectable)child);
+            this.children.Insert(i, child);
         }
 
         #region ISelectableConnectorCollection

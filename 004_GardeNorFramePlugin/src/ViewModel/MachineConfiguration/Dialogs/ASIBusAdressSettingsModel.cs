@@ -19,9 +19,8 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration.Dialogs
             this.connectedBusObjects = connectedBusObjects;
             this.coDeSysService = coDeSysService;
             // The bus is added to the caller's collection itself, so the dialog lists it next to
-            // its devices and conflict results for it can be applied. The cast throws if the bus
-            // does not also implement IBusDeviceModel.
-            connectedBusObjects.Add((IBusDeviceModel)networkBus);
+            // its devices and conflict results for it can be applied.
+            connectedBusObjects.Add(networkBus);
         }
 
         #region Fields and Properties

@@ -28,7 +28,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration.Dialogs {
       // caller's collection, and building a second view model over the same collection adds it
       // again.
       if(networkBus.DeviceType == Domain.EnumerationsAndConstants.DeviceTypes.Modbus_Master_Ethernet)
-        connectedBusObjects.Add((IBusDeviceModel)networkBus);
+        connectedBusObjects.Add(networkBus);
     }
 
     public INetworkBus NetworkBus {
@@ -144,12 +144,12 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration.Dialogs {
         if (parameter.SubElements.Count > 0) {
           foreach (IParameterDataElement subelement in parameter.SubElements) {
             if (!subelement.Identifier.Equals("Address")) {
-              parameterValues.Add((IParameterValueObject)subelement);
+              parameterValues.Add(subelement);
             }
           }
         }
         else {
-          parameterValues.Add((IParameterValueObject)parameter);
+          parameterValues.Add(parameter);
         }
       }
 

@@ -28,7 +28,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration.Dialogs
 			
 			// The bus itself is added to the caller's collection, which is changed in place. The
 			// copy loop below skips it by reference.
-			connectedBusObjects.Add((IBusDeviceModel)networkBus);
+			connectedBusObjects.Add(networkBus);
 		}
 		
 		public INetworkBus NetworkBus
@@ -68,14 +68,14 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration.Dialogs
 					{
 						ParameterDataElementViewModel element = new ParameterDataElementViewModel(busDeviceModel, addressParameter, dataElement, this.coDeSysService);
 						element.PropertyChanged += new PropertyChangedEventHandler(this.parameterDataElementViewModel_PropertyChanged);
-						parameterDataElements.Add((IParameterValueObject)element);
+						parameterDataElements.Add(element);
 					}
 				}
 				else 
 				{
 					ParameterElementViewModel element = new ParameterElementViewModel (busDeviceModel, addressParameter, this.coDeSysService, false, false);
 					element.PropertyChanged += new PropertyChangedEventHandler(this.parameterDataElementViewModel_PropertyChanged);
-					parameterDataElements.Add((IParameterValueObject)element);
+					parameterDataElements.Add(element);
 				}					
 			}
 			
@@ -149,13 +149,13 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration.Dialogs
 					{
 						if(!parameterDataElements.Identifier.Equals("Address"))
 						{
-							currentParameter.Add((IParameterValueObject)parameterDataElements);
+							currentParameter.Add(parameterDataElements);
 						}
 					}
 				}
 				else
 				{
-					currentParameter.Add((IParameterValueObject)parameterElement);
+					currentParameter.Add(parameterElement);
 				}
 			}
 			
@@ -165,7 +165,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration.Dialogs
 			// parameters and objects.
 			foreach(IBusDeviceModel busObject in this.connectedBusObjects)
 			{
-				if(!((object)busObject == (object)this.networkBus))
+				if(!(busObject == this.networkBus))
 				{
 					foreach(IParameterValueObject parameterValueObject in currentParameter)
 					{

@@ -179,7 +179,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration.Dialogs
         public void CopyAllParametersButAddressToConnectedObjects()
         {
             // Gathers leaf value objects: elements with sub elements contribute each sub element,
-            // others are cast directly.
+            // others are added directly.
             ICollection<IParameterValueObject> allCopiableParams =
                 new System.Collections.ObjectModel.Collection<IParameterValueObject>();
 
@@ -202,9 +202,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration.Dialogs
                 }
                 else//otherwise, the parameter element contains the value directly
                 {
-                    // Throws InvalidCastException if an element without sub elements is not an
-                    // IParameterValueObject.
-                    allCopiableParams.Add((IParameterValueObject)parameterElement);
+                    allCopiableParams.Add(parameterElement);
                 }
             }
 
@@ -212,7 +210,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.MachineConfiguration.Dialogs
             {
                 // The bus itself may be among the connected objects and is skipped so it is not
                 // written onto itself.
-                if (busDeviceModel != networkBus as IBusDeviceModel)
+                if (busDeviceModel != networkBus)
                 {
                     foreach (IParameterValueObject aCopiableParameter in allCopiableParams)
                     {
