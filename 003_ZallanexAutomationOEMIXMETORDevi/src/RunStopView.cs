@@ -702,7 +702,7 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
                         // A save happens only when the choice differs from the stored one,
                         // compared by guid or by name, so reselecting the same task writes
                         // nothing.
-                        Guid lastGuid = ((BustTaskItemZallanex)_cbBusCycle.SelectedItem).ObjectGuid;
+                        Guid lastGuid = ((BusTaskItemZallanex)_cbBusCycle.SelectedItem).ObjectGuid;
                         if (driverInfo.BusCycleTaskGuid != lastGuid || driverInfo.BusCycleTask != _cbBusCycle.Text)
                             SaveSettings();
                     }
@@ -946,7 +946,7 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
                         {
                             IDriverInfo5 driverInfo = (IDriverInfo5)deviceObject.DriverInfo;
                             ArrayList list = new ArrayList();
-                            BustTaskItemZallanex selectedItem = null;
+                            BusTaskItemZallanex selectedItem = null;
                             // Without a task configuration only the unspecified entry is offered.
                             if (task != null)
                             {
@@ -956,7 +956,7 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
                                     if (prgObject.Object is ITaskObject)
                                     {
                                         ITaskObject prg = (ITaskObject)prgObject.Object;
-                                        BustTaskItemZallanex item = new BustTaskItemZallanex(prg.MetaObject.ObjectGuid, prg.Name);
+                                        BusTaskItemZallanex item = new BusTaskItemZallanex(prg.MetaObject.ObjectGuid, prg.Name);
                                         list.Add(item);
                                         if (driverInfo != null && (driverInfo.BusCycleTaskGuid == prg.MetaObject.ObjectGuid || driverInfo.BusCycleTask == prg.Name))
                                             selectedItem = item;
@@ -964,7 +964,7 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
                                 }
                             }
                             list.Sort();
-                            BustTaskItemZallanex unspItem = new BustTaskItemZallanex(Guid.Empty, "<unspecified>");
+                            BusTaskItemZallanex unspItem = new BusTaskItemZallanex(Guid.Empty, "<unspecified>");
                             list.Insert(0, unspItem);
                             if (selectedItem == null)
                                 selectedItem = unspItem;
@@ -1096,8 +1096,8 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
                             }
                             // Both the guid and the name of the bus cycle task are stored;
                             // FillBusCycleList matches a task by either one.
-                            driverInfo.BusCycleTaskGuid = ((BustTaskItemZallanex)_cbBusCycle.SelectedItem).ObjectGuid;
-                            driverInfo.BusCycleTask = ((BustTaskItemZallanex)_cbBusCycle.SelectedItem).ToString();
+                            driverInfo.BusCycleTaskGuid = ((BusTaskItemZallanex)_cbBusCycle.SelectedItem).ObjectGuid;
+                            driverInfo.BusCycleTask = ((BusTaskItemZallanex)_cbBusCycle.SelectedItem).ToString();
 
                             int projHandle = deviceObject.MetaObject.ProjectHandle;
                             IMetaObject deviceStub = deviceObject.MetaObject;

@@ -2,12 +2,12 @@ using System;
 
 namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
 {
-    class BustTaskItemZallanex : IComparable
+    class BusTaskItemZallanex : IComparable
     {
         private Guid _ObjectGuid;
         private string _stName;
 
-        internal BustTaskItemZallanex(Guid ObjectGuid, string stName)
+        internal BusTaskItemZallanex(Guid ObjectGuid, string stName)
         {
             _stName = stName;
             _ObjectGuid = ObjectGuid;
@@ -15,7 +15,7 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
 
         public int CompareTo(object obj)
         {
-            return _stName.CompareTo(((BustTaskItemZallanex)obj)._stName);
+            return _stName.CompareTo(((BusTaskItemZallanex)obj)._stName);
         }
 
         public override string ToString()
