@@ -464,10 +464,10 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
             current.InitialOnLineAccess = param.GetAccessRight(true);
 
             // Add the tag and the link
-            IDataElement2 tagee = param as IDataElement2;
-            if (tagee != null)
+            IDataElement2 elementWithPosition = param as IDataElement2;
+            if (elementWithPosition != null)
             {
-                current.Position = tagee.LanguageModelPositionId;
+                current.Position = elementWithPosition.LanguageModelPositionId;
             }
             if (param.HasSubElements)
             {
@@ -626,10 +626,10 @@ namespace Zallanex.Automation.OEM.IXMETORDeviceEditor
             current.InitialOnLineAccess = ide.GetAccessRight(true);
 
             // Add the tag and the link
-            IDataElement2 tagee = ide as IDataElement2;
-            if (tagee != null)
+            IDataElement2 elementWithPosition = ide as IDataElement2;
+            if (elementWithPosition != null)
             {
-                current.Position = tagee.LanguageModelPositionId;
+                current.Position = elementWithPosition.LanguageModelPositionId;
             }
             // Initialize value
             InitializeValue(paramID, ide, current, _modelChecker as IDeviceParameterFiltering);
