@@ -11,7 +11,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Commissioning
     /// </summary>
     internal class MessageServiceWatchForCommunicationSetting : IMessageService4
     {
-        private IMessageService4 mesageService;
+        private IMessageService4 messageService;
         private Action invalidCommunicationSettingsDelegate;
 
         /// <summary>
@@ -43,23 +43,23 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Commissioning
 
         public MessageServiceWatchForCommunicationSetting(IMessageService4 service, Action invalidCommunicationSettingsDelegate)
         {
-            this.mesageService = service;
+            this.messageService = service;
             this.invalidCommunicationSettingsDelegate = invalidCommunicationSettingsDelegate;
         }  
 
         public void Error(string stMessage)
         {
-            this.mesageService.Error(stMessage);
+            this.messageService.Error(stMessage);
         }
 
         public void Warning(string stMessage)
         {
-            this.mesageService.Warning(stMessage);
+            this.messageService.Warning(stMessage);
         }
 
         public void Information(string stMessage)
         {
-            this.mesageService.Information(stMessage);
+            this.messageService.Information(stMessage);
         }
 
         public PromptResult Prompt(string stMessage, PromptChoice choice, PromptResult defaultResult)
@@ -70,7 +70,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Commissioning
             {
                 // The user still sees the original prompt; only choosing OK runs the action, which
                 // opens the device settings.
-                if (this.mesageService.Prompt(stMessage, choice, defaultResult) == PromptResult.OK)
+                if (this.messageService.Prompt(stMessage, choice, defaultResult) == PromptResult.OK)
                 {
                     this.invalidCommunicationSettingsDelegate.Invoke();
                 }
@@ -79,59 +79,59 @@ namespace GardeNor.Frame.Plugin.CoDeSys.Commissioning
                 return PromptResult.Cancel;
             }
 
-            return this.mesageService.Prompt(stMessage, choice, defaultResult);
+            return this.messageService.Prompt(stMessage, choice, defaultResult);
         }
 
         public PromptResult Prompt(string stMessage, object[] items, PromptChoice choice, PromptResult defaultResult, out bool[] selection)
         {
-            return this.mesageService.Prompt(stMessage, items, choice, defaultResult, out selection);
+            return this.messageService.Prompt(stMessage, items, choice, defaultResult, out selection);
         }
 
         public PromptResult Prompt(string stMessage, PromptChoice choice, PromptResult defaultResult, string stStoreResultText, string stStoredResultKey)
         {
-            return ((IMessageService2)this.mesageService).Prompt(stMessage, choice, defaultResult, stStoreResultText, stStoredResultKey);
+            return ((IMessageService2)this.messageService).Prompt(stMessage, choice, defaultResult, stStoreResultText, stStoredResultKey);
         }
 
         public void ResetStoredResult(string stStoredResultKey)
         {
-            this.mesageService.ResetStoredResult(stStoredResultKey);
+            this.messageService.ResetStoredResult(stStoredResultKey);
         }
 
         public void Error(string stMessage, string stMessageKey, params object[] messageArguments)
         {
-            this.mesageService.Error(stMessage, stMessageKey, messageArguments);
+            this.messageService.Error(stMessage, stMessageKey, messageArguments);
         }
 
         public void Warning(string stMessage, string stMessageKey, params object[] messageArguments)
         {
-            this.mesageService.Warning(stMessage, stMessageKey, messageArguments);
+            this.messageService.Warning(stMessage, stMessageKey, messageArguments);
         }
 
         public void Information(string stMessage, string stMessageKey, params object[] messageArguments)
         {
-            this.mesageService.Information(stMessage, stMessageKey, messageArguments);
+            this.messageService.Information(stMessage, stMessageKey, messageArguments);
         }
 
         public PromptResult Prompt(string stMessage, PromptChoice choice, PromptResult defaultResult, string stMessageKey, params object[] messageArguments)
         {
-            return this.mesageService.Prompt(stMessage, choice, defaultResult, stMessageKey, messageArguments);
+            return this.messageService.Prompt(stMessage, choice, defaultResult, stMessageKey, messageArguments);
         }
 
         public PromptResult Prompt(string stMessage, object[] items, PromptChoice choice, PromptResult defaultResult, out bool[] selection, string stMessageKey, params object[] messageArguments)
         {
-            return this.mesageService.Prompt(stMessage, items, choice, defaultResult, out selection, stMessageKey, messageArguments);
+            return this.messageService.Prompt(stMessage, items, choice, defaultResult, out selection, stMessageKey, messageArguments);
         }
 
         public PromptResult Prompt(string stMessage, PromptChoice choice, PromptResult defaultResult, string stStoreResultText, string stStoredResultKey, string stMessageKey, params object[] messageArguments)
         {
-            return this.mesageService.Prompt(stMessage, choice, defaultResult, stStoreResultText, stStoredResultKey, stMessageKey, messageArguments);
+            return this.messageService.Prompt(stMessage, choice, defaultResult, stStoreResultText, stStoredResultKey, stMessageKey, messageArguments);
         }
 
         // The rest is for IMessageService4 support for better help for selection lists.
         
         public int MultipleChoicePrompt(string stMessage, string[] options, int nInitialSelection, bool bCancellable, string stMessageKey, params object[] messageArguments)
         {
-            return this.mesageService.MultipleChoicePrompt(stMessage, options, nInitialSelection, bCancellable, stMessageKey, messageArguments);
+            return this.messageService.MultipleChoicePrompt(stMessage, options, nInitialSelection, bCancellable, stMessageKey, messageArguments);
         }
     }
 }

@@ -84,22 +84,22 @@ namespace GardeNor.Frame.Plugin.Domain.OpenOrCreateProject
         {
             // DTDs are prohibited and no resolver is set, so the reader never fetches external
             // resources.
-            XmlReader xmlFene = new XmlTextReader(stream) { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
+            XmlReader xmlReader = new XmlTextReader(stream) { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
             // The expected shape is a ProjectDetailInformations root holding
             // ProjectDetailInformation elements. Each one has ProjectFile followed by
             // DetailInformationFile, and ReadElementString enforces that order.
-            xmlFene.MoveToContent();
-            bool isEmptyRoot = xmlFene.IsEmptyElement;
-            xmlFene.ReadStartElement("ProjectDetailInformations");
+            xmlReader.MoveToContent();
+            bool isEmptyRoot = xmlReader.IsEmptyElement;
+            xmlReader.ReadStartElement("ProjectDetailInformations");
 
             if (!isEmptyRoot)
             {
-                while (xmlFene.IsStartElement("ProjectDetailInformation"))
+                while (xmlReader.IsStartElement("ProjectDetailInformation"))
                 {
-                    xmlFene.ReadStartElement("ProjectDetailInformation");
-                    string projectInfoFile = xmlFene.ReadElementString("ProjectFile");
-                    string detailInfoFile = xmlFene.ReadElementString("DetailInformationFile");
-                    xmlFene.ReadEndElement();
+                    xmlReader.ReadStartElement("ProjectDetailInformation");
+                    string projectInfoFile = xmlReader.ReadElementString("ProjectFile");
+                    string detailInfoFile = xmlReader.ReadElementString("DetailInformationFile");
+                    xmlReader.ReadEndElement();
                     // An entry is skipped when its detail name is empty or its file does not
                     // exist. A repeated ProjectFile makes Add throw, which ends the parse.
                     if (!string.IsNullOrEmpty(detailInfoFile))
@@ -114,7 +114,7 @@ namespace GardeNor.Frame.Plugin.Domain.OpenOrCreateProject
             }
 
             if (!isEmptyRoot)
-                xmlFene.ReadEndElement();
+                xmlReader.ReadEndElement();
             
         }
 

@@ -54,8 +54,8 @@ namespace GardeNor.Frame.Plugin.Domain.Report
         {
             // Width reserved for page numbers is the measured width of this sample text in the
             // body font, and chapter titles get the rest of the page width.
-            string charummy = "AA9999";
-            this.pageNumberAreaWidth = Convert.ToInt32(this.graphics.MeasureString(charummy, bodyFont).Width);
+            string pageNumberSample = "AA9999";
+            this.pageNumberAreaWidth = Convert.ToInt32(this.graphics.MeasureString(pageNumberSample, bodyFont).Width);
             this.chapterTitleWidth = this.pageWidth - this.pageNumberAreaWidth;
         }
 
