@@ -30,7 +30,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
             {
                 // The error is attached to the application and its text is taken from the
                 // inspector's LastError.
-                analyser.AddMessage(analyser.Application, (long)0, BusCycleTimeInspector.LastError, CompilerMessage.Error, CompilerMessageWhen.DuringAnyBuild);
+                analyser.AddMessage(analyser.Application, 0, BusCycleTimeInspector.LastError, CompilerMessage.Error, CompilerMessageWhen.DuringAnyBuild);
             }            
         }
     }

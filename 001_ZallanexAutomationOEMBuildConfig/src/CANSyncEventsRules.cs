@@ -59,7 +59,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
             // stale flags from a previous build would otherwise produce wrong messages.
             InitializeSyncList();
             // Search the CAN0 / CAN1 connectors parameters (system module)
-            foreach (Guid guid in ((IObject)device).MetaObject.SubObjectGuids)
+            foreach (Guid guid in device.MetaObject.SubObjectGuids)
             {
                 IMetaObject metaModule = SystemInstances.ObjectMgr.GetObjectToRead(analyser.ProjectHandle, guid);
 
@@ -100,7 +100,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
                 // Neither mismatch leaves the message empty, so nothing is logged for a consistent
                 // or unused bus.
                 if( message.Length > 0)
-                    analyser.AddMessage(_syncEvents[i]._objectGuid, (long)0, message, (CompilerMessage)messageKind, CompilerMessageWhen.Compile);
+                    analyser.AddMessage(_syncEvents[i]._objectGuid, 0, message, (CompilerMessage)messageKind, CompilerMessageWhen.Compile);
             }
         }
 
@@ -132,7 +132,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
                         if (param != null)
                         {
                             bool EnableSync = false;
-                            if ((param as IDataElement).Value.ToLower() == "true")
+                            if (param.Value.ToLower() == "true")
                                 EnableSync = true;
                             // Connectors named anything other than CAN0 or CAN1 are ignored. If
                             // several modules sit on one bus, the last one scanned wins.
@@ -140,12 +140,12 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
                             {
                                 case "CAN0":
                                     _syncEvents[0]._sync = EnableSync;
-                                    _syncEvents[0]._objectGuid = ((IObject)conn.GetDeviceObject()).MetaObject.ObjectGuid;
+                                    _syncEvents[0]._objectGuid = conn.GetDeviceObject().MetaObject.ObjectGuid;
                                     _syncEvents[0]._corrDevice = true;
                                     break;
                                 case "CAN1":
                                     _syncEvents[1]._sync = EnableSync;
-                                    _syncEvents[1]._objectGuid = ((IObject)conn.GetDeviceObject()).MetaObject.ObjectGuid;
+                                    _syncEvents[1]._objectGuid = conn.GetDeviceObject().MetaObject.ObjectGuid;
                                     _syncEvents[1]._corrDevice = true;
                                     break;
                             }
@@ -174,11 +174,11 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
                         {
                             case "CAN0_SYNC":
                                 _syncEvents[0]._task = true;
-                                _syncEvents[0]._objectGuid = ((IObject)task).MetaObject.ObjectGuid;
+                                _syncEvents[0]._objectGuid = task.MetaObject.ObjectGuid;
                                 break;
                             case "CAN1_SYNC":
                                 _syncEvents[1]._task = true;
-                                _syncEvents[1]._objectGuid = ((IObject)task).MetaObject.ObjectGuid;
+                                _syncEvents[1]._objectGuid = task.MetaObject.ObjectGuid;
                                 break;
                         }
                     }

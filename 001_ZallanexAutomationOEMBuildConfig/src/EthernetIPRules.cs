@@ -54,7 +54,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
                                     // Only the first connector's host parameter set is read.
                                     IParameterSet parameterset = deviceObject.Connectors[0].HostParameterSet;
 
-                                    IParameter paraOutputSizeInBits = parameterset.GetParameter((long)0);
+                                    IParameter paraOutputSizeInBits = parameterset.GetParameter(0);
                                     int outputSizeInBits;
                                     // A value that doesn't parse leaves outputSizeInBits at 0,
                                     // which is below the lower bound and so is reported. For
@@ -72,7 +72,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
                                                             CompilerMessageWhen.OnCompile);
                                     }
 
-                                    IParameter paraInputSizeInBits = parameterset.GetParameter((long)1);
+                                    IParameter paraInputSizeInBits = parameterset.GetParameter(1);
                                     int inputSizeInBits;
                                     int.TryParse(paraInputSizeInBits.Value, out inputSizeInBits);
                                     // Same check for the input size, with inclusive bounds, so 149

@@ -104,7 +104,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
                         {
                             // One error is logged per conflicting entry and attached to the expert
                             // IO object, naming the entry and the devices that share it.
-                            analyser.AddMessage(expertIOMetaObj.ObjectGuid, (long)0, string.Format(Resources.M258BuildConfiguration.ConflictOnExpertIO, entryKey, tmpEntry.ListOfDevice), CompilerMessage.Error, CompilerMessageWhen.DuringAnyBuild);
+                            analyser.AddMessage(expertIOMetaObj.ObjectGuid, 0, string.Format(Resources.M258BuildConfiguration.ConflictOnExpertIO, entryKey, tmpEntry.ListOfDevice), CompilerMessage.Error, CompilerMessageWhen.DuringAnyBuild);
                         }
                     }
                 }
@@ -186,7 +186,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
             if (CustomParameterValidation.IsParameterValid(device, connector, param, dataElem, out message) == false)
             {
                 //Add log message
-                analyser.AddMessage(device.MetaObject.ObjectGuid, (long)0, message, CompilerMessage.Error, CompilerMessageWhen.DuringAnyBuild);
+                analyser.AddMessage(device.MetaObject.ObjectGuid, 0, message, CompilerMessage.Error, CompilerMessageWhen.DuringAnyBuild);
                 return false;
             }
             return true;

@@ -548,7 +548,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
         {
             if (null != parameter)
             {
-                IDataElement dataElement = parameter.SubElements[fieldName] as IDataElement;
+                IDataElement dataElement = parameter.SubElements[fieldName];
                 if (dataElement != null && dataElement.IsEnumeration)
                 {
                     IEnumerationDataElement enumElement = dataElement as IEnumerationDataElement;

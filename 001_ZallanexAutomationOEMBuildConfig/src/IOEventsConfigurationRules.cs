@@ -238,7 +238,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
                     {
                         messageLog = string.Format(Resources.M258BuildConfiguration.EventConfigurationInputError, item.Key);
                     }
-                    analyser.AddMessage(item.Value._objectGuid, (long)0, messageLog, CompilerMessage.Error, CompilerMessageWhen.DuringAnyBuild);
+                    analyser.AddMessage(item.Value._objectGuid, 0, messageLog, CompilerMessage.Error, CompilerMessageWhen.DuringAnyBuild);
                     
                 }
             }

@@ -108,7 +108,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
                                 if (inputSizeDefinedByModules > MaxSizeData || 
                                     outputSizeDefinedByModules > MaxSizeData)
                                 {
-                                    analyser.AddMessage(slaveProfibusGuid, (long)0, String.Format(Resources.M258BuildConfiguration.PCIProfibusLimit, MaxSizeData), CompilerMessage.Error, CompilerMessageWhen.OnlyOnDownload);
+                                    analyser.AddMessage(slaveProfibusGuid, 0, String.Format(Resources.M258BuildConfiguration.PCIProfibusLimit, MaxSizeData), CompilerMessage.Error, CompilerMessageWhen.OnlyOnDownload);
                                     // Only one message is raised per Profibus device; the slaves
                                     // after the first overflow are not checked.
                                     break;

@@ -72,7 +72,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
             // Errors are gathered first and then all attached to the expert I/O connector rather
             // than to the module.
             foreach (string errorMess in listMessageError)
-                analyser.AddMessage(expertIOConnector.MetaObject.ObjectGuid, (long)0, errorMess, CompilerMessage.Error, CompilerMessageWhen.Compile);
+                analyser.AddMessage(expertIOConnector.MetaObject.ObjectGuid, 0, errorMess, CompilerMessage.Error, CompilerMessageWhen.Compile);
         }
     }
 }

@@ -138,7 +138,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
         {
             value = 0;
             String message;
-            IDataElement dataElement = (((IDataElement)param)).SubElements[subParamName];
+            IDataElement dataElement = param.SubElements[subParamName];
             // The TryParse result is ignored, so text that is not a number reads as 0. The checks
             // below treat 0 as "not set".
             long.TryParse(dataElement.Value, out value);
@@ -159,7 +159,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
             // Connectors that are not IConnector7 are skipped without any message.
             if (slExplicitConnector is IConnector7)
             {
-                IConnector7 explConnector7 = (IConnector7)slExplicitConnector;
+                IConnector7 explConnector7 = slExplicitConnector;
 
                 foreach (Guid guid in slExplicitConnector.MetaObject.SubObjectGuids)
                 {
@@ -191,7 +191,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
 
             if (pciExplicitConnector is IConnector7)
             {
-                IConnector7 explConnector7 = (IConnector7)pciExplicitConnector;
+                IConnector7 explConnector7 = pciExplicitConnector;
 
                 foreach (Guid guid in pciExplicitConnector.MetaObject.SubObjectGuids)
                 {
@@ -260,7 +260,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
                 }
 
                 // Get Number of Data bits
-                long DataBits = long.Parse(((IDataElement)configParam).SubElements[DataFormat].Value);
+                long DataBits = long.Parse(configParam.SubElements[DataFormat].Value);
 
                 switch (slManager.DeviceIdentification.Type)
                 {

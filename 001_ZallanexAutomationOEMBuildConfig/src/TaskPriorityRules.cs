@@ -60,7 +60,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
                         {
                             string message = String.Format(Resources.M258BuildConfiguration.TaskWithExistingPriorityError,
                                 SystemInstances.ObjectMgr.GetObjectToRead(applicationMetaObj.ProjectHandle, taskpriorities[priority]).Name, taskobject.Name, priority);
-                            analyser.AddMessage(taskobject.MetaObject.ObjectGuid, (long)0, message, CompilerMessage.Error, CompilerMessageWhen.DuringAnyBuild);
+                            analyser.AddMessage(taskobject.MetaObject.ObjectGuid, 0, message, CompilerMessage.Error, CompilerMessageWhen.DuringAnyBuild);
                         }
 
                     }
