@@ -128,7 +128,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
                     {
                         // Parameter 257 is read as the sync enable; its value counts as enabled
                         // only when it reads "true", compared case-insensitively.
-                        IParameter param = conn.HostParameterSet.GetParameter(257L);
+                        IParameter param = conn.HostParameterSet.GetParameter(Constants.SyncParameter);
                         if (param != null)
                         {
                             bool EnableSync = false;

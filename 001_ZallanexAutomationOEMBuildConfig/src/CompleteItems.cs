@@ -80,7 +80,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
         private int _level;
         private void AcceptPou(string pouName, IPreCompileContext preCompileContext, Entries entries)
         {
-            if (_level > 50)
+            if (_level > Constants.NumberMaxIteration)
                 return;
 
             ISignature[] signatures = preCompileContext.AllSignatures;

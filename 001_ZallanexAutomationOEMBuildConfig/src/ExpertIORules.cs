@@ -140,10 +140,10 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
 
                                     // Only these four parameter ids are validated; all other host
                                     // parameters are left alone.
-                                    if (parameter.Id == 3000L
-                                        || parameter.Id == 1001L
-                                        || parameter.Id == 1002L
-                                        || parameter.Id == 1003L)
+                                    if (parameter.Id == Constants.HSCParameterID
+                                        || parameter.Id == Constants.EncoderHWParameterId
+                                        || parameter.Id == Constants.EncoderCountingParameterId
+                                        || parameter.Id == Constants.EncoderScalingParameterId)
                                     {
                                         AnalyseParameter(device, expertIOConnector, parameter, analyser);
                                     }

@@ -138,7 +138,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
             /// </summary>
             public void Reset()
             {
-                for (int index = 0; index < 5; index++)
+                for (int index = 0; index < Constants.ThresholdEventNumber; index++)
                 {
                     this._isThresholdEvent[index] = false;
                     this._isCheck[index] = false;
@@ -434,15 +434,15 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
             IParameter thresholdParameter = null;
             switch (connector.ModuleType)
             {
-                case 50111:     // Encoder
-                case 50211:     // DM72F_0
-                case 50311:     // DM72F_1
-                    thresholdParameter = connector.HostParameterSet.GetParameter(1002);
+                case Constants.ModuleTypeStandardEncoderOnEnc:     // Encoder
+                case Constants.ModuleTypeStandardEncoderOnDM72F0:     // DM72F_0
+                case Constants.ModuleTypeStandardEncoderOnDM72F1:     // DM72F_1
+                    thresholdParameter = connector.HostParameterSet.GetParameter(Constants.StandardEncoderParameterId);
                     break;
 
-                case 50222:     // DM72F_0 withou encoder
-                case 50322:     // DM72F_1 withou encoder
-                    thresholdParameter = connector.HostParameterSet.GetParameter(3000);
+                case Constants.ModuleTypeHSCMainOnDM72F0:     // DM72F_0 withou encoder
+                case Constants.ModuleTypeHSCMainOnDM72F1:     // DM72F_1 withou encoder
+                    thresholdParameter = connector.HostParameterSet.GetParameter(Constants.HSCParameterID);
                     break;
             }
 
@@ -457,15 +457,15 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
         {
             switch (connector.ModuleType)
             {
-                case 50111:     // Encoder
+                case Constants.ModuleTypeStandardEncoderOnEnc:     // Encoder
                     return _encoderTHOnEncoder;
 
-                case 50211:     // DM72F_0
-                case 50222:     // DM72F_0 withou encoder
+                case Constants.ModuleTypeStandardEncoderOnDM72F0:     // DM72F_0
+                case Constants.ModuleTypeHSCMainOnDM72F0:     // DM72F_0 withou encoder
                     return _encoderTHOnDM72F0;
 
-                case 50311:     // DM72F_1
-                case 50322:     // DM72F_1 withou encoder
+                case Constants.ModuleTypeStandardEncoderOnDM72F1:     // DM72F_1
+                case Constants.ModuleTypeHSCMainOnDM72F1:     // DM72F_1 withou encoder
                     return _encoderTHOnDM72F1;
             }
 
@@ -495,7 +495,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
             // build error on the record's device page, naming the parameter and the device.
             foreach (EncoderThresholdStates thresholdStates in hscThresholdStates)
             {
-                for (int index = 0; index < 5; index++)
+                for (int index = 0; index < Constants.ThresholdEventNumber; index++)
                 {
                     // If HSC target with a param is used but the task is not referenced we display an error
                     if (thresholdStates.IsThresholdEvent[index] && !thresholdStates.IsCheck[index])

@@ -155,7 +155,7 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
                                                                     if(pSet != null)
                                                                     {
                                                                        
-                                                                        IParameter param = pSet.GetParameter(1000);
+                                                                        IParameter param = pSet.GetParameter(Constants.IOParameterID);
                                                                         if(param!=null && param.SubElements.Count>0)
                                                                         {
                                                                             IDataElement dataElement = param.SubElements["Mode"];

@@ -44,13 +44,13 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
                             continue;
 
                         IParameterSet parameterSet = connector.HostParameterSet;
-                        IDataElement2 parameter = parameterSet.GetParameter(256) as IDataElement2;
+                        IDataElement2 parameter = parameterSet.GetParameter(Constants.CanMotionSyncCycleTimeId) as IDataElement2;
                         int result;
                         // An unparsable value leaves result at 0 and passes. The limit is 20000
                         // and the message shows 20, so 25000 is reported as over 20.
                         int.TryParse(parameter.Value, out result);
                         if (result > 20000)
-                            analyser.AddMessage(metaObject2.ObjectGuid, parameter.LanguageModelPositionId, string.Format(Resources.M258BuildConfiguration.CANmotionCyclePeriodeHighLimit, metaObject2.Name, 20.ToString()), CompilerMessage.Error, CompilerMessageWhen.UnDefine);
+                            analyser.AddMessage(metaObject2.ObjectGuid, parameter.LanguageModelPositionId, string.Format(Resources.M258BuildConfiguration.CANmotionCyclePeriodeHighLimit, metaObject2.Name, Constants.CanMotionSyncCycleTimeMax.ToString()), CompilerMessage.Error, CompilerMessageWhen.UnDefine);
                     }
                 }
             }
