@@ -465,10 +465,10 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
         {
             foreach (Object prop in metaObj.Properties)
             {
-                IBuildProperty syspegProp = prop as IBuildProperty;
-                if (syspegProp != null)
+                IBuildProperty buildProperty = prop as IBuildProperty;
+                if (buildProperty != null)
                 {
-                    return syspegProp.ExcludeFromBuild;
+                    return buildProperty.ExcludeFromBuild;
                 }
             }
             return false;
