@@ -159,8 +159,6 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
             // Connectors that are not IConnector7 are skipped without any message.
             if (slExplicitConnector is IConnector7)
             {
-                IConnector7 explConnector7 = slExplicitConnector;
-
                 foreach (Guid guid in slExplicitConnector.MetaObject.SubObjectGuids)
                 {
                     IMetaObject IOMgrMetaObj = SystemInstances.ObjectMgr.GetObjectToRead(analyser.ProjectHandle, guid);
@@ -191,8 +189,6 @@ namespace Zallanex.Automation.OEM.BuildConfiguration
 
             if (pciExplicitConnector is IConnector7)
             {
-                IConnector7 explConnector7 = pciExplicitConnector;
-
                 foreach (Guid guid in pciExplicitConnector.MetaObject.SubObjectGuids)
                 {
                     IMetaObject IOMgrMetaObj = SystemInstances.ObjectMgr.GetObjectToRead(analyser.ProjectHandle, guid);
