@@ -24,22 +24,22 @@ namespace Zallanex.Automation.OEM.TM5.rules
             IParameter parameter = connectorEditorFrame.GetConnector(connectorId).HostParameterSet.GetParameter(parameterId);
             switch (parameter.Id)
             {
-                case 0x02FF0001: // Node Number parameter vs TM5P_i
+                case Constants.NodeNumberId: // Node Number parameter vs TM5P_i
                     Range32CellTreeTableViewCellData rangeNodeNumberValue = value as Range32CellTreeTableViewCellData;
                     // This throws if the value is not a Range32CellTreeTableViewCellData or its
                     // text is not a number.
                     result = Tools.NodeNumberCheckRules(connectorEditorFrame, connectorId, long.Parse(rangeNodeNumberValue.Value));
                     return true;
-                case 0x90000002:
-                case 0x90000003:
-                case 0x90000004:
-                case 0x90000005:
-                case 0x90000006:
-                case 0x90000200:
-                case 0x90000201:
-                case 0x90000202:
-                case 0x90000203:
-                case 0x90000204:
+                case Constants.SensorActuatorConsumptionId:
+                case Constants.ProvidedTM5Id:
+                case Constants.Provided24VIOId:
+                case Constants.InternalTM5Id:
+                case Constants.Internal24VIOId:
+                case Constants.SensorActuatorConsumptionSlot0Id:
+                case Constants.SensorActuatorConsumptionSlot1Id:
+                case Constants.SensorActuatorConsumptionSlot2Id:
+                case Constants.SensorActuatorConsumptionSlot3Id:
+                case Constants.SensorActuatorConsumptionSlot4Id:
                     long min, max, current;
                     long.TryParse(parameter.MinValue, out min);
                     long.TryParse(parameter.MaxValue, out max);
@@ -57,7 +57,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
             IParameter parameter = connectorEditorFrame.GetConnector(connectorId, true).HostParameterSet.GetParameter(parameterId);
             switch (parameter.Id)
             {
-                case 0x90000000: // Module Type parameter
+                case Constants.BusModuleId: // Module Type parameter
 
                     // Retrieves the selected module from the list
                     IFixedChoiceData dropDownvalue = value as IFixedChoiceData;
@@ -68,7 +68,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
                     string deviceType = Tools.BusModuleSaveValue(connectorEditorFrame, connectorId, dropDownvalue.Value);
                     if (!String.IsNullOrEmpty(deviceType))
                     {
-                        IParameter deviceTypeParameter = connectorEditorFrame.GetConnector(connectorId, true).HostParameterSet.GetParameter(0x02FF0001);
+                        IParameter deviceTypeParameter = connectorEditorFrame.GetConnector(connectorId, true).HostParameterSet.GetParameter(Constants.NodeNumberId);
                         deviceTypeParameter.Value = deviceType;
                         // The node number parameter is changed as a side effect here, so the
                         // editor is notified to refresh it.
@@ -76,47 +76,47 @@ namespace Zallanex.Automation.OEM.TM5.rules
                     }
                     return true;
 
-                case 0x0200005A:
-                case 0x90000001:
-                case 0x90000101:
-                case 0x90000102:
-                case 0x90000103:
-                case 0x90000104:
+                case Constants.FunctionModelId:
+                case Constants.TerminalBlockId:
+                case Constants.TerminalBlockSlot1Id:
+                case Constants.TerminalBlockSlot2Id:
+                case Constants.TerminalBlockSlot3Id:
+                case Constants.TerminalBlockSlot4Id:
                     // Retrieves the selected value from the list
                     IFixedChoiceData boolValue = value as IFixedChoiceData;
                     // Sets the value 
                     parameter.Value = boolValue.Value;
                     return true;
 
-                case 0x02FF0001:
+                case Constants.NodeNumberId:
                     Range32CellTreeTableViewCellData rangeNodeNumberValue = value as Range32CellTreeTableViewCellData;
                     parameter.Value = rangeNodeNumberValue.Value;
                     Tools.NodeNumberSaveValue(connectorEditorFrame, connectorId, long.Parse(rangeNodeNumberValue.Value));
                     return true;
 
-                case 0x90000002:
-                case 0x90000003:
-                case 0x90000004:
-                case 0x90000005:
-                case 0x90000006:
+                case Constants.SensorActuatorConsumptionId:
+                case Constants.ProvidedTM5Id:
+                case Constants.Provided24VIOId:
+                case Constants.InternalTM5Id:
+                case Constants.Internal24VIOId:
                     Range32CellTreeTableViewCellData valueCellData = value as Range32CellTreeTableViewCellData;
                     parameter.Value = valueCellData.Value;
                     return true;
 
-                case 0x90000200:
-                case 0x90000201:
-                case 0x90000202:
-                case 0x90000203:
-                case 0x90000204:
+                case Constants.SensorActuatorConsumptionSlot0Id:
+                case Constants.SensorActuatorConsumptionSlot1Id:
+                case Constants.SensorActuatorConsumptionSlot2Id:
+                case Constants.SensorActuatorConsumptionSlot3Id:
+                case Constants.SensorActuatorConsumptionSlot4Id:
                     // 0x90000002 always holds the sum of 0x90000200..0x90000204. For example,
                     // 1+0+2+0+3 gives "6". The edited value is stored first, so the sum includes
                     // it.
-                    IParameter param = connectorEditorFrame.GetConnector(connectorId, true).HostParameterSet.GetParameter(0x90000002);
+                    IParameter param = connectorEditorFrame.GetConnector(connectorId, true).HostParameterSet.GetParameter(Constants.SensorActuatorConsumptionId);
                     Range32CellTreeTableViewCellData currentValue = value as Range32CellTreeTableViewCellData;
                     parameter.Value = currentValue.Value;
-                    param.Value = GetSumParametersValues(connectorEditorFrame, connectorId, 0x90000200, 
-                        0x90000201, 0x90000202,
-                        0x90000203, 0x90000204).ToString();
+                    param.Value = GetSumParametersValues(connectorEditorFrame, connectorId, Constants.SensorActuatorConsumptionSlot0Id, 
+                        Constants.SensorActuatorConsumptionSlot1Id, Constants.SensorActuatorConsumptionSlot2Id,
+                        Constants.SensorActuatorConsumptionSlot3Id, Constants.SensorActuatorConsumptionSlot4Id).ToString();
                     return true;
             }
             return false;
@@ -134,7 +134,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
             IParameter parameter = connectorEditorFrame.GetConnector(connectorId).HostParameterSet.GetParameter(parameterId);
             switch (parameter.Id)
             {
-                case 0x02FF0001: // Node Number parameter vs TM5P_i
+                case Constants.NodeNumberId: // Node Number parameter vs TM5P_i
                     result = Tools.NodeNumberIsEnabled(connectorEditorFrame, connectorId);
                     return true;
             }
