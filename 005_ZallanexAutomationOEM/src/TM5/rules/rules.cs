@@ -42,22 +42,22 @@ namespace Zallanex.Automation.OEM.TM5.rules
 
             if (connector != null)
             {
-                IParameter param = connector.HostParameterSet.GetParameter(2147483674L);
+                IParameter param = connector.HostParameterSet.GetParameter(TM5SEHSCConstants.StatusInformationId);
                 // A value of "0" turns the channels off, so their I/O mapping entries are removed.
                 // Other values leave the mapping as it is.
-                if (param != null && param.Value == "0")
+                if (param != null && param.Value == TM5SEHSCConstants.EnumOff)
                 {
-                    Tools.RemoveIOMappingParameter(module, connectorId, 50331668L);
-                    Tools.RemoveIOMappingParameter(module, connectorId, 50331676L);
-                    Tools.RemoveIOMappingParameter(module, connectorId, 50331684L);
-                    Tools.RemoveIOMappingParameter(module, connectorId, 50331703L);
+                    Tools.RemoveIOMappingParameter(module, connectorId, TM5SEHSCConstants.ABRpositionId);
+                    Tools.RemoveIOMappingParameter(module, connectorId, TM5SEHSCConstants.TargetABRpositionId);
+                    Tools.RemoveIOMappingParameter(module, connectorId, TM5SEHSCConstants.ErrorInfoId);
+                    Tools.RemoveIOMappingParameter(module, connectorId, TM5SEHSCConstants.PowerSupplyId);
                 }
 
-                IParameter param2 = connector.HostParameterSet.GetParameter(2147483675L);
+                IParameter param2 = connector.HostParameterSet.GetParameter(TM5SEHSCConstants.DigitalStatusinformationId);
                 // The second setting decides only one mapping entry, apart from the four above.
-                if (param2 != null && param2.Value == "0")
+                if (param2 != null && param2.Value == TM5SEHSCConstants.EnumOff)
                 {
-                    Tools.RemoveIOMappingParameter(module, connectorId, 50331695L);
+                    Tools.RemoveIOMappingParameter(module, connectorId, TM5SEHSCConstants.DigitalInputsId);
                 }
             }
         }
@@ -124,17 +124,17 @@ namespace Zallanex.Automation.OEM.TM5.rules
             // set.
             switch (param.Id)
             {
-                case 2147483674L:
+                case TM5SDOConstants.StatusInfoId:
                     IFixedChoiceData dic = value as IFixedChoiceData;
                     if (dic != null)
                     {
                         param.Value = dic.Value;
                         // The stored value is compared, so the mapping always follows what was
                         // just saved.
-                        if (param.Value == "0")
-                            Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, 50462721L);
+                        if (param.Value == TM5SDOConstants.OutputStatusesOff)
+                            Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SDOConstants.StatusDigitalOutputsId);
                         else
-                            Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, 50462721L);
+                            Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SDOConstants.StatusDigitalOutputsId);
                     }
                     break;
                 default:
@@ -212,26 +212,26 @@ namespace Zallanex.Automation.OEM.TM5.rules
             // param is used without a null check, so parameterId must exist on the connector.
             switch (param.Id)
             {
-                case 2147483674L:
+                case TM5SDO8TAConstants.OutputStatusInformationParameterId:
                     io_FixedChoiceData = value as IFixedChoiceData;
                     if (io_FixedChoiceData != null)
                     {
                         param.Value = io_FixedChoiceData.Value;
-                        if (param.Value == "0")
-                            Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, 50462721L);
+                        if (param.Value == TM5SDO8TAConstants.OutputStatusInformationOff)
+                            Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SDO8TAConstants.StatusDigitalOutputsId);
                         else
-                            Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, 50462721L);
+                            Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SDO8TAConstants.StatusDigitalOutputsId);
                     }
                     break;
-                case 2147483675L:
+                case TM5SDO8TAConstants.PowerSupplyParameterId:
                     io_FixedChoiceData = value as IFixedChoiceData;
                     if (io_FixedChoiceData != null)
                     {
                         param.Value = io_FixedChoiceData.Value;
-                            if (param.Value == "0")
-                                Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, 50462722L);
+                            if (param.Value == TM5SDO8TAConstants.PowerSupplyOff)
+                                Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SDO8TAConstants.PowerSupplyInputId);
                             else
-                                Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, 50462722L);
+                                Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SDO8TAConstants.PowerSupplyInputId);
                     }
                     break;
                 default:
@@ -274,27 +274,27 @@ namespace Zallanex.Automation.OEM.TM5.rules
         {
             switch (parameterID)
             {
-                case 2147483674L:
-                    configID = 50659328L;
+                case TM5SAOnHConstants.Channel00TypeId:
+                    configID = TM5SAOnHConstants.ConfigOutput00Id;
                     byteBegin = 8;
                     // One byte per channel, so the end equals the start.
                     byteEnd = byteBegin;
                     valueWrite = GetChannelTypeValue(value);
                     break;
-                case 2147483699L:
-                    configID = 50659328L;
+                case TM5SAOnHConstants.Channel01TypeId:
+                    configID = TM5SAOnHConstants.ConfigOutput00Id;
                     byteBegin = 9;
                     byteEnd = byteBegin;
                     valueWrite = GetChannelTypeValue(value);
                     break;
-                case 2147483724L:
-                    configID = 50659328L;
+                case TM5SAOnHConstants.Channel02TypeId:
+                    configID = TM5SAOnHConstants.ConfigOutput00Id;
                     byteBegin = 10;
                     byteEnd = byteBegin;
                     valueWrite = GetChannelTypeValue(value);
                     break;
-                case 2147483749L:
-                    configID = 50659328L;
+                case TM5SAOnHConstants.Channel03TypeId:
+                    configID = TM5SAOnHConstants.ConfigOutput00Id;
                     byteBegin = 11;
                     byteEnd = byteBegin;
                     valueWrite = GetChannelTypeValue(value);
@@ -312,10 +312,10 @@ namespace Zallanex.Automation.OEM.TM5.rules
         {
             switch (channelTypeEnum)
             {
-                case "0":
-                    return 0;
-                case "1":
-                    return 1;
+                case TM5SAOnHConstants.EnumChannelType10V:
+                    return TM5SAOnHConstants.ConfChannelType10V;
+                case TM5SAOnHConstants.EnumChannelType20mA:
+                    return TM5SAOnHConstants.ConfChannelType20mA;
                 default:
                     throw new Exception(string.Format("Wrong value {0} found in Channel Type Parameter.", channelTypeEnum));
             }
@@ -365,12 +365,12 @@ namespace Zallanex.Automation.OEM.TM5.rules
 
             switch (param.Id)
             {
-                case 2147483674L:
-                case 2147483699L:
-                case 2147483724L:
+                case TM5SAOnHConstants.Channel00TypeId:
+                case TM5SAOnHConstants.Channel01TypeId:
+                case TM5SAOnHConstants.Channel02TypeId:
                 // All four channel-type parameters share one path and differ only in the byte that
                 // GetInfosToWrite picks.
-                case 2147483749L:
+                case TM5SAOnHConstants.Channel03TypeId:
 
                     IFixedChoiceData ccrou_FixedChoiceData = value as IFixedChoiceData;
                     if (ccrou_FixedChoiceData != null)
