@@ -372,10 +372,10 @@ namespace Zallanex.Automation.OEM.TM5.rules
                 // GetInfosToWrite picks.
                 case TM5SAOnHConstants.Channel03TypeId:
 
-                    IFixedChoiceData ccrou_FixedChoiceData = value as IFixedChoiceData;
-                    if (ccrou_FixedChoiceData != null)
+                    IFixedChoiceData fixedChoiceData = value as IFixedChoiceData;
+                    if (fixedChoiceData != null)
                     {
-                        param.Value = ccrou_FixedChoiceData.Value;
+                        param.Value = fixedChoiceData.Value;
 
                         long configParameterId;
                         ushort byteBegin;
@@ -384,7 +384,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
 
                         // GetInfosToWrite gets the value just stored. An unknown value throws
                         // after param.Value has already been changed.
-                        GetInfosToWrite(param.Id, ccrou_FixedChoiceData.Value, out configParameterId, out byteBegin, out byteEnd, out valueWrite);
+                        GetInfosToWrite(param.Id, fixedChoiceData.Value, out configParameterId, out byteBegin, out byteEnd, out valueWrite);
 
                         // The configuration parameter is read from the connector again after the
                         // channel parameter is set. The byte is written in place, and listeners
