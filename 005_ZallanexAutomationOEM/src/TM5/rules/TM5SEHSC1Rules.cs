@@ -54,7 +54,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
 
          switch (currentParameter.Id)
          {
-            case 0x8000001C:
+            case TM5SEHSCConstants.CycleTimeId:
                // TryParse leaves 0 when parsing fails, so an unreadable bound or value counts as
                // 0. With bounds "1".."100", "abc" becomes 0 and is rejected; with a minimum of "0"
                // it would pass.
@@ -95,49 +95,49 @@ namespace Zallanex.Automation.OEM.TM5.rules
 
          switch (currentParameter.Id)
          {
-            case 0x8000001C:
+            case TM5SEHSCConstants.CycleTimeId:
                Range32CellTreeTableViewCellData valueCyclicDisableSc = value as Range32CellTreeTableViewCellData;
                if (valueCyclicDisableSc != null)
                {
                   currentParameter.Value = valueCyclicDisableSc.Value;
                }
                break;
-            case 0x8000001A:
+            case TM5SEHSCConstants.StatusInformationId:
                IFixedChoiceData valueCoudHigRate = value as IFixedChoiceData;
                if (valueCoudHigRate != null)
                {
                   currentParameter.Value = valueCoudHigRate.Value;
                   // Choice "0" removes all four mapping entries and any other choice adds them, so
                   // the mapping follows the choice on every save.
-                  if (currentParameter.Value == "0")  // Disable
+                  if (currentParameter.Value == TM5SEHSCConstants.EnumOff)  // Disable
                   {
-                     Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, 0x03000014);
-                     Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, 0x0300001C);
-                     Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, 0x03000024);
-                     Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, 0x03000037);
+                     Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SEHSCConstants.ABRpositionId);
+                     Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SEHSCConstants.TargetABRpositionId);
+                     Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SEHSCConstants.ErrorInfoId);
+                     Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SEHSCConstants.PowerSupplyId);
                   }
                   else
                   {
-                     Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, 0x03000014);
-                     Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, 0x0300001C);
-                     Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, 0x03000024);
-                     Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, 0x03000037);
+                     Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SEHSCConstants.ABRpositionId);
+                     Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SEHSCConstants.TargetABRpositionId);
+                     Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SEHSCConstants.ErrorInfoId);
+                     Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SEHSCConstants.PowerSupplyId);
                   }
                }
                break;
-            case 0x8000001B:
+            case TM5SEHSCConstants.DigitalStatusinformationId:
                IFixedChoiceData valueRotRefRevSigHigRat = value as IFixedChoiceData;
                if (valueRotRefRevSigHigRat != null)
                {
                   currentParameter.Value = valueRotRefRevSigHigRat.Value;
                   // Same rule as above, but the choice controls only the single entry 0x0300002F.
-                  if (currentParameter.Value == "0")  // Disable
+                  if (currentParameter.Value == TM5SEHSCConstants.EnumOff)  // Disable
                   {
-                     Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, 0x0300002F);
+                     Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SEHSCConstants.DigitalInputsId);
                   }
                   else
                   {
-                     Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, 0x0300002F);
+                     Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SEHSCConstants.DigitalInputsId);
                   }
                }
                break;
