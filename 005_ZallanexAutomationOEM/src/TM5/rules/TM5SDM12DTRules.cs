@@ -49,7 +49,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
             {
                 // Range cell values are accepted only inside the parameter's own
                 // MinValue..MaxValue, inclusive at both ends; any other value type is rejected.
-                case 0x3050012:
+                case TM5SDM12DTConstants.InputFilterId:
                     if (!(value is Range32CellTreeTableViewCellData data))
                         return false;
                     // long.Parse throws on text that is not an integer, so such a cell value
@@ -95,7 +95,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
             IParameter param = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(parameterId);
             switch (param.Id)
             {
-                case 0x3050012:
+                case TM5SDM12DTConstants.InputFilterId:
                     Range32CellTreeTableViewCellData newValue = value as Range32CellTreeTableViewCellData;
                     if (newValue == null)
                         return;
@@ -103,15 +103,15 @@ namespace Zallanex.Automation.OEM.TM5.rules
                     break;
                 // Turning this choice to "0" drops the linked entry from the I/O mapping; any
                 // other value puts it back, so the mapping follows the setting.
-                case 0x8000001A:
+                case TM5SDM12DTConstants.StatusInfoId:
                     fixedChoiceData = value as IFixedChoiceData;
                     if (fixedChoiceData == null)
                         break;
                     param.Value = fixedChoiceData.Value;
-                    if (param.Value == "0")
-                        Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, 0x3020002);
+                    if (param.Value == TM5SDM12DTConstants.StatusDigitalOutputsOff)
+                        Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SDM12DTConstants.StatusDigitalOutputsId);
                     else
-                        Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, 0x3020002);
+                        Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SDM12DTConstants.StatusDigitalOutputsId);
                     break;
                 // Any other parameter is treated as a checkbox; a value that is not a fixed choice
                 // is ignored and nothing is stored.
