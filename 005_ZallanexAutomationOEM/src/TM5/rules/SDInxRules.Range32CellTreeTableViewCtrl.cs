@@ -44,7 +44,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
 
             switch (parameter.Id)
             {
-                case 50659346:
+                case TM5SDInxConstants.InputFilterId:
                     Range32CellTreeTableViewCellData rangedValue = value as Range32CellTreeTableViewCellData;
                     // A value of the wrong cell type is rejected.
                     if (rangedValue == null)
@@ -87,7 +87,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
             switch (parameter.Id)
             {
                 // The value is stored as given; the range check is left to CheckRules.
-                case 50659346:
+                case TM5SDInxConstants.InputFilterId:
                     Range32CellTreeTableViewCellData rangedValue = value as Range32CellTreeTableViewCellData;
                     if (rangedValue == null)
                         return;
