@@ -39,7 +39,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
                 // added here, so other values keep the default mapping.
                 if (paramId2147483675 != null && paramId2147483675.Value == TM5SEnIC0nConstants.ReferenceEnableSwitch.Off)
                 {
-                    Tools.RemoveIOMappingParameter(module, connectorId, 50462723);
+                    Tools.RemoveIOMappingParameter(module, connectorId, TM5SPSConstants.SupplyVoltageId);
                 }
             }
         }

@@ -89,9 +89,9 @@ namespace Zallanex.Automation.OEM.TM5.rules
                     // Negative edge drops I/O-mapping entry 50462721 and any other choice restores
                     // it, so toggling back and forth keeps the mapping consistent with the choice.
                     if (parameter.Value == TM5SEnIC0nConstants.RefPulsEdge.Neg)
-                        Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, 50462721);
+                        Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SPSConstants.StatusInputsId);
                     else
-                        Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, 50462721);
+                        Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SPSConstants.StatusInputsId);
                     break;
                 case TM5SEnIC0nConstants.ReferenceEnableSwitch0Id:
                     IFixedChoiceData referenceEnableSwitch0 = value as IFixedChoiceData;
@@ -100,9 +100,9 @@ namespace Zallanex.Automation.OEM.TM5.rules
                     parameter.Value = referenceEnableSwitch0.Value;
                     // Only "Off" drops I/O-mapping entry 50462723; "Low" and "High" both keep it.
                     if (parameter.Value == TM5SEnIC0nConstants.ReferenceEnableSwitch.Off)
-                        Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, 50462723);
+                        Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SPSConstants.SupplyVoltageId);
                     else
-                        Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, 50462723);
+                        Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SPSConstants.SupplyVoltageId);
                     break;
             }
         }
@@ -119,9 +119,9 @@ namespace Zallanex.Automation.OEM.TM5.rules
             switch (offOnEnum)
             {
                 case TM5SEnIC0nConstants.ReferenceEnableSwitch.Off:
-                    return 0x00;
+                    return TM5SPSConstants.ConfOff;
                 case TM5SEnIC0nConstants.ReferenceEnableSwitch.Low:
-                    return 0x01;
+                    return TM5SPSConstants.ConfOn;
                 default:
                     throw new Exception(string.Format("Wrong value {0} found in Off / On Parameter.", offOnEnum));
             }
