@@ -52,7 +52,7 @@ namespace Zallanex.Automation.OEM.TM5.rules
       IParameter parameter = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(parameterId);
       switch (parameter.Id)
       {
-          case 0x80000000:
+          case TM5SPS1PConstants.StatusInformationId:
               IFixedChoiceData choiseData = value as IFixedChoiceData;
               if (choiseData != null)
               {
@@ -60,13 +60,13 @@ namespace Zallanex.Automation.OEM.TM5.rules
 
                   // A choice of "0" removes I/O mapping entry 0x03020000. Any other choice adds
                   // it, so the mapping follows the selection both ways.
-                  if (parameter.Value == "0")
+                  if (parameter.Value == TM5SPS1PConstants.EnumOff)
                   {
-                      Zallanex.Automation.OEM.M258Common.Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, 0x03020000);
+                      Zallanex.Automation.OEM.M258Common.Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SPS1PConstants.StatusInputId);
                   }
                   else
                   {
-                      Zallanex.Automation.OEM.M258Common.Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, 0x03020000);
+                      Zallanex.Automation.OEM.M258Common.Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SPS1PConstants.StatusInputId);
                   }
               }
               break;
