@@ -32,10 +32,10 @@ namespace Zallanex.Automation.OEM.TM5.rules
             }
             if (currentConn != null)
             {
-                IParameter expectedState = currentConn.HostParameterSet.GetParameter(0x8000001A);
-                if (expectedState != null && expectedState.Value == "0")
+                IParameter expectedState = currentConn.HostParameterSet.GetParameter(TM5SPDGnDnFConstants.EdgeCounterId);
+                if (expectedState != null && expectedState.Value == TM5SPDGnDnFConstants.EnumActivateEdgeCountOff)
                 {
-                    Tools.RemoveIOMappingParameter(module, connectorId, 0x03020002);
+                    Tools.RemoveIOMappingParameter(module, connectorId, TM5SPDGnDnFConstants.Counter00Id);
                 }
             }
         }

@@ -66,17 +66,17 @@ namespace Zallanex.Automation.OEM.TM5.rules
             // Throws when the id is not in the connector's parameter set.
             switch (parameter.Id)
             {
-                case 2147483674:
+                case TM5SPDGnDnFConstants.EdgeCounterId:
                     IFixedChoiceData enableEnableSwitchParam = value as IFixedChoiceData;
                     if (enableEnableSwitchParam != null)
                     {
                         parameter.Value = enableEnableSwitchParam.Value;
                         // Choice "0" drops I/O-mapping entry 50462722 and any other choice
                         // restores it. A value that is not a fixed choice changes nothing.
-                        if (parameter.Value == "0")
-                            Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, 50462722);
+                        if (parameter.Value == TM5SPDGnDnFConstants.EnumActivateEdgeCountOff)
+                            Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SPDGnDnFConstants.Counter00Id);
                         else
-                            Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, 50462722);
+                            Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, TM5SPDGnDnFConstants.Counter00Id);
                     }
                     break;
             }
