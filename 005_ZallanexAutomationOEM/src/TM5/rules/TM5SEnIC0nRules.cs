@@ -161,8 +161,8 @@ namespace Zallanex.Automation.OEM.TM5.rules
                     // words.
                     this.CalculateCfO_EdgeDetect(out string cfoRising, out string cfoFalling, 
                         TM5SEnIC0nConstants.ReferencePulse0Id, TM5SEnIC0nConstants.ReferencePulse1Id);
-                    this.WriteConfig(50663432, cfoFalling);
-                    this.WriteConfig(50663434, cfoRising);
+                    this.WriteConfig(TM5SEnIC0nConstants.ConfigOutput06Id, cfoFalling);
+                    this.WriteConfig(TM5SEnIC0nConstants.ConfigOutput07Id, cfoRising);
 
                     // Also writes this channel's own output configuration with the code for the
                     // chosen edge.
