@@ -32,11 +32,11 @@ namespace Zallanex.Automation.OEM.TM5.rules
             }
             if (currentConn != null)
             {
-                IParameter expectedState = currentConn.HostParameterSet.GetParameter(0x8000001B);
-                if (expectedState != null && expectedState.Value == "0")
+                IParameter expectedState = currentConn.HostParameterSet.GetParameter(TM5SBEConstants.CurrentVoltageInformationId);
+                if (expectedState != null && expectedState.Value == TM5SBEConstants.EnumOff)
                 {
-                    Tools.RemoveIOMappingParameter(module, connectorId, 0x03020002);
-                    Tools.RemoveIOMappingParameter(module, connectorId, 0x03020003);
+                    Tools.RemoveIOMappingParameter(module, connectorId, TM5SBEConstants.SupplyCurrentId);
+                    Tools.RemoveIOMappingParameter(module, connectorId, TM5SBEConstants.SupplyVoltageId);
                 }
             }
         }

@@ -110,10 +110,10 @@ namespace Zallanex.Automation.OEM.TM5.rules
             switch (offOnEnum)
             {
                 case Off:
-                    return 0;
+                    return TM5SBEConstants.ConfOff;
 
                 case On:
-                    return 1;
+                    return TM5SBEConstants.ConfOn;
 
                 default:
                     throw new Exception($"Wrong value {offOnEnum} found in Off / On Parameter.");
