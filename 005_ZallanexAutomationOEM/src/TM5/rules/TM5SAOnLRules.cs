@@ -101,10 +101,10 @@ namespace Zallanex.Automation.OEM.TM5.rules
             switch (channelTypeEnum)
             {
                 case TM5SAOnLConstants.EnumChannelType10V:
-                    return 0x0000;
+                    return TM5SAOnLConstants.ConfChannelType10V;
 
                 case TM5SAOnLConstants.EnumChannelType20mA:
-                    return 0x0001;
+                    return TM5SAOnLConstants.ConfChannelType20mA;
 
                 default:
                     throw new Exception($"Wrong value {channelTypeEnum} found in Channel Type Parameter.");
