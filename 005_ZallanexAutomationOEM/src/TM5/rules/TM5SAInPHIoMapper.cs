@@ -33,10 +33,10 @@ namespace Zallanex.Automation.OEM.TM5.rules
             }
             if (currentConn != null)
             {
-                IParameter expectedState = currentConn.HostParameterSet.GetParameter(0x8000001A);
-		        if (expectedState != null && expectedState.Value=="0")
+                IParameter expectedState = currentConn.HostParameterSet.GetParameter(TM5SAInPHConstants.IoCycleCounterId);
+		        if (expectedState != null && expectedState.Value==TM5SAInPHConstants.EnumIOCycleCounterOff)
 		        {
-                    Tools.RemoveIOMappingParameter(module, connectorId, 0x0300001C);
+                    Tools.RemoveIOMappingParameter(module, connectorId, TM5SAInPHConstants.MappingIOCycleCounterId);
 		        }
             }
         }

@@ -29,16 +29,16 @@ namespace Zallanex.Automation.OEM.TM5.rules
             // An unknown connector id, or a connector id of -1, leaves the mapping untouched.
             if (connector != null)
             {
-                IParameter enableParam = connector.HostParameterSet.GetParameter(0x8000001A);
+                IParameter enableParam = connector.HostParameterSet.GetParameter(TM5SAInTHConstants.IoCycleCounterId);
                 // Mapping entries are only removed here, for settings stored as "0"; a missing
                 // parameter leaves its entry in place.
-                if (enableParam != null && enableParam.Value == "0")
-                    Tools.RemoveIOMappingParameter(module, connectorId, 0x300001C);
+                if (enableParam != null && enableParam.Value == TM5SAInTHConstants.EnumIOCycleCounterOff)
+                    Tools.RemoveIOMappingParameter(module, connectorId, TM5SAInTHConstants.MappingIOCycleCounterId);
 
-                IParameter enableParam1 = connector.HostParameterSet.GetParameter(0x200005A);
+                IParameter enableParam1 = connector.HostParameterSet.GetParameter(TM5SAInTHConstants.FunctionModelId);
 
-                if (enableParam1 != null && enableParam1.Value == "0")
-                    Tools.RemoveIOMappingParameter(module, connectorId, 0x301000C);
+                if (enableParam1 != null && enableParam1.Value == TM5SAInTHConstants.EnumFunctionModelDefault)
+                    Tools.RemoveIOMappingParameter(module, connectorId, TM5SAInTHConstants.ExternalCompensationTemperatureId);
             }
         }
     }

@@ -34,15 +34,15 @@ namespace Zallanex.Automation.OEM.TM5.rules
             }
             if (currentConn != null)
             {
-                IParameter filterParam = currentConn.HostParameterSet.GetParameter(0x0200005A);
+                IParameter filterParam = currentConn.HostParameterSet.GetParameter(Constants.FunctionModelId);
                 // A missing parameter leaves the mapping as it is; only an explicit "0" removes
                 // the four dependent entries.
-                if (filterParam != null && filterParam.Value == "0")
+                if (filterParam != null && filterParam.Value == TM5SDI2DFConstants.EnumFunctionModelDefault)
                 {
-                    Tools.RemoveIOMappingParameter(module, connectorId, 0x0300001A);
-                    Tools.RemoveIOMappingParameter(module, connectorId, 0x0301001C);
-                    Tools.RemoveIOMappingParameter(module, connectorId, 0x03010014);
-                    Tools.RemoveIOMappingParameter(module, connectorId, 0x03010016);
+                    Tools.RemoveIOMappingParameter(module, connectorId, TM5SDI2DFConstants.Status02Id);
+                    Tools.RemoveIOMappingParameter(module, connectorId, TM5SDI2DFConstants.Status03Id);
+                    Tools.RemoveIOMappingParameter(module, connectorId, TM5SDI2DFConstants.Status00Id);
+                    Tools.RemoveIOMappingParameter(module, connectorId, TM5SDI2DFConstants.Status01Id);
                 }
             }
         }

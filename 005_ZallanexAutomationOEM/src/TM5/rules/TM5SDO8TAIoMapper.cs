@@ -33,10 +33,10 @@ namespace Zallanex.Automation.OEM.TM5.rules
             }
             if (currentConn != null)
             {
-                IParameter expectedState = currentConn.HostParameterSet.GetParameter(0x8000001B);
-		        if (expectedState != null && expectedState.Value == "0")
+                IParameter expectedState = currentConn.HostParameterSet.GetParameter(TM5SDO8TAConstants.PowerSupplyParameterId);
+		        if (expectedState != null && expectedState.Value == TM5SDO8TAConstants.PowerSupplyOff)
 		        {
-                    Tools.RemoveIOMappingParameter(module, connectorId, 0x03020002);
+                    Tools.RemoveIOMappingParameter(module, connectorId, TM5SDO8TAConstants.PowerSupplyInputId);
 		        }
             }
         }
