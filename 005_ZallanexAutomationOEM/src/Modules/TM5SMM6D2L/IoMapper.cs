@@ -39,27 +39,27 @@ namespace Zallanex.Automation.OEM.Modules.TM5SMM6D2L
                     return;
                 else
                 {
-                    IParameter filterParam = currentConn.HostParameterSet.GetParameter(0x8000001B);
+                    IParameter filterParam = currentConn.HostParameterSet.GetParameter(Constants.DiInputLatchId);
                     if (filterParam == null)
                         return;
                     else
                     {
                         // Both 0x8000001B and 0x80000065 must exist, otherwise the mapping is left
                         // untouched.
-                        IParameter expressionParamParam = currentConn.HostParameterSet.GetParameter(0x80000065);
+                        IParameter expressionParamParam = currentConn.HostParameterSet.GetParameter(Constants.DoOutputStatusInfosId);
                         if (expressionParamParam == null)
                             return;
 
-                        if (filterParam.Value == "0")
+                        if (filterParam.Value == Constants.EnumInputLatchOff)
                         {
-                            Tools.RemoveIOMappingParameter(module, connectorId, 0x03000010);
-                            Tools.RemoveIOMappingParameter(module, connectorId, 0x03010012);
+                            Tools.RemoveIOMappingParameter(module, connectorId, Constants.DigitalInputLatchId);
+                            Tools.RemoveIOMappingParameter(module, connectorId, Constants.DigitalInputLatchQuitId);
                         }
 
                         // Any non-zero value switches 0x03000000 to the bitfield type.
                         if (expressionParamParam.Value != "0")
                         {
-                            Tools.ReplaceIOMappingParameter(module, connectorId, 0x03000000, "localTypes:TM5SMM6D2L.BitfieldDigitalInputsv63");
+                            Tools.ReplaceIOMappingParameter(module, connectorId, Constants.DigitalInputsId, "localTypes:TM5SMM6D2L.BitfieldDigitalInputsv63");
                         }
                     }
                 }

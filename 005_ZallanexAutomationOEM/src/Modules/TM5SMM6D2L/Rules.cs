@@ -59,7 +59,7 @@ namespace Zallanex.Automation.OEM.Modules.TM5SMM6D2L {
             switch (modifiedParameter.Id) {
 
                 //Range given by the parameter's own bounds
-                case 50659340:
+                case Constants.DiInputFilterId:
                     successfulParsing = long.TryParse(modifiedParameter.MinValue, out minValue);
                     if (successfulParsing == false) {
                         return false;
@@ -73,13 +73,13 @@ namespace Zallanex.Automation.OEM.Modules.TM5SMM6D2L {
                     break;
 
                 //Lower limit: its maximum is the current value of the upper limit
-                case 50659354:
+                case Constants.AiLowerLimitId:
                     successfulParsing = long.TryParse(modifiedParameter.MinValue, out minValue);
                     if (successfulParsing == false) {
                         return false;
                     }
 
-                    IParameter upperLimitParameter = ps.GetParameter(50659356);
+                    IParameter upperLimitParameter = ps.GetParameter(Constants.AiUpperLimitId);
                     if (upperLimitParameter == null) {
                         return false;
                     }
@@ -92,8 +92,8 @@ namespace Zallanex.Automation.OEM.Modules.TM5SMM6D2L {
                     break; 
 
                 //Upper limit: its minimum is the current value of the lower limit
-                case 50659356:
-                    IParameter lowerLimitParameter = ps.GetParameter(50659354);
+                case Constants.AiUpperLimitId:
+                    IParameter lowerLimitParameter = ps.GetParameter(Constants.AiLowerLimitId);
                     if (lowerLimitParameter == null) {
                         return false;
                     }
@@ -153,16 +153,16 @@ namespace Zallanex.Automation.OEM.Modules.TM5SMM6D2L {
                 #region InputLimitation
 
                 //Input limitation is only enabled when the input level filter is not 0.
-                case 2147483776:
+                case Constants.AiInputLimitationId:
 
                     // Input limitation is switched off while the filter is "0". Saving filter "0"
                     // also resets limitation to "0", so the two stay consistent.
-                    IParameter inputLevelFilter = ps.GetParameter (2147483775);
+                    IParameter inputLevelFilter = ps.GetParameter (Constants.AiInputFilterId);
                     if (inputLevelFilter == null) {
                         return false;
                     }
                     else {
-                        return !inputLevelFilter.Value.Equals("0", StringComparison.OrdinalIgnoreCase);
+                        return !inputLevelFilter.Value.Equals(Constants.EnumInputLevelFilterOff, StringComparison.OrdinalIgnoreCase);
                     }
 
                 #endregion InputLimitation
@@ -194,7 +194,7 @@ namespace Zallanex.Automation.OEM.Modules.TM5SMM6D2L {
                     #region SupervisedBit
 
                     // Supervision de la valeur de la couche logique
-                    case 2147483749:
+                    case Constants.DoOutputStatusInfosId:
                         IFixedChoiceData supervison = value as IFixedChoiceData;
                         if (supervison == null) {
                             break;
@@ -206,14 +206,14 @@ namespace Zallanex.Automation.OEM.Modules.TM5SMM6D2L {
                         // parameter 50331648. "0" selects the v15 type and any other value selects
                         // v63.
                         if (parameter.Value == "0") {
-                            Tools.ReplaceIOMappingParameter(_connectorEditorFrame, _connectorId, 50331648, "localTypes:TM5SMM6D2L.BitfieldDigitalInputsv15");
+                            Tools.ReplaceIOMappingParameter(_connectorEditorFrame, _connectorId, Constants.DigitalInputsId, "localTypes:TM5SMM6D2L.BitfieldDigitalInputsv15");
                         } else {
-                            Tools.ReplaceIOMappingParameter(_connectorEditorFrame, _connectorId, 50331648, "localTypes:TM5SMM6D2L.BitfieldDigitalInputsv63");
+                            Tools.ReplaceIOMappingParameter(_connectorEditorFrame, _connectorId, Constants.DigitalInputsId, "localTypes:TM5SMM6D2L.BitfieldDigitalInputsv63");
                         }
                         break;
                     #endregion SupervisedBit
 
-                    case 2147483675:
+                    case Constants.DiInputLatchId:
                         IFixedChoiceData ioMappingChoice = value as IFixedChoiceData;
                         if (ioMappingChoice == null) {
                             break;
@@ -224,17 +224,17 @@ namespace Zallanex.Automation.OEM.Modules.TM5SMM6D2L {
                         // Data format "0" removes IO mapping parameters 50331664 and 50397202, and
                         // any other choice adds them back. The two are always added or removed
                         // together.
-                        if (parameter.Value == "0") {
-                            Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, 50331664);
-                            Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, 50397202);
+                        if (parameter.Value == Constants.EnumInputLatchOff) {
+                            Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, Constants.DigitalInputLatchId);
+                            Tools.RemoveIOMappingParameter(_connectorEditorFrame, _connectorId, Constants.DigitalInputLatchQuitId);
                         } else {
-                            Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, 50331664);
-                            Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, 50397202);
+                            Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, Constants.DigitalInputLatchId);
+                            Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, Constants.DigitalInputLatchQuitId);
                         }
                         break;
 
                     // Input level filter
-                    case 2147483775:
+                    case Constants.AiInputFilterId:
                         IFixedChoiceData inputLevelFilter = value as IFixedChoiceData;
                         if (inputLevelFilter == null) {
                             break;
@@ -245,17 +245,17 @@ namespace Zallanex.Automation.OEM.Modules.TM5SMM6D2L {
                         // An unknown choice makes this throw before the config word is touched.
                         // Only the parameter's own Value has been updated at that point.
                         ushort inputLevelFilterValue = GetInputLevelFilterValue(inputLevelFilter.Value);
-                        IParameter filterConfigParameter = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(50659350);
+                        IParameter filterConfigParameter = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(Constants.ConfigOutput01Id);
                         // Bits 0..3 of config word 50659350 hold the filter, and bits 4..7 of the
                         // same word hold the input limitation.
                         Tools.WriteConfigurationOutputValue(filterConfigParameter, 0, 3, inputLevelFilterValue);
 
                         // Filter "0" disables limitation, so its parameter and its bits 4..7 are
                         // cleared too. Otherwise a stale limitation would stay packed in the word.
-                        if (inputLevelFilter.Value.Equals("0")) {
-                            IParameter inputLimitationParameter = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(2147483776);
-                            inputLimitationParameter.Value = "0";
-                            Tools.WriteConfigurationOutputValue(filterConfigParameter, 4, 7, 0);
+                        if (inputLevelFilter.Value.Equals(Constants.EnumInputLevelFilterOff)) {
+                            IParameter inputLimitationParameter = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(Constants.AiInputLimitationId);
+                            inputLimitationParameter.Value = Constants.EnumInputLimitationOff;
+                            Tools.WriteConfigurationOutputValue(filterConfigParameter, 4, 7, Constants.ConfInputLimitationOff);
                             // The limitation parameter is reported before the config word, so the
                             // editor refreshes both.
                             parameterModified(inputLimitationParameter, string.Empty);
@@ -265,7 +265,7 @@ namespace Zallanex.Automation.OEM.Modules.TM5SMM6D2L {
                         break;
 
                     // Input limitation
-                    case 2147483776:
+                    case Constants.AiInputLimitationId:
                         IFixedChoiceData inputLimitation = value as IFixedChoiceData;
                         if (inputLimitation == null) {
                             break;
@@ -274,7 +274,7 @@ namespace Zallanex.Automation.OEM.Modules.TM5SMM6D2L {
                         parameter.Value = inputLimitation.Value;
 
                         ushort inputLimitationValue = GetInputLimitationValue(inputLimitation.Value);
-                        IParameter limitationConfigParameter = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(50659350);
+                        IParameter limitationConfigParameter = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(Constants.ConfigOutput01Id);
                         // Shares word 50659350 with the filter. Writing only bits 4..7 keeps the
                         // filter bits 0..3 intact.
                         Tools.WriteConfigurationOutputValue(limitationConfigParameter, 4, 7, inputLimitationValue);
@@ -282,7 +282,7 @@ namespace Zallanex.Automation.OEM.Modules.TM5SMM6D2L {
                         break;
 
                     // Analog input
-                    case 2147483774:
+                    case Constants.AiChannelTypeId:
                         IFixedChoiceData analogInput = value as IFixedChoiceData;
                         if (analogInput == null) {
                             break;
@@ -291,7 +291,7 @@ namespace Zallanex.Automation.OEM.Modules.TM5SMM6D2L {
                         parameter.Value = analogInput.Value;
 
                         ushort analogInputValue = GetAnalogInputValue(analogInput.Value);
-                        IParameter analogInputConfigParameter = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(50659352);
+                        IParameter analogInputConfigParameter = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(Constants.ConfigOutput02Id);
                         // Bits 0..1 of word 50659352. The analog output uses bit 4 of the same
                         // word, and each write leaves the other field alone.
                         Tools.WriteConfigurationOutputValue(analogInputConfigParameter, 0, 1, analogInputValue);
@@ -299,7 +299,7 @@ namespace Zallanex.Automation.OEM.Modules.TM5SMM6D2L {
                         break;
 
                     // Analog output
-                    case 2147483799:
+                    case Constants.AoChannelTypeId:
                         IFixedChoiceData analogOutput = value as IFixedChoiceData;
                         if (analogOutput == null) {
                             break;
@@ -308,15 +308,15 @@ namespace Zallanex.Automation.OEM.Modules.TM5SMM6D2L {
                         parameter.Value = analogOutput.Value;
 
                         ushort analogOutputValue = GetAnalogOutputValue(analogOutput.Value);
-                        IParameter analogOutputConfigParameter = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(50659352);
+                        IParameter analogOutputConfigParameter = _connectorEditorFrame.GetConnector(_connectorId, true).HostParameterSet.GetParameter(Constants.ConfigOutput02Id);
                         // A single-bit field: first and last bit are both 4.
                         Tools.WriteConfigurationOutputValue(analogOutputConfigParameter, 4, 4, analogOutputValue);
                         parameterModified(analogOutputConfigParameter, string.Empty);
                         break;
 
-                    case 50659340:
-                    case 50659354:
-                    case 50659356:
+                    case Constants.DiInputFilterId:
+                    case Constants.AiLowerLimitId:
+                    case Constants.AiUpperLimitId:
                         // Range values are stored without a check here. Their bounds are enforced
                         // by CheckRules.
                         Range32CellTreeTableViewCellData range32Value = value as Range32CellTreeTableViewCellData;
@@ -334,14 +334,14 @@ namespace Zallanex.Automation.OEM.Modules.TM5SMM6D2L {
         /// </summary>
         private ushort GetInputLevelFilterValue(string inputLevelFilterEnum) {
             switch (inputLevelFilterEnum) {
-                case "0": return 0;
-                case "1": return 1;
-                case "2": return 2;
-                case "3": return 3;
-                case "4": return 4;
-                case "5": return 5;
-                case "6": return 6;
-                case "7": return 7;
+                case Constants.EnumInputLevelFilterOff: return Constants.ConfInputLevelFilterOff;
+                case Constants.EnumInputLevelFilterLevel2: return Constants.ConfInputLevelFilterLevel2;
+                case Constants.EnumInputLevelFilterLevel4: return Constants.ConfInputLevelFilterLevel4;
+                case Constants.EnumInputLevelFilterLevel8: return Constants.ConfInputLevelFilterLevel8;
+                case Constants.EnumInputLevelFilterLevel16: return Constants.ConfInputLevelFilterLevel16;
+                case Constants.EnumInputLevelFilterLevel32: return Constants.ConfInputLevelFilterLevel32;
+                case Constants.EnumInputLevelFilterLevel64: return Constants.ConfInputLevelFilterLevel64;
+                case Constants.EnumInputLevelFilterLevel128: return Constants.ConfInputLevelFilterLevel128;
                 default:
                     throw new Exception(string.Format("Wrong value {0} found in Input Level Filter Parameter.", inputLevelFilterEnum));
             }
@@ -352,14 +352,14 @@ namespace Zallanex.Automation.OEM.Modules.TM5SMM6D2L {
         /// </summary>
         private ushort GetInputLimitationValue(string inputLimitationEnum) {
             switch (inputLimitationEnum) {
-                case "0": return 0;
-                case "1": return 1;
-                case "2": return 2;
-                case "3": return 3;
-                case "4": return 4;
-                case "5": return 5;
-                case "6": return 6;
-                case "7": return 7;
+                case Constants.EnumInputLimitationOff: return Constants.ConfInputLimitationOff;
+                case Constants.EnumInputLimitation16383: return Constants.ConfInputLimitation16383;
+                case Constants.EnumInputLimitation8191: return Constants.ConfInputLimitation8191;
+                case Constants.EnumInputLimitation4095: return Constants.ConfInputLimitation4095;
+                case Constants.EnumInputLimitation2047: return Constants.ConfInputLimitation2047;
+                case Constants.EnumInputLimitation1023: return Constants.ConfInputLimitation1023;
+                case Constants.EnumInputLimitation511: return Constants.ConfInputLimitation511;
+                case Constants.EnumInputLimitation255: return Constants.ConfInputLimitation255;
                 default:
                     throw new Exception(string.Format("Wrong value {0} found in Input Limitation Parameter.", inputLimitationEnum));
             }
@@ -371,9 +371,9 @@ namespace Zallanex.Automation.OEM.Modules.TM5SMM6D2L {
         /// </summary>
         private ushort GetAnalogInputValue(string analogInputEnum) {
             switch (analogInputEnum) {
-                case "0": return 0;
-                case "1": return 1;
-                case "2": return 3;
+                case Constants.EnumAnalogInput10V: return Constants.ConfAnalogInput10V;
+                case Constants.EnumAnalogInput020mA: return Constants.ConfAnalogInput020mA;
+                case Constants.EnumAnalogInput420mA: return Constants.ConfAnalogInput420mA;
                 default:
                     throw new Exception(string.Format("Wrong value {0} found in Analog Input Parameter.", analogInputEnum));
             }
@@ -384,8 +384,8 @@ namespace Zallanex.Automation.OEM.Modules.TM5SMM6D2L {
         /// </summary>
         private ushort GetAnalogOutputValue(string analogOutputEnum) {
             switch (analogOutputEnum) {
-                case "0": return 0;
-                case "1": return 1;
+                case Constants.EnumAnalogOutput10V: return Constants.ConfAnalogOutput10V;
+                case Constants.EnumAnalogOutput20mA: return Constants.ConfAnalogOutput20mA;
                 default:
                     throw new Exception(string.Format("Wrong value {0} found in Analog Output Parameter.", analogOutputEnum));
             }
