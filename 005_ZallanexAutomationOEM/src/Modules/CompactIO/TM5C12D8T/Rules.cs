@@ -59,9 +59,9 @@ namespace Zallanex.Automation.OEM.Modules.CompactIO.TM5C12D8T
           // another type is rejected, and long.Parse throws on text that is not numeric.
           switch (currentParameter.Id)
           {
-             case 0x03050012:
-             case 0x03050032:
-             case 0x03050052:
+             case Constants.FilterOne.FilterId:
+             case Constants.FilterTwo.FilterId:
+             case Constants.FilterThree.FilterId:
                 Range32CellTreeTableViewCellData val = value as Range32CellTreeTableViewCellData;
                 if (val == null) return false;
                 long min = long.Parse(currentParameter.MinValue);
@@ -99,27 +99,27 @@ namespace Zallanex.Automation.OEM.Modules.CompactIO.TM5C12D8T
 
           switch (currentParameter.Id)
           {
-             case 0x03050012:
-             case 0x03050032:
-             case 0x03050052:
+             case Constants.FilterOne.FilterId:
+             case Constants.FilterTwo.FilterId:
+             case Constants.FilterThree.FilterId:
                 Range32CellTreeTableViewCellData valueUPulseWidth = value as Range32CellTreeTableViewCellData;
                 currentParameter.Value = valueUPulseWidth.Value;
                 break;
 
-             case 0x80000065:
-             case 0x8000007E:
+             case Constants.StatusInfoOne.StatusInfoId:
+             case Constants.StatusInfoTwo.StatusInfoId:
                 IFixedChoiceData valueChaXStatusInfoSel = value as IFixedChoiceData;
                 currentParameter.Value = valueChaXStatusInfoSel.Value;
 
                 // Only channels B and C have a status selector here: B owns mapping entry
                 // 0x0300007E and C owns 0x0300009E.
-                if (currentParameter.Id == 0x80000065) // Channel B
+                if (currentParameter.Id == Constants.StatusInfoOne.StatusInfoId) // Channel B
                 {
-                   UpdateTypeDynamicParameter(0x0300007E, currentParameter.Value);
+                   UpdateTypeDynamicParameter(Constants.StatusInfoOne.DynamicParameterId, currentParameter.Value);
                 }
                 else // Channel C 0x8000007E
                 {
-                   UpdateTypeDynamicParameter(0x0300009E, currentParameter.Value);
+                   UpdateTypeDynamicParameter(Constants.StatusInfoTwo.DynamicParameterId, currentParameter.Value);
                 }
                 break;
           }
@@ -150,23 +150,23 @@ namespace Zallanex.Automation.OEM.Modules.CompactIO.TM5C12D8T
           if (parameterDisplayOrder.Count > 0)
               return;
           int i = 0;
-          parameterDisplayOrder.Add(i++, 0x0200005A);
-          parameterDisplayOrder.Add(i++, 0x02FF0001);
-          parameterDisplayOrder.Add(i++, 0x90000001);
-          parameterDisplayOrder.Add(i++, 0x03050012);
-          parameterDisplayOrder.Add(i++, 0x90000200);
-          parameterDisplayOrder.Add(i++, 0x90000101);
-          parameterDisplayOrder.Add(i++, 0x03050032);
-          parameterDisplayOrder.Add(i++, 0x90000201);
-          parameterDisplayOrder.Add(i++, 0x90000102);
-          parameterDisplayOrder.Add(i++, 0x03050052);
-          parameterDisplayOrder.Add(i++, 0x90000202);
-          parameterDisplayOrder.Add(i++, 0x90000103);
-          parameterDisplayOrder.Add(i++, 0x80000065);
-          parameterDisplayOrder.Add(i++, 0x90000203);
-          parameterDisplayOrder.Add(i++, 0x90000104);
-          parameterDisplayOrder.Add(i++, 0x8000007E);
-          parameterDisplayOrder.Add(i++, 0x90000204);
+          parameterDisplayOrder.Add(i++, TM5.rules.Constants.FunctionModelId);
+          parameterDisplayOrder.Add(i++, TM5.rules.Constants.NodeNumberId);
+          parameterDisplayOrder.Add(i++, TM5.rules.Constants.TerminalBlockId);
+          parameterDisplayOrder.Add(i++, Constants.FilterOne.FilterId);
+          parameterDisplayOrder.Add(i++, TM5.rules.Constants.SensorActuatorConsumptionSlot0Id);
+          parameterDisplayOrder.Add(i++, TM5.rules.Constants.TerminalBlockSlot1Id);
+          parameterDisplayOrder.Add(i++, Constants.FilterTwo.FilterId);
+          parameterDisplayOrder.Add(i++, TM5.rules.Constants.SensorActuatorConsumptionSlot1Id);
+          parameterDisplayOrder.Add(i++, TM5.rules.Constants.TerminalBlockSlot2Id);
+          parameterDisplayOrder.Add(i++, Constants.FilterThree.FilterId);
+          parameterDisplayOrder.Add(i++, TM5.rules.Constants.SensorActuatorConsumptionSlot2Id);
+          parameterDisplayOrder.Add(i++, TM5.rules.Constants.TerminalBlockSlot3Id);
+          parameterDisplayOrder.Add(i++, Constants.StatusInfoOne.StatusInfoId);
+          parameterDisplayOrder.Add(i++, TM5.rules.Constants.SensorActuatorConsumptionSlot3Id);
+          parameterDisplayOrder.Add(i++, TM5.rules.Constants.TerminalBlockSlot4Id);
+          parameterDisplayOrder.Add(i++, Constants.StatusInfoTwo.StatusInfoId);
+          parameterDisplayOrder.Add(i++, TM5.rules.Constants.SensorActuatorConsumptionSlot4Id);
       }
 
       /// <summary>
