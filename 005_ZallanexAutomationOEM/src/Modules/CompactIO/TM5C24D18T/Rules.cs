@@ -59,8 +59,8 @@ namespace Zallanex.Automation.OEM.Modules.CompactIO.TM5C24D18T
           // is rejected, and long.Parse throws on a bound or value that is not numeric.
           switch (currentParameter.Id)
           {
-             case 0x03050012:
-             case 0x03050032:
+             case Constants.Slot0.FilterId:
+             case Constants.Slot1.FilterId:
                 Range32CellTreeTableViewCellData val = value as Range32CellTreeTableViewCellData;
                 if (val == null) return false;
                 long min = long.Parse(currentParameter.MinValue);
@@ -98,31 +98,31 @@ namespace Zallanex.Automation.OEM.Modules.CompactIO.TM5C24D18T
 
           switch (currentParameter.Id)
           {
-             case 0x03050012:
-             case 0x03050032:
+             case Constants.Slot0.FilterId:
+             case Constants.Slot1.FilterId:
                 Range32CellTreeTableViewCellData valueUPulseWidth = value as Range32CellTreeTableViewCellData;
                 currentParameter.Value = valueUPulseWidth.Value;
                 break;
 
-             case 0x8000004C:
-             case 0x80000065:
-             case 0x8000007E:
+             case Constants.Slot2.StatusInfoId:
+             case Constants.Slot3.StatusInfoId:
+             case Constants.Slot4.StatusInfoId:
                 IFixedChoiceData valueChaXStatusInfoSel = value as IFixedChoiceData;
                 currentParameter.Value = valueChaXStatusInfoSel.Value;
 
                 // Each channel's status selector owns exactly one mapping entry: A 0x0300005E, B
                 // 0x0300007E and C 0x0300009E.
-                if (currentParameter.Id == 0x8000004C) // Channel A
+                if (currentParameter.Id == Constants.Slot2.StatusInfoId) // Channel A
                 {
-                   UpdateTypeDynamicParameter(0x0300005E, currentParameter.Value);
+                   UpdateTypeDynamicParameter(Constants.Slot2.DynamicParameterId, currentParameter.Value);
                 }
-                else if (currentParameter.Id == 0x80000065) // Channel B
+                else if (currentParameter.Id == Constants.Slot3.StatusInfoId) // Channel B
                 {
-                   UpdateTypeDynamicParameter(0x0300007E, currentParameter.Value);
+                   UpdateTypeDynamicParameter(Constants.Slot3.DynamicParameterId, currentParameter.Value);
                 }
                 else // Channel C 0x8000007E
                 {
-                   UpdateTypeDynamicParameter(0x0300009E, currentParameter.Value);
+                   UpdateTypeDynamicParameter(Constants.Slot4.DynamicParameterId, currentParameter.Value);
                 }
                 break;
           }
@@ -133,7 +133,7 @@ namespace Zallanex.Automation.OEM.Modules.CompactIO.TM5C24D18T
       /// </summary>
       private void UpdateTypeDynamicParameter(long parameterId, string statusInfoValue)
       {
-         if (statusInfoValue != "0")   // Disable
+         if (statusInfoValue != Constants.Off)   // Disable
          {
             Tools.AddIOMappingParameter(_connectorEditorFrame, _connectorId, parameterId);
          }
@@ -151,21 +151,21 @@ namespace Zallanex.Automation.OEM.Modules.CompactIO.TM5C24D18T
           if (parameterDisplayOrder.Count > 0)
               return;
           int i = 0;
-          parameterDisplayOrder.Add(i++, 0x0200005A);
-          parameterDisplayOrder.Add(i++, 0x02FF0001);
-          parameterDisplayOrder.Add(i++, 0x90000001);
-          parameterDisplayOrder.Add(i++, 0x03050012);
-          parameterDisplayOrder.Add(i++, 0x90000101);
-          parameterDisplayOrder.Add(i++, 0x03050032);
-          parameterDisplayOrder.Add(i++, 0x90000102);
-          parameterDisplayOrder.Add(i++, 0x8000004C);
-          parameterDisplayOrder.Add(i++, 0x90000202);
-          parameterDisplayOrder.Add(i++, 0x90000103);
-          parameterDisplayOrder.Add(i++, 0x80000065);
-          parameterDisplayOrder.Add(i++, 0x90000203);
-          parameterDisplayOrder.Add(i++, 0x90000104);
-          parameterDisplayOrder.Add(i++, 0x8000007E);
-          parameterDisplayOrder.Add(i++, 0x90000204);
+          parameterDisplayOrder.Add(i++, TM5.rules.Constants.FunctionModelId);
+          parameterDisplayOrder.Add(i++, TM5.rules.Constants.NodeNumberId);
+          parameterDisplayOrder.Add(i++, TM5.rules.Constants.TerminalBlockId);
+          parameterDisplayOrder.Add(i++, Constants.Slot0.FilterId);
+          parameterDisplayOrder.Add(i++, TM5.rules.Constants.TerminalBlockSlot1Id);
+          parameterDisplayOrder.Add(i++, Constants.Slot1.FilterId);
+          parameterDisplayOrder.Add(i++, TM5.rules.Constants.TerminalBlockSlot2Id);
+          parameterDisplayOrder.Add(i++, Constants.Slot2.StatusInfoId);
+          parameterDisplayOrder.Add(i++, TM5.rules.Constants.SensorActuatorConsumptionSlot2Id);
+          parameterDisplayOrder.Add(i++, TM5.rules.Constants.TerminalBlockSlot3Id);
+          parameterDisplayOrder.Add(i++, Constants.Slot3.StatusInfoId);
+          parameterDisplayOrder.Add(i++, TM5.rules.Constants.SensorActuatorConsumptionSlot3Id);
+          parameterDisplayOrder.Add(i++, TM5.rules.Constants.TerminalBlockSlot4Id);
+          parameterDisplayOrder.Add(i++, Constants.Slot4.StatusInfoId);
+          parameterDisplayOrder.Add(i++, TM5.rules.Constants.SensorActuatorConsumptionSlot4Id);
       }
 
       /// <summary>
