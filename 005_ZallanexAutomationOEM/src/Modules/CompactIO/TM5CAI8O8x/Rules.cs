@@ -74,39 +74,39 @@ namespace Zallanex.Automation.OEM.Modules.CompactIO.TM5CAI8O8x
             {
                 // The four channel settings of group 0; any change to one of them recomputes
                 // filter 50659346.
-                case 2147483674:
-                case 2147483675:
-                case 2147483676:
-                case 2147483677:
+                case Constants.Pos0Channel00ConfId:
+                case Constants.Pos0Channel01ConfId:
+                case Constants.Pos0Channel02ConfId:
+                case Constants.Pos0Channel03ConfId:
                     IFixedChoiceData refPulsEdge0 = value as IFixedChoiceData;
                     // The value must be a fixed choice; any other type throws here.
                     parameter.Value = refPulsEdge0.Value;
-                    IParameter filter0 = paramSet.GetParameter(50659346);
+                    IParameter filter0 = paramSet.GetParameter(Constants.Pos0ConfigOutputId);
                     // The channel value is stored first so that the sum reads the new value, e.g.
                     // 1, 0, 2 and 0 give "3".
                     filter0.Value = ComputeParameterIds(
-                        2147483674,
-                        2147483675,
-                        2147483676,
-                        2147483677);
+                        Constants.Pos0Channel00ConfId,
+                        Constants.Pos0Channel01ConfId,
+                        Constants.Pos0Channel02ConfId,
+                        Constants.Pos0Channel03ConfId);
                     // Tells the editor that the derived filter changed, so its display is
                     // refreshed.
                     if (parameterModified != null)
                         parameterModified(filter0, string.Empty);
                     break;
                 // Group 1 follows the same rule for filter 50659378.
-                case 2147483699:
-                case 2147483700:
-                case 2147483701:
-                case 2147483702:
+                case Constants.Pos1Channel00ConfId:
+                case Constants.Pos1Channel01ConfId:
+                case Constants.Pos1Channel02ConfId:
+                case Constants.Pos1Channel03ConfId:
                     IFixedChoiceData refPulsEdge1 = value as IFixedChoiceData;
                     parameter.Value = refPulsEdge1.Value;
-                    IParameter filter1 = paramSet.GetParameter(50659378);
+                    IParameter filter1 = paramSet.GetParameter(Constants.Pos1ConfigOutputId);
                     filter1.Value = ComputeParameterIds(
-                        2147483699,
-                        2147483700,
-                        2147483701,
-                        2147483702);
+                        Constants.Pos1Channel00ConfId,
+                        Constants.Pos1Channel01ConfId,
+                        Constants.Pos1Channel02ConfId,
+                        Constants.Pos1Channel03ConfId);
                     if (parameterModified != null)
                         parameterModified(filter1, string.Empty);
                     break;
@@ -149,21 +149,21 @@ namespace Zallanex.Automation.OEM.Modules.CompactIO.TM5CAI8O8x
                 return;
 
             int i = 0;
-            parameterDisplayOrder.Add(i++, 33554522);
-            parameterDisplayOrder.Add(i++, 50266113);
-            parameterDisplayOrder.Add(i++, 2415919105);
-            parameterDisplayOrder.Add(i++, 2147483674);
-            parameterDisplayOrder.Add(i++, 2147483675);
-            parameterDisplayOrder.Add(i++, 2147483676);
-            parameterDisplayOrder.Add(i++, 2147483677);
-            parameterDisplayOrder.Add(i++, 2415919361);
-            parameterDisplayOrder.Add(i++, 2147483699);
-            parameterDisplayOrder.Add(i++, 2147483700);
-            parameterDisplayOrder.Add(i++, 2147483701);
-            parameterDisplayOrder.Add(i++, 2147483702);
-            parameterDisplayOrder.Add(i++, 2415919362);
-            parameterDisplayOrder.Add(i++, 2415919363);
-            parameterDisplayOrder.Add(i++, 2415919364);
+            parameterDisplayOrder.Add(i++, TM5.rules.Constants.FunctionModelId);
+            parameterDisplayOrder.Add(i++, TM5.rules.Constants.NodeNumberId);
+            parameterDisplayOrder.Add(i++, TM5.rules.Constants.TerminalBlockId);
+            parameterDisplayOrder.Add(i++, Constants.Pos0Channel00ConfId);
+            parameterDisplayOrder.Add(i++, Constants.Pos0Channel01ConfId);
+            parameterDisplayOrder.Add(i++, Constants.Pos0Channel02ConfId);
+            parameterDisplayOrder.Add(i++, Constants.Pos0Channel03ConfId);
+            parameterDisplayOrder.Add(i++, TM5.rules.Constants.TerminalBlockSlot1Id);
+            parameterDisplayOrder.Add(i++, Constants.Pos1Channel00ConfId);
+            parameterDisplayOrder.Add(i++, Constants.Pos1Channel01ConfId);
+            parameterDisplayOrder.Add(i++, Constants.Pos1Channel02ConfId);
+            parameterDisplayOrder.Add(i++, Constants.Pos1Channel03ConfId);
+            parameterDisplayOrder.Add(i++, TM5.rules.Constants.TerminalBlockSlot2Id);
+            parameterDisplayOrder.Add(i++, TM5.rules.Constants.TerminalBlockSlot3Id);
+            parameterDisplayOrder.Add(i++, TM5.rules.Constants.TerminalBlockSlot4Id);
         }
 
         /// <summary>
