@@ -49,8 +49,8 @@ namespace Zallanex.Automation.OEM.Modules.CompactIO.TM5C24D12R
             {
                 // Both filter values must lie within the parameter's inclusive limits; non-numeric
                 // text makes long.Parse throw.
-                case 0x3050012:
-                case 0x3050032:
+                case Constants.SL0.FilterId:
+                case Constants.SL1.FilterId:
                     Range32CellTreeTableViewCellData newValueInt32 = value as Range32CellTreeTableViewCellData;
                     if (newValueInt32 == null)
                         return false;
@@ -90,8 +90,8 @@ namespace Zallanex.Automation.OEM.Modules.CompactIO.TM5C24D12R
 
             switch (param.Id)
             {
-                case 0x3050012:
-                case 0x3050032:
+                case Constants.SL0.FilterId:
+                case Constants.SL1.FilterId:
                     // No type check is made here, so a value that is not a range cell causes a
                     // NullReferenceException.
                     Range32CellTreeTableViewCellData newValue = value as Range32CellTreeTableViewCellData;
@@ -133,14 +133,14 @@ namespace Zallanex.Automation.OEM.Modules.CompactIO.TM5C24D12R
             int index = 0;
             // The key is the display position starting at 0, and the value is the parameter id
             // shown at that position.
-            parameterDisplayOrder.Add(index++, 0x200005A);
-            parameterDisplayOrder.Add(index++, 0x2FF0001);
-            parameterDisplayOrder.Add(index++, 0x90000001);
-            parameterDisplayOrder.Add(index++, 0x3050012);
-            parameterDisplayOrder.Add(index++, 0x90000101);
-            parameterDisplayOrder.Add(index++, 0x3050032);
-            parameterDisplayOrder.Add(index++, 0x90000102);
-            parameterDisplayOrder.Add(index++, 0x90000104);
+            parameterDisplayOrder.Add(index++, TM5.rules.Constants.FunctionModelId);
+            parameterDisplayOrder.Add(index++, TM5.rules.Constants.NodeNumberId);
+            parameterDisplayOrder.Add(index++, TM5.rules.Constants.TerminalBlockId);
+            parameterDisplayOrder.Add(index++, Constants.SL0.FilterId);
+            parameterDisplayOrder.Add(index++, TM5.rules.Constants.TerminalBlockSlot1Id);
+            parameterDisplayOrder.Add(index++, Constants.SL1.FilterId);
+            parameterDisplayOrder.Add(index++, TM5.rules.Constants.TerminalBlockSlot2Id);
+            parameterDisplayOrder.Add(index++, TM5.rules.Constants.TerminalBlockSlot4Id);
         }
 
 
