@@ -130,7 +130,7 @@ namespace Zallanex.Automation.OEM.Modules.CompactIO.TM5C12D6T6L
                     IParameter part1Status = parameterSet.GetParameter(Config1Part1Id);
                     // Part 2 is meaningful only while part 1 is non-zero; the comparison is on the
                     // exact text "16#00".
-                    return part1Status.Value != "16#00";
+                    return part1Status.Value != Constants.Off;
             }
             return true;
         }
@@ -161,10 +161,10 @@ namespace Zallanex.Automation.OEM.Modules.CompactIO.TM5C12D6T6L
                     actualParam.Value = enumCtValue.Value;
                     // Clearing part 1 also forces part 2 to "16#00" before the sum is taken, so
                     // the combined word holds no stale part-2 bits.
-                    if (actualParam.Id == Config1Part1Id && actualParam.Value == "16#00")
+                    if (actualParam.Id == Config1Part1Id && actualParam.Value == Constants.Off)
                     {
                         IParameter part2Param = actualParamSet.GetParameter(Config1Part2Id);
-                        part2Param.Value = "16#00";
+                        part2Param.Value = Constants.Off;
                         if (this.parameterModified != null)
                         {
                             this.parameterModified(part2Param, string.Empty);
@@ -270,16 +270,16 @@ namespace Zallanex.Automation.OEM.Modules.CompactIO.TM5C12D6T6L
             }
 
             int i = 0;
-            this.parameterDisplayOrder.Add(i++, 33554522);
-            this.parameterDisplayOrder.Add(i++, 50266113);
-            this.parameterDisplayOrder.Add(i++, 2415919105);
+            this.parameterDisplayOrder.Add(i++, TM5.rules.Constants.FunctionModelId);
+            this.parameterDisplayOrder.Add(i++, TM5.rules.Constants.NodeNumberId);
+            this.parameterDisplayOrder.Add(i++, TM5.rules.Constants.TerminalBlockId);
             this.parameterDisplayOrder.Add(i++, RangeValue1Id);
-            this.parameterDisplayOrder.Add(i++, 2415919361);
+            this.parameterDisplayOrder.Add(i++, TM5.rules.Constants.TerminalBlockSlot1Id);
             this.parameterDisplayOrder.Add(i++, RangeValue2Id);
-            this.parameterDisplayOrder.Add(i++, 2415919362);
+            this.parameterDisplayOrder.Add(i++, TM5.rules.Constants.TerminalBlockSlot2Id);
             this.parameterDisplayOrder.Add(i++, TypeId);
-            this.parameterDisplayOrder.Add(i++, 2415919618);
-            this.parameterDisplayOrder.Add(i++, 2415919363);
+            this.parameterDisplayOrder.Add(i++, TM5.rules.Constants.SensorActuatorConsumptionSlot2Id);
+            this.parameterDisplayOrder.Add(i++, TM5.rules.Constants.TerminalBlockSlot3Id);
             this.parameterDisplayOrder.Add(i++, LowerLimitId);
             this.parameterDisplayOrder.Add(i++, UpperLimitId);
             this.parameterDisplayOrder.Add(i++, Config1Part1Id);
@@ -288,7 +288,7 @@ namespace Zallanex.Automation.OEM.Modules.CompactIO.TM5C12D6T6L
             this.parameterDisplayOrder.Add(i++, Config2Part2Id);
             this.parameterDisplayOrder.Add(i++, Config2Part3Id);
             this.parameterDisplayOrder.Add(i++, Config2Part4Id);
-            this.parameterDisplayOrder.Add(i++, 2415919364);
+            this.parameterDisplayOrder.Add(i++, TM5.rules.Constants.TerminalBlockSlot4Id);
             this.parameterDisplayOrder.Add(i++, Config3Part1Id);
             this.parameterDisplayOrder.Add(i++, Config3Part2Id);
         }
