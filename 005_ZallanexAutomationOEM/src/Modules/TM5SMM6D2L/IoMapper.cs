@@ -39,8 +39,8 @@ namespace Zallanex.Automation.OEM.Modules.TM5SMM6D2L
                     return;
                 else
                 {
-                    IParameter filterParam = currentConn.HostParameterSet.GetParameter(Constants.DiInputLatchId);
-                    if (filterParam == null)
+                    IParameter inputLatchParam = currentConn.HostParameterSet.GetParameter(Constants.DiInputLatchId);
+                    if (inputLatchParam == null)
                         return;
                     else
                     {
@@ -50,7 +50,7 @@ namespace Zallanex.Automation.OEM.Modules.TM5SMM6D2L
                         if (expressionParamParam == null)
                             return;
 
-                        if (filterParam.Value == Constants.EnumInputLatchOff)
+                        if (inputLatchParam.Value == Constants.EnumInputLatchOff)
                         {
                             Tools.RemoveIOMappingParameter(module, connectorId, Constants.DigitalInputLatchId);
                             Tools.RemoveIOMappingParameter(module, connectorId, Constants.DigitalInputLatchQuitId);

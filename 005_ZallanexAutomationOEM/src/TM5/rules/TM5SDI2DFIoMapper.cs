@@ -34,10 +34,10 @@ namespace Zallanex.Automation.OEM.TM5.rules
             }
             if (currentConn != null)
             {
-                IParameter filterParam = currentConn.HostParameterSet.GetParameter(Constants.FunctionModelId);
+                IParameter functionModelParam = currentConn.HostParameterSet.GetParameter(Constants.FunctionModelId);
                 // A missing parameter leaves the mapping as it is; only an explicit "0" removes
                 // the four dependent entries.
-                if (filterParam != null && filterParam.Value == TM5SDI2DFConstants.EnumFunctionModelDefault)
+                if (functionModelParam != null && functionModelParam.Value == TM5SDI2DFConstants.EnumFunctionModelDefault)
                 {
                     Tools.RemoveIOMappingParameter(module, connectorId, TM5SDI2DFConstants.Status02Id);
                     Tools.RemoveIOMappingParameter(module, connectorId, TM5SDI2DFConstants.Status03Id);

@@ -34,10 +34,10 @@ namespace Zallanex.Automation.OEM.TM5.rules
 
             if (connector != null)
             {
-                IParameter paramId2147483675 = connector.HostParameterSet.GetParameter(TM5SEnIC0nConstants.ReferenceEnableSwitch0Id);
+                IParameter referenceEnableSwitchParam = connector.HostParameterSet.GetParameter(TM5SEnIC0nConstants.ReferenceEnableSwitch0Id);
                 // Same rule as SaveValue: "Off" removes I/O-mapping entry 50462723. Nothing is
                 // added here, so other values keep the default mapping.
-                if (paramId2147483675 != null && paramId2147483675.Value == TM5SEnIC0nConstants.ReferenceEnableSwitch.Off)
+                if (referenceEnableSwitchParam != null && referenceEnableSwitchParam.Value == TM5SEnIC0nConstants.ReferenceEnableSwitch.Off)
                 {
                     Tools.RemoveIOMappingParameter(module, connectorId, TM5SPSConstants.SupplyVoltageId);
                 }
