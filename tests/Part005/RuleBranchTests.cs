@@ -139,6 +139,22 @@ namespace Tests.Part005
         }
 
         [Fact]
+        public void BusAndSupplyModulesLoadedWithTheirStatusInputsOffDropTheirMappingEntry()
+        {
+            // the bus module (TM5SBE) and the power supply module (TM5SPS): the first choice off, the second on
+            foreach (string mapper in new[] { "{30D950F6-7AC6-4263-AA29-F4C53DA7838D}", "{35802AC6-AC85-4e53-8F07-C4AC7FC7E115}" })
+            {
+                Device module = Module("TM5", P(2147483674, "0") + P(2147483675, "1")
+                    + string.Concat(new[] { 50462721, 50462723 }.Select(id => $"<Parameter id='{id}' type='std:BYTE' channel='Input'/>")));
+
+                ((IDeviceIOMapping)ComponentManager.Singleton.CreateInstance(new Guid(mapper))).SetInitialState(module, 1);
+
+                Assert.Null(module.GetConnector(1).HostParameterSet.GetParameter(50462721));
+                Assert.NotNull(module.GetConnector(1).HostParameterSet.GetParameter(50462723));
+            }
+        }
+
+        [Fact]
         public void AnalogInputChannelTurnedOffClearsOnlyItsOwnMinMaxFlags()
         {
             // the other channels' and status choices, then channel 1's configuration word and settings
