@@ -32,6 +32,11 @@ namespace Tests.Part004
             Assert.Equal("Flow wrapper.project", wrapper.Name);
             Assert.Equal("Flow wrapper.txt", wrapper.DetailInformationPath.Name);
             Assert.Equal(new[] { "Conveyor with axes.project", "Conveyor.project" }, templates.Projects.Select(p => p.Name).OrderBy(n => n, System.StringComparer.Ordinal));
+
+            // an information file on one line, its first folder given by attributes alone
+            string folder = FrameRoot.TempFolder();
+            File.WriteAllText(Path.Combine(folder, "ProjectInformation.xml"), "<ProjectsInformation><ProjectsFolder DisplayName='Lines' Directory='.'/></ProjectsInformation>");
+            Assert.Equal("Lines", Assert.Single(new WhereAreTheProjectsInformation().ReadProjectInformation(folder, "en")).projectsFolderName);
         }
 
         [Fact]

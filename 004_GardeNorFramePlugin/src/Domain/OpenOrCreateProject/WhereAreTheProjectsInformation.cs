@@ -91,10 +91,14 @@ namespace GardeNor.Frame.Plugin.Domain.OpenOrCreateProject
             textReader.DtdProcessing = DtdProcessing.Ignore;
             textReader.XmlResolver = null;
             XmlReader xmlReader = textReader;
+            // The root is checked before it is entered: afterwards the reader stands on its first
+            // child.
+            xmlReader.MoveToContent();
+            bool rootIsEmpty = xmlReader.IsEmptyElement;
             xmlReader.ReadStartElement("ProjectsInformation");
             // For an empty root element the list and dictionary stay null, so the caller receives
             // null rather than an empty list.
-            if (!xmlReader.IsEmptyElement)
+            if (!rootIsEmpty)
             {
                 _projectFoldersList = new List<ProjectsFolder>();
                 _locatedFolderNames = new Dictionary<string, string>();
