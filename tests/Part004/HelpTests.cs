@@ -48,6 +48,10 @@ namespace Tests.Part004
             File.WriteAllText(Path.Combine(folder, "HelpLinks.xml"), "<HelpLinks><HelpLink>Docs</HelpLink><HelpLink Title='Docs'>Docs</HelpLink></HelpLinks>");
             Assert.True(Task.Run(() => links.ReadLinks(folder)).Wait(5000));
             Assert.True(Directory.Exists(links.GetLink("Docs")));
+            // ... and so is one without a folder, written first and closing itself
+            File.WriteAllText(Path.Combine(folder, "HelpLinks.xml"), "<HelpLinks><HelpLink Title='None'/><HelpLink Title='Folder'>Docs</HelpLink></HelpLinks>");
+            links.ReadLinks(folder);
+            Assert.True(Directory.Exists(links.GetLink("Folder")));
         }
 
         [Fact]

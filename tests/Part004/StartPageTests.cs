@@ -52,6 +52,11 @@ namespace Tests.Part004
             axes.SelectedAnswerIndex = 1;
             Assert.True(sync.IsVisible);
             Assert.Equal(new[] { "Conveyor.project" }, axes.SelectedAnswer.ExcludedTVDAs);
+
+            // a file on one line whose first element closes itself
+            string oneLine = FrameRoot.TempFolder();
+            File.WriteAllText(Path.Combine(oneLine, "TVDAInformation.xml"), "<TVDASelectionRules><Strings namespace='q'/><TVDAQuestion Text='Ready?'><TVDAAnswer Text='Yes'/></TVDAQuestion></TVDASelectionRules>");
+            Assert.Equal("Ready?", Assert.Single(new TVDAInformation().ReadTVDAMatrix(oneLine, "en")).QuestionText);
         }
 
         [Fact]

@@ -75,9 +75,11 @@ namespace GardeNor.Frame.Plugin.Domain.Help
 
 			// The root element must be HelpInformation, otherwise this throws and ReadMapping logs
 			// the parse failure; the list is then left empty.
+			reader.MoveToContent();
+			bool isEmptyRoot = reader.IsEmptyElement;
 			reader.ReadStartElement("HelpInformation"); // root element
 
-			if (!reader.IsEmptyElement)
+			if (!isEmptyRoot)
 			{
 				var helpFiles = new List<IHelpFile>();
 				while (reader.IsStartElement("HelpTopic"))

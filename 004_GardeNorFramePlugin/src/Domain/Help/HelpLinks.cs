@@ -64,8 +64,10 @@ namespace GardeNor.Frame.Plugin.Domain.Help
             XmlTextReader reader = new System.Xml.XmlTextReader(stream);
             // No resolver, so external entities and DTDs are not fetched while parsing.
             reader.XmlResolver = null;
+            reader.MoveToContent();
+            bool isEmptyRoot = reader.IsEmptyElement;
             reader.ReadStartElement("HelpLinks");
-            if (!reader.IsEmptyElement)
+            if (!isEmptyRoot)
             {
                 while (reader.IsStartElement("HelpLink"))
                 {

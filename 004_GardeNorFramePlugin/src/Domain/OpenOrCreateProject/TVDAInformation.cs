@@ -78,11 +78,13 @@ namespace GardeNor.Frame.Plugin.Domain.OpenOrCreateProject
             XmlReader xmlReader = new XmlTextReader(stream) { XmlResolver = null };
 
             // read opening tag
+            xmlReader.MoveToContent();
+            bool isEmptyRoot = xmlReader.IsEmptyElement;
             xmlReader.ReadStartElement("TVDASelectionRules");
 
-            // Checks the node after the root start tag, not the root itself. On early return the
-            // lists keep their previous contents, which may be null.
-            if(xmlReader.IsEmptyElement)
+            // On early return for an empty root the lists keep their previous contents, which may
+            // be null.
+            if(isEmptyRoot)
                 return;
 
             // initialize lists
