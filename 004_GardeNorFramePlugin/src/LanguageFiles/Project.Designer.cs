@@ -426,7 +426,7 @@ namespace GardeNor.Frame.Plugin.LanguageFiles {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Library Files.
+        ///   Looks up a localized string similar to Old Library Files.
         /// </summary>
         internal static string FileType_OldLibraryFiles {
             get {
@@ -435,7 +435,7 @@ namespace GardeNor.Frame.Plugin.LanguageFiles {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Project Files.
+        ///   Looks up a localized string similar to Old Project Files.
         /// </summary>
         internal static string FileType_OldProjectFiles {
             get {
