@@ -40,6 +40,24 @@ namespace Tests.Part004
         }
 
         [Fact]
+        public void ChosenViewIsTheNextStartPagesAndAResetSelectorLeavesIt()
+        {
+            object saved = FrameRoot.Settings["ViewSelection"];
+            try
+            {
+                var views = new ViewSelectionModel(null);
+                views.SelectedView = views.ViewContent[1];
+                views.SelectedView = null;
+
+                Assert.True(new ViewSelectionModel(null).ListViewVisibility);
+            }
+            finally
+            {
+                FrameRoot.Settings["ViewSelection"] = saved;
+            }
+        }
+
+        [Fact]
         public void AdvisorQuestionsAreLocalisedAndANestedQuestionShowsOnlyAfterItsAnswer()
         {
             string folder = new TVDASource(FrameRoot.NewGUI + Path.DirectorySeparatorChar + "TVDA").GetTVDADirectory("en");

@@ -147,8 +147,10 @@ namespace GardeNor.Frame.Plugin.ViewModel.OpenOrCreateProject
         selectedView = value;
         UpdateViews(selectedView);
         OnPropertyChanged("SelectedView");
-        // A value not in viewList stores -1 as the saved index.
-        Plugin.Properties.Settings.Default.ViewSelection = viewList.IndexOf(value);
+        // A value not in viewList (null while the bound selector resets) keeps the saved index.
+        int viewIndex = viewList.IndexOf(value);
+        if (viewIndex >= 0)
+          Plugin.Properties.Settings.Default.ViewSelection = viewIndex;
       }
     }
 
