@@ -35,6 +35,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.Commissioning
             //initial state, don't know yet
             this.OnlineState = new OnlineState()
             {
+                State = OnlineState.RunningStatus.none,
                 BackColor = System.Windows.Media.Brushes.Yellow,
                 Description = ConnectStatus,
             };
@@ -67,6 +68,7 @@ namespace GardeNor.Frame.Plugin.ViewModel.Commissioning
             IsConnected = onlineDevice.IsConnected;
             SessionId = onlineDevice.SessionId.ToString();
 
+            this.OnlineState.State = OnlineState.RunningStatus.logged_in;
             this.OnlineState.BackColor = System.Windows.Media.Brushes.Orange;
             this.OnlineState.Description = ConnectStatus;
 
