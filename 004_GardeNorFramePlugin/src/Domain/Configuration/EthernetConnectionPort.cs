@@ -45,6 +45,10 @@ namespace GardeNor.Frame.Plugin.Domain.Configuration
         {
             get
             {
+                // A port built without a manager lookup has no second manager.
+                if (getManagers == null)
+                    return null;
+
                 ICollection<IPortManager> managers = getManagers(this);
                 // A second manager exists only when exactly two managers are returned; with one,
                 // none or three it is null.
