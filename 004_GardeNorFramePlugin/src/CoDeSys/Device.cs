@@ -498,8 +498,7 @@ namespace GardeNor.Frame.Plugin.CoDeSys
                     if (newPOUObjectGuid != Guid.Empty)
                     {
                         // Reached both for a newly created POU and for an existing one with the
-                        // same name. In the second case the POU can be added to MAST a second
-                        // time.
+                        // same name; MAST calls it once either way.
                         Guid taskConfigObjectGuid = AddTaskConfig(applicationGuid);
                         if (taskConfigObjectGuid != Guid.Empty)
                         {
@@ -705,7 +704,8 @@ namespace GardeNor.Frame.Plugin.CoDeSys
                     ITaskObject taskObject = SystemInstances.ObjectMgr.GetObjectToModify(metaObject.ProjectHandle, subObjectGuid).Object as ITaskObject;
                     if (taskObject != null)
                     {
-                        taskObject.POUs.Add(taskObject.CreatePOU(pouName));
+                        if (!taskObject.POUs.Cast<IPou>().Any(pou => pou.Name == pouName))
+                            taskObject.POUs.Add(taskObject.CreatePOU(pouName));
                         SystemInstances.ObjectMgr.SetObject(taskObject.MetaObject, true);
                         break;
                     }
