@@ -705,7 +705,9 @@ namespace GardeNor.Frame.Plugin.CoDeSys
                     if (taskObject != null)
                     {
                         if (!taskObject.POUs.Cast<IPou>().Any(pou => pou.Name == pouName))
+                        {
                             taskObject.POUs.Add(taskObject.CreatePOU(pouName));
+                        }
                         SystemInstances.ObjectMgr.SetObject(taskObject.MetaObject, true);
                         break;
                     }

@@ -150,7 +150,9 @@ namespace GardeNor.Frame.Plugin.ViewModel.OpenOrCreateProject
         // A value not in viewList (null while the bound selector resets) keeps the saved index.
         int viewIndex = viewList.IndexOf(value);
         if (viewIndex >= 0)
+        {
           Plugin.Properties.Settings.Default.ViewSelection = viewIndex;
+        }
       }
     }
 
